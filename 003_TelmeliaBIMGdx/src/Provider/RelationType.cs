@@ -1,0 +1,9 @@
+namespace Telmelia.BIM.Gdx.Provider
+{
+    public enum RelationType
+    {
+        Intersection,
+        Inside,
+        Parallel
+    }
+}

@@ -1,0 +1,11 @@
+namespace Telmelia.BIM.Revit.Core.Environment.Settings;
+
+/// <summary>
+/// Parametric is the default value.
+/// </summary>
+public enum ImportModelType
+{
+    Parametric,
+    Tessellated,
+    DirectShape
+}

@@ -1,0 +1,6 @@
+namespace Telmelia.BIM.Revit.Core.PluginModels
+{
+	public sealed class PushButtonModel : ButtonModel
+	{
+	}
+}

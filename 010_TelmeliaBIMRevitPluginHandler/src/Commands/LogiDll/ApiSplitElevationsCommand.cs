@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using Telmelia.BIM.Revit.Core;
+using Telmelia.BIM.Revit.Core.Environment;
+using Telmelia.BIM.Revit.Core.ElevationModels;
+using Telmelia.BIM.Revit.Core.ElevationModels.Origin;
+using Telmelia.BIM.Revit.Core.Exchange;
+using Telmelia.BIM.Revit.Core.Exchange.L2B;
+using Telmelia.BIM.Revit.Core.Extensions;
+using Telmelia.BIM.Revit.Core.FenestrationElements;
+using Telmelia.BIM.Revit.Core.Utilities;
+using Telmelia.BIM.Revit.Dialogs.EnhancedMessageBox;
+using Telmelia.BIM.Revit.FamilyGeneration;
+using Telmelia.BIM.Revit.LogiDll.Shared.Contracts;
+using Telmelia.BIM.Revit.LogiDll.Shared.Data;
+using Telmelia.BIM.Revit.LogiDll.Shared.Response;
+using Telmelia.BIM.Revit.PluginHandler.SelectionFilter;
+using Telmelia.BIM.Revit.PluginHandler.WorkProvider;
+using Telmelia.BIM.Shared.Logging;
+using Telmelia.Framework.Translation;
+
+namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
+{
+  /// <summary>
+  /// Splits one window or door position into several positions through the connector service. Each
+  /// element the user picks is moved to its own cloned position and gets regenerated families, and
+  /// the original position gives those instances up.
+  /// </summary>
+  public sealed class ApiSplitElevationsCommand : ApiAccessingCommand
+  {
+    protected override ForwardedCommandResult ExecuteApiAccessingCommand(
+      ForwardedCommandParameter parameter,
+      IConnectorService connectorService)
+    {
+      if (parameter == null)
+        throw new ArgumentNullException(nameof (parameter));
+      if (connectorService == null)
+        throw new ArgumentNullException(nameof (connectorService));
+      UIDocument uiDocument = parameter.UiApplication.ActiveUIDocument;
+      FeatureRequestResponse requestResponse = connectorService.FeatureSupported("CloneElevation");
+      switch (requestResponse.FeatureSupport)
+      {
+        case FeatureSupport.UpdateRequired:
+          return new ForwardedCommandResult(Result.Failed);
+        case FeatureSupport.Supported:
+          break;
+        default:
+          ApiAccessingCommand.ShowFeatureNotSupportedMessage();
+          return new ForwardedCommandResult(Result.Failed);
+      }
+      Guid elevationGuid;
+      Guid projectElementDataGuid;
+      Guid projectGuid;
+      // The selection must hold only fenestration elements of one position. Anything else is
+      // treated as a caller error, because the command should not have been offered for that
+      // selection.
+      if (!ApiSplitElevationsCommand.IsSingleElevationSelected(uiDocument, out elevationGuid, out projectElementDataGuid, out projectGuid))
+        throw new InvalidOperationException("Selection is invalid.");
+      ProjectElevation projectElevation1 = new ProjectElevation()
+      {
+        ProjectGuid = projectGuid,
+        ElevationGuid = elevationGuid
+      };
+      ElevationResponse elevation = connectorService.GetElevation(new ProjectElevation[1]
+      {
+        projectElevation1
+      });
+      // A null or empty ElevationData both mean the service does not know the position.
+      if ((elevation.ElevationData?.Length ?? 0) == 0)
+      {
+        ApiSplitElevationsCommand.ShowNotFoundMessage();
+        return new ForwardedCommandResult(Result.Failed);
+      }
+      List<FenestrationElement<Element>> list = ApiSplitElevationsCommand.GetFenestrationElements(uiDocument.Document, elevationGuid).ToList<FenestrationElement<Element>>();
+      List<Guid> source1 = list.Select<FenestrationElement<Element>, IElementOrigin>((Func<FenestrationElement<Element>, IElementOrigin>) (item => item.ElementOrigin)).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>((Func<LogiKalElementOrigin, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+      // Every element must carry a distinct, non-empty instance guid before the instance lists can
+      // be compared with the service. A duplicate or empty guid means the model is out of sync.
+      if (source1.HasDuplicates<Guid>() || source1.Contains(Guid.Empty))
+      {
+        ApiSplitElevationsCommand.ShowRequireSynchronizationMessage();
+        return new ForwardedCommandResult(Result.Failed);
+      }
+      ElevationData elevationData = elevation.ElevationData.Single<ElevationData>();
+      List<Guid> list1 = elevationData.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+      // The model and the service must hold exactly the same instances. Together, the equal count
+      // and the containment check reject any missing or extra instance on either side.
+      if (list1.All<Guid>(new Func<Guid, bool>(source1.Contains)) && (list1.Count == source1.Count))
+      {
+        List<Reference> list2 = ApiSplitElevationsCommand.FenestrationElementSelectionPrompt(uiDocument, elevationGuid).ToList<Reference>();
+        if (list2.Count == 0)
+          return new ForwardedCommandResult(Result.Cancelled);
+        ProjectElevation projectElevation2 = new ProjectElevation()
+        {
+          ElevationGuid = elevationData.ElevationGuid,
+          ProjectGuid = elevationData.ProjectData.ProjectGuid
+        };
+        // The service is asked for one cloned instance per picked element. The clone is then
+        // paired one to one with those elements in CreateElevationElementInstanceAssignment.
+        ElevationResponse elevationResponse = connectorService.CloneElevation(projectElevation2, list2.Count);
+        if ((elevationResponse.ElevationData?.Length ?? 0) == 0)
+        {
+          ApiSplitElevationsCommand.ShowSplitErrorMessage();
+          return new ForwardedCommandResult(Result.Failed);
+        }
+        // The original position is shrunk, marked as an alternative, or deleted only after the
+        // clone exists. If the clone request fails, the original stays untouched.
+        if (!ApiSplitElevationsCommand.TrySynchronizeExistingElevation(parameter.EnvironmentSettings, connectorService, projectElevation2, (IReadOnlyCollection<FenestrationElement<Element>>) list, (IReadOnlyList<Reference>) list2))
+        {
+          ApiSplitElevationsCommand.ShowSplitErrorMessage();
+          return new ForwardedCommandResult(Result.Failed);
+        }
+        ElevationData elevationData1 = elevationResponse.ElevationData.Single<ElevationData>();
+        List<Guid> list3 = elevationData1.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+        ProjectElevation projectElevation3 = new ProjectElevation()
+        {
+          ProjectGuid = elevationData1.ProjectData.ProjectGuid,
+          ElevationGuid = elevationData1.ElevationGuid
+        };
+        ElevationExportResponse elevationExportResponse = connectorService.ExportL2B(new ProjectElevation[1]
+        {
+          projectElevation3
+        });
+        // A non-empty failure list aborts the command without any message. The exported file is
+        // expected to hold exactly one elevation model.
+        if ((elevationExportResponse.ElevationExportFailures?.Length ?? 0) != 0)
+          return new ForwardedCommandResult(Result.Failed);
+        string path = elevationExportResponse.Filenames.Single<string>();
+        using (TempDirectoryScope<IReadOnlyList<ElevationModel>> directoryScope = new L2BProjectImporter().ReadFromFile(path))
+        {
+          ElevationModel single = directoryScope.Content.Single<ElevationModel>();
+          bool isPinned = parameter.EnvironmentSettings.PinElementSettings.IsPinned;
+          ElevationFamilyGenerator familyGenerator = new ElevationFamilyGenerator(uiDocument.Document, parameter.UiApplication.MainWindowHandle, parameter.ConfigurationKey, parameter.EnvironmentSettings, parameter.EnvironmentInformation);
+          Dictionary<FenestrationElement<Element>, Guid?> assignment = ApiSplitElevationsCommand.CreateElevationElementInstanceAssignment(uiDocument.Document, (IReadOnlyList<Reference>) list2, (IReadOnlyList<Guid>) list3);
+          SynchronizationElevationWorkProvider elevationWorkProvider = new SynchronizationElevationWorkProvider(single, uiDocument.Document, isPinned, assignment);
+          bool flag = familyGenerator.Generate(new IElevationWorkProvider[1]
+          {
+            (IElevationWorkProvider) elevationWorkProvider
+          });
+          // The exported file is deleted only after generation returns. An exception before this
+          // point leaves the file in place.
+          if (File.Exists(path))
+            File.Delete(path);
+          return new ForwardedCommandResult(flag ? Result.Succeeded : Result.Failed);
+        }
+      }
+      ApiSplitElevationsCommand.ShowRequireSynchronizationMessage();
+      return new ForwardedCommandResult(Result.Failed);
+    }
+
+    /// <summary>
+    /// Pairs each picked element with the next clone instance guid, in pick order. For example,
+    /// three picks with guids A, B, C give A, B, C. A pick whose instance has no remaining guid is
+    /// mapped to null, and a pick that is not a fenestration element is skipped without consuming a
+    /// guid.
+    /// </summary>
+    private static Dictionary<FenestrationElement<Element>, Guid?> CreateElevationElementInstanceAssignment(
+      Document document,
+      IReadOnlyList<Reference> elementReferences,
+      IReadOnlyList<Guid> instanceGuids)
+    {
+      Queue<Guid> source = new Queue<Guid>((IEnumerable<Guid>) instanceGuids);
+      // The comparer defines which picks count as the same element. Adding an equal element twice
+      // throws.
+      Dictionary<FenestrationElement<Element>, Guid?> dictionary = new Dictionary<FenestrationElement<Element>, Guid?>((IEqualityComparer<FenestrationElement<Element>>) new FenestrationElementComparer<Element>());
+      foreach (Reference elementReference in (IEnumerable<Reference>) elementReferences)
+      {
+        FenestrationElement<Element> element;
+        if (FenestrationElementCollector.TryCollect(document.GetElement(elementReference.ElementId), out element))
+        {
+          Guid? nullable = new Guid?();
+          if (source.Count > 0)
+            nullable = new Guid?(source.Dequeue());
+          dictionary.Add(element, nullable);
+        }
+      }
+      return dictionary;
+    }
+
+    /// <summary>
+    /// Removes the picked instances from the original position, or retires the whole position when
+    /// every instance was picked. Returns false when the service reports failure.
+    /// </summary>
+    private static bool TrySynchronizeExistingElevation(
+      EnvironmentSettings settings,
+      IConnectorServiceApiFunctions connectorService,
+      ProjectElevation projectElevation,
+      IReadOnlyCollection<FenestrationElement<Element>> elevationInformations,
+      IReadOnlyList<Reference> elementReferencesToSplit)
+    {
+      // Some instances remain, so only the picked ones are changed. Each reference must match
+      // exactly one element by id, or Single throws.
+      if (elevationInformations.Count > elementReferencesToSplit.Count)
+      {
+        Guid[] cloneInstanceGuids = elementReferencesToSplit.Select<Reference, FenestrationElement<Element>>((Func<Reference, FenestrationElement<Element>>) (elementReference => elevationInformations.Single<FenestrationElement<Element>>((Func<FenestrationElement<Element>, bool>) (elevationInformation => elevationInformation.ElementId.Id == elementReference.ElementId.IntegerValue)))).Select<FenestrationElement<Element>, IElementOrigin>((Func<FenestrationElement<Element>, IElementOrigin>) (elevationInformation => elevationInformation.ElementOrigin)).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>((Func<LogiKalElementOrigin, Guid>) (elementOrigin => elementOrigin.InstanceGuid)).ToArray<Guid>();
+        ElevationResponse elevationResponse = connectorService.ChangeElevationInstances(projectElevation, 0, cloneInstanceGuids);
+        return elevationResponse.ElevationData != null;
+      }
+      // All instances were picked, so nothing stays in the original position. The settings decide
+      // whether it becomes an alternative or is deleted.
+      if (settings.SynchronizationSettings.ZeroInstanceElementsToAlternative)
+      {
+        ElevationResponse elevationResponse = connectorService.SetElevationAlternative(projectElevation, true);
+        return (elevationResponse.ElevationData?.Length ?? 0) != 0;
+      }
+      ElevationResponse elevationResponse1 = connectorService.DeleteElevation(projectElevation);
+      return (elevationResponse1.ElevationData?.Length ?? 0) != 0;
+    }
+
+    private static void ShowRequireSynchronizationMessage() => EnhancedMessageBoxViewFactory.ShowDialog(GlobalTranslation.Instance.Tx("Die Position ist nicht vollständig synchronisiert. Sie müssen die Position synchronisieren um die Position aufteilen zu können.", 1000, 427, Array.Empty<string>()), string.Empty, false);
+
+    private static void ShowNotFoundMessage() => EnhancedMessageBoxViewFactory.ShowDialog(GlobalTranslation.Instance.Tx("Die Position konnte über die API nicht gefunden werden.", 1000, 106, Array.Empty<string>()), string.Empty, false);
+
+    private static void ShowSplitErrorMessage() => EnhancedMessageBoxViewFactory.ShowDialog(GlobalTranslation.Instance.Tx("Die Position konnte nicht aufgeteilt werden.", 1000, 294, Array.Empty<string>()), string.Empty, false);
+
+    private static IList<Reference> FenestrationElementSelectionPrompt(
+      UIDocument uiDocument,
+      Guid elevationGuid)
+    {
+      string text = GlobalTranslation.Instance.Tx("Wählen Sie die Elemente aus, welche aufgeteilt werden sollen.", 1000, 347, Array.Empty<string>());
+      ElevationGuidSelectionFilter elementSelectionFilter = new ElevationGuidSelectionFilter(elevationGuid);
+      // Elements that are already selected and belong to the position are passed in as the
+      // preselection.
+      IList<Reference> selectedElements = (IList<Reference>) uiDocument.Selection.GetElementIds().Select<ElementId, Element>((Func<ElementId, Element>) (elementId => uiDocument.Document.GetElement(elementId))).Where<Element>(new Func<Element, bool>(((ISelectionFilter) elementSelectionFilter).AllowElement)).Select<Element, Reference>((Func<Element, Reference>) (element => new Reference(element))).ToList<Reference>();
+      try
+      {
+        return uiDocument.Selection.PickObjects(ObjectType.Element, (ISelectionFilter) elementSelectionFilter, text, selectedElements);
+      }
+      catch (Exception ex)
+      {
+        // A cancel, or a Revit invalid-operation error, is logged and returns an empty list, which
+        // the caller treats as a cancel. Any other exception is logged and rethrown.
+        switch (ex)
+        {
+          case Autodesk.Revit.Exceptions.OperationCanceledException _:
+            LoggerSingleton.Instance.AddMessage(ex.Message);
+            break;
+          case Autodesk.Revit.Exceptions.InvalidOperationException _:
+            LoggerSingleton.Instance.AddMessage(ex.Message);
+            break;
+          default:
+            LoggerSingleton.Instance.AddException(ex);
+            throw;
+        }
+      }
+      return (IList<Reference>) Array.Empty<Reference>();
+    }
+
+    private static IEnumerable<FenestrationElement<Element>> GetFenestrationElements(
+      Document document,
+      Guid elevationGuid)
+    {
+      foreach (FenestrationElement<Element> collect in FenestrationElementCollector.Collect(document))
+      {
+        if (collect.ElementOrigin is LogiKalElementOrigin elementOrigin && elevationGuid.Equals(elementOrigin.Guid))
+          yield return collect;
+      }
+    }
+
+    /// <summary>
+    /// True only if the selection is non-empty and every element is a fenestration element with a
+    /// LogiKal origin from the same position. The project guid and the creator plugin guid come
+    /// from the last element visited.
+    /// </summary>
+    private static bool IsSingleElevationSelected(
+      UIDocument uiDocument,
+      out Guid elevationGuid,
+      out Guid elementCreatorPlugin,
+      out Guid elevationProjectGuid)
+    {
+      elevationGuid = Guid.Empty;
+      elementCreatorPlugin = Guid.Empty;
+      elevationProjectGuid = Guid.Empty;
+      Guid? nullable1 = new Guid?();
+      foreach (Element element1 in uiDocument.Selection.GetElementIds().Select<ElementId, Element>((Func<ElementId, Element>) (elementId => uiDocument.Document.GetElement(elementId))))
+      {
+        FenestrationElement<Element> element;
+        if (!FenestrationElementCollector.TryCollect(element1, out element))
+          return false;
+        if (!(element.ElementOrigin is LogiKalElementOrigin elementOrigin))
+          return false;
+        elevationProjectGuid = element.ProjectGuid;
+        elementCreatorPlugin = element.ElementCreatorPlugin;
+        if (!nullable1.HasValue)
+          nullable1 = new Guid?(elementOrigin.Guid);
+        else if (!nullable1.Value.Equals(elementOrigin.Guid))
+          return false;
+      }
+      // With an empty selection nothing is visited, so the result is false and elevationGuid stays
+      // Guid.Empty.
+      elevationGuid = nullable1.GetValueOrDefault();
+      return nullable1.HasValue;
+    }
+
+    protected override bool IsApiAccessingCommandAvailable(ForwardedCommandParameter parameter)
+    {
+      UIDocument uiDocument = parameter.UiApplication.ActiveUIDocument;
+      Guid elevationGuid;
+      Guid elementCreatorPlugin;
+      Guid elevationProjectGuid;
+      // The position must also come from the plugin behind this command's configuration key.
+      return ViewPlacementValidator.IsElementPlacementAllowed(uiDocument.ActiveView) && ApiSplitElevationsCommand.IsSingleElevationSelected(uiDocument, out elevationGuid, out elementCreatorPlugin, out elevationProjectGuid) && !(elementCreatorPlugin != parameter.ConfigurationKey);
+    }
+  }
+}

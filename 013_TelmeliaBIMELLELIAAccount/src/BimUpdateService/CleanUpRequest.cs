@@ -1,0 +1,26 @@
+namespace Telmelia.BIM.ELLELIA.Account.BimUpdateService
+{
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.3")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Runtime.Serialization.DataContractAttribute(Name="CleanUpRequest", Namespace="http://schemas.datacontract.org/2004/07/Telmelia.BIM.LM.UpdateService.MC")]
+    public partial class CleanUpRequest : BaseRequest
+    {
+        
+        private string UpdateDirectoryNameField;
+        
+        /// <remarks/>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string UpdateDirectoryName
+        {
+            get
+            {
+                return this.UpdateDirectoryNameField;
+            }
+            set
+            {
+                this.UpdateDirectoryNameField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace Telmelia.BIM.ELLELIA.Account.BimUpdateService
+{
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.3")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Runtime.Serialization.DataContractAttribute(Name="UserStatusResponse", Namespace="http://schemas.datacontract.org/2004/07/Telmelia.BIM.LM.UpdateService.MC")]
+    public partial class UserStatusResponse : SuccessResponse
+    {
+        
+        private bool IsActivatedField;
+        
+        /// <remarks/>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool IsActivated
+        {
+            get
+            {
+                return this.IsActivatedField;
+            }
+            set
+            {
+                this.IsActivatedField = value;
+            }
+        }
+    }
+}

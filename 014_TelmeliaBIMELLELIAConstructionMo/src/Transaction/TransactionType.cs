@@ -1,0 +1,10 @@
+namespace Telmelia.BIM.ELLELIA.ConstructionModel.Transaction;
+
+/// <summary>
+/// Top-level or nested transaction.
+/// </summary>
+public enum TransactionType
+{
+    MainTransaction,
+    SubTransaction
+}

@@ -1,0 +1,21 @@
+using System.Data;
+
+namespace Telmelia.BIM.ELLELIA.Database
+{
+    public static class DataReaderExtensions
+    {
+        /// <summary>
+        /// Returns the empty string for DBNull, for an empty value, and for the text "null" in any
+        /// letter case, so callers never get null.
+        /// </summary>
+        public static string GetNullableString(this IDataReader dataReader, int ordinal)
+        {
+            string s = dataReader.IsDBNull(ordinal) ? null : dataReader.GetString(ordinal);
+            if (string.IsNullOrEmpty(s) || s.ToLowerInvariant() == "null")
+            {
+                return string.Empty;
+            }
+            return s;
+        }
+    }
+}

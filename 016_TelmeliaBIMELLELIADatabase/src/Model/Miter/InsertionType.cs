@@ -1,0 +1,12 @@
+namespace Telmelia.BIM.ELLELIA.Database.Model.Miter
+{
+    /// <summary>
+    /// Opening family an insertion profile serves.
+    /// </summary>
+    public enum InsertionType
+    {
+        Window,
+        Door,
+        LiftAndSlide
+    }
+}

@@ -1,0 +1,11 @@
+namespace Telmelia.BIM.ELLELIA.Database.Model.Miter
+{
+    /// <summary>
+    /// Direction in which a profile passes through a joint.
+    /// </summary>
+    public enum PassingOrientation
+    {
+        Vertical,
+        Horizontal
+    }
+}

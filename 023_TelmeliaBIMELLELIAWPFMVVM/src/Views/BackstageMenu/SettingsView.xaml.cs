@@ -1,0 +1,14 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Views.BackstageMenu
+{
+    public partial class SettingsView : UserControl
+    {
+        public SettingsView()
+        {
+            // Loads the paired XAML; named elements exist only after this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Telmelia.BIM.Shared.LogiKal
+{
+    /// <summary>
+    /// Numbering is implicit, so Pattern1 is stored as 0, not 1.
+    /// </summary>
+    public enum LogiKalLinePattern
+    {
+        Pattern1,
+        Pattern2,
+        Pattern3,
+        Pattern4,
+        Pattern5,
+        Pattern6,
+        Pattern7,
+        Pattern8,
+        Pattern9,
+        Pattern10
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Data;
+
+namespace Telmelia.BIM.Shared.MVVM.Converter
+{
+    /// <summary>
+    /// Represents a string value converter for appending a bunch of strings using a separator.
+    /// </summary>
+    /// <seealso cref="System.Windows.Data.IMultiValueConverter"/>
+    public sealed class StringAppendConverter : IMultiValueConverter
+    {
+        /// <see cref="IMultiValueConverter.Convert"/>
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (values == null)
+            {
+                throw new ArgumentNullException(nameof(values));
+            }
+
+            // Without a parameter the items are joined with no separator.
+            string separator = string.Empty;
+            
+            if (parameter != null)
+            {
+                separator = parameter.ToString();
+            }
+
+            string returnValue = string.Empty;
+
+            // Null and empty items are skipped, and the separator follows every kept item
+            // including the last, e.g. "a","","b" with "," gives "a,b,".
+            return values.Select(item => item?.ToString()).Where(item => !string.IsNullOrEmpty(item)).Aggregate(returnValue, (current, stringValue) => current + stringValue + separator);
+        }
+        
+        /// <see cref="IMultiValueConverter.ConvertBack"/>
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            // The joined string cannot be split back into its items.
+            throw new NotSupportedException();
+        }
+    }
+}
