@@ -1,6 +1,7 @@
 using System;
+using Telmelia.BIM.Shared.MVVM;
 
-namespace Telmelia.BIM.Shared.MVVM
+namespace Telmelia.BIM.Shared.Translations
 {
     /// <summary>
     /// Text produced by a factory that UpdateAll re-evaluates, for example after a language change.

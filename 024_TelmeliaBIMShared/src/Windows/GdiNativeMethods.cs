@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Telmelia.BIM.Shared.Windows
+namespace Telmelia.BIM.Shared.NativeMethods
 {
     /// <summary>
     /// GDI interop. A handle passed to DeleteObject is invalid afterwards and must not be used

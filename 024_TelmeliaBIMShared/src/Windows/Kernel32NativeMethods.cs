@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Telmelia.BIM.Shared.Windows
+namespace Telmelia.BIM.Shared.NativeMethods
 {
     /// <summary>
     /// Kernel32 interop for attaching a console to the process, finding its window and detaching it

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace Telmelia.BIM.Shared.Windows
+namespace Telmelia.BIM.Shared.NativeMethods
 {
     // Remarks: Create path with the CreateDirectory function
     public static class ShlwApiNativeMethods

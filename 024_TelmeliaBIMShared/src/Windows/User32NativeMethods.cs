@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Telmelia.BIM.Shared.Windows
+namespace Telmelia.BIM.Shared.NativeMethods
 {
     /// <summary>
     /// User32 interop for reading and changing window attributes, such as the style bits

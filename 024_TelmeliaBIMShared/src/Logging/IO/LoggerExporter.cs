@@ -89,7 +89,7 @@ namespace Telmelia.BIM.Shared.Logging.IO {
             writer.WriteStartElement("Process");
 
             // The Process instance is not disposed here.
-            var process = Process.GetCurrentProcess();
+            var process = System.Diagnostics.Process.GetCurrentProcess();
             writer.WriteAttributeString("Id", process.Id.ToString());
             writer.WriteAttributeString("SessionId", process.SessionId.ToString());
             writer.WriteElementString("ProcessName", process.ProcessName);

@@ -46,7 +46,7 @@ namespace Telmelia.BIM.Shared.Windows.Dialogs.ViewModels
 			// from the last close is not carried into the new dialog.
 			LegalNotesDialogViewData.DialogResult = null;
 
-			LegalNotesDialogViewFactory.ShowDialog(viewData: LegalNotesDialogViewData);
+			LegalNotesDialogViewFactory.ShowDialog(legalNotesDialogViewData: LegalNotesDialogViewData);
 		}
 
 		/// <summary>

@@ -38,8 +38,8 @@ namespace Telmelia.BIM.Shared.Windows.Dialogs.ViewModels
 			// Subscribing delivers a SubscribedLogArgument carrying the logger's existing entries;
 			// the subscription is released in Dispose.
 			_unsubscriber = logger.Subscribe(observer: this);
-			this.ExportEntries = new RelayCommand(execute: this.OnExportEntries);
-			this.ClearEntries = new RelayCommand(execute: this.OnClearEntries);
+			this.ExportEntries = new RelayCommand(onExecute: this.OnExportEntries);
+			this.ClearEntries = new RelayCommand(onExecute: this.OnClearEntries);
 		}
 
 		private void OnExportEntries(object sender, EventArgs e)
@@ -63,7 +63,7 @@ namespace Telmelia.BIM.Shared.Windows.Dialogs.ViewModels
 
 			// The export reads from the logger itself, so entries cleared from this view are still
 			// written.
-			LoggerExporter.ExportToFile(path: saveFileDialog.FileName, logger: _logger);
+			LoggerExporter.ExportToFile(filename: saveFileDialog.FileName, logger: _logger);
 		}
 
 		private void OnClearEntries(object sender, EventArgs e)
@@ -81,7 +81,7 @@ namespace Telmelia.BIM.Shared.Windows.Dialogs.ViewModels
 
 			// The true argument is passed so AddRange rebuilds the list from the new items rather
 			// than appending to the old ones.
-			this.LogEntries.AddRange(collection: logEntriesUpdated, true);
+			this.LogEntries.AddRange(items: logEntriesUpdated, true);
 			// The newest entry is selected, or null when the list is empty, which also blanks the
 			// message box.
 			this.LogEntry = logEntriesUpdated.FirstOrDefault();

@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using Telmelia.BIM.Shared.Windows;
+using Telmelia.BIM.Shared.NativeMethods;
 
-namespace Telmelia.BIM.Shared.MVVM.Controller
+namespace Telmelia.BIM.Shared.Windows.MVVM
 {
     /// <summary>
     /// Represents a helper class for configuring an WPF <see cref="Window"/>.
