@@ -41,6 +41,31 @@ namespace Telmelia.Framework.Translation
             return ParseArguments(text, arguments);
         }
 
+        /// <summary>
+        /// A text without identifiers has no key to look up: only #1, #2 ... are filled with
+        /// arguments.
+        /// </summary>
+        public string Tx(string inputText, params string[] arguments)
+        {
+            return ParseArguments(inputText, arguments);
+        }
+
+        /// <summary>
+        /// Looks up the named key in the sources, falling back to inputText, then fills #1, #2
+        /// ... with arguments.
+        /// </summary>
+        public string Tx(string inputText, TranslationKey key, params string[] arguments)
+        {
+            if (key == null)
+            {
+                throw new ArgumentNullException(nameof(key));
+            }
+
+            string text = GetTranslationByKey(inputText, key.Key);
+
+            return ParseArguments(text, arguments);
+        }
+
         private string GetKeyFromIdentifiers(int firstId, int secondId)
         {
             return $"{firstId}.{secondId}";

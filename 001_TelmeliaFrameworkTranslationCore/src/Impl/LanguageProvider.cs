@@ -79,6 +79,14 @@ namespace Telmelia.Framework.Translation.Core.Impl
         }
 
         /// <summary>
+        /// Gets the available languages with names translated into the given language
+        /// </summary>
+        public IReadOnlyList<ILanguage> GetLanguages(string isoCode)
+        {
+            return GetTranslatedLanguages(isoCode);
+        }
+
+        /// <summary>
         /// The GetByIsoCode
         /// </summary>
         /// <param name="isoCode">The isoCode</param>

@@ -66,6 +66,11 @@ namespace Telmelia.Framework.Translation.Core.Impl
             return TxFormatter.Format(textToFormat, null, parameters);
         }
 
+        public string Tx(string text, params string[] parameters)
+        {
+            return TxFormatter.Format(text, null, parameters);
+        }
+
         public string GetTranslationByIdentifiers(int productId, int translationIndex)
         {
             foreach (var language in TargetLanguages)

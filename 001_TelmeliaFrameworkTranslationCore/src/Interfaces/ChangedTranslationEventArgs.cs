@@ -24,4 +24,10 @@ namespace Telmelia.Framework.Translation.Core.Interfaces
         /// </summary>
         public ITranslationAccessor NewTranslation { get; }
     }
+
+    /// <summary>
+    /// Public delegate for translation file changed
+    /// </summary>
+    /// <param name="arguments">Translation change data</param>
+    public delegate void ChangedTranslationEventHandler(ChangedTranslationEventArgs arguments);
 }

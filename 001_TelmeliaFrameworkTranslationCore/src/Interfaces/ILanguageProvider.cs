@@ -14,5 +14,10 @@ namespace Telmelia.Framework.Translation.Core.Interfaces
         IReadOnlyList<ILanguage> GetTranslatedLanguages(string isoCode, params string[] fallbackIsoCodes);
 
         ILanguage GetByIsoCode(string languageCode);
+
+        /// <summary>
+        /// Gives the languages that have translations, named in the given language.
+        /// </summary>
+        IReadOnlyList<ILanguage> GetLanguages(string isoCode);
     }
 }

@@ -1,4 +1,5 @@
 using System.Dynamic;
+using Telmelia.Framework.Translation.Core.Impl;
 
 namespace Telmelia.Framework.Translation.Core.Interfaces
 {
@@ -9,6 +10,17 @@ namespace Telmelia.Framework.Translation.Core.Interfaces
     public interface ITranslationAccessor
     {
         string Tx(string text, int productId, int translationIndex, params string[] parameters);
+
+        /// <summary>
+        /// A text without identifiers has no translation to look up: only its "#n" placeholders
+        /// are filled.
+        /// </summary>
+        string Tx(string text, params string[] parameters);
+
+        /// <summary>
+        /// The primary language of the accessor.
+        /// </summary>
+        ILanguage LanguageInformation { get; }
 
         string GetTranslationByIdentifiers(int productId, int translationIndex);
 

@@ -43,6 +43,15 @@ namespace Telmelia.Framework.Translation.Core.Interfaces
         }
 
         /// <summary>
+        /// Initializes a new instance of the TranslationFactory class with the default options
+        /// </summary>
+        /// <param name="translationDirectoryPath">The translationDirectoryPath</param>
+        public TranslationFactory(string translationDirectoryPath)
+            : this(new TranslationFactoryOptions { TranslationDirectoryPath = translationDirectoryPath })
+        {
+        }
+
+        /// <summary>
         /// Creates the LanguageProvider
         /// </summary>
         /// <returns>The <see cref="ILanguageProvider"/></returns>

@@ -1,5 +1,3 @@
-using Telmelia.BIM.Shared.Settings;
-
 namespace Telmelia.BIM.ELLELIA.Core.Customization
 {
     /// <summary>

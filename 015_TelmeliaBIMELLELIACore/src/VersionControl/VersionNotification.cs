@@ -10,6 +10,15 @@ namespace Telmelia.BIM.ELLELIA.Core.VersionControl
         Commit,
         JumpForward,
         JumpBackward,
-        JumpCurrent
+        JumpCurrent,
+
+        // The editor's view model reads the notices under these names: a commit adds a step,
+        // stepping backward undoes and forward redoes one; Setup and StepCurrent, which refit
+        // nothing there, come as Transacted and SteppedForward.
+        Transacted = Setup,
+        Added = Commit,
+        Redone = JumpForward,
+        Undone = JumpBackward,
+        SteppedForward = JumpCurrent
     }
 }
