@@ -17,7 +17,7 @@ using Telmelia.BIM.Gdx.Provider.Events;
 using Telmelia.BIM.Gdx.Provider.Materials;
 using Telmelia.BIM.Gdx.Provider.Strategies.Tesselation;
 using Telmelia.BIM.Shared.LogiKal;
-using EventArgs = Telmelia.BIM.Gdx.Graph.Events.EventArgs;
+using EventArgs = Telmelia.BIM.Gdx.Graph.Events.GraphEventArgs;
 #pragma warning disable CS8618
 
 namespace Telmelia.BIM.Gdx.Provider;
@@ -116,10 +116,10 @@ public sealed class ModelProvider : GraphObserver, IGdxObservable<ProviderEventB
             case IChildrenChangeMarker marker:
                 return marker.Child.Controller.Tree.Where(FilterNode).OfType<PayloadNode>().Select(x => x.Payload).ToList();
 
-            case EventArgs.NodeEventArguments nodeArguments:
+            case Graph.Events.EventArgs.NodeEventArguments nodeArguments:
                 return nodeArguments.Affected.Controller.Tree.Where(FilterNode).OfType<PayloadNode>().Select(x => x.Payload).ToList();
 
-            case EventArgs.PayloadEventArguments payloadArguments:
+            case Graph.Events.EventArgs.PayloadEventArguments payloadArguments:
                 return payloadArguments.Affected.Owner.Controller.Tree.Where(FilterNode).OfType<PayloadNode>().Select(x => x.Payload).ToList();
 
             default:

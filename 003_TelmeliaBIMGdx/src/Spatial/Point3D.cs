@@ -1,4 +1,5 @@
 using System;
+using Telmelia.BIM.Gdx.Construction.Geometry;
 using Telmelia.BIM.Shared.Algorithms;
 using Telmelia.BIM.Shared.Math;
 

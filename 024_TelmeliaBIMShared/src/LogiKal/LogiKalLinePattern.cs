@@ -14,6 +14,10 @@ namespace Telmelia.BIM.Shared.LogiKal
         Pattern7,
         Pattern8,
         Pattern9,
-        Pattern10
+        Pattern10,
+        Continuous = -1, // no dash array: LogiKalLinePatternConverter returns null for it
+        Solid = Continuous,
+        Dashed = Pattern2,
+        Dot = Pattern4
     }
 }

@@ -33,6 +33,14 @@ namespace Telmelia.BIM.Gdx.Construction.Bounds
         }
       
         /// <summary>
+        /// Hands the payload, as T, to the derived calculation; call <see cref="Supports"/> first.
+        /// </summary>
+        public BoundingBox Calculate(NodePayload data, LogiKalSimplificationLevel level)
+        {
+            return Calculate((T)(object)data, level);
+        }
+
+        /// <summary>
         /// Calculates the bounding box from the given node payload relative to its parent nodes coordinate system.
         /// </summary>
         /// <param name="profilePart"></param>

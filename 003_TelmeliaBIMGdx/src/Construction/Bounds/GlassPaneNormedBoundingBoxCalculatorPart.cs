@@ -64,7 +64,7 @@ namespace Telmelia.BIM.Gdx.Construction.Bounds
                         {
                             // Arcs add only the points where the curve turns on an axis, which
                             // bound the curve more tightly than its end points alone.
-                            double[] positions = arc.GetExtremePointPositions(current, relative: true, significant: true);
+                            var positions = arc.GetExtremePointPositions(current, includeStart: true, includeEnd: true);
                             foreach (double position in positions)
                             {
                                 Point3D point = current + arc.ToPointAt(position);

@@ -215,7 +215,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
         public static BoundingBox GetBoundingBox(ProfilePart profilePart)
         {
             var normedCalc = new ProfilePartNormedBoundingBoxCalculatorPart();
-            foreach (LogiKalSimplificationLevel level in EnumIterator.Iterate(LogiKalSimplificationLevel.Level5, LogiKalSimplificationLevel.Level0))
+            foreach (LogiKalSimplificationLevel level in EnumIterator.Iterate(LogiKalSimplificationLevel.Five, LogiKalSimplificationLevel.Original))
             {
                 BoundingBox box = normedCalc.Calculate(profilePart, level);
                 if (box != null)
@@ -242,7 +242,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
             // Box corners lying on the plane are found by several edges, so hits within 0.002 are
             // merged into one.
             return boundingBox.GetEdges()
-                .Select(points => CalculateIntersectionPoint(plane, points.Start, points.End))
+                .Select(points => CalculateIntersectionPoint(plane, points.vertex1, points.vertex2))
                 .Where(point => point.HasValue)
                 .Select(point => point.Value)
                 .Distinct(new Point3DEqualityComparer(0.002))

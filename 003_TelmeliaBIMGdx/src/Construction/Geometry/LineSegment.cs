@@ -57,7 +57,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
         {
             // The direction is passed as a point, so the line runs from startPoint to the point at
             // the direction vector.
-            return GeometryUtils.IsPointOnLine(point, startPoint, Direction.ToPoint3D(), out position);
+            return GeometryUtils.IsPointOnLine(point, startPoint, Direction.ToPoint3D(), out position, 1e-07);
         }
 
         public override bool Equals(object obj)

@@ -40,13 +40,13 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
         {
             // Coincident line points define no direction, and the projection would divide by a
             // zero length.
-            if (lineStart.EqualsEps(lineEnd, DoubleEps.Sp7))
+            if (lineStart.AlmostEqual(lineEnd, DoubleEps.Sp7))
             {
                 throw new ArgumentException(string.Format("{0} must differ from {1}.", lineStart, lineEnd));
             }
 
             // Is the point already on the line ...
-            if (point.EqualsEps(lineStart, DoubleEps.Sp7))
+            if (point.AlmostEqual(lineStart, DoubleEps.Sp7))
             {
                 // ... in this case we simply return the input
                 return point;

@@ -12,8 +12,8 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
         public static Vector3D GetScalarProjectionOn(this Vector3D vector, Vector3D otherVector)
         {
             // A zero otherVector would divide by a zero length.
-            if (vector.EqualsEps(Vector3D.ZeroVector, DoubleEps.Sp7) ||
-                otherVector.EqualsEps(Vector3D.ZeroVector, DoubleEps.Sp7))
+            if (vector.AlmostEqual(Vector3D.ZeroVector, DoubleEps.Sp7) ||
+                otherVector.AlmostEqual(Vector3D.ZeroVector, DoubleEps.Sp7))
             {
                 throw new ArgumentException("ZeroVectors are not allowed as input.");
             }

@@ -12,6 +12,20 @@ namespace Telmelia.BIM.Gdx.Construction.Materials
         Glass = 4,
         Pvc = 5,
         StainlessSteel = 6,
-        Steel = 7
+        Steel = 7,
+        Timber = 8,
+        Plastic = 9,
+        Rubber = 10,
+        Other = 11,
+        Placeholder = 12,
+
+        // Further names the exporters use for the materials above.
+        Aluminium = Aluminum,
+        Wood = Timber,
+        Unknown = Undefined,
+        /// <summary>
+        /// The material of every part whose LogiKal material type has none of its own.
+        /// </summary>
+        Gdx = Other
     }
 }

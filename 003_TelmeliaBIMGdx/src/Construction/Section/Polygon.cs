@@ -37,6 +37,16 @@ namespace Telmelia.BIM.Gdx.Construction.Section
         }
 
         /// <summary>
+        /// Initializes an instance of <see cref="Polygon"/> without inner contours.
+        /// </summary>
+        /// <param name="outerContour">Outer contour of elementary section.</param>
+        /// <param name="material">Material.</param>
+        public Polygon(IReadOnlyList<Vertex> outerContour, Material material)
+            : this(outerContour, new List<IReadOnlyList<Vertex>>(), material)
+        {
+        }
+
+        /// <summary>
         /// Gets outer contour.
         /// </summary>
         public IReadOnlyList<Vertex> OuterContour { get; }

@@ -15,13 +15,19 @@ namespace Telmelia.BIM.Gdx.Construction.Section {
         /// <param name="polygons">Collection of polygons - parts of section.</param>
         /// <exception cref="ArgumentNullException">Thrown if <paramref name="polygons"/> is <c>null</c>.</exception>
         public Section(IReadOnlyList<Polygon> polygons) {
-            Polygons = polygons ?? throw new ArgumentNullException(nameof(polygons));
+            Polygons = new SectionPolygons(polygons ?? throw new ArgumentNullException(nameof(polygons)));
+        }
+
+        /// <summary>
+        /// Initializes an empty instance of <see cref="Section"/>; polygons are added by their position.
+        /// </summary>
+        public Section() : this(new List<Polygon>()) {
         }
 
         /// <summary>
         /// Collection of polygons referenced by this instance.
         /// </summary>
-        public IReadOnlyList<Polygon> Polygons { get; }
+        public SectionPolygons Polygons { get; }
 
         /// <summary>
         /// Returns bounds of all contours of this instance using pivot.

@@ -1,5 +1,6 @@
 using Telmelia.BIM.Shared.LogiKal;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Telmelia.BIM.Gdx.Construction.Section {
@@ -7,7 +8,7 @@ namespace Telmelia.BIM.Gdx.Construction.Section {
     /// Keeps all recognized simplification levels of single construction (potentially each with different level of simplification).
     /// Post-condition: At least one level of simplification is implemented.
     /// </summary>
-    public sealed class SectionContainer {
+    public sealed class SectionContainer : IEnumerable<KeyValuePair<LogiKalSimplificationLevel, Section>> {
         /// <summary>
         /// Initializes an instance of <see cref="SectionContainer"/> with given profile identifier
         /// and collection of sections - instances of <see cref="Section"/> that represent various simplification
@@ -23,6 +24,20 @@ namespace Telmelia.BIM.Gdx.Construction.Section {
         }
 
         /// <summary>
+        /// Initializes an empty instance of <see cref="SectionContainer"/> with given profile identifier;
+        /// the sections are added with <see cref="Add"/>.
+        /// </summary>
+        public SectionContainer(string id) : this(id, new Dictionary<LogiKalSimplificationLevel, Section>()) {
+        }
+
+        /// <summary>
+        /// Adds the section of a simplification level. A container made from a read-only dictionary
+        /// cannot be added to.
+        /// </summary>
+        public void Add(LogiKalSimplificationLevel level, Section section) =>
+            ((IDictionary<LogiKalSimplificationLevel, Section>)Sections).Add(level, section);
+
+        /// <summary>
         /// Gets profile identifier defined in LogiKal.
         /// </summary>
         public string Id { get; }
@@ -31,5 +46,17 @@ namespace Telmelia.BIM.Gdx.Construction.Section {
         /// Dictionary that maps levels of simplification to individual section.
         /// </summary>
         public IReadOnlyDictionary<LogiKalSimplificationLevel, Section> Sections { get; }
+
+        /// <summary>
+        /// Gets the section of the given simplification level, if there is one.
+        /// </summary>
+        public bool TryGetValue(LogiKalSimplificationLevel level, out Section section) => Sections.TryGetValue(level, out section);
+
+        /// <summary>
+        /// Enumerates the sections with their simplification levels.
+        /// </summary>
+        public IEnumerator<KeyValuePair<LogiKalSimplificationLevel, Section>> GetEnumerator() => Sections.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -1,4 +1,5 @@
 using Telmelia.BIM.Gdx.Spatial;
+using Telmelia.BIM.Gdx.Construction.Geometry;
 using Telmelia.BIM.Shared.Math;
 using System;
 using System.Linq;

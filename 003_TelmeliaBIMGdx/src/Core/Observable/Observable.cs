@@ -24,6 +24,8 @@ public sealed class Observable<TEventArgs, TPriority> : IGdxObservable<TEventArg
         List<IObservationHandler<TEventArgs>> requestHandles = _observers[priority];
 
         ObservationContract<TEventArgs, TPriority> handle = new(voidObserver, this, priority);
+        // Disposing the contract removes its handler from the priority list again.
+        handle.OnDispose += () => Unsubscribe(priority, handle);
         requestHandles.Add(new ObservationHandler<TEventArgs, TPriority>(handle));
         return handle;
     }
@@ -70,6 +72,7 @@ public sealed class Observable<TEventArgs, TPriority> : IGdxObservable<TEventArg
         List<IObservationHandler<TEventArgs>> requestHandles = _observers[priority];
 
         ObservationContract<TEventArgs, TPriority> handle = new(x => observer(), this, priority);
+        handle.OnDispose += () => Unsubscribe(priority, handle);
         requestHandles.Add(new ObservationHandler<TEventArgs, TPriority>(handle));
         return handle;
     }

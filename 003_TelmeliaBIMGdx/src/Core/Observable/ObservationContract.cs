@@ -21,6 +21,34 @@ namespace Telmelia.BIM.Gdx.Core.Observable
             Target = target ?? throw new ArgumentNullException(nameof(target));
         }
 
+        /// <summary>
+        /// A contract for the subscription at the given priority of the target.
+        /// </summary>
+        public ObservationContract(IGdxObserver<TArguments> observer, IGdxObservable<TArguments, TPriority> target, TPriority priority)
+            : this(observer, target)
+        {
+            Priority = priority;
+        }
+
+        /// <summary>
+        /// A contract for a callback subscribed at the given priority of the target.
+        /// </summary>
+        public ObservationContract(Action<TArguments> observer, IGdxObservable<TArguments, TPriority> target, TPriority priority)
+            : this(new ActionObserver(observer ?? throw new ArgumentNullException(nameof(observer))), target, priority)
+        {
+        }
+
+        public TPriority Priority { get; }
+
+        private sealed class ActionObserver : IGdxObserver<TArguments>
+        {
+            private readonly Action<TArguments> _action;
+
+            public ActionObserver(Action<TArguments> action) => _action = action;
+
+            public void Event(TArguments args) => _action(args);
+        }
+
         ~ObservationContract()
         {
             Dispose(false);

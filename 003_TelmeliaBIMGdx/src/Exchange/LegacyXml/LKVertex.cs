@@ -1,4 +1,4 @@
-using Telmelia.Framework.Core.Math.Tensors;
+using Telmelia.BIM.Gdx.Spatial;
 
 namespace Telmelia.BIM.Gdx.Exchange.LegacyXml
 {

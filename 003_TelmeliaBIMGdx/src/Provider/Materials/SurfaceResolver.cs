@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Telmelia.BIM.Gdx.Construction;
 using Telmelia.BIM.Gdx.Construction.Geometry;
 using Telmelia.BIM.Gdx.Construction.Materials;
@@ -67,7 +68,7 @@ namespace Telmelia.BIM.Gdx.Provider.Materials
                 // the outer extent of its own section.
                 var sectionBB = repoPair.Value.Bounds(pivot);
 
-                foreach (var polyPair in repoPair.Value.Polygons)
+                foreach (var polyPair in repoPair.Value.Polygons.Select((polygon, index) => new KeyValuePair<int, Polygon>(index, polygon)))
                 {
                     SurfaceColor partSurface;
 

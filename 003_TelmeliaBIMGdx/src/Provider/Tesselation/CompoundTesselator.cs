@@ -16,7 +16,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
     /// Dispatches to a set of parts; it supports a node when any part does, and an empty set
     /// supports nothing.
     /// </summary>
-    public sealed class CompoundTesselator : ITesselator
+    public sealed class CompoundTesselator : ITesselator, IEnumerable<ITesselatorPart>
     {
         /// <summary>
         /// A hash set, so adding the same part twice keeps one copy.

@@ -108,7 +108,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
 
             var parts = new List<PayloadTessellationPart>();
 
-            foreach (var kvPair in checkedPayload.Section.Polygons)
+            foreach (var kvPair in checkedPayload.Section.Polygons.Select((polygon, index) => new KeyValuePair<int, Polygon>(index, polygon)))
             {
                 TessellatePolygon(level, kvPair.Key, kvPair.Value, capTransforms, parts);
             }
@@ -308,7 +308,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
 
             // LoD 5 is culled by tesselation, so definitive caps must always be calculated with the
             // available highest LoD.
-            if (lod == LogiKalSimplificationLevel.LoD5 || !profile.SectionRepository.TryGetValue(LogiKalSimplificationLevel.LoD5, out var highestLodSection))
+            if (lod == LogiKalSimplificationLevel.Five || !profile.SectionRepository.TryGetValue(LogiKalSimplificationLevel.Five, out var highestLodSection))
             {
                 // if there is no other, a cap must have been built with this
                 highestLodSection = section;

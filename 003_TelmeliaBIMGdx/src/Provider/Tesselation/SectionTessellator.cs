@@ -88,7 +88,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
           return;
         }
         AppendContour(vs, geometry);
-        foreach (GdxList<Vertex> innerContour in polygon.InnerContours)
+        foreach (IReadOnlyList<Vertex> innerContour in polygon.InnerContours)
         {
           vs.Clear();
           vs.AddRange(innerContour);
@@ -167,7 +167,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
             Vector3D segment;
             segment = p - prevP;
             length = (float)segment.Length;
-            uv.V += length;
+            uv = new Uv(uv.U, uv.V + length);
 
             builder.Vertices.Add(p);
             builder.Uvs.Add(uv);
@@ -200,7 +200,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
               rot.ApplyXy(ref segment);
               p = c + segment;
 
-              uv.V += segmentLength;
+              uv = new Uv(uv.U, uv.V + segmentLength);
 
               builder.Vertices.Add(p);
               builder.Uvs.Add(uv);

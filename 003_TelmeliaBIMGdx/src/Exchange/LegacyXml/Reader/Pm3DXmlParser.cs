@@ -163,14 +163,14 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
 
             // An existing bounding-box level with at least one polygon is kept as it is. A missing
             // or empty one is rebuilt from the detailed level.
-            if (sections.TryGetValue(LogiKalSimplificationLevel.Lod5BoundingBox, out var boundingBoxSection) &&
+            if (sections.TryGetValue(LogiKalSimplificationLevel.Five, out var boundingBoxSection) &&
                 boundingBoxSection != null &&
                 boundingBoxSection.Polygons.Count > 0)
                 return sections;
 
             // Without detailed geometry there is nothing to derive a bounding box from, so the
             // sections are returned incomplete.
-            if (!sections.TryGetValue(LogiKalSimplificationLevel.Lod0DetailedGeometry, out var polygonSection))
+            if (!sections.TryGetValue(LogiKalSimplificationLevel.Original, out var polygonSection))
                 return sections;
 
             // One box per detailed polygon, keeping each polygon's material, so a section with 3
@@ -179,14 +179,14 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
                                                    .Select(CreateBoundingBoxPolygon)
                                                    .ToList();
 
-            sections[LogiKalSimplificationLevel.Lod5BoundingBox] = new Section(boundingBoxPolygons);
+            sections[LogiKalSimplificationLevel.Five] = new Section(boundingBoxPolygons);
 
             return sections;
         }
 
         private static Polygon CreateBoundingBoxPolygon(Polygon polygon)
         {
-            return polygon.Bounds().ToPolygon(polygon.Material);
+            return polygon.Bounds(new PivotNormal()).ToPolygon(polygon.Material);
         }
 
         private Node ParseElevation(XElement element)
@@ -429,7 +429,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
             // A missing PROFILEUSETYPE means user defined. Gaskets instead pass a possibly null
             // value to the converter.
             LogiKalProfileUseType profileUseType = element.Attribute("PROFILEUSETYPE") == null 
-                ? LogiKalProfileUseType.UserDefined
+                ? LogiKalProfileUseType.Unknown
                 : ProfileUseTypeStringConverter.StringToEnum(XmlUtils.GetAttributeOrThrow(element, "PROFILEUSETYPE").Value);
 
             string blockRef = string.Empty;
@@ -661,7 +661,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
 
             // A missing or unknown TYPID falls back to an unspecified single glass.
             // ParseGlassPolygons then draws the filling as one pane.
-            var fillingType = EnumAttributeReader.GetFromAttribute(element.Attribute("TYPID"), LogiKalFillingType.SingleGlassUnspecified);
+            var fillingType = EnumAttributeReader.GetFromAttribute(element.Attribute("TYPID"), LogiKalFillingType.None);
 
             ParseGlassStructure(element,
                                 out var thickness,
@@ -727,15 +727,15 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
         {
             // A middle pane is only assumed for multi-pane types that have at least one pane
             // thickness set.
-            var hasMiddlePane = fillingType != LogiKalFillingType.GlassSingleGlass &&
-                                fillingType != LogiKalFillingType.GlassTripleGlassExternal &&
+            var hasMiddlePane = fillingType != LogiKalFillingType.IsolatedGlassMono &&
+                                fillingType != LogiKalFillingType.CurtainWallFilling &&
                                 (insidePaneThickness > 0 || middlePaneThickness > 0 || outsidePaneThickness > 0);
 
-            var hasPane = fillingType != LogiKalFillingType.GlassSingleGlass;
+            var hasPane = fillingType != LogiKalFillingType.IsolatedGlassMono;
 
             // Unspecified fillings, and pane fillings without a middle pane, are drawn as one
             // pane. That pane spans the first to the last polygon.
-            var parseAsSingle = fillingType == LogiKalFillingType.SingleGlassUnspecified
+            var parseAsSingle = fillingType == LogiKalFillingType.None
                                 || (!hasMiddlePane && hasPane);
 
             var polygonPaths = element.ElementCaseInsensitive("POLYGONS")
@@ -757,7 +757,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
                 var firstPolygonPath = polygonPaths[0];
                 var lastPolygonPath = polygonPaths[polygonPaths.Count - 1];
 
-                var glassPane = new GlassPane(firstPolygonPath, lastPolygonPath, Material.Glass, null, initSingle: true);
+                var glassPane = new GlassPane(firstPolygonPath, lastPolygonPath, Material.Glass, null, isDummyPane: true);
                 var glassPaneNode = new Node(Guid.NewGuid(), glassPane);
 
                 glassNode.Controller.Children.Add(glassPaneNode);
@@ -869,7 +869,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
                     // Advanced for every pane, so it stays aligned with configuredPanes even when
                     // colours are not used.
                     actualConfiguredPaneIndex++;
-                    var glassPane = new GlassPane(backSide, frontSide, paneMaterial, legacyColor);
+                    var glassPane = new GlassPane(backSide, frontSide, paneMaterial, legacyColor, false);
 
                     var glassPaneNode = new Node(Guid.NewGuid(), glassPane);
                     glassNode.Controller.Children.Add(glassPaneNode);
@@ -1294,7 +1294,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
             }
 
             var articleKey = new LogiKalArticleKey(supplier, number);
-            var profileCoatings = new ProfileCoatings(insideColor, outsideColor);
+            var profileCoatings = new ProfileCoatings(insideColor, outsideColor, null);
 
             return new ProfilePart(
                                    articleKey,
@@ -1441,7 +1441,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
             foreach (LogiKalSimplificationLevel currentLod in Enum.GetValues(typeof(LogiKalSimplificationLevel)))
             {
                 XElement lodElement = null;
-                if (currentLod == LogiKalSimplificationLevel.Lod0DetailedGeometry)
+                if (currentLod == LogiKalSimplificationLevel.Original)
                 {
                     // we take the mainPoly as Detailed geometry.
                     lodElement = mainBlock;

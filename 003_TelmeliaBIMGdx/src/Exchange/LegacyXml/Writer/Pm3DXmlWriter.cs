@@ -253,7 +253,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Writer
             writer.WriteEndElement();
 
             WriteProfileAxis(writer, profilePart);
-            if (profilePart.SectionRepository.Sections.TryGetValue(LogiKalSimplificationLevel.Full, out var section) &&
+            if (profilePart.SectionRepository.Sections.TryGetValue(LogiKalSimplificationLevel.Original, out var section) &&
                 section.Polygons.Any())
             {
                 writer.WriteStartElement("BLOCKREF");
@@ -891,7 +891,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Writer
             Action optionalCloseElement = null;
             // The Full level is written directly under BLOCK. Every other level is wrapped in
             // SIMPLIFIED with its numeric stage.
-            if (lod != LogiKalSimplificationLevel.Full)
+            if (lod != LogiKalSimplificationLevel.Original)
             {
                 writer.WriteStartElement("SIMPLIFIED");
                 writer.WriteAttributeString("STAGE", ((int)lod).ToString(CultureInfo.InvariantCulture));

@@ -2,7 +2,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
 {
     using System;
     using System.IO;
-    using Construction;
+    using Provider.Materials;
 
     /// <summary>
     /// Pairs a material library name with its output stream and the resolver used for surfaces.

@@ -2,14 +2,14 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
 {
     using System;
     using System.IO;
-    using Tesselation;
+    using Provider.Strategies.Tesselation;
 
     /// <summary>
     /// Pairs an object file name with its output stream and the tesselator producing geometry.
     /// </summary>
     public sealed class ObjectFormatSpecification
     {
-        public ObjectFormatSpecification(string id, Stream target, ITesselator tesselator)
+        public ObjectFormatSpecification(string id, Stream target, TesselationStrategy tesselator)
         {
             // An empty identifier is rejected as well as null.
             if (string.IsNullOrEmpty(id))
@@ -24,6 +24,6 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
 
         public string Id { get; }
         public Stream Target { get; }
-        public ITesselator Tesselator { get; }
+        public TesselationStrategy Tesselator { get; }
     }
 }

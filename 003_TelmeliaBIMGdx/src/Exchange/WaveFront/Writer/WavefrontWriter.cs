@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Telmelia.BIM.Gdx.Construction;
 using Telmelia.BIM.Gdx.Graph.Core;
+using Telmelia.BIM.Gdx.Provider.Materials;
+using Telmelia.BIM.Gdx.Provider.Strategies.Surface;
 using Telmelia.BIM.Shared.LogiKal;
 
 namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
@@ -19,9 +22,11 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
             _wavefrontConfiguration = wavefrontConfiguration ?? throw new ArgumentNullException(nameof(wavefrontConfiguration));
         }
 
-        public void Write(
-            Node root,
-            LogiKalSimplificationLevel levelOfDetail)
+        /// <summary>
+        /// Each payload is written at the first level of detail that the tesselation strategy
+        /// names for it and supports.
+        /// </summary>
+        public void Write(Node root)
         {
             if (root is null)
             {
@@ -30,7 +35,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
 
             // Surfaces are resolved once up front so the OBJ usage lines and the MTL definitions
             // draw on the same colour set.
-            var surfacesResolved = _wavefrontConfiguration.MaterialFormatTarget.SurfaceResolver.ResolveTree(root);
+            var surfacesResolved = ResolveTree(root);
             
             if (_wavefrontConfiguration.NeedToWriteObjectData)
             {
@@ -43,7 +48,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
                         objectWriter.WriteMatLibDeclaration(_wavefrontConfiguration.MaterialFormatTarget.Id);
                     }
 
-                    WriteNode(objectWriter, root, levelOfDetail, surfacesResolved);
+                    WriteNode(objectWriter, root, surfacesResolved);
                 }
             }
 
@@ -65,17 +70,16 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
         private void WriteNode(
             WavefrontObjWriter objectWriter,
             Node current,
-            LogiKalSimplificationLevel levelOfDetail,
             SurfacesResolved surfacesResolved)
         {
             if (_wavefrontConfiguration.NeedToWriteObjectData)
             {
-                WriteGeometry(objectWriter, current, levelOfDetail, surfacesResolved);
+                WriteGeometry(objectWriter, current, surfacesResolved);
             }
 
             foreach (var child in current.Controller.Children)
             {
-                WriteNode(objectWriter, child, levelOfDetail, surfacesResolved);
+                WriteNode(objectWriter, child, surfacesResolved);
             }
         }
 
@@ -88,18 +92,19 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
         private void WriteGeometry(
             WavefrontObjWriter objectWriter,
             Node node,
-            LogiKalSimplificationLevel levelOfDetail,
             SurfacesResolved surfacesResolved)
         {
             var tesselator = _wavefrontConfiguration.ObjectFormatTarget.Tesselator;
+            var levelsOfDetail = tesselator.GetLods(node.Payload).Where(lod => tesselator.Supports(node.Payload, lod)).ToList();
             // Payloads the tesselator cannot handle are skipped silently, but their children are
             // still visited.
-            if (!tesselator.Supports(node.Payload))
+            if (!levelsOfDetail.Any())
             {
                 return;
             }
 
-            var tessellation = tesselator.Tesselate(node.Payload, levelOfDetail);
+            var levelOfDetail = levelsOfDetail[0];
+            var tessellation = tesselator.Get(node.Payload, levelOfDetail).Tesselate(node.Payload, levelOfDetail);
             if (tessellation is null || tessellation.IsEmpty)
             {
                 return;
@@ -117,11 +122,11 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
 
                 // The material usage line is written before the empty check, so an empty part
                 // still leaves a group and usage line behind.
-                var surface = surfacesResolved.GetSurfaceColor(node.Payload, part.SurfaceablePart);
+                var surface = surfacesResolved[node.Payload].GetPartSurface(part.Tag);
 
-                if (_wavefrontConfiguration.NeedToWriteMaterialData && !(surface.SurfaceColor is null))
+                if (_wavefrontConfiguration.NeedToWriteMaterialData && !(surface is null))
                 {
-                    objectWriter.WriteMatLibUsage(surface.SurfaceColor.CreateIdentifier());
+                    objectWriter.WriteMatLibUsage(surface.CreateIdentifier());
                 }
 
                 var geometry = part.Geometry;
@@ -152,6 +157,35 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
         }
 
         /// <summary>
+        /// Resolves the part surfaces of every payload in the tree with the configured resolver.
+        /// </summary>
+        private SurfacesResolved ResolveTree(Node root)
+        {
+            var items = new Dictionary<NodePayload, IReadOnlyList<PayloadPartSurface>>();
+            foreach (var node in root.Controller.Tree)
+            {
+                var collector = new PayloadSurfaceCollector();
+                _wavefrontConfiguration.MaterialFormatTarget.SurfaceResolver.ResolveSurfaces(node.Payload, collector);
+                items[node.Payload] = collector.GetPartSurfaces();
+            }
+
+            return new SurfacesResolved(items);
+        }
+
+        /// <summary>
+        /// The part surfaces per payload; a part's surface is found by its tessellation tag, an
+        /// untagged surface standing for every other part of the payload.
+        /// </summary>
+        private sealed class SurfacesResolved
+        {
+            public SurfacesResolved(IReadOnlyDictionary<NodePayload, IReadOnlyList<PayloadPartSurface>> items) => Items = items;
+
+            public IReadOnlyDictionary<NodePayload, IReadOnlyList<PayloadPartSurface>> Items { get; }
+
+            public IProvidedSurface this[NodePayload payload] => new DictionaryProvidedMaterial(Items[payload]);
+        }
+
+        /// <summary>
         /// Writes each distinct non-null colour once; the identifier must match the one used in the
         /// OBJ usage lines.
         /// </summary>
@@ -159,7 +193,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
         {
             var materials = surfaceResolved.Items
                                                 .SelectMany(kvp => kvp.Value)
-                                                .Select(kvp => kvp.Value.SurfaceColor)
+                                                .Select(partSurface => partSurface.Surface)
                                                 .Where(color => color != null)
                                                 .Distinct()
                                                 .ToList();
