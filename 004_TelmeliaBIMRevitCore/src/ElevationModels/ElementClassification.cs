@@ -8,4 +8,13 @@ public enum ElementClassification
     Door,
     Window,
     CurtainWall,
+    RevealTrim,
+    WindowProtection,
+
+    // The names the plug-in handler uses for the same classifications.
+    Other = Unknown,
+    Undefined = Unknown,
+    None = Unknown,
+    Fenestration = Window,
+    FenestrationDoor = Door,
 }

@@ -47,7 +47,7 @@ namespace Telmelia.BIM.Revit.Core.ElevationModels
                 throw new ArgumentNullException(nameof(fallback));
             }
 
-            if (Type != LogiKalColorType.DirectColor)
+            if (Type != LogiKalColorType.LikeElement)
             {
                 return this;
             }
@@ -60,7 +60,7 @@ namespace Telmelia.BIM.Revit.Core.ElevationModels
         /// </summary>
         public static ElementColor Empty { get; } = new ElementColor(
             Color.Transparent,
-            LogiKalColorType.DirectColor,
+            LogiKalColorType.LikeElement,
             string.Empty);
     }
 }

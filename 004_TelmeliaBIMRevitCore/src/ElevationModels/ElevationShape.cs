@@ -7,5 +7,10 @@ public enum ElevationShape
 {
     Complex,
     Rectangular,
-    Round
+    Round,
+
+    // The names the plug-in handler uses for the same shapes.
+    NotRectangular = Complex,
+    Position = Complex,
+    RoundedTop = Round
 }

@@ -6,5 +6,9 @@ namespace Telmelia.BIM.Revit.Core.ElevationModels;
 public enum ElevationWorkPlane
 {
     TwoDimensional,
-    ThreeDimensional
+    ThreeDimensional,
+
+    // The names the plug-in handler uses for the same work planes: a flat elevation stands in a wall.
+    Wall = TwoDimensional,
+    NotWall = ThreeDimensional
 }

@@ -14,55 +14,55 @@ public static class SystemTypeConverter
     {
         switch (value)
         {
-            case LogiKalMaterialType.Aluminium:
+            case LogiKalMaterialType.SeriesAlu:
                 return "Aluminium Windows/Doors";
 
-            case LogiKalMaterialType.CurtainWall:
+            case LogiKalMaterialType.SeriesFacade:
                 return "Curtain Wall";
 
-            case LogiKalMaterialType.Steel:
+            case LogiKalMaterialType.SeriesSteel:
                 return "Steel Windows/Doors";
 
-            case LogiKalMaterialType.LSDr:
+            case LogiKalMaterialType.SeriesHst:
                 return "L/S/Dr";
 
-            case LogiKalMaterialType.PVC:
+            case LogiKalMaterialType.SeriesPlastic:
                 return "Plastic Windows/Doors";
 
-            case LogiKalMaterialType.ThreeDimensionalImport:
+            case LogiKalMaterialType.Series3DImport:
                 return "3D-Import";
 
-            case LogiKalMaterialType.AluWood:
+            case LogiKalMaterialType.SeriesAluWood:
                 return "Alu-wood windows/doors";
 
-            case LogiKalMaterialType.Material:
+            case LogiKalMaterialType.SeriesMaterial:
                 return "Material";
 
-            case LogiKalMaterialType.RollerShutter:
+            case LogiKalMaterialType.SeriesRollerShutter:
                 return "Roller Shutter";
 
-            case LogiKalMaterialType.FlyScreen:
+            case LogiKalMaterialType.SeriesFlyscreen:
                 return "Fly Screen";
 
-            case LogiKalMaterialType.LSDrFlyScreen:
+            case LogiKalMaterialType.SeriesHstFlyScreen:
                 return "L/S/Dr, Fly Screen";
 
-            case LogiKalMaterialType.PositionFramework:
+            case LogiKalMaterialType.SeriesPosScaffold:
                 return "Position Framework";
 
-            case LogiKalMaterialType.PocketFillerAdaptorField:
+            case LogiKalMaterialType.SeriesParapet:
                 return "Pocket Filler / Adaptor Field";
 
-            case LogiKalMaterialType.Conservatory:
+            case LogiKalMaterialType.SeriesWinterGarden:
                 return "Conservatory";
 
-            case LogiKalMaterialType.Substructure:
+            case LogiKalMaterialType.SeriesSubstructure:
                 return "Substructure";
 
-            case LogiKalMaterialType.Shutter:
+            case LogiKalMaterialType.SeriesShutter:
                 return "Shutter";
 
-            case LogiKalMaterialType.LSDrShutter:
+            case LogiKalMaterialType.SeriesHstShutter:
                 return "L/S/Dr, Shutters";
 
             default:

@@ -82,6 +82,11 @@ namespace Telmelia.BIM.Revit.Core.Localization
             return _translationAccessor.Tx(text, productId, translationIndex, parameters);
         }
 
+        string ITranslationAccessor.Tx(string text, params string[] parameters)
+        {
+            return _translationAccessor.Tx(text, parameters);
+        }
+
         /// <summary>
         /// Picks the closest supported culture by walking up parent cultures, e.g. de-AT to de. If
         /// none matches, it falls back to the default code.

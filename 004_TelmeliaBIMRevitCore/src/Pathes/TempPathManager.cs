@@ -27,7 +27,7 @@ namespace Telmelia.BIM.Revit.Core.Pathes
 
         public static string GetPluginRootDirectory(bool createIfMissing)
         {
-            var applicationData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            var applicationData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
             var root = Path.Combine(applicationData, RootFolderName);
             if (createIfMissing && !Directory.Exists(root)) 
                 Directory.CreateDirectory(root);

@@ -7,7 +7,7 @@ namespace Telmelia.BIM.Revit.Core.Worker
     /// The work payload what needs to be done.
     /// </summary>
     [SuppressMessage("Minor Code Smell", "S1694:An abstract class should have both abstract and concrete methods", Justification = "This type does not have a clear abstract concept, this is just a data structure carrier.")]
-    public abstract class WorkLoad
+    public abstract class WorkLoad : IWorkLoad
     {
         /// <summary>
         /// Ctor.

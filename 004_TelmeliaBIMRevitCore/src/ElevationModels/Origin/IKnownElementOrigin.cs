@@ -2,8 +2,6 @@ using System;
 
 using JetBrains.Annotations;
 
-using Telmelia.BIM.Shared.Origin;
-
 namespace Telmelia.BIM.Revit.Core.ElevationModels.Origin
 {
     /// <summary>

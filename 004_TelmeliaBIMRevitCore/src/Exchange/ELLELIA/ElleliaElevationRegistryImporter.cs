@@ -107,7 +107,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.ELLELIA
             {
                 if (TryGetArticleKey(edge.Section, SimpleAsBimDatabaseParameterValue.BaseProfile, out var articleKey))
                 {
-                    var profileArticle = new ProfileArticle(seriesId, supplier, articleKey, string.Empty, 1, LogiKalProfileArticleType.Proper, baseColorGroup);
+                    var profileArticle = new ProfileArticle(seriesId, supplier, articleKey, string.Empty, 1, LogiKalProfileArticleType.BaseProfile, baseColorGroup);
                     elevation.ProfileArticles.Add(profileArticle);
                 }
             }
@@ -127,13 +127,13 @@ namespace Telmelia.BIM.Revit.Core.Exchange.ELLELIA
                     // gives B, Side2 and mirrored gives A. An edge without a Side1 attribute
                     // carries Guid.Empty there, so it counts as Side2 for every insertion.
                     var realSide = edge.InsertionSide1.Equals(insertion.Id) ^ edge.SectionMirrored;
-                    var sectionParameterValue = realSide ? SimpleAsBimDatabaseParameterValue.SectionForProfileSideA : SimpleAsBimDatabaseParameterValue.SectionForProfileSideB;
+                    var sectionParameterValue = realSide ? SimpleAsBimDatabaseParameterValue.SashProfileLeft : SimpleAsBimDatabaseParameterValue.SashProfileRight;
                     if (TryGetArticleKey(edge.Section, sectionParameterValue, out var articleKey))
                     {
                         // The insertion's own ColorOverride is combined with the default insertion
                         // colours through GetColorGroupFallback.
                         var colorGroupFallback = insertion.ElementColorGroup.GetColorGroupFallback(insertionColorGroup);
-                        var profileArticle = new ProfileArticle(seriesId, supplier, articleKey, string.Empty, 1, LogiKalProfileArticleType.ProfileInsertion, colorGroupFallback);
+                        var profileArticle = new ProfileArticle(seriesId, supplier, articleKey, string.Empty, 1, LogiKalProfileArticleType.InsertionProfileNew, colorGroupFallback);
                         i.ProfileArticles.Add(profileArticle);
                     }
                 }
@@ -456,9 +456,9 @@ namespace Telmelia.BIM.Revit.Core.Exchange.ELLELIA
         /// </summary>
         private static LogiKalColorType ConvertColorType(SimpleAsBimModelColorType colorType) => colorType switch
         {
-            SimpleAsBimModelColorType.RalColor => LogiKalColorType.RAL,
-            SimpleAsBimModelColorType.Foil => LogiKalColorType.Effect,
-            _ => LogiKalColorType.RAL,
+            SimpleAsBimModelColorType.RalColor => LogiKalColorType.Ral,
+            SimpleAsBimModelColorType.Foil => LogiKalColorType.Lamination,
+            _ => LogiKalColorType.Ral,
         };
 
     }

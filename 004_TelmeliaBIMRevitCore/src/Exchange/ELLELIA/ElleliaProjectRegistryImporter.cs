@@ -233,7 +233,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.ELLELIA
             {
                 Orientation = alignment,
                 CompleteGlazing = completeGlazing,
-                ViewPerspective = interiorPerspective ? ViewPerspective.Interior : ViewPerspective.Outside,
+                ViewPerspective = interiorPerspective ? ViewPerspective.Inside : ViewPerspective.Outside,
                 Origin = ImportOrigin(originElement)
             };
 

@@ -450,7 +450,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.L2B
                             // Top-level profiles default to Frame, while insertion profiles
                             // default to Sash. An ArticleType element in the XML overrides either
                             // default.
-                            var profiles = ImportProfileArticles(node, LogiKalProfileArticleType.Frame, elementColors);
+                            var profiles = ImportProfileArticles(node, LogiKalProfileArticleType.BaseProfile, elementColors);
                             elevationModel.ProfileArticles.AddRange(profiles);
                             break;
 
@@ -954,7 +954,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.L2B
                 switch (node.Name)
                 {
                     case "Profiles":
-                        var inProfiles = ImportProfileArticles(node, LogiKalProfileArticleType.Sash, colors);
+                        var inProfiles = ImportProfileArticles(node, LogiKalProfileArticleType.SashProfile, colors);
                         profiles.AddRange(inProfiles);
                         break;
 
@@ -1035,7 +1035,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.L2B
                 throw new ArgumentNullException(nameof(fillingXml));
             }
 
-            var fillingTypeValue = LogiKalFillingType.Unknown;
+            var fillingTypeValue = LogiKalFillingType.None;
             var fillingTypeElement = fillingXml["FillingType"];
             if (fillingTypeElement != null)
             {
@@ -1748,7 +1748,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.L2B
             var b = byte.Parse(colorElement.GetAttributeOrThrow("B").Value);
 
             // A missing Type attribute defaults to Aluminium. The colour is always fully opaque.
-            var type = LogiKalColorType.Aluminium;
+            var type = LogiKalColorType.Raw;
             var typeAttribute = colorElement.Attributes["Type"];
             if (typeAttribute != null)
             {
