@@ -8,7 +8,7 @@ namespace Telmelia.BIM.ELLELIA.Database
     /// Owns a set of containers keyed by their UniqueIdentifier; disposing the group disposes every
     /// container.
     /// </summary>
-    public sealed class DataAccessorContainerGroup : ICacheableDataObject
+    public sealed class DataAccessorContainerGroup : ICacheableDataObject, IDisposable
     {
         private readonly Dictionary<Guid, DataAccessorContainer> _dataAccessorContainers;
         public DataAccessorContainerGroup([NotNull] String databaseRootDirectory, [NotNull] Dictionary<Guid, DataAccessorContainer> dataAccessorContainers)

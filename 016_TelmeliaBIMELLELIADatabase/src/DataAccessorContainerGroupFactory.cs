@@ -108,11 +108,42 @@ namespace Telmelia.BIM.ELLELIA.Database
             // Capacity of 1024 gives the native call room to write the result path.
             var stringBuilder = new StringBuilder(1024);
             // The zero flags tell the native call that both paths are files, not directories.
-            if (!ShlwApiNativeMethods.PathRelativePathTo(stringBuilder, from, 0, to, 0))
+            try
+            {
+                if (!ShlwApiNativeMethods.PathRelativePathTo(stringBuilder, from, 0, to, 0))
+                {
+                    return null;
+                }
+            }
+            catch (Exception exception) when (exception is DllNotFoundException or EntryPointNotFoundException)
+            {
+                // No shlwapi (Mono on Linux): the same relative path is computed in managed code.
+                return GetRelativePathManaged(from, to);
+            }
+            return stringBuilder.ToString();
+        }
+        /// <summary>
+        /// What PathRelativePathTo gives for two file paths: the folder of "from" (up to its last
+        /// separator) and "to" compared part by part ignoring case, ".\" or "..\" per folder left,
+        /// backslash separators, and null when the paths have no common root.
+        /// </summary>
+        [return: MaybeNull]
+        private static String GetRelativePathManaged(String from, String to)
+        {
+            var separators = new[] { '\\', '/' };
+            var fromParts = from.Substring(0, Math.Max(0, from.LastIndexOfAny(separators))).Split(separators).Where((part, index) => index == 0 || part.Length > 0).ToArray();
+            var toParts = to.Split(separators).Where((part, index) => index == 0 || part.Length > 0).ToArray();
+            var common = 0;
+            while (common < fromParts.Length && common < toParts.Length - 1 && String.Equals(fromParts[common], toParts[common], StringComparison.OrdinalIgnoreCase))
+            {
+                common++;
+            }
+            if (common == 0)
             {
                 return null;
             }
-            return stringBuilder.ToString();
+            var up = fromParts.Length - common;
+            return (up == 0 ? "." : String.Join("\\", Enumerable.Repeat("..", up))) + "\\" + String.Join("\\", toParts.Skip(common));
         }
         private static Boolean IsExtensionValid([NotNull] String databaseFilenameAbsolute)
         {

@@ -1,3 +1,4 @@
+using Telmelia.BIM.ELLELIA.Core.Math;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.Database.Model.BlockElements;
 

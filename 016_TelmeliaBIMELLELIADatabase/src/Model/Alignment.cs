@@ -7,6 +7,22 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
     {
         Undefined = 0,
         Vertical,
-        Horizontal
+        Horizontal,
+        // Names other parts use for the same values: 014 (AlignmentUtils, RelationFinder: X compares the X of vertical
+        // edges), 017 (CrossSectionBuilder), 021 (wall sections: END inverts the mirror like SouthNorth), 023.
+        None = Undefined,
+        X = Vertical,
+        Y = Horizontal,
+        Landscape = Horizontal,
+        Bottom = Horizontal,
+        SouthNorth = Vertical,
+        WestEast = Horizontal,
+        END = Vertical,
+        START = Horizontal,
+        HorizontalBottomLeft = Horizontal,
+        HorizontalTopLeft = Vertical,
+        BaseWindowOutside = Vertical,
+        BaseWindowInside = Horizontal,
+        Dual = Undefined,
     }
 }

@@ -48,6 +48,13 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
         PanelRight,
         Rmg,
         GlazingVar2,
-        BottomConfiguration
+        BottomConfiguration,
+        // Names 018 uses: the supplier (ConstructionExporter) and the five parameters of a section key (ConstructionImporter).
+        Hersteller = SupplierFq,
+        Deflection = BaseProfile,
+        IntermediateLayerPosition = SashProfileLeft,
+        PanelThickness = SashProfileRight,
+        PanelType = SashTypeLeft,
+        SashPosition = SashTypeRight,
     }
 }

@@ -15,6 +15,18 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
         FixedGlazingOutside = 7,
         SlideDirectionFixed = 8,
         SlideDirectionLeft = 9,
-        SlideDirectionRight = 10
+        SlideDirectionRight = 10,
+        // Names other parts use for the same values: 014 (a side without an insertion is the frame; the fixed part of a
+        // lift-and-slide), 017 (door side, hinged = frame side of a section contour), 023 (double casement pairs).
+        None = Frame,
+        Hinged = Frame,
+        Exist = Frame,
+        Fixed = SlideDirectionFixed,
+        Door = DoorInside,
+        FixedUnit = FixedGlazingInside,
+        TwoIw_InsideTop = WindowInside,
+        TwoIw_OutsideTop = WindowOutside,
+        TwoEDoor_InsideRight = DoorInside,
+        TwoEDoor_OutsideRight = DoorOutside,
     }
 }

@@ -7,6 +7,16 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
     {
         None = 0,
         Glass = 1,
-        Panel = 2
+        Panel = 2,
+        // Names other parts use for the same values (014, 018, 023).
+        // 014 preselection configurators: resetting a side's filling type means the default glazing.
+        Empty = Glass,
+        Glazing = Glass,
+        Infill = Glass,
+        GlassId = Glass,
+        Glas = Glass,
+        Window = Glass,
+        PanelId = Panel,
+        Paneel = Panel,
     }
 }

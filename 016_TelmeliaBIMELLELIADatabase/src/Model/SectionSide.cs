@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telmelia.BIM.Shared;
 using Telmelia.BIM.Shared.DataModel;
-using Telmelia.BIM.Shared.Extensions;
-using Telmelia.BIM.Shared.Guards;
 using Telmelia.BIM.Shared.Math;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model;

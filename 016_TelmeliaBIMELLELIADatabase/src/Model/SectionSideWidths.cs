@@ -1,5 +1,4 @@
 using Telmelia.BIM.Shared.DataModel;
-using Telmelia.BIM.Shared.Extensions;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model;
 

@@ -7,5 +7,10 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
     {
         LiftAndSlide,
         Slide,
+        // Names the callers in 014 (LiftAndSlideVariantFactory) and 023 (LiftAndSlide view models) use for the same two values.
+        LiftAndSlideType = LiftAndSlide,
+        SlideType = Slide,
+        liftAndSlide = LiftAndSlide,
+        slidingDoor = Slide,
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Telmelia.BIM.Shared.Extensions;
-using Telmelia.BIM.Shared.Guards;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model;
 
@@ -71,6 +69,11 @@ public sealed class Suite : IDatabaseItem
     /// Gets the suite definition.
     /// </summary>
     public SuiteDefinition SuiteDefinition { get; }
+
+    // The suite's identifiers as 018 (ConstructionImporter) names them; they are the definition's.
+    public Guid PermanentGuid => SuiteDefinition.PermanentGuid;
+
+    public Guid RandomGuid => SuiteDefinition.RandomGuid;
 
     /// <summary>
     /// Gets the suite content. These is the exact content of the suite.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Telmelia.BIM.Shared.Guards;
 using Telmelia.BIM.Shared.LogiKal;
 using Convert = System.Convert;
 

@@ -1,6 +1,5 @@
 using System;
 using Telmelia.BIM.Shared.Algorithms;
-using Telmelia.BIM.Shared.Guards;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model;
 

@@ -1,6 +1,4 @@
 using System;
-using Telmelia.BIM.Shared.Exceptions;
-using Telmelia.BIM.Shared.Guards;
 using Telmelia.BIM.Shared.Math;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model;

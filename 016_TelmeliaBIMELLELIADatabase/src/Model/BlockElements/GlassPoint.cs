@@ -1,5 +1,4 @@
 using System.Numerics;
-using Telmelia.BIM.Shared.Guards;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements;
 

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Numerics;
-using Telmelia.BIM.Shared.Guards;
 
 namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements;
 

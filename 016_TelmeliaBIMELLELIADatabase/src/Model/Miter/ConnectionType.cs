@@ -6,6 +6,9 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.Miter
     public enum ConnectionType
     {
         Mitre,
-        Connection
+        Connection,
+        // Names 017 uses: a cut joint is mitred, a fixed one a butt connection.
+        Cut = Mitre,
+        Fixed = Connection,
     }
 }

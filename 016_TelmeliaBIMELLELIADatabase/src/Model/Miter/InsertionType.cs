@@ -7,6 +7,10 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.Miter
     {
         Window,
         Door,
-        LiftAndSlide
+        LiftAndSlide,
+        // Names 017 uses.
+        LiftSlide = LiftAndSlide,
+        Common = Window,
+        Internal = Window,
     }
 }

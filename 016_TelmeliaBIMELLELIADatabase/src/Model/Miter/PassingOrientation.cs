@@ -6,6 +6,11 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.Miter
     public enum PassingOrientation
     {
         Vertical,
-        Horizontal
+        Horizontal,
+        // Names 017 uses.
+        LeftToRight = Vertical,
+        Inward = Vertical,
+        RightToLeft = Horizontal,
+        Outward = Horizontal,
     }
 }

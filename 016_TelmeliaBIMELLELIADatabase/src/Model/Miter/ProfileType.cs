@@ -11,6 +11,15 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.Miter
         BottomProfile,
         MeetingStile,
         GlazingBead,
-        InsertionProfile
+        InsertionProfile,
+        // Names 017 uses (BaseProfileConnectionFactory, InsertionProfileConnectionFactory, SashProfileConnectionFactory).
+        BottomTransom = BottomProfile,
+        Standard = Mullion,
+        MiddleI = MeetingStile,
+        Stack = SashProfile,
+        TPlate = InsertionProfile,
+        LockingPlate = GlazingBead,
+        // A profile type of connection rules that 017 leaves out of every match.
+        Universal = 7,
     }
 }
