@@ -11,7 +11,7 @@ public static class EnhancedMessageBoxViewFactory
   /// <summary>
   /// When cancelable is false the cancel button is hidden and not bound to the cancel key.
   /// </summary>
-  public static bool ShowDialog(string content, bool cancelable)
+  public static bool ShowDialog(string content, bool cancelable = false)
   {
     if (content == null) throw new ArgumentNullException(nameof(content));
 
@@ -33,6 +33,6 @@ public static class EnhancedMessageBoxViewFactory
     };
 
     // Shown without an owner handle, unlike the overview dialog.
-    return ViewFactory.Show<EnhancedMessageBoxView>(viewModel);
+    return ViewFactory.Show<EnhancedMessageBoxView>(viewModel, false);
   }
 }

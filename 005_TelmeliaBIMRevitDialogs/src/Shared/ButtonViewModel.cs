@@ -82,7 +82,7 @@ public sealed class ButtonViewModel : NotifyingObject
 	/// <summary>
 	/// Marked as default so a WPF Button bound to IsDefault reacts to Enter.
 	/// </summary>
-	public static ButtonViewModel CreateApply(bool isEnabled)
+	public static ButtonViewModel CreateApply(bool isEnabled = true)
 	{
 		return new ButtonViewModel(TranslationSingleton.Instance.Tx("Ok", 1000, 36))
 		{
@@ -94,7 +94,7 @@ public sealed class ButtonViewModel : NotifyingObject
 	/// <summary>
 	/// Marked as cancel so a WPF Button bound to IsCancel reacts to Escape.
 	/// </summary>
-	public static ButtonViewModel CreateCancel(bool isEnabled)
+	public static ButtonViewModel CreateCancel(bool isEnabled = true)
 	{
 		return new ButtonViewModel(TranslationSingleton.Instance.Tx("Abbrechen", 1000, 37))
 		{

@@ -13,7 +13,7 @@ public partial class SettingsView
         InitializeComponent();
         // The instance is discarded; creating it only makes the runtime load
         // Microsoft.Xaml.Behaviors.
-        new DefaultTriggerAttribute(typeof(Trigger), typeof(TriggerBase));
+        new DefaultTriggerAttribute(typeof(Trigger), typeof(Microsoft.Xaml.Behaviors.TriggerBase));
     }
 
     protected override void OnSourceInitialized(EventArgs e)
