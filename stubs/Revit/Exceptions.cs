@@ -1,0 +1,51 @@
+// Stand-in for the Autodesk Revit API (not the real library): the exceptions the API raises and the plug-in catches.
+namespace Autodesk.Revit.Exceptions
+{
+    /// <summary>Base of the exceptions the stand-in API throws.</summary>
+    public class ApplicationException : System.ApplicationException
+    {
+        public ApplicationException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>The user cancelled an interactive operation (a pick or a placement prompt ended with Esc).</summary>
+    public class OperationCanceledException : ApplicationException
+    {
+        public OperationCanceledException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>The operation is not possible in the current state of the document or view.</summary>
+    public class InvalidOperationException : ApplicationException
+    {
+        public InvalidOperationException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>A document was changed while no transaction was open on it.</summary>
+    public class ModificationOutsideTransactionException : InvalidOperationException
+    {
+        public ModificationOutsideTransactionException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>An element was used after it was deleted.</summary>
+    public class InvalidObjectException : InvalidOperationException
+    {
+        public InvalidObjectException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>An argument the API cannot accept (a duplicate name, a type that does not fit).</summary>
+    public class ArgumentException : ApplicationException
+    {
+        public ArgumentException(string message) : base(message)
+        {
+        }
+    }
+}
