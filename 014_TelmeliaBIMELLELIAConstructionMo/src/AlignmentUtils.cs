@@ -11,7 +11,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel
     /// </summary>
     public static class AlignmentUtils
     {
-        public static Alignment GetAlignment(Edge edge)
+        public static Alignment GetAlignment(this Edge edge)
         {
             if (edge == null)
                 throw new ArgumentNullException(nameof(edge));
@@ -22,7 +22,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel
         /// Equal points have no direction, so they are rejected. Only a purely vertical or
         /// horizontal pair gets an alignment; any slanted pair, such as (0,0)-(2,3), yields None.
         /// </summary>
-        public static Alignment GetAlignment(Point pointA, Point pointB)
+        public static Alignment GetAlignment(this Point pointA, Point pointB)
         {
             if (pointA == pointB)
                 throw new ArgumentException("Unable to get alignment from equal points.");

@@ -7,5 +7,12 @@ public enum ChangeInformationType
 {
     Unchanged,
     Failed,
-    Changed
+    Changed,
+
+    // The editor reads the results as NoChange, Invalid and Valid; a failed creation of a new
+    // elevation is a SystemProblem (the chosen system could not be applied).
+    NoChange = Unchanged,
+    Invalid = Failed,
+    Valid = Changed,
+    SystemProblem = Failed
 }

@@ -14,5 +14,23 @@ public enum ConstructionNotification
     ChangedElement,
     ChangedFilling,
     ChangedSystem,
-    ChangedDistance
+    ChangedDistance,
+
+    // The same kinds under the names their readers use.
+    Add = AddedElement,
+    Remove = RemovedElement,
+    UpdateValue = ChangedElement,
+    RootGridChanged = ChangedElement,
+    UpdateForce = ChangedDistance,
+    FieldsChanged = ChangedDistance,
+    SizeChanged = ResizedGrid,
+    ElementsChanged = CreatedGrid,
+    GridOrderChanged = CreatedGrid,
+    SuiteChanged = ChangedSystem,
+
+    /// <summary>
+    /// Read by the editor to clear its selection when a transaction ends; no command reports them.
+    /// </summary>
+    TransactionCommit,
+    TransactionRollback
 }

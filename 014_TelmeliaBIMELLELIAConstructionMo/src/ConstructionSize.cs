@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Transaction;
@@ -196,7 +197,9 @@ public sealed class ConstructionSize
         var constraints = new Dictionary<int, HashSet<(int Left, int Right)>>();
         foreach (var element in grid.Elements.OfType<Edge>())
         {
-            if (element.GetAlignment() != alignment)
+            // The constraints name the edges by the axis they constrain (Horizontal: the edges on
+            // the X grid lines), which is the crossing direction of the edges' own alignment.
+            if (element.GetAlignment() == alignment)
             {
                 continue;
             }
@@ -235,3 +238,8 @@ public sealed class ConstructionSize
         return new Field(unconstrainedSizes > field.Distance ? unconstrainedSizes : field.Distance, unconstrainedSizes);
     }
 }
+
+/// <summary>
+/// Gets a size for the field at the given index.
+/// </summary>
+public delegate int ConstructionSizeCallback(int index, Field field);

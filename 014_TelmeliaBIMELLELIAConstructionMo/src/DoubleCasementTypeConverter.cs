@@ -7,7 +7,7 @@ public static class DoubleCasementTypeConverter
     /// <summary>
     /// Transforms double casement type to corresponding sash types.
     /// </summary>
-    public static void GetSashTypes(DoubleCasementType doubleCasementType, out Database.Model.SashType sashTypeSide1,
+    public static void GetSashTypes(this DoubleCasementType doubleCasementType, out Database.Model.SashType sashTypeSide1,
         out Database.Model.SashType sashTypeSide2, out int doubleCasementSide)
     {
         switch (doubleCasementType)

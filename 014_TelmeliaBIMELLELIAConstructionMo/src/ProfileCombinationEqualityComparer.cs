@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Telmelia.BIM.ELLELIA.ConstructionModel
 {
-    public sealed class ProfileCombinationEqualityComparer : IEqualityComparer<ProfileCombination>
+    public sealed class ProfileCombinationEqualityComparer : IEqualityComparer<ProfileCombination?>
     {
         /// <summary>
         /// Two nulls are equal and one null is unequal; otherwise ProfileCombination.Equals
@@ -16,9 +16,9 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel
         /// <summary>
         /// Hashing a null value throws.
         /// </summary>
-        public int GetHashCode(ProfileCombination value)
+        public int GetHashCode(ProfileCombination? value)
         {
-            return value.GetHashCode();
+            return value!.Value.GetHashCode();
         }
     }
 }

@@ -42,13 +42,13 @@ public static class ColorDefaults
     {
         switch (materialType)
         {
-            case LogiKalMaterialType.Aluminum:
+            case LogiKalMaterialType.SeriesAlu:
                 return ColorMaterialAluminum;
-            case LogiKalMaterialType.Steel:
+            case LogiKalMaterialType.SeriesSteel:
                 return ColorMaterialSteel;
-            case LogiKalMaterialType.Pvc:
+            case LogiKalMaterialType.SeriesPlastic:
                 return ColorMaterialPvc;
-            case LogiKalMaterialType.Wood:
+            case LogiKalMaterialType.SeriesWood:
                 return ColorMaterialWood;
             default:
                 return null;

@@ -1,5 +1,4 @@
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Database.Load;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Preselection.Configuration;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Preselection.Converter;
 using Telmelia.BIM.ELLELIA.Database.Helper;

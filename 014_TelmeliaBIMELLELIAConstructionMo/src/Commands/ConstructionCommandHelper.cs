@@ -178,7 +178,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Commands
                 if (current.Section.Id != compatible.Section.Id || current.IsInstanceMirrored != compatible.IsInstanceMirrored)
                 {
                     var sectionPayload = new SectionGridPayload(compatible);
-                    edge.SetPayload(in sectionPayload);
+                    edge.SetPayload(sectionPayload);
 
                     changedEdges.Add(edge);
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Commands.Payloads;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Coloring;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Commands.Payloads;
 
 namespace Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
 

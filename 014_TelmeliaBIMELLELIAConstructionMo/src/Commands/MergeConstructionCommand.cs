@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Commands.Payloads;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Preselection;

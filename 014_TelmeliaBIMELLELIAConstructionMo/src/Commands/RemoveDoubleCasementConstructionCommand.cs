@@ -56,7 +56,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Commands
 
                 // Only the edges whose double-sash setting was removed seed the preselection, so a
                 // new section is chosen just for them.
-                PreselectionWorkloadFactory preselectionWorkload = PreselectionWorkloadFactory.CreateInstance(_construction, greedy: false);
+                PreselectionWorkloadFactory preselectionWorkload = PreselectionWorkloadFactory.CreateInstance(_construction, false);
                 preselectionWorkload.StartItems.AddRange(selectedEdges.Select((Edge edge) => edge.UniqueIdentifier));
                 IReadOnlyList<Configurator> configurators = new PreselectionConfigurations(preselectionWorkload.Create()).RemoveDoubleCasement();
                 if (!constructionCommandHelper.ExecutePreselection(configurators))

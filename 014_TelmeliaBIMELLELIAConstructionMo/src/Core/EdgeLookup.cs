@@ -19,7 +19,7 @@ public sealed class EdgeLookup : IReadOnlyCollection<Edge>
     /// </summary>
     /// <param name="allowReverseLookup">The value indicating whether reverse lookup (meaning the edges nodes will be
     /// reversed) is allowed.</param>
-    public EdgeLookup(bool allowReverseLookup)
+    public EdgeLookup(bool allowReverseLookup = false)
     {
         _allowReverseLookup = allowReverseLookup;
     }

@@ -6,7 +6,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Core;
 /// <summary>
 /// Provides a basic grid element.
 /// </summary>
-public abstract class GridElement : IWritableGridElement
+public abstract class GridElement : IWritableGridElement, IReadOnlyGridElement
 {
     private readonly ObserverManager<GridArgument> _observer = new();
     private IGridPayload? _payload;
@@ -31,6 +31,12 @@ public abstract class GridElement : IWritableGridElement
         _observer.OnNext(new GridArgument(this, this, GridNotification.ChangedPayload));
         _observer.OnCompleted();
     }
+
+    /// <inheritdoc />
+    IGridPayload IReadOnlyGridElement.Payload => _payload!;
+
+    /// <inheritdoc />
+    bool IEquatable<IReadOnlyGridElement>.Equals(IReadOnlyGridElement? other) => other is IReadableGridElement element && Equals(element);
 
     /// <inheritdoc />
     public bool Equals(IReadableGridElement? other)

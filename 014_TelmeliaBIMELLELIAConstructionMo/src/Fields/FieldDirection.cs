@@ -6,6 +6,16 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Fields
     public enum FieldDirection
     {
         AxisX,
-        AxisY
+        AxisY,
+
+        // The callers name the axes in several ways: X, Horizontal, Width and East run along
+        // AxisX; Y, Vertical and Height along AxisY.
+        X = AxisX,
+        Horizontal = AxisX,
+        Width = AxisX,
+        East = AxisX,
+        Y = AxisY,
+        Vertical = AxisY,
+        Height = AxisY
     }
 }

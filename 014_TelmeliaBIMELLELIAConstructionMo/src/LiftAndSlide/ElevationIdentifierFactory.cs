@@ -17,7 +17,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
         /// </summary>
         /// <param name="preselectionContainer">Preselection container to generate a hash for.</param>
         /// <returns>Unique id of the container.</returns>
-        public Guid GenerateIdentifierOfElevation(Container2d<PreselectionItem> preselectionContainer, bool createUniqueIds)
+        public Guid GenerateIdentifierOfElevation(Container2d<PreselectionItem> preselectionContainer, bool includeFilling)
         {
             if (preselectionContainer == null)
             {
@@ -28,7 +28,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
             // position and the arrangement still affects the hash.
             var uniqueIdsInContainer = preselectionContainer.Select((int row, int column, PreselectionItem item) =>
             {
-                return item?.Section == null ? Guid.Empty : GenerateNameBasedIdentifier(item.Section, createUniqueIds);
+                return item?.Section == null ? Guid.Empty : GenerateNameBasedIdentifier(item.Section, includeFilling);
             });
 
             var stringBuilder = new StringBuilder();

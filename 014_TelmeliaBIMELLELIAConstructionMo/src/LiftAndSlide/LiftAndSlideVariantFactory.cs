@@ -72,8 +72,8 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
                             fillingAssignment,
                             out Container2d<PreselectionItem> preselectionContainer))
                         {
-                            Guid elevationIdentifier = elevationIdentifierFactory.GenerateIdentifierOfElevation(preselectionContainer, with2dValues: true);
-                            Guid overallIdentifier = elevationIdentifierFactory.GenerateIdentifierOfElevation(preselectionContainer, with2dValues: false);
+                            Guid elevationIdentifier = elevationIdentifierFactory.GenerateIdentifierOfElevation(preselectionContainer, includeFilling: true);
+                            Guid overallIdentifier = elevationIdentifierFactory.GenerateIdentifierOfElevation(preselectionContainer, includeFilling: false);
                             var liftAndSlideVariant = new LiftAndSlideVariant(elevationIdentifier, fillingAssignment, preselectionContainer);
 
                             // Every filling assignment must lead to the same layout once the 2D
@@ -167,8 +167,8 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
                     possibleSection);
 
                 var startSegment = new LiftAndSlideSegment(
-                    horizontalPreselectionItem1: null,
-                    horizontalPreselectionItem2: null,
+                    horizontalSide1PreselectionItem: null,
+                    horizontalSide2PreselectionItem: null,
                     preselectionItem);
 
                 List<IReadOnlyList<LiftAndSlideSegment>> filteredVariants = GenerateTree(liftAndSlideConfiguration, startSegment, railAssignments, fillingAssignment)

@@ -7,11 +7,11 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
     /// </summary>
     public sealed class PreselectionLogger : IObserver<PreselectionLoggerArgument>
     {
-        private readonly Logger _logger;
+        private readonly Telmelia.BIM.Shared.Logging.Logger _logger;
 
         private readonly List<string> _logMessages = new List<string>();
 
-        public PreselectionLogger(Logger logger)
+        public PreselectionLogger(Telmelia.BIM.Shared.Logging.Logger logger)
         {
             _logger = logger ?? throw new ArgumentNullException(nameof(logger));
         }

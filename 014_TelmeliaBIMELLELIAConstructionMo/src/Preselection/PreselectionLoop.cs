@@ -377,8 +377,9 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 				return false;
 			}
 
-			// Horizontal element
-			if (preselectionItem.Alignment == Alignment.Horizontal)
+			// Horizontal element. The workload's alignment is the edge's own (AlignmentUtils: Vertical
+			// for an edge on an X grid line); the neighbour rules of this loop read it that way.
+			if (preselectionItem.Alignment == Alignment.Vertical)
 			{
 				if (bottomRightNeighbourOfGridItem is not null && !SetSectionOrthogonal(bottomRightNeighbourOfGridItem))
 				{
@@ -614,11 +615,11 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 		{
 			Point continuousItemPoint = continuousItem.ArrayPosition;
 			Point currentItemPoint = currentItem.ArrayPosition;
-			Alignment currentAlignment = currentItem.Alignment;
+			Alignment currentAlignment = currentItem.Alignment.Value;
 
 			switch (currentAlignment)
 			{
-				case Alignment.Horizontal:
+				case Alignment.Vertical:
 					// The lower of the two items is used, so both argument orders check the same
 					// crossing point.
 					PreselectionWorkload currentItemForSameSide1 = currentItemPoint.Y > continuousItemPoint.Y ? continuousItem : currentItem;
@@ -630,7 +631,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 					sharingSide1Insertion = topLeftNeighbourOfGridItem is null;
 					sharingSide2Insertion = topRightNeighbourOfGridItem is null;
 					break;
-				case Alignment.Vertical:
+				case Alignment.Horizontal:
 					PreselectionWorkload currentItemForSameSide2 = currentItemPoint.X > continuousItemPoint.X ? continuousItem : currentItem;
 
 					GetOrthogonalNeighbours(currentItemForSameSide2, out _,
@@ -694,13 +695,13 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 
 			switch (preselectionItem.Alignment)
 			{
-				case Alignment.Horizontal:
+				case Alignment.Vertical:
 					// Continuing bars of the same run are two cells away along the bar's
 					// direction, skipping the crossing cell.
 					previous = row - 2 >= 0 ? _workload[row - 2, col] : null;
 					continuous = row + 2 <= _workload.Rows - 1 ? _workload[row + 2, col] : null;
 					break;
-				case Alignment.Vertical:
+				case Alignment.Horizontal:
 					previous = col - 2 >= 0 ? _workload[row, col - 2] : null;
 					continuous = col + 2 <= _workload.Columns - 1 ? _workload[row, col + 2] : null;
 					break;
@@ -768,7 +769,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 			// Get vertical neighbours
 			switch (preselectionItem.Alignment)
 			{
-				case Alignment.Horizontal:
+				case Alignment.Vertical:
 					// Bars in odd rows or columns up to the second-to-last form the profile bar.
 					for (var item = 1; item < _workload.Rows - 1; item += 2)
 					{
@@ -779,7 +780,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 					}
 
 					break;
-				case Alignment.Vertical:
+				case Alignment.Horizontal:
 					for (var item = 1; item < _workload.Columns - 1; item += 2)
 					{
 						if (_workload[position.Y, item] != null)
@@ -812,14 +813,14 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 				out PreselectionWorkload topLeftNeighbourOfGridItem,
 				out PreselectionWorkload topRightNeighbourOfGridItem);
 
-			Alignment orthoElementAlignment = preselectionItem.Alignment;
+			Alignment orthoElementAlignment = preselectionItem.Alignment.Value;
 
 			foreach (SectionInstance item in sectionInstances)
 			{
 				var itemIsInstanceMirrored = item.IsInstanceMirrored;
 				var itemSectionId = item.Section.Id;
 
-				if (orthoElementAlignment == Alignment.Vertical)
+				if (orthoElementAlignment == Alignment.Horizontal)
 				{
 					// The neighbours only filter after they are checked, since unchecked ones hold
 					// sections that may still change. The top pair checks the relation with
@@ -832,7 +833,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 						continue;
 					}
 				}
-				else if (orthoElementAlignment == Alignment.Horizontal)
+				else if (orthoElementAlignment == Alignment.Vertical)
 				{
 					if ((bottomLeftNeighbourOfGridItem is not null && bottomLeftNeighbourOfGridItem.AlreadyChecked && !bottomLeftNeighbourOfGridItem.CurrentSection.Side1.RelationTo(itemSectionId, !itemIsInstanceMirrored))
 						|| (topLeftNeighbourOfGridItem is not null && topLeftNeighbourOfGridItem.AlreadyChecked && !topLeftNeighbourOfGridItem.CurrentSection.Side2.RelationTo(itemSectionId, !itemIsInstanceMirrored))
@@ -995,7 +996,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 			var side1Rail = preselectionItem.Side1.Rail;
 			var side2Rail = preselectionItem.Side2.Rail;
 
-			Alignment itemAlignment = preselectionItem.Alignment;
+			Alignment itemAlignment = preselectionItem.Alignment.Value;
 
 			// Both sides' rails must match exactly.
 			return _systemContainer.Suite.Item.GetSections(itemAlignment, side1SashType, side2SashType, side1FillingType, side2FillingType, _fillingAssignment)

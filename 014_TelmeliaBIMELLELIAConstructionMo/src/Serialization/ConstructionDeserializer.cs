@@ -135,8 +135,8 @@ public sealed class ConstructionDeserializer
 
             var contour = new EdgeContour(edgesOfInsertion);
             var insertion =
-                this._construction.NewInsertion(contour, (SashType)insertionRepresentation.SashType, filling)
-                    .UpdatePayload<InsertionGridPayload>(payload => payload with
+                this._construction.NewInsertion(contour, (SashType)insertionRepresentation.SashType, filling);
+            insertion.UpdatePayload<InsertionGridPayload>(payload => payload with
                     {
                         ColorOverrides = new ColorOverrides(
                             new ColorOverride(insertionRepresentation.UseOverrideColorOutside, GetColor(insertionRepresentation.OverrideColorOutside, suite)),

@@ -6,5 +6,10 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Transaction;
 public enum TransactionType
 {
     MainTransaction,
-    SubTransaction
+    SubTransaction,
+
+    // TransactionHandler names the first transaction on an empty stack Root and every one opened
+    // inside it Nested.
+    Root = MainTransaction,
+    Nested = SubTransaction
 }

@@ -7,6 +7,17 @@ namespace Telmelia.BIM.Shared.Logging
     {
         Normal,
         Exception,
-        Special // For announcements of major stages such as files being added or opened
+        Special, // For announcements of major stages such as files being added or opened
+
+        // Names the callers use for the same three priorities
+        None = Normal,
+        Low = Normal,
+        Debug = Normal,
+        Info = Normal,
+        Information = Normal,
+        Standard = Normal,
+        Error = Exception,
+        Fatal = Exception,
+        High = Special
     }
 }

@@ -54,7 +54,7 @@ public sealed class PreselectionWorkloadFactory
         this._changeSystem = changeSystem;
     }
 
-    public static PreselectionWorkloadFactory CreateInstance(Construction construction, bool changeSystem)
+    public static PreselectionWorkloadFactory CreateInstance(Construction construction, bool changeSystem = false)
     {
         if (construction == null) {
             throw new ArgumentNullException(nameof(construction));

@@ -1,6 +1,5 @@
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Preselection.Models;
-using Telmelia.BIM.Shared.Extensions;
 namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection.Models;
 
 /// <summary>

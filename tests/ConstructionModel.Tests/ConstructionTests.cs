@@ -1,0 +1,178 @@
+using System.Linq;
+using System.Numerics;
+using Telmelia.BIM.ELLELIA.ConstructionModel.ClipBoard;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
+using Telmelia.BIM.ELLELIA.ConstructionModel.ExternalData;
+using Telmelia.BIM.ELLELIA.ConstructionModel.HeatTransfer;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Serialization;
+using Telmelia.BIM.ELLELIA.Core.VersionControl;
+using Telmelia.BIM.ELLELIA.Database;
+using Telmelia.BIM.ELLELIA.Database.Model;
+using Telmelia.BIM.Shared.Serialization.Json;
+using Telmelia.BIM.Shared.Translations;
+using Xunit;
+
+namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
+{
+    public sealed class ConstructionTests : CatalogueConstruction
+    {
+        [Fact]
+        public void ConstructionIsBuiltFromTheSuiteWithTheGivenSize()
+        {
+            var construction = CreateConstruction(1, 1, 1480, 1230);
+
+            Assert.Equal(new Vector2(1230, 1480), construction.Size.CalculateAbsolutes().GetSize());
+            Assert.Same(SystemContainer, construction.ElevationGridPayload.SystemContainer);
+            Assert.Equal(ElevationInformation.Empty, construction.ElevationGridPayload.ElevationInformation);
+
+            // One fixed glazing of the suite's glass, framed by four edges whose sections hold the
+            // fixed glazing on the surface's side and the frame on the other.
+            var surface = Assert.Single(construction.RootGrid.Elements.OfType<Surface>());
+            var insertion = surface.GetPayload<InsertionGridPayload>()!;
+            Assert.Equal(FillingType.Glass, insertion.Filling.FillingType);
+            Assert.Equal(SashType.FixedInside, insertion.SashType);
+            Assert.Equal(4, construction.RootGrid.Elements.OfType<Edge>().Count());
+            foreach (var edge in surface.Edges)
+            {
+                var section = edge.GetPayload<SectionGridPayload>()!.SectionInstance;
+                var side = edge.GetSurfaceSideNumber(surface);
+                Assert.Equal(DatabaseSashType.FixedGlazingInside, section.InstanceSide(side).Sashtype);
+                Assert.Equal(DatabaseSashType.Frame, section.InstanceSide(3 - side).Sashtype);
+            }
+        }
+
+        [Fact]
+        public void SplitGivesEachCellOfAMergedFieldItsOwnInsertion()
+        {
+            var construction = CreateConstruction(1, 2, 1200, 700);
+            var merge = new MergeConstructionCommand(construction, SurfacesLeftToRight(construction), SashType.FixedInside);
+            Assert.Equal(ChangeInformationType.Changed, merge.Execute());
+            var merged = Assert.Single(construction.RootGrid.Elements.OfType<Surface>());
+            Assert.Equal(6, merged.Edges.Count);
+
+            var split = new SplitConstructionCommand(construction, merged);
+
+            Assert.Equal(ChangeInformationType.Changed, split.Execute());
+            var surfaces = SurfacesLeftToRight(construction);
+            Assert.Equal(2, surfaces.Length);
+            Assert.DoesNotContain(merged, construction.RootGrid.Elements);
+            // The cells share a new middle edge: a mullion with fixed glazing on both sides.
+            var middle = surfaces[0].Edges.Intersect(surfaces[1].Edges).Single();
+            Assert.Equal(new System.Drawing.Point(1, 0), middle.StartNode);
+            var section = middle.GetPayload<SectionGridPayload>()!.SectionInstance;
+            Assert.Equal(DatabaseSashType.FixedGlazingInside, section.Side1.Sashtype);
+            Assert.Equal(DatabaseSashType.FixedGlazingInside, section.Side2.Sashtype);
+            Assert.Equal(new Vector2(1400, 1200), construction.Size.CalculateAbsolutes().GetSize());
+        }
+
+        [Fact]
+        public void ChangingTheSashTypeMovesTheEdgesOntoSashSections()
+        {
+            var construction = CreateConstruction(1, 1, 1200, 1000);
+            var surface = construction.RootGrid.Elements.OfType<Surface>().Single();
+
+            var command = new ChangeSashTypeConstructionCommand(construction, SashType.TurnTiltInsideLeft, new[] { surface });
+
+            Assert.Equal(ChangeInformationType.Changed, command.Execute());
+            Assert.Equal(SashType.TurnTiltInsideLeft, SashTypeOf(surface));
+            Assert.All(surface.Edges, edge =>
+                Assert.Equal(DatabaseSashType.WindowInside, edge.GetSection().InstanceSide(edge.GetSurfaceSideNumber(surface)).Sashtype));
+            // The sash profile of the catalogue's sash sections.
+            Assert.Equal(3, surface.SashProfile());
+
+            Assert.Equal(ChangeInformationType.Unchanged,
+                new ChangeSashTypeConstructionCommand(construction, SashType.TurnTiltInsideLeft, new[] { surface }).Execute());
+        }
+
+        [Fact]
+        public void VersionStackUndoesAndRedoesACommand()
+        {
+            var construction = CreateConstruction(1, 1, 1200, 1000);
+            var versionStack = new VersionStack<string>(new ConstructionVersionSource(construction, Group), 10);
+            versionStack.Setup(TranslatedText.FromString("New"));
+
+            var surface = construction.RootGrid.Elements.OfType<Surface>().Single();
+            Assert.Equal(ChangeInformationType.Changed,
+                new ChangeSashTypeConstructionCommand(construction, SashType.TurnTiltInsideLeft, new[] { surface }).Execute());
+            versionStack.Commit(TranslatedText.FromString("Sash"));
+
+            versionStack.StepBackward();
+
+            var restored = construction.RootGrid.Elements.OfType<Surface>().Single();
+            Assert.Equal(SashType.FixedInside, SashTypeOf(restored));
+            Assert.All(restored.Edges, edge =>
+                Assert.Equal(DatabaseSashType.FixedGlazingInside, edge.GetSection().InstanceSide(edge.GetSurfaceSideNumber(restored)).Sashtype));
+            Assert.Equal(new Vector2(1000, 1200), construction.Size.CalculateAbsolutes().GetSize());
+
+            versionStack.StepForward();
+
+            Assert.Equal(SashType.TurnTiltInsideLeft, SashTypeOf(construction.RootGrid.Elements.OfType<Surface>().Single()));
+        }
+
+        [Fact]
+        public void HeatTransferValueWeighsProfilesFillingAndSpacer()
+        {
+            // Fixed glazing 1000 x 1200 in frames 60 mm wide on the glass side: profile strips of
+            // 2 * (1000 + 1200) * 60 mm² (U 1.6), glass 880 x 1080 mm (U 1.1) and a spacer along
+            // the glass edge of 2 * (880 + 1080) mm (psi 0.04).
+            var construction = CreateConstruction(1, 1, 1200, 1000);
+
+            var value = HeatTransferValueCalculator.Calculate(construction);
+
+            Assert.Equal(0.264f, value.AreaProfile, 4);
+            Assert.Equal(1.6f, value.UValueProfile, 4);
+            Assert.Equal(0.9504f, value.FillingGlass.Area, 4);
+            Assert.Equal(1.1f, value.FillingGlass.UValue, 4);
+            Assert.Equal(3.92f, value.FillingGlass.SpacerLength, 4);
+            Assert.Equal(0f, value.FillingPanel.Area, 4);
+            Assert.Equal(1.2144f, value.AreaTotal, 4);
+            Assert.Equal((1.6f * 0.264f + 1.1f * 0.9504f + 0.04f * 3.92f) / 1.2144f, value.UValueTotal, 4);
+        }
+
+        [Fact]
+        public void ClipboardPastesTheCopiedInsertionOntoAnother()
+        {
+            var construction = CreateConstruction(1, 2, 1200, 700);
+            var surfaces = SurfacesLeftToRight(construction);
+            Assert.Equal(ChangeInformationType.Changed,
+                new ChangeSashTypeConstructionCommand(construction, SashType.TurnTiltInsideLeft, new[] { surfaces[0] }).Execute());
+            var clipBoard = new ClipBoardHandler(construction);
+
+            Assert.False(clipBoard.CanPaste(new[] { surfaces[1] }));
+            Assert.False(clipBoard.CanCopy(surfaces));
+            Assert.True(clipBoard.Copy(new[] { surfaces[0] }));
+            Assert.True(clipBoard.Paste(new IReadableGridElement[] { surfaces[1] }, out var command));
+
+            Assert.Equal(ChangeInformationType.Changed, command!.Execute());
+            Assert.Equal(SashType.TurnTiltInsideLeft, SashTypeOf(surfaces[1]));
+            Assert.Equal(3, surfaces[1].SashProfile());
+            // The edge between the two sashes now carries a sash on both sides.
+            var middle = surfaces[0].Edges.Intersect(surfaces[1].Edges).Single();
+            Assert.Equal(DatabaseSashType.WindowInside, middle.GetSection().Side1.Sashtype);
+            Assert.Equal(DatabaseSashType.WindowInside, middle.GetSection().Side2.Sashtype);
+        }
+
+        /// <summary>
+        /// The editor's version source: JSON snapshots written by ConstructionSerializer and read
+        /// back into the same construction by ConstructionDeserializer.
+        /// </summary>
+        private sealed class ConstructionVersionSource : IVersionSource<string>
+        {
+            private readonly ConstructionSerializer _serializer;
+            private readonly ConstructionDeserializer _deserializer;
+
+            public ConstructionVersionSource(Construction construction, DataAccessorContainerGroup group)
+            {
+                _serializer = new ConstructionSerializer(construction, new JsonSerializer());
+                _deserializer = new ConstructionDeserializer(construction, group, new JsonDeserializer());
+            }
+
+            public string GenerateSnapshot() => _serializer.Serialize();
+
+            public void ApplySnapshot(string snapshot) => _deserializer.Deserialize(snapshot);
+        }
+    }
+}
