@@ -400,6 +400,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
         {
             foreach (LiftAndSlideType liftAndSlideType in Enum.GetValues(typeof(LiftAndSlideType))
                 .OfType<LiftAndSlideType>()
+                .Distinct() // the enum carries other names for the same layouts
                 .Where(type => type != LiftAndSlideType.None))
             {
                 switch (liftAndSlideType.GetSlidingType())
