@@ -6,5 +6,9 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel;
 public enum UpdateState
 {
 	Added,
-	Removed
+	Removed,
+
+	// Names 021 ElevationRenderer uses for the same two states.
+	Create = Added,
+	Delete = Removed
 }

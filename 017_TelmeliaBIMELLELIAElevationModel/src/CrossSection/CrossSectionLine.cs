@@ -52,7 +52,7 @@ public sealed class CrossSectionLine : IEquatable<CrossSectionLine>
         Vector2 constructionSize,
         out Vector2 start,
         out Vector2 end,
-        float resizeValue)
+        float resizeValue = 0)
     {
         // Negative sizes are rejected. Zero is allowed and gives a line of length 2 × resizeValue.
         if(constructionSize.X < 0 ||

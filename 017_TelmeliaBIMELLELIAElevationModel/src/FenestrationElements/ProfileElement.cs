@@ -54,17 +54,19 @@ public sealed class ProfileElement : FenestrationElement
             case ProfileUsageType.Arch:
                 return LogiKalProfileUseType.Frame;
 
+            // LogiKal has no Mullion, Transom, Panel or Glazing use type; these labels stand for the profiles of 016
+            // (SashProfile, GlazingBeads, InsertionProfile, Glass), which LogiKal names Sash, GlazingBead, Adaptor and GlassSupport.
             case ProfileUsageType.Mullion:
-                return LogiKalProfileUseType.Mullion;
+                return LogiKalProfileUseType.Sash;
 
             case ProfileUsageType.Transom:
-                return LogiKalProfileUseType.Transom;
+                return LogiKalProfileUseType.GlazingBead;
 
             case ProfileUsageType.Panel:
-                return LogiKalProfileUseType.Panel;
+                return LogiKalProfileUseType.Adaptor;
 
             case ProfileUsageType.Glazing:
-                return LogiKalProfileUseType.Glazing;
+                return LogiKalProfileUseType.GlassSupport;
 
             default:
                 throw new ArgumentOutOfRangeException(nameof(ProfileUsageType),

@@ -104,7 +104,8 @@ public sealed class SillGeometryFactory
         var elementDictionary = new Dictionary<LogiKal.LogiKalSimplificationLevel, IReadOnlyList<Block>>();
         // Every simplification level from None to Maximum maps to the same blocks, so the profile
         // looks the same at each detail level.
-        foreach (var simplificationLevel in EnumIterator.Iterate(LogiKal.LogiKalSimplificationLevel.None, LogiKal.LogiKalSimplificationLevel.Maximum))
+        // (LogiKal's levels: None is Original, Maximum is Five.)
+        foreach (var simplificationLevel in EnumIterator.Iterate(LogiKal.LogiKalSimplificationLevel.Original, LogiKal.LogiKalSimplificationLevel.Five))
         {
             elementDictionary.Add(simplificationLevel, interiorElementList);
         }
@@ -162,7 +163,7 @@ public sealed class SillGeometryFactory
         var interiorElementList = exteriorElementList;
 
         var elementDictionary = new Dictionary<LogiKal.LogiKalSimplificationLevel, IReadOnlyList<Block>>();
-        foreach (var simplificationLevel in EnumIterator.Iterate(LogiKal.LogiKalSimplificationLevel.None, LogiKal.LogiKalSimplificationLevel.Maximum))
+        foreach (var simplificationLevel in EnumIterator.Iterate(LogiKal.LogiKalSimplificationLevel.Original, LogiKal.LogiKalSimplificationLevel.Five))
         {
             elementDictionary.Add(simplificationLevel, interiorElementList);
         }

@@ -9,5 +9,10 @@ public enum SymbolView
 	HingeBasedUk = 1,
 	HandleBasedUsa = 2,
 	HingeBasedUsa = 3,
-	HingeBasedAustralia = 4
+	HingeBasedAustralia = 4,
+
+	// Names 023 (InsertionTypeRibbonController) uses for the English, hinge-based views.
+	English = HingeBasedUk,
+	EnglishFilling = HingeBasedUsa,
+	EnglishSimple = HingeBasedAustralia
 }

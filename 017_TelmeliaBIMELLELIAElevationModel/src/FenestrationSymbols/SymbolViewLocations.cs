@@ -40,7 +40,10 @@ public static class SymbolViewLocations
         // culture the nation comes from the OS user setting, not from the culture.
         if (!cultureInfo.IsNeutralCulture)
         {
-            var geoId = Kernel32NativeMethods.GetUserGeoID(Kernel32NativeMethods.GeoClass.Nation);
+            int geoId;
+            // Without kernel32 (Mono on Linux) the user's region comes from the current culture of the process.
+            try { geoId = Kernel32NativeMethods.GetUserGeoID(Kernel32NativeMethods.GeoClass.Nation); }
+            catch (Exception exception) when (exception is DllNotFoundException or EntryPointNotFoundException) { geoId = RegionInfo.CurrentRegion.GeoId; }
             if (SymbolViewRegionDefaults.TryGetValue(geoId, out var symbolView)) return symbolView;
         }
 

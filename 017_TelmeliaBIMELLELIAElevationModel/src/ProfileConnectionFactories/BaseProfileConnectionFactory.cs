@@ -1,5 +1,4 @@
 using System;
-using System.Buffers;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -15,7 +14,6 @@ using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.Database.Model.Miter;
-using Telmelia.BIM.ELLELIA.ElevationModel.GridElements;
 using Telmelia.BIM.ELLELIA.ElevationModel.ProfileConnections;
 using Telmelia.BIM.ELLELIA.ElevationModel.ProfileMachinings;
 using Range = Telmelia.BIM.Shared.DataModel.Range<float>;
@@ -226,7 +224,7 @@ public sealed class BaseProfileConnectionFactory : ProfileConnectionFactory<Edge
         }
 
         // Reached only when no rule applies; it logs a warning and falls back to a plain notch.
-        LoggerSingleton.Instance.AddMessage($"Unable to create miter for edge {edge.UniqueIdentifier:B}, create default connection", LoggerPriority.High);
+        LoggerSingleton.Instance.AddMessage($"Unable to create miter for edge {edge.UniqueIdentifier:B}, create default connection", LoggerPriority.Exception);
 
         return CreateNotchMachinings(edgeNodeOffset, direction, neighbourProfileConnectionSides, axisWidthExtensions, profileMachinings);
     }

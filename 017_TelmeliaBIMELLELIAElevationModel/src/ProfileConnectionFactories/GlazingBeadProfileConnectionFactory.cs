@@ -92,7 +92,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.ProfileConnectionFactories
             // added to the enum later, is cut instead.
             bool shouldCut = Construction.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Material switch
             {
-                LogiKalMaterialType.Aluminium or LogiKalMaterialType.Steel => false,
+                LogiKalMaterialType.SeriesAlu or LogiKalMaterialType.SeriesSteel => false,
                 _ => true
             };
 

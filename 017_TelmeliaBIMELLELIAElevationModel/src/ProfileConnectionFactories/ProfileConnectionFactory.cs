@@ -202,7 +202,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.ProfileConnectionFactories
         /// <param name="sectionPerspectiveFilter">The section perspective filter that is explicitly usefull when having planar mounted <see cref="ProfileMachinings"/> on a model having a volume calculation.</param>
         /// <returns>The new location.</returns>
         /// <remarks>The returned location will differ from the original location if the length difference exceeds the minimal cut size</remarks>
-        protected Vector2 CreateCutMachinings(Vector2 location, Vector2 profileDirection, Vector2 sideDirection, ProfileConnectionSide currentProfileConnectionSide, ProfileConnectionSide neighbourProfileConnectionSide, ICollection<IProfileMachining> profileMachinings, Nullable<SectionPerspective> sectionPerspectiveFilter)
+        protected Vector2 CreateCutMachinings(Vector2 location, Vector2 profileDirection, Vector2 sideDirection, ProfileConnectionSide currentProfileConnectionSide, ProfileConnectionSide neighbourProfileConnectionSide, ICollection<IProfileMachining> profileMachinings, Nullable<SectionPerspective> sectionPerspectiveFilter = null)
         {
             var currentAxisInterior = currentProfileConnectionSide[ProfileUsageTypeTarget].Ranges[SectionPerspective.Interior];
             var currentAxisExterior = currentProfileConnectionSide[ProfileUsageTypeTarget].Ranges[SectionPerspective.Exterior];

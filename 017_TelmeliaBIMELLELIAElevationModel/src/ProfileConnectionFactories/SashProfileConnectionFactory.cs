@@ -5,7 +5,6 @@ using System.Numerics;
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Processing;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Surfaces;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.Database.Model.Miter;

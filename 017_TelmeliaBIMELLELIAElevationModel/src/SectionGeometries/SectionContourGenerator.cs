@@ -102,7 +102,8 @@ public sealed class SectionContourGenerator
 
         if (Math.Abs(sectionPerspectiveWidths.InsertionWidth) > 1e-07f)
         {
-            if (profileUsageType == ProfileUsageType.Glass)
+            // The same levels as SectionGeometryAxisGenerator: insertion, sash, glazing bead.
+            if (profileUsageType == ProfileUsageType.InsertionProfile)
             {
                 var z1 = (section.MaxZ - section.MinZ) / 2f;
                 var z0 = section.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? (float)z1 : 0f);
@@ -136,7 +137,7 @@ public sealed class SectionContourGenerator
         }
 
         if (Math.Abs(sectionPerspectiveWidths.GlazingBeadWidth) > 1e-07f
-            && profileUsageType == ProfileUsageType.Glazing
+            && profileUsageType == ProfileUsageType.GlazingBeads
             )
         {
             // The bead contour runs from the glass plane to the outer edge for Bottom and from the

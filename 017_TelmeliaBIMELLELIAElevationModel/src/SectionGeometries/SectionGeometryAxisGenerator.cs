@@ -16,7 +16,8 @@ public sealed class SectionGeometryAxisGenerator
     /// </summary>
     public float AxisHorizontal(ProfileUsageType profileUsageType)
     {
-        if (profileUsageType == ProfileUsageType.Glazing)
+        // The glazing bead level (016: GlazingBeads, named GlazingBead by the glazing bead factory).
+        if (profileUsageType == ProfileUsageType.GlazingBeads)
             return _sectionSide.GlassZ;
 
         throw new ArgumentOutOfRangeException(nameof(profileUsageType), profileUsageType, null);
@@ -26,7 +27,7 @@ public sealed class SectionGeometryAxisGenerator
     /// Without a filter the smaller axis of the two perspectives is used, so one centre serves both
     /// halves.
     /// </summary>
-    public float AxisVertical(ProfileUsageType profileUsageType, SectionPerspective? sectionPerspectiveFilter)
+    public float AxisVertical(ProfileUsageType profileUsageType, SectionPerspective? sectionPerspectiveFilter = null)
     {
         if (sectionPerspectiveFilter.HasValue)
         {
@@ -51,7 +52,9 @@ public sealed class SectionGeometryAxisGenerator
             return offsetVertical;
 
         offsetVertical += _sectionSide[sectionPerspective].BaseWidth;
-        if (profileUsageType == ProfileUsageType.Glass)
+        // The levels after the base are those of the insertion (016: InsertionProfile, which the insertion profiles
+        // read as ReferenceConstruction), the sash (Profile_Sash) and the glazing bead (GlazingBeads).
+        if (profileUsageType == ProfileUsageType.InsertionProfile)
             return offsetVertical;
 
         offsetVertical += _sectionSide[sectionPerspective].InsertionWidth;
@@ -62,7 +65,7 @@ public sealed class SectionGeometryAxisGenerator
             return offsetVertical;
 
         offsetVertical += _sectionSide[sectionPerspective].SashWidth;
-        if (profileUsageType == ProfileUsageType.Glazing)
+        if (profileUsageType == ProfileUsageType.GlazingBeads)
             return offsetVertical;
 
         throw new Exception("Unable to calculate vertical section axis.");

@@ -8,6 +8,7 @@ using Telmelia.BIM.ELLELIA.Core.Math;
 using Telmelia.BIM.ELLELIA.Database;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.Database.Model.BlockElements;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 
 namespace Telmelia.BIM.ELLELIA.ElevationModel.SectionGeometries;
 
@@ -74,7 +75,8 @@ public sealed class SectionGeometryProvider : ISectionGeometryProvider, IUniqueI
 
         var sectionBlocksSimplified = new Dictionary<LogiKalSimplificationLevel, IReadOnlyList<Block>>();
         // One entry is made for every level from High to None, even when it is empty.
-        foreach (var level in EnumIterator.Iterate(LogiKalSimplificationLevel.High, LogiKalSimplificationLevel.None))
+        // (LogiKal's levels: High is Five, the most simplified; None is Original.)
+        foreach (var level in EnumIterator.Iterate(LogiKalSimplificationLevel.Five, LogiKalSimplificationLevel.Original))
         {
             var blocksSimplified = ProvideSectionSimplified(section, level, profileUsageType, sectionSide);
             var blocksSimplifiedFiltered = FilterBlocksBySectionPerspective(section, profileUsageType, sectionSide, blocksSimplified, sectionPerspectiveFilter)
@@ -95,7 +97,7 @@ public sealed class SectionGeometryProvider : ISectionGeometryProvider, IUniqueI
     {
         // Walks from the requested level toward None and uses the first level the section defines,
         // so a missing level borrows a less simplified one.
-        foreach (var simplificationLevelIterated in EnumIterator.Iterate(simplificationLevelRequested, LogiKalSimplificationLevel.None))
+        foreach (var simplificationLevelIterated in EnumIterator.Iterate(simplificationLevelRequested, LogiKalSimplificationLevel.Original))
         {
             if (section.BlockRefsSimplified.TryGetValue(simplificationLevelIterated, out var blockRefs))
                 return ReadBlocks(blockRefs, profileUsageType, sectionSide);

@@ -8,7 +8,7 @@ public static class SectionGeometryProviderExtensions
     /// Takes the mirroring flag from the instance so callers need not pass it apart from the
     /// section.
     /// </summary>
-    public static SectionGeometry ProvideSectionGeometry(this ISectionGeometryProvider sectionGeometryProvider, SectionInstance sectionInstance, ProfileUsageType profileUsageType, int sectionSide, SectionPerspective? sectionPerspectiveFilter)
+    public static SectionGeometry ProvideSectionGeometry(this ISectionGeometryProvider sectionGeometryProvider, SectionInstance sectionInstance, ProfileUsageType profileUsageType, int sectionSide = 0, SectionPerspective? sectionPerspectiveFilter = null)
     {
         if (sectionGeometryProvider is null)
             throw new ArgumentNullException(nameof(sectionGeometryProvider));

@@ -128,7 +128,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.Status
             // First clear all instances by setting status Normal to an empty set of elements.
             // This causes the update to happen and the observers are notified with an empty
             // new set of elements. They can remove the stored references.
-            foreach (StatusType statusType in EnumIterator.IterateAll<StatusType>())
+            foreach (StatusType statusType in EnumIterator.IterateAll<StatusType>().Distinct())
             {
                 // Types with no ids stored, or an empty set, are skipped so observers only hear
                 // about real removals.
