@@ -153,12 +153,14 @@ public sealed class FenestrationGdxResult : IUniqueIdentifiable
         // Every element asks for the level given here, and each level maps to the same tesselator,
         // so the chosen level always finds an entry.
         TesselationStrategy tesselationStrategy = new(_ => [simplificationLevel]);
-        tesselationStrategy.Add(LogiKalSimplificationLevel.Installation, shapeTesselator);
-        tesselationStrategy.Add(LogiKalSimplificationLevel.Assembly, shapeTesselator);
-        tesselationStrategy.Add(LogiKalSimplificationLevel.Profile, shapeTesselator);
-        tesselationStrategy.Add(LogiKalSimplificationLevel.Quadrangle, shapeTesselator);
-        tesselationStrategy.Add(LogiKalSimplificationLevel.Box, shapeTesselator);
-        tesselationStrategy.Add(LogiKalSimplificationLevel.None, shapeTesselator);
+        // LogiKal levels by detail: Installation One, Assembly Two, Profile Three, Quadrangle Four,
+        // Box (bounding box) Five, None (no simplification) Original.
+        tesselationStrategy.Add(LogiKalSimplificationLevel.One, shapeTesselator);
+        tesselationStrategy.Add(LogiKalSimplificationLevel.Two, shapeTesselator);
+        tesselationStrategy.Add(LogiKalSimplificationLevel.Three, shapeTesselator);
+        tesselationStrategy.Add(LogiKalSimplificationLevel.Four, shapeTesselator);
+        tesselationStrategy.Add(LogiKalSimplificationLevel.Five, shapeTesselator);
+        tesselationStrategy.Add(LogiKalSimplificationLevel.Original, shapeTesselator);
 
         SurfaceColor profileColor = new(defaultProfileColor, "DefaultProfileColor");
         SurfaceColor glassColor = new(defaultGlassColor, "DefaultGlassColor");

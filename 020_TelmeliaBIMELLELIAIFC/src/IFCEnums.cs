@@ -16,6 +16,8 @@ namespace Telmelia.BIM.ELLELIA.IFC
     {
         Window,
         Door,
-        CurtainWall
+        CurtainWall,
+        // The editor's guess when it finds neither door nor sliding sashes nor a curtain wall; the factory refuses it.
+        Undefined
     }
 }

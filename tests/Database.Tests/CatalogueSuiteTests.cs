@@ -69,7 +69,7 @@ namespace Telmelia.BIM.ELLELIA.Database.Tests
             Assert.Equal(110f, sashFrame.GetTotalWidth());
             Assert.Equal(new[] { 400f, 400f, 400f, 400f }, sashFrame.Side2.RestrictionSet.Select(r => r.MinimumWidth).ToArray());
             Assert.True(sashFrame.Side1.RelationTo(4, true));
-            Assert.Single(sashFrame.BlockRefsSimplified[Shared.LogiKal.LogiKalSimplificationLevel.One]);
+            Assert.Equal(3, sashFrame.BlockRefsSimplified[Shared.LogiKal.LogiKalSimplificationLevel.One].Count());
 
             // RAL colours, as the suite has no foil.
             Assert.Equal(new[] { "RAL 7016", "RAL 9005", "RAL 9016" }, suite.Colors.Select(c => c.DisplayableName).OrderBy(n => n).ToArray());

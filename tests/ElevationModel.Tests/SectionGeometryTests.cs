@@ -25,7 +25,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.Tests
             // Every simplification level is there; a level the catalogue lacks borrows the next less simplified one.
             Assert.Equal(Enum.GetValues(typeof(LogiKalSimplificationLevel)).Length, frame.SectionBlocksSimplified.Count);
             Assert.Equal("70.100", frame.SectionBlocksSimplified[LogiKalSimplificationLevel.Five].Single().Name);
-            Assert.Empty(frame.SectionBlocksSimplified[LogiKalSimplificationLevel.Original]);
+            Assert.Equal("70.100", frame.SectionBlocksSimplified[LogiKalSimplificationLevel.Original].Single().Name);
 
             // A mirrored instance is drawn mirrored about the axis.
             var mirrored = provider.ProvideSectionGeometry(section, true, ProfileUsageType.BaseProfile, 0, null);

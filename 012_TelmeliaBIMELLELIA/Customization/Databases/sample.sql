@@ -227,3 +227,10 @@ INSERT INTO TBlockRefSimplified (ID, SectionId, BlockId, Side, ItemType, ScaleX,
 
 -- Suite 2 offers one foil, so it gets no RAL colours
 INSERT INTO TFoilRelations (SystemId, FoilId) VALUES (2, 1);
+
+-- Every profile drawing also stands at simplification levels 0 and 1 (the 3D exports read each level up to the bounding box).
+INSERT INTO TBlockRefSimplified (SectionId, BlockId, Side, ItemType, ScaleX, ScaleY, Angle, X0, Y0, Level)
+SELECT r.SectionId, r.BlockId, r.Side, r.ItemType, r.ScaleX, r.ScaleY, r.Angle, r.X0, r.Y0, l.Level
+FROM TBlockRef r, (SELECT 0 AS Level UNION SELECT 1) l
+WHERE NOT EXISTS (SELECT 1 FROM TBlockRefSimplified s
+                  WHERE s.SectionId = r.SectionId AND s.BlockId = r.BlockId AND s.Side = r.Side AND s.ItemType = r.ItemType AND s.Level = l.Level);

@@ -111,12 +111,12 @@ namespace Telmelia.BIM.ELLELIA.GDX.Exporter
 			// tesselated.
 			TesselationStrategy tesselationStrategy = new TesselationStrategy(_ => new[] { simplificationLevel })
 			{
-				{ LogiKalSimplificationLevel.High, compoundTesselator },
-				{ LogiKalSimplificationLevel.Medium, compoundTesselator },
-				{ LogiKalSimplificationLevel.Low, compoundTesselator },
-				{ LogiKalSimplificationLevel.VeryLow, compoundTesselator },
-				{ LogiKalSimplificationLevel.Schematic, compoundTesselator },
-				{ LogiKalSimplificationLevel.Bounding, compoundTesselator }
+				{ LogiKalSimplificationLevel.Original, compoundTesselator },
+				{ LogiKalSimplificationLevel.One, compoundTesselator },
+				{ LogiKalSimplificationLevel.Two, compoundTesselator },
+				{ LogiKalSimplificationLevel.Three, compoundTesselator },
+				{ LogiKalSimplificationLevel.Four, compoundTesselator },
+				{ LogiKalSimplificationLevel.Five, compoundTesselator }
 			};
 
             SurfaceColor profileSurfaceColor = new SurfaceColor(defaultProfileColor, "DefaultProfileColor");

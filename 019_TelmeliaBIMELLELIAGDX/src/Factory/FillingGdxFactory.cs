@@ -105,7 +105,7 @@ public sealed class FillingGdxFactory : IFenestrationElementGdxFactory
             {
                 case GlassFillingElement:
                     glass.IsTransparent = true;
-                    glass.Type = Shared.LogiKal.LogiKalFillingType.Glass;
+                    glass.Type = Shared.LogiKal.LogiKalFillingType.DefaultGlass;
                     material = Material.Glass;
                     materialColor = ValueGdxConverter.ConvertToColor(ColorDefaults.ColorMaterialGlass);
                     break;

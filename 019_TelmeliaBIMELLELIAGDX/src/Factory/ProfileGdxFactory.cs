@@ -9,11 +9,14 @@ using Telmelia.BIM.Gdx.Graph.Core;
 using Telmelia.BIM.Gdx.Spatial;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
 using Telmelia.BIM.ELLELIA.Core.Math;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ElevationModel.ProfileConnections;
 using Telmelia.BIM.ELLELIA.ElevationModel.ProfileMachinings;
 using Telmelia.BIM.Shared.LogiKal;
 using Telmelia.BIM.Shared.Math;
+using Path = Telmelia.BIM.Gdx.Construction.Geometry.Path;
+using Plane = Telmelia.BIM.Gdx.Construction.Plane;
 
 namespace Telmelia.BIM.ELLELIA.GDX.Factory;
 
@@ -69,7 +72,7 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
         if (TryCreateProfilePart(profileElement, profileAxis, out PayloadNode<ProfilePart> profilePart))
         {
             var sectionBlocksOriginal =
-                profileElement.SectionGeometry.SectionBlocksSimplified[LogiKalSimplificationLevel.Level0];
+                profileElement.SectionGeometry.SectionBlocksSimplified[LogiKalSimplificationLevel.Original];
 
             foreach (Node machiningNode in CreateMachiningNodes(coordinateSystem, profilePart.Payload,
                          sectionBlocksOriginal, profileElement.StartConnection, profileElement.EndConnection,
@@ -128,7 +131,7 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
         endLocation = Vector2.Transform(renderData.EndConnection.Location.Absolute, coordinateSystem);
 
         IEnumerable<Block> sectionBlocksSimplified =
-            renderData.SectionGeometry.SectionBlocksSimplified[LogiKalSimplificationLevel.Level0];
+            renderData.SectionGeometry.SectionBlocksSimplified[LogiKalSimplificationLevel.Original];
 
         Rectangle2 sectionBounds = sectionBlocksSimplified.CalculateBoundings();
         IEnumerable<Block> sectionBlocksGenerated = renderData.SectionGeometry.SectionBlocksGenerated;

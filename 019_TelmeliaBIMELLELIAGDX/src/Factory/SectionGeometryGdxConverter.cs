@@ -43,7 +43,7 @@ public sealed class SectionGeometryGdxConverter
 
         // Every level from None through Maximum is filled. When simplification is off, each level
         // gets the same generated blocks.
-        foreach (var simplificationLevel in EnumIterator.Iterate(Shared.LogiKal.LogiKalSimplificationLevel.None, Shared.LogiKal.LogiKalSimplificationLevel.Maximum))
+        foreach (var simplificationLevel in EnumIterator.Iterate(Shared.LogiKal.LogiKalSimplificationLevel.Original, Shared.LogiKal.LogiKalSimplificationLevel.Five))
         {
             var sectionBlocks = GetSectionBlocks(simplificationLevel, sectionGeometry);
 

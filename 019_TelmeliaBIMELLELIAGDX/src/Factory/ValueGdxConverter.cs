@@ -10,6 +10,7 @@ using Telmelia.BIM.Gdx.Spatial;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Coloring;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
 using Telmelia.BIM.Shared.LogiKal;
+using Path = Telmelia.BIM.Gdx.Construction.Geometry.Path;
 
 namespace Telmelia.BIM.ELLELIA.GDX.Factory;
 
@@ -36,7 +37,7 @@ public static class ValueGdxConverter
     /// Falls back to the material's default colour when no perspective is given or the perspective
     /// has no stored colour.
     /// </summary>
-    public static SurfaceColor ConvertToColor(MaterialData materialData, Database.Model.SectionPerspective? perspective)
+    public static SurfaceColor ConvertToColor(MaterialData materialData, Database.Model.SectionPerspective? perspective = null)
     {
         if (materialData == null)
         {
@@ -90,9 +91,8 @@ public static class ValueGdxConverter
     {
         switch (material)
         {
-            case LogiKalMaterialType.Glass:
-                return Telmelia.BIM.Gdx.Construction.Materials.Material.Glass;
-            case LogiKalMaterialType.Metal:
+            // LogiKal's material series name no glass series, so only the metal (steel) series has a case.
+            case LogiKalMaterialType.SeriesSteel:
                 return Telmelia.BIM.Gdx.Construction.Materials.Material.Steel;
         }
 
