@@ -147,8 +147,8 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Factory
             // In the exterior perspective the points are mirrored along the Y axis after
             // construction, so size and shape stay the same.
             return new ArrowElement(
-                perspective == SectionPerspective.Exterior ? arrowLine.MirrorAlongYAxis() : arrowLine,
-                perspective == SectionPerspective.Exterior ? arrowPoly.MirrorAlongYAxis() : arrowPoly,
+                perspective == SectionPerspective.Exterior ? GeometricalFunctions.MirrorAlongYAxis(arrowLine) : arrowLine,
+                perspective == SectionPerspective.Exterior ? GeometricalFunctions.MirrorAlongYAxis(arrowPoly) : arrowPoly,
                 3f,
                 arrowColor);
         }

@@ -28,7 +28,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Factory
             // The origin is marked in a different colour so it stands out from the other markers.
             Color color = renderData == Vector2.Zero ? Color.DeepPink : Color.Orange;
 
-            yield return new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, renderData, radius, color);
+            yield return new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, renderData, radius, color, string.Empty);
         }
 
         #endregion

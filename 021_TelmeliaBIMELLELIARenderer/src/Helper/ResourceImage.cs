@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using Telmelia.BIM.ELLELIA.Renderer.Properties;
 using Telmelia.BIM.Shared.DataModel;
 using SkiaSharp;

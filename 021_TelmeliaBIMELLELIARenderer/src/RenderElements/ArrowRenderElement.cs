@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using Telmelia.BIM.ELLELIA.Core.Math;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.Renderer.Models;
 using Telmelia.BIM.ELLELIA.Renderer.Rendering;
@@ -20,7 +21,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.RenderElements
         public IReadOnlyList<ArrowElement> ArrowPolyList { get; }
 
         /// <inheritdoc />
-        public ArrowRenderElement(DepthSpan depthSpan, IReadOnlyList<ArrowElement> arrows) : base(RenderElementCategory.DebugElement, depthSpan, false, false)
+        public ArrowRenderElement(DepthSpan depthSpan, IReadOnlyList<ArrowElement> arrows) : base(depthSpan, false, false)
         {
             // Null and empty lists are rejected, so every element has at least one arrow and
             // points for its bounding box.
@@ -47,7 +48,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.RenderElements
                 // width, so its edge matches the width of the shaft.
                 canvas.DrawColoredPolygon(arrowElement.Color, arrowElement.ArrowPoly);
                 canvas.DrawLines(arrowElement.ArrowPoly, arrowElement.Color, arrowElement.StrokeWidth, true);
-                canvas.DrawLines(arrowElement.ArrowLine, arrowElement.Color, arrowElement.StrokeWidth);
+                canvas.DrawLines(arrowElement.ArrowLine, arrowElement.Color, arrowElement.StrokeWidth, false);
             }
         }
 
@@ -66,7 +67,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.RenderElements
                 points.AddRange(arrow.ArrowPoly);
             }
 
-            return GeometricalFunctions.PointsToRect(points);
+            return Rectangle2.Create(points);
         }
 
         #endregion

@@ -4,8 +4,6 @@ using System.Numerics;
 
 using Database.Model;
 
-using Rendering.Contracts;
-
 /// <summary>
 /// Orders elements for drawing: depth for the given perspective first, then non-selected before
 /// selected, then non-highlighted before highlighted.

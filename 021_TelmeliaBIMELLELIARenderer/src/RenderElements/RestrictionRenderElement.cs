@@ -1,5 +1,9 @@
 namespace Telmelia.BIM.ELLELIA.Renderer.RenderElements;
 
+using System.Numerics;
+
+using Core.Math;
+
 using SkiaSharp;
 
 using Rendering;
@@ -28,5 +32,15 @@ public sealed partial class RestrictionRenderElement : RenderElement
     public override void Draw(IRenderCanvas canvas)
     {
         canvas.DrawSkPicture(_skPicture, _skMatrix);
+    }
+
+    /// <summary>
+    /// The picture is drawn from the matrix translation upward and to the right, its cull rect
+    /// scaled by the matrix, so that is the area it covers in drawing units.
+    /// </summary>
+    protected override Rectangle2 GenerateBoundingBox()
+    {
+        var origin = new Vector2(_skMatrix.TransX, _skMatrix.TransY);
+        return new Rectangle2(origin, origin + new Vector2(Width * _skMatrix.ScaleX, Height * _skMatrix.ScaleY));
     }
 }

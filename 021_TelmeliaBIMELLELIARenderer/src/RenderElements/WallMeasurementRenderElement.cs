@@ -44,7 +44,7 @@ public sealed class WallMeasurementRenderElement : RenderElement
         // The label offset is negated here. GenerateBoundingBox must use the same -TextOffset, or
         // the box will not cover the drawn text.
         canvas.DrawTextOnPath(new List<Vector2>() { Start, End }, Color.Gray, TextSize, -TextOffset, Text);
-        canvas.DrawBlockElement(PrimitiveElement);
+        canvas.DrawBlockElement(PrimitiveElement, DefaultStrokeWidth, false);
     }
 
     protected override Rectangle2 GenerateBoundingBox()

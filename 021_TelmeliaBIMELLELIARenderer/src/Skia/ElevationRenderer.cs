@@ -12,7 +12,6 @@ using Telmelia.BIM.ELLELIA.ElevationModel;
 using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationSymbols;
-using Telmelia.BIM.ELLELIA.ElevationModel.Restriction;
 using Telmelia.BIM.ELLELIA.ElevationModel.Status;
 using Telmelia.BIM.ELLELIA.Renderer.Factory;
 using Telmelia.BIM.ELLELIA.Renderer.Helper;
@@ -20,9 +19,7 @@ using Telmelia.BIM.ELLELIA.Renderer.RenderElements;
 using Telmelia.BIM.ELLELIA.Renderer.Rendering;
 using SkiaSharp;
 using Telmelia.BIM.Shared.Collections;
-using Telmelia.BIM.Shared.Mathematics;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
-using Telmelia.BIM.ELLELIA.Renderer.Helper.RestrictionView;
 
 namespace Telmelia.BIM.ELLELIA.Renderer.Skia
 {

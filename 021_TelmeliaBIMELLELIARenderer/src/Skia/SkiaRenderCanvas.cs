@@ -256,7 +256,7 @@ public sealed class SkiaRenderCanvas : IRenderCanvas
       rx: radiusX,
       ry: radiusY,
       xAxisRotate: 0,
-      size: arcSize,
+      largeArc: arcSize,
       sweep: sweepDirection,
       x: endPoint.X,
       y: endPoint.Y);

@@ -1,4 +1,3 @@
-using Telmelia.BIM.ELLELIA.Core.Extensions;
 using Telmelia.BIM.ELLELIA.Core.Math;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.Renderer.RenderElements;

@@ -2,6 +2,7 @@ using System.Numerics;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
 using Telmelia.BIM.ELLELIA.ConstructionModel.ExternalData;
 using Telmelia.BIM.ELLELIA.Core.Math;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model.BlockElements;
 
 namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection;
