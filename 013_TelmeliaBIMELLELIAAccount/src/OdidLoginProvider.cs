@@ -28,7 +28,8 @@ namespace Telmelia.BIM.ELLELIA.Account
         private readonly UpdateServiceBridge _updateServiceBridge;
         private readonly ServiceConnectionErrorHandler _serviceConnectionErrorHandler;
 
-        public static readonly string OdidLink = "https://id.orgadata.com/";
+        // The sign-in server is a setting (appSettings "OdidLink"); without it, this machine.
+        public static readonly string OdidLink = System.Configuration.ConfigurationManager.AppSettings["OdidLink"] ?? "http://127.0.0.1:7893/";
 
         public OdidLoginProvider(
             OidcClient oidcClient,

@@ -26,5 +26,11 @@ public enum ServiceConnectionErrorType
     CommunicationFailed = 5,
 
     //Login Failed
-    LoginFailed = 6
+    LoginFailed = 6,
+
+    //Update Check Ended Unexpectedly
+    UnexpectedError = 7,
+
+    //Update Download Failed
+    UpdateError = 8
 }

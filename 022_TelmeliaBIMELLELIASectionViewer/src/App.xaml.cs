@@ -12,7 +12,8 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer
 		/// </summary>
 		protected override void OnStartup(StartupEventArgs e)
 		{
-			LoggerSingleton.Instance.LogModes.Add(LogMode.File | LogMode.BufferNoTimestamps);
+			// The logger has no file sink: the log stays in memory and the launcher exports it on a crash.
+			LoggerSingleton.Instance.LogModes.Add(LogMode.None);
 
 			Launcher launcher = new Launcher(ArgumentReader.CreateFromEnvironment());
 

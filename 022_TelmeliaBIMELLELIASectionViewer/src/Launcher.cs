@@ -67,7 +67,7 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer
 					if (!ValidDirectory(errorOut))
 						errorOut = Path.GetTempFileName();
 
-					new LoggerExporter().ExportToFile(errorOut, LoggerSingleton.Instance);
+					LoggerExporter.ExportToFile(errorOut, LoggerSingleton.Instance);
 
 					// The log file is opened only after it has been written, so the user sees the
 					// full log.

@@ -9,5 +9,12 @@ public enum UpdateResult
     NotAvailable,
     Updating,
     Skipped,
-    Failed
+    Failed,
+
+    // Names the login path (023 LoginFactory, LoginInformationFactory) uses for the same results.
+    Close = Canceled,
+    NoUpdateAvailable = NotAvailable,
+    Update = Updating,
+    Skip = Skipped,
+    Error = Failed
 }

@@ -23,7 +23,7 @@ using Telmelia.BIM.Shared.LogiKal;
 using Telmelia.BIM.Shared.MVVM;
 using Polygon = Telmelia.BIM.ELLELIA.Database.Model.BlockElements.Polygon;
 using Section = Telmelia.BIM.ELLELIA.Database.Model.Section;
-using BlockElementExtensions = Telmelia.BIM.ELLELIA.ConstructionModel.Extensions.BlockElementExtensions;
+using BlockElementExtensions = Telmelia.BIM.ELLELIA.Database.Helper.BoundingBoxExtensions;
 
 namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
 {
@@ -423,12 +423,12 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
             // untransformed section coordinates and get the same matrix, so they stay aligned with
             // the geometry.
             var transformationMatrix = SectionOverviewMode.Value == ViewModels.SectionOverviewMode.HorizontalView
-                ? Matrix3x2.CreateRotation(-float.Pi * 0.5f)
+                ? Matrix3x2.CreateRotation(-(float)System.Math.PI * 0.5f)
                 : Matrix3x2.Identity;
             // Section geometry goes on DepthSpan.Zero and overlays on DebugDepthSpan, keeping the
             // two in separate depth ranges.
-            var polygonElements = blockViewerItem.Elements.Select(polygonElement => polygonElement.CloneTransformed(transformationMatrix)).Select(blockElement => new BlockRenderElement(blockElement, DepthSpan.Zero)).ToList();
-            var debugPolylinesTransformed = debugPolylines.Select(polygonElement => polygonElement.CloneTransformed(transformationMatrix)).Select(blockElement => new BlockRenderElement(blockElement, DepthSpan.DebugDepthSpan)).ToList();
+            var polygonElements = blockViewerItem.Elements.Select(polygonElement => polygonElement.CloneTransformed(transformationMatrix)).Select(blockElement => new BlockRenderElement(blockElement, DepthSpan.Zero, 1f, false)).ToList();
+            var debugPolylinesTransformed = debugPolylines.Select(polygonElement => polygonElement.CloneTransformed(transformationMatrix)).Select(blockElement => new BlockRenderElement(blockElement, DepthSpan.DebugDepthSpan, 1f, false)).ToList();
             var renderElements = Enumerable.Empty<BlockRenderElement>().Concat(polygonElements).Concat(debugPolylinesTransformed).ToList();
             Renderer.SetRenderElements(renderElements);
             Renderer.AlignDrawingLeft();
