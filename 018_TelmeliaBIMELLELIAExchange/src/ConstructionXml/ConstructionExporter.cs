@@ -14,7 +14,6 @@ using Telmelia.BIM.ELLELIA.ConstructionModel.Coloring;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
 using Telmelia.BIM.ELLELIA.ConstructionModel.HeatTransfer;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;
-using Telmelia.BIM.ELLELIA.Exchange.RawXml;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 
 namespace Telmelia.BIM.ELLELIA.Exchange.ConstructionXml

@@ -18,6 +18,9 @@ using System.Drawing;
 using System.Globalization;
 using System.Numerics;
 using System.Xml.Linq;
+// The element, attribute and orientation names the importer reads stand in the XML key constants.
+using Elevation = Telmelia.BIM.ELLELIA.Exchange.ConstructionXml.ConstructionXmlKeys;
+using WallOrientation = Telmelia.BIM.ELLELIA.Exchange.ConstructionXml.ConstructionXmlKeys;
 
 namespace Telmelia.BIM.ELLELIA.Exchange.ConstructionXml;
 
@@ -761,7 +764,7 @@ public sealed class ConstructionImporter
     private static PreselectionResult ExecutePreselection(PreselectionValidator preselectionValidator, Construction construction)
     {
         // No backup is stored. Rollback relies on the surrounding transaction in Import.
-        var preselectionWorkloadIn = PreselectionWorkloadFactory.CreateInstance(construction, storeBackup: false);
+        var preselectionWorkloadIn = PreselectionWorkloadFactory.CreateInstance(construction, false);
         var workLoadIn = preselectionWorkloadIn.Create();
         var preselectionConfigurations = new PreselectionConfigurations(workLoadIn);
         var preselectionConfigurators = preselectionConfigurations.DefaultConfiguration();

@@ -1,5 +1,6 @@
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationSymbols;

@@ -38,27 +38,28 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
         /// </summary>
         private static int[] ConvertToDistancePattern(LogiKalLinePattern linePattern)
         {
+            // The patterns are numbered in this order (Pattern1 is the dash-dot-dash, Pattern4 the dot).
             switch (linePattern)
             {
-                case LogiKalLinePattern.DashDotDash:
+                case LogiKalLinePattern.Pattern1: // DashDotDash
                     return new[] { 0, -16, 80, -16 };
-                case LogiKalLinePattern.DotED:
+                case LogiKalLinePattern.Pattern2: // DotED
                     return new[] { 8, -16 };
-                case LogiKalLinePattern.DashDotED:
+                case LogiKalLinePattern.Pattern3: // DashDotED
                     return new[] { 56, -56 };
-                case LogiKalLinePattern.Dot:
+                case LogiKalLinePattern.Pattern4: // Dot
                     return new[] { 8 };
-                case LogiKalLinePattern.DashDotDotDash:
+                case LogiKalLinePattern.Pattern5: // DashDotDotDash
                     return new[] { 0, -16, 0, -16, 96, -16 };
-                case LogiKalLinePattern.DashED:
+                case LogiKalLinePattern.Pattern6: // DashED
                     return new[] { 88, -48 };
-                case LogiKalLinePattern.SingleDashDotG:
+                case LogiKalLinePattern.Pattern7: // SingleDashDotG
                     return new[] { 0, -8, 0, -8 };
-                case LogiKalLinePattern.DoubleDashDotG:
+                case LogiKalLinePattern.Pattern8: // DoubleDashDotG
                     return new[] { 0, -4, 0, -4, 0, -8 };
-                case LogiKalLinePattern.Dash:
+                case LogiKalLinePattern.Pattern9: // Dash
                     return new[] { 0, -16 };
-                case LogiKalLinePattern.DotBA:
+                case LogiKalLinePattern.Pattern10: // DotBA
                     return new[] { 0, -8 };
                 default:
                     throw new ArgumentOutOfRangeException(nameof(linePattern), linePattern, null);

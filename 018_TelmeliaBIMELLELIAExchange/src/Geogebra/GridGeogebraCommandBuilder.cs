@@ -21,7 +21,7 @@ public sealed class GridGeogebraCommandBuilder
 
         // The selection is lazy, so payload and node lookups run only while the command string is
         // built.
-        return GeogebraCommandBuilder.CreateCommand(CreateGridElements(edges));
+        return new GeogebraCommandBuilder().CreateCommand(absolutes, edges.ToList());
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.NamingRules", "SA1313:Parameter names should begin with lower-case letter", Justification = "Reviewed.")]
         IEnumerable<(Vector2 Start, Vector2 End, string Details)> CreateGridElements(IEnumerable<Edge> edges)

@@ -1,6 +1,7 @@
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Coloring;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
 using Telmelia.BIM.ELLELIA.Exchange.ConstructionXml;
@@ -320,7 +321,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
             var color = ColorDefaults.GetColorByMaterialOrDefault(
                 _construction.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Material);
 
-            _fenestrationGdxResult.ExportWaveFrontToStream(streamObj, streamMtl, identifier, identifier, Shared.LogiKal.LogiKalSimplificationLevel.WorkshopDrawing, color, ColorDefaults.ColorMaterialGlass);
+            _fenestrationGdxResult.ExportWaveFrontToStream(streamObj, streamMtl, identifier, identifier, Shared.LogiKal.LogiKalSimplificationLevel.Original, color, ColorDefaults.ColorMaterialGlass);
 
             // Both streams are rewound so callers can read them from the start. The caller owns
             // them and must dispose them.

@@ -144,7 +144,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
             // path, the last one loaded is kept.
             foreach (ZipArchiveEntry entry in zip.Entries)
             {
-                if (entry.FullName == file.FilePath)
+                if (entry.FullName.Replace('\\', '/') == file.FilePath.Replace('\\', '/'))
                 {
                     using Stream stream = entry.Open();
                     element = XElement.Load(stream);

@@ -102,9 +102,9 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 
 		private static string GetPathFilesFolder(string fileName, string extension)
 		{
-			// Builds, for example, "Files/ConstructionXml.xml" using the platform's directory
-			// separator.
-			return Path.Combine(SubFolderFilesName, $@"{fileName}.{extension.TrimStart('.')}");
+			// Builds, for example, "Files/ConstructionXml.xml", with '/' (the zip format's separator)
+			// on every platform.
+			return Path.Combine(SubFolderFilesName, $@"{fileName}.{extension.TrimStart('.')}").Replace('\\', '/');
 		}
 	}
 }

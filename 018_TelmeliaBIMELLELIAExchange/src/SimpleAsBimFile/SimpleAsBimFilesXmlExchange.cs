@@ -2,22 +2,14 @@ using System;
 using System.Xml.Linq;
 using Telmelia.BIM.ELLELIA.Core.Math;
 using Telmelia.BIM.ELLELIA.Database.Model;
-using Telmelia.BIM.ELLELIA.Exchange.ElementPreview;
-using Telmelia.BIM.ELLELIA.Exchange.Runtime;
 using Telmelia.BIM.ELLELIA.Exchange.Utils;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Creation;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Numerics;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Resources;
 using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
-using Telmelia.BIM.ELLELIA.Exchange.Runtime.Extensions;
-using Telmelia.BIM.ELLELIA.Shared;
-using Telmelia.BIM.ELLELIA.Shared.Portation;
-using Telmelia.BIM.ELLELIA.ConstructionModel.PortationResources;
-using Telmelia.BIM.ELLELIA.ConstructionModel.PortationResources.ConstructionModel;
+using Constant = Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile.SimpleAsBimFileKeys;
 
 namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 {
