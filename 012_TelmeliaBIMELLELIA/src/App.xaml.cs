@@ -15,7 +15,6 @@ using Telmelia.BIM.Shared.Serialization.IO;
 using Telmelia.BIM.Shared.Serialization.Json;
 using Telmelia.BIM.ELLELIA.Core.Customization;
 using Telmelia.BIM.ELLELIA.Core.Settings;
-using Telmelia.BIM.ELLELIA.Core.Settings.Customizations;
 using Telmelia.BIM.ELLELIA.Core.Translations;
 using Telmelia.BIM.ELLELIA.Database;
 using Telmelia.BIM.ELLELIA.ElevationModel;
@@ -39,7 +38,8 @@ namespace Telmelia.BIM.ELLELIA
         /// <inheritdoc />
         protected override void OnStartup(StartupEventArgs e)
         {
-            LoggerSingleton.Instance.LogModes.Add(LogMode.File);
+            // The logger has no file sink: the log stays in memory and the launcher exports it on a crash (ErrorOut).
+            LoggerSingleton.Instance.LogModes.Add(LogMode.None);
 
             ApplicationThemeHelper.ApplicationThemeName = Theme.Win11Light.Name;
 
@@ -115,7 +115,7 @@ namespace Telmelia.BIM.ELLELIA
                         throw;
                     }
 
-                    new LoggerExporter().ExportToFile(errorOut, LoggerSingleton.Instance);
+                    LoggerExporter.ExportToFile(errorOut, LoggerSingleton.Instance);
                 }
             }
             else
@@ -238,12 +238,12 @@ namespace Telmelia.BIM.ELLELIA
                 return ExitCodeCancelled;
             }
 
-            LaunchMode launchMode = LaunchMode.Standard;
+            LaunchMode launchMode = LaunchMode.StandAlone;
             // Any import or export argument switches to interface mode, even when the import later
             // fails.
             if (foundImportFiles || !string.IsNullOrEmpty(exportFileArchive) || foundXmlImportFiles || !string.IsNullOrEmpty(elleliaOut))
             {
-                launchMode = LaunchMode.Interface;
+                launchMode = LaunchMode.Hosted;
             }
 
             ElevationFileInformation? elevationFileInformation = null;

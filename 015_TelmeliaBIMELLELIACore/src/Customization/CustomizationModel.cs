@@ -9,5 +9,6 @@ namespace Telmelia.BIM.ELLELIA.Core.Customization
         public BrandingModel Branding { get; set; } = new BrandingModel();
         public DesignModel Design { get; set; } = new DesignModel();
         public ProgramModel Program { get; set; } = new ProgramModel();
+        public ServiceModel Service { get; set; } = new ServiceModel();
     }
 }

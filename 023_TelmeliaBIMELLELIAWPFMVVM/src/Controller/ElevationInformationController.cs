@@ -25,7 +25,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
                 DescriptionText = { Value = elevationInformation.Description }
             };
 
-            var result = ViewFactory.Show<ElevationInformationView>(viewModel);
+            var result = ViewFactory.Show<ElevationInformationView>(viewModel, false);
             // The out value is always built from the dialog fields, even when the dialog was
             // cancelled.
             elevationInformationUpdated = new ElevationInformation(viewModel.NameText.Value, viewModel.CommentText.Value, viewModel.DescriptionText.Value);

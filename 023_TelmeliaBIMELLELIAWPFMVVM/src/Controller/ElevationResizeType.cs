@@ -7,6 +7,11 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
 	{
 		ElevationSize = 0,
 		FieldSizeSeparated = 1,
-		FieldSizeCombined = 2
+		FieldSizeCombined = 2,
+		// The drag modes' names (RendererViewModel): the neighbouring field adapts, only the dragged field
+		// changes, or (fixed units without Ctrl) the whole elevation is resized evenly.
+		CreateWithAdaption = FieldSizeCombined,
+		CreateWithoutAdaption = FieldSizeSeparated,
+		CreateWithReverseAdaption = ElevationSize
 	}
 }

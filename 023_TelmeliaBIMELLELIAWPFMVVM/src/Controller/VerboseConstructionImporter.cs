@@ -46,15 +46,15 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
             // but still counts as imported.
             switch (result.ImportState)
             {
-                case ConstructionImportState.Aborted:
+                case ConstructionImportState.Unchanged:
                     return false;
-                case ConstructionImportState.Fatal:
+                case ConstructionImportState.Failed:
                     CustomMessageBox.ShowErrorMessage(result.Message);
                     return false;
-                case ConstructionImportState.Violation:
+                case ConstructionImportState.Partially:
                     CustomMessageBox.ShowWarningMessage(result.Message, false);
                     return true;
-                case ConstructionImportState.Ok:
+                case ConstructionImportState.Changed:
                     return true;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(result.ImportState), result.ImportState, null);

@@ -7,7 +7,6 @@ using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.Core.Math;
 using Telmelia.BIM.ELLELIA.Core.Settings;
 using Telmelia.BIM.ELLELIA.Database;
-using Telmelia.BIM.ELLELIA.ElevationModel.Wall;
 using Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Views;
@@ -43,7 +42,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
             WallSectionTemplateSettings constructionWallSectionConfiguration = WallSectionConverter.CreateWallSectionConfiguration(elevationGridPayload);
             
             WallSectionProfileCollector wallSectionProfileCollector = new WallSectionProfileCollector(dataAccessor, grid, fieldAbsolutes);
-            WallSectionProfile wallSectionProfile = wallSectionProfileCollector.Collect();
+            SectionElementSynchronizedContainer wallSectionProfile = wallSectionProfileCollector.Collect();
 
             WallSectionEditorViewModel viewModel = new WallSectionEditorViewModel(wallSectionProfile, newWallSectionDefaults)
             {

@@ -71,7 +71,7 @@ public sealed class WaveFrontController
         // always uses the fixed default.
         Color colorMetal = ColorDefaults.GetColorByMaterialOrDefault(construction.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Material);
 
-        result.ExportWaveFrontToFile(objFileName, mtlFileName, LogiKalSimplificationLevel.Basic, colorMetal, ColorDefaults.ColorMaterialGlass);
+        result.ExportWaveFrontToFile(objFileName, mtlFileName, LogiKalSimplificationLevel.Original, colorMetal, ColorDefaults.ColorMaterialGlass);
             
         return true;
     }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Telmelia.BIM.ELLELIA.Database.Model;
-using Telmelia.BIM.ELLELIA.WPF.MVVM.Models.OperatingCodes;
 
 namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Models
 {

@@ -2,7 +2,6 @@ using System;
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
 using Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Versioning;
 using Telmelia.BIM.ELLELIA.Core;
 using Telmelia.BIM.ELLELIA.Core.Settings;
 using Telmelia.BIM.ELLELIA.Database.Model;

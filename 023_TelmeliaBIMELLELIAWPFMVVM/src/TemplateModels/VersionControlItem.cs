@@ -1,7 +1,6 @@
 using System;
 using Telmelia.BIM.Shared.MVVM;
 using Telmelia.BIM.Shared.Translations;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Versioning;
 
 namespace Telmelia.BIM.ELLELIA.WPF.MVVM.TemplateModels
 {

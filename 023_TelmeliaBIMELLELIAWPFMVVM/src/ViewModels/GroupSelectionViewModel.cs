@@ -57,7 +57,7 @@ public sealed class GroupSelectionViewModel : SelectionViewModel
         // Choosing a file closes the screen in the background instead of moving on with
         // InvokeOnNext, so a caller can tell a file pick from a group pick by whether
         // SelectedFileEntry is set.
-        InvokeOnClose(closingInBackground: true);
+        InvokeOnClose(dialogResult: true);
     }
 
     public byte[]? BrandingLogo { get; }

@@ -2,6 +2,7 @@ using Telmelia.BIM.ELLELIA.IFC;
 using Telmelia.BIM.ELLELIA.IFC.ObjLoader;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Models;
 using Telmelia.BIM.ELLELIA.Database.Helper;
+using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Coloring;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
@@ -135,7 +136,7 @@ public sealed class IfcExportSettingsViewModel : FileExportSettingsViewModel
         elevationBridge.UpdateElevation(ConstructionEvaluation.UpdateEverything);
         // Opening symbols are not turned into geometry, but symbology properties and extra groups
         // are.
-        FenestrationGdxConfiguration configuration = new(symbolView, createSymbols: false, createSymbologyProperties: true, createAdditionalGroups: true);
+        FenestrationGdxConfiguration configuration = new(symbolView, SimplifyArcs: false, UseSimplifiedPolygons: true, UseSimplifiedPolygonsFallback: true);
         FenestrationGdxFactory fenestrationGdxFactory = new(configuration);
         FenestrationGdxResult fenestrationGdxResult = fenestrationGdxFactory.Create(elevationCoordinateSystem.Transformation, elevationBridge.FenestrationElements);
 
@@ -178,7 +179,7 @@ public sealed class IfcExportSettingsViewModel : FileExportSettingsViewModel
             _exportInformationsModel.CustomizationModel.Branding.Manufacturer,
             _exportInformationsModel.CustomizationModel.Branding.ProgramName);
 
-        IfcExporter exporter = IfcExporterFactory.Create(IfcVersion.Ifc2X3FinalDraft);
+        IIfcExporter exporter = IfcExporterFactory.Create(IfcVersion.Ifc4);
         exporter.Export(fileName, model);
     }
 
@@ -189,7 +190,7 @@ public sealed class IfcExportSettingsViewModel : FileExportSettingsViewModel
         // The OBJ geometry and MTL materials are written to memory and then read back into a
         // scene. Both streams must stay open until loading finishes, which the using scope
         // ensures.
-        fenestrationGdxResult.ExportWaveFrontToStream(objStream, mtlStream, identifier, identifier, LogiKalSimplificationLevel.Default, defaultProfileColor, defaultGlassColor);
+        fenestrationGdxResult.ExportWaveFrontToStream(objStream, mtlStream, identifier, identifier, LogiKalSimplificationLevel.Original, defaultProfileColor, defaultGlassColor);
         if (objStream.Length < 0)
         {
             throw new ArgumentException(message: "Stream cannot be empty.", nameof(objStream));
@@ -206,8 +207,8 @@ public sealed class IfcExportSettingsViewModel : FileExportSettingsViewModel
     /// </summary>
     private static string ConvertToMaterial(LogiKalMaterialType materialType) => materialType switch
     {
-        LogiKalMaterialType.Steel => "Steel",
-        LogiKalMaterialType.Plastic => "PVC",
+        LogiKalMaterialType.SeriesSteel => "Steel",
+        LogiKalMaterialType.SeriesPlastic => "PVC",
         _ => "Aluminium",
     };
 

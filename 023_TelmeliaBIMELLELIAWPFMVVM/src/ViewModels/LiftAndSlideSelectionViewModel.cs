@@ -56,7 +56,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
             var result = new List<SelectionViewItem>();
             // Iterating the enum rather than the groups keeps items in enum declaration order,
             // independent of group order; "none" is never offered.
-            foreach (var type in Enum.GetValues(typeof(LiftAndSlideType)).Cast<LiftAndSlideType>()
+            foreach (var type in Enum.GetValues(typeof(LiftAndSlideType)).Cast<LiftAndSlideType>().Distinct()
                          .Where(type => type != LiftAndSlideType.none))
             {
                 if (!possibleLiftAndSlideTypes.Contains(type))

@@ -125,7 +125,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
                 // with its reference transform before its elements are wrapped for rendering.
                 List<BlockRenderElement> blockRenderElements = container[1, 0].Section.Section.BlockRefs
                     .SelectMany(blockReference => dataAccessor.GetBlockBy(blockReference.BlockId).CloneTransformed(blockReference).Elements)
-                    .Select(blockElement => new BlockRenderElement(blockElement))
+                    .Select(blockElement => new BlockRenderElement(blockElement, DepthSpan.Zero, 1, false))
                     .ToList();
 
                 // Keyed by profile id so a profile that appears in several cells or sides is

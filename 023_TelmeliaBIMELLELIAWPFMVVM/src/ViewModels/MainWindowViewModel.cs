@@ -16,7 +16,6 @@ using Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Preselection.Converter;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Preselection.Models;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Tree;
 using Telmelia.BIM.ELLELIA.Core.Settings;
 using Telmelia.BIM.ELLELIA.Core.VersionControl;
 using Telmelia.BIM.ELLELIA.Database;
@@ -31,7 +30,6 @@ using Telmelia.BIM.ELLELIA.Exchange.Geogebra;
 using Telmelia.BIM.ELLELIA.Exchange.XsdValidation;
 using Telmelia.BIM.ELLELIA.Renderer.Skia;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller;
-using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.BackstageMenu;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.TemplateModels;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.BackstageMenu;
@@ -695,7 +693,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
             else
             {
                 const int numberOfRows = 1, numberOfColumns = 1;
-                const uint defaultWidth = 1000, defaultHeight = 1000;
+                const int defaultWidth = 1000, defaultHeight = 1000;
 
                 var command = new CreateElevationConstructionCommand(
                     _construction, systemContainer, numberOfRows, numberOfColumns, defaultWidth, defaultHeight, true);
@@ -1013,7 +1011,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
         private void OnShowConstructionXml()
         {
             var constructionExporter = new ConstructionExporter(_construction, _startupInformations.UserSettings.GeneralSettings.HeatTransferCalculation);
-            XDocument fileContent = constructionExporter.Export();
+            XElement fileContent = constructionExporter.Export();
             VsCodeLauncher.OpenText(fileContent.ToString(), "xml");
         }
 
@@ -1230,7 +1228,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
         /// </summary>
         private void ApplyLiftAndSlideVariant(LiftAndSlideVariantGroup group, LiftAndSlideVariant variant, SystemContainer systemContainer)
         {
-            const uint defaultWidth = 2000, defaultHeight = 1000;
+            const int defaultWidth = 2000, defaultHeight = 1000;
             var command = new CreateLiftAndSlideConstructionCommand(
                 _construction, systemContainer, variant, defaultWidth, defaultHeight, false);
 

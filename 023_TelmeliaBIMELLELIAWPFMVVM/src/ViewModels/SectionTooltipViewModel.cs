@@ -151,10 +151,10 @@ public sealed partial class SectionTooltipViewModel : CustomToolTipViewModel
     
     private void SetLabels(IReadOnlyDictionary<BlockRef, Block> blocks, ProfileElement profileElement, SectionInstance sectionInstance)
     {
-        SectionTitleWidth.Value = Tx("Ansichtsbreite:");
+        SectionTitleWidth.Value = Instance.Tx("Ansichtsbreite:");
         SectionWidth.Value = sectionInstance.Section.GetTotalWidth().ToString("F0") + " mm";
 
-        var title = Tx("Profile:");
+        var title = Instance.Tx("Profile:");
         var values = new List<string>() { title };
         
         // A profile id of zero or less means no profile on that part, and it adds no line.
@@ -196,6 +196,17 @@ public sealed partial class SectionTooltipViewModel : CustomToolTipViewModel
             new DataGridItem("(P) ProfileUsageType", ((int)profileElement.ProfileUsageType).ToString()),
             new DataGridItem("(P) StartLocation", profileElement.StartConnection.Location.Absolute.ToString("0.00")),
             new DataGridItem("(P) EndLocation", profileElement.EndConnection.Location.Absolute.ToString("0.00")),
+        };
+    }
+
+    private static DataGridItem[] CreateDataGridItems(Section section)
+    {
+        return new[]
+        {
+            new DataGridItem("(S) Id", section.Id.ToString()),
+            new DataGridItem("(S) Profile", section.Profile.ToString()),
+            new DataGridItem("(S) Favorite", ((int)section.Favorite).ToString()),
+            new DataGridItem("(S) Mirrored", section.Mirrored.ToString()),
         };
     }
 

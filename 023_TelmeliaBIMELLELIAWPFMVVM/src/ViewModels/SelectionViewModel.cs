@@ -30,7 +30,7 @@ public abstract class SelectionViewModel : NotifyingObject
     public event EventHandler<bool> OnClose;
     protected virtual void InvokeOnClose(bool dialogResult) => OnClose?.Invoke(this, dialogResult);
 
-    public TranslatedText SearchText { get; } = new(() => Tx("Suchen..."));
+    public TranslatedText SearchText { get; } = new(() => Instance.Tx("Suchen..."));
     public RelayCommand OnNextCommand { get; } = new();
     public RelayCommand OnBackCommand { get; } = new();
 

@@ -223,7 +223,7 @@ public sealed class SuiteSelectionViewModel : SelectionViewModel {
 						continue;
 
 					SuiteDefinitionSelectionModel model = (SuiteDefinitionSelectionModel)item.Content;
-					ParameterValue[] parameters = model.SuiteDefinition.Item.FilterParameters;
+					IReadOnlyList<ParameterValue> parameters = model.SuiteDefinition.Item.FilterParameters;
 
 					foreach (ParameterValue parameter in parameters) {
 						if (!parameterDefinition.DefinitionKey.Equals(parameter.ParameterDefinition.Name, StringComparison.InvariantCulture))

@@ -1,6 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels;
 
 namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Views;
 /// <summary>
@@ -22,4 +24,7 @@ public partial class MainWindowView : ThemedWindow
     Keyboard.ClearFocus();
     Keyboard.Focus(this);
   }
+
+  // Hands the closing event to the view model's Closing command, which cancels it while the close is refused.
+  private void MainWindowView_OnClosing(object sender, CancelEventArgs e) => (DataContext as MainWindowViewModel)?.Closing.Execute(e);
 }

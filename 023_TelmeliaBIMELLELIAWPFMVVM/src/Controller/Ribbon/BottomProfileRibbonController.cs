@@ -15,7 +15,6 @@ using Telmelia.BIM.Shared.Translations;
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
-using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Common;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.TemplateModels;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Ribbon;
 using Telmelia.Framework.Translation;
@@ -82,12 +81,12 @@ public sealed class BottomProfileRibbonController : RibbonController<RibbonCombo
 
                 // MaxBy yields null for an empty section list, which is why both branches below
                 // check for null.
-                var sectionWithMostFavorites = sections.MaxBy(section => section.Section.Favorite.CountBits());
+                var sectionWithMostFavorites = sections.MaxBy(section => MathUtils.CountBits((int)section.Section.Favorite));
                 if (bestSections.TryGetValue(combination, out var currentBest))
                 {
                     // The comparison is strictly greater, so on equal favorite counts the section
                     // found first stays.
-                    if (sectionWithMostFavorites != null && sectionWithMostFavorites.Section.Favorite.CountBits() > currentBest.Section.Favorite.CountBits())
+                    if (sectionWithMostFavorites != null && MathUtils.CountBits((int)sectionWithMostFavorites.Section.Favorite) > MathUtils.CountBits((int)currentBest.Section.Favorite))
                     {
                         bestSections[combination] = sectionWithMostFavorites;
                     }
@@ -104,7 +103,7 @@ public sealed class BottomProfileRibbonController : RibbonController<RibbonCombo
         // below.
         var preferedSashProfile = selectedInsertions.Select(insertion => insertion.SashProfile()).UniqueOrDefault();
         var sectionInstance =
-            edgeSupportCategories.OrderBy(section => section.Side1.Profile != preferedSashProfile).ThenByDescending(secion => secion.Section.Favorite.CountBits()).First();
+            edgeSupportCategories.OrderBy(section => section.Side1.Profile != preferedSashProfile).ThenByDescending(secion => MathUtils.CountBits((int)secion.Section.Favorite)).First();
         var profileCombination = ProfileCombination.FromSectionInstance(sectionInstance);
         // The surrounding-frame entry is always added to the list. Add throws if this combination
         // is already a key, so it must not be among the common combinations.

@@ -5,7 +5,6 @@ using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
-using Telmelia.BIM.ELLELIA.Core.MVVM;
 using Telmelia.BIM.ELLELIA.Database;
 using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
@@ -127,7 +126,7 @@ public sealed class DoubleCasementProfileRibbonController(RibbonControllerConten
     // Sections with more favorite bits are tried first. OrderByDescending is stable, so ties keep
     // suite order and the first match wins.
     var section = suite.Item.SectionInstances
-                       .OrderByDescending(section => section.Section.Favorite.CountBits())
+                       .OrderByDescending(section => MathUtils.CountBits((int)section.Section.Favorite))
                        .Where(section => IsValid(section.Side1) && IsValid(section.Side2))
                        .FirstOrDefault(section => profileCombination.Equals(ProfileCombination.FromSectionInstance(section)));
     var dataAccessor = suite.DataAccessorContainer.DataAccessor;
@@ -136,7 +135,7 @@ public sealed class DoubleCasementProfileRibbonController(RibbonControllerConten
     // With no matching section the entry is still listed, only without a preview.
     if(section != null)
     {
-      var blocksTransformed = dataAccessor.GetBlocksTransformed(section.Section.BlockRefs);
+      var blocksTransformed = BlockTransformer.GetBlocksTransformed(dataAccessor, section.Section.BlockRefs);
       blocks.AddRange(blocksTransformed.Values);
     }
 

@@ -82,7 +82,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon
             // An item is marked only when every center edge has the same type. For example, edges
             // of types A, A and B give two distinct values, so nothing is marked.
             var centerEdgeDoubleCasementTypes = centerEdges
-                .Select(edge => edge.GetSection().InstanceDoubleCasementSide().GetDoubleCasementType(edge.GetSashTypeSide1(), edge.GetSashTypeSide2()))
+                .Select(edge => DoubleCasementTypeConverter.GetDoubleCasementType(edge.GetSection().InstanceDoubleCasementSide(), edge.GetSashTypeSide1(), edge.GetSashTypeSide2()))
                 .Distinct()
                 .ToList();
 
@@ -133,7 +133,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon
             affectedElements.AddRange(centerEdges);
 
             var currentCenterEdgeDoubleCasementTypes = centerEdges
-                .Select(edge => edge.GetSection().InstanceDoubleCasementSide().GetDoubleCasementType(edge.GetSashTypeSide1(), edge.GetSashTypeSide2()))
+                .Select(edge => DoubleCasementTypeConverter.GetDoubleCasementType(edge.GetSection().InstanceDoubleCasementSide(), edge.GetSashTypeSide1(), edge.GetSashTypeSide2()))
                 .ToList();
 
             // This returns when every center edge already has the chosen type. It also returns

@@ -14,7 +14,6 @@ using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationSymbols;
 using Telmelia.BIM.ELLELIA.ElevationModel.Status;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Ribbon;
-using Telmelia.BIM.ELLELIA.WPF.Translation;
 using Telmelia.BIM.Shared.Collections;
 using Telmelia.BIM.Shared.MVVM;
 using Telmelia.BIM.Shared.Translations;
@@ -27,6 +26,9 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
 /// </summary>
 public sealed class InsertionTypeRibbonController : RibbonController<RibbonGallery<SashType>>
 {
+    // The captions below are translated texts without ids.
+    private static string Tx(string text) => GlobalTranslation.Instance.Tx(text);
+
     #region Static and Constant Fields
 
     // Possible sash types (by type)

@@ -4,6 +4,6 @@ using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationSymbols;
 namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
 
 /// <summary>
-/// The section perspective may be null; controllers that need it must handle that case.
+/// The section perspective and symbol view the ribbon content is rebuilt for.
 /// </summary>
-public sealed record RibbonRecreationData(SectionPerspective? SectionPerspective, SymbolView SymbolView);
+public sealed record RibbonRecreationData(SectionPerspective SectionPerspective, SymbolView SymbolView);

@@ -19,7 +19,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
 public sealed class SashProfileRibbonController : RibbonController<RibbonCombo<ProfileSelectionItem<int>>>
 {
    //---------------- Fields ----------------
-   private SectionPerspective _sectionPerspective = null!;
+   private SectionPerspective _sectionPerspective;
 
    //---------------- Constructor ----------------
    public SashProfileRibbonController(RibbonControllerContent content, RibbonCombo<ProfileSelectionItem<int>> control) : base(content, control) { }

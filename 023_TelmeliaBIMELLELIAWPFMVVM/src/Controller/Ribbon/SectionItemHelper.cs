@@ -84,7 +84,7 @@ public static class SectionItemHelper
 
 	#region Public
 
-	public static void SetComboProfileSelectionItems<T>(RibbonCombo<ProfileSelectionItem<T>> itemSource,
+	public static void SetComboProfileSelectionItems<T>(this RibbonCombo<ProfileSelectionItem<T>> itemSource,
 		IReadOnlyList<ProfileSelectionItem<T>> items, ProfileSelectionItem<T> selectedItem)
 	{
 		if (itemSource is null)
@@ -99,7 +99,7 @@ public static class SectionItemHelper
 
 		// The combo is enabled only when there is at least one item.
 		itemSource.IsEnabled.Value = items.Count > 0;
-		itemSource.Items.AddRange(items, isRangeRecalculatingEnabled: true);
+		itemSource.Items.AddRange(items, clearBeforeAdd: true);
 		itemSource.SelectedItem = selectedItem;
 	}
 

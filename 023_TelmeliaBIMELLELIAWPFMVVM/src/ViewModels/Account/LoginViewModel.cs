@@ -12,6 +12,10 @@ using Telmelia.Framework.Translation;
 
 namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Account;
 
+// Written for the account library's (013) user, which the enclosing Telmelia.BIM.ELLELIA.WPF.UserData would hide.
+using UserData = Telmelia.BIM.ELLELIA.Account.UserData;
+using UrlController = Telmelia.BIM.ELLELIA.Account.UrlController;
+
 /// <summary>
 /// Sign-in dialog state. A timer polls service reachability every five seconds, and DialogResult
 /// true means start, false means cancel. Dispose stops the polling.

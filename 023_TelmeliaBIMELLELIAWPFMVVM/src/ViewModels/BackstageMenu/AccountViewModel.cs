@@ -6,6 +6,10 @@ using System;
 using Telmelia.Framework.Translation;
 
 namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.BackstageMenu;
+
+// Written for the account library's (013) login, which the enclosing Telmelia.BIM.ELLELIA.WPF types would hide.
+using LoginData = Telmelia.BIM.ELLELIA.Account.Login.LoginData;
+using LicensingType = Telmelia.BIM.ELLELIA.Account.Login.LicensingType;
 /// <summary>
 /// Account page of the backstage menu. All values are read once in the constructor, so a later
 /// sign-in or sign-out is not reflected until a new instance is built.

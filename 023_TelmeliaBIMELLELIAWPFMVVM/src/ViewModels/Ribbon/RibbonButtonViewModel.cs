@@ -13,14 +13,14 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Ribbon
     {
         public RelayCommand Clicked { get; } = new RelayCommand();
 
-        public RibbonButtonViewModel(TranslatedText caption, TooltipViewModel toolTip, bool isVisibleDefault = true, bool isEnabledDefault = true, bool isCheckedDefault = false)
+        public RibbonButtonViewModel(TranslatedText caption, TooltipViewModel toolTip, bool isVisible = true, bool isEnabled = true, bool isChecked = false)
         {
             Caption = caption ?? throw new ArgumentNullException(nameof(caption));
             ToolTip = toolTip ?? throw new ArgumentNullException(nameof(toolTip));
 
-            IsVisible = new ObservableObject<bool>(isVisibleDefault);
-            IsEnabled = new ObservableObject<bool>(isEnabledDefault);
-            IsChecked = new ObservableObject<bool>(isCheckedDefault);
+            IsVisible = new ObservableObject<bool>(isVisible);
+            IsEnabled = new ObservableObject<bool>(isEnabled);
+            IsChecked = new ObservableObject<bool>(isChecked);
         }
 
         public TranslatedText Caption { get; }

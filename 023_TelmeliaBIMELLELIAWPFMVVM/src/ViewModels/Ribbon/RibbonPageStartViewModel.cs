@@ -69,7 +69,7 @@ public sealed class RibbonPageStartViewModel : RibbonPageViewModel
     /// <summary>
     /// The mode group with Abort and Accept starts hidden, and nothing in this class shows it.
     /// </summary>
-    public ObservableObject<bool> ShowModePageGroup { get; } = new ObservableObject<bool>(initialValue: false);
+    public ObservableObject<bool> ShowModePageGroup { get; } = new ObservableObject<bool>(value: false);
 
     public RibbonButtonViewModel AbortProgress { get; } = new RibbonButtonViewModel(new TranslatedText(() => GlobalTranslation.Instance.Tx("Abbrechen", 900, 364)), new TooltipViewModel(new TranslatedText(() => GlobalTranslation.Instance.Tx("Verwerfen", 900, 384)), new TranslatedText(() => GlobalTranslation.Instance.Tx("Verwerfen Sie die aktuelle Konstruktion.", 900, 385)), null), isEnabled: true, isVisible: true, isChecked: false);
 

@@ -13,11 +13,11 @@ public abstract class RibbonPageViewModel : NotifyingObject
 {
     public abstract TranslatedText Caption { get; }
 
-    public ObservableObject<bool> IsVisible { get; } = new ObservableObject<bool>(initialValue: true);
+    public ObservableObject<bool> IsVisible { get; } = new ObservableObject<bool>(value: true);
 
-    public ObservableObject<bool> IsEnabled { get; } = new ObservableObject<bool>(initialValue: true);
+    public ObservableObject<bool> IsEnabled { get; } = new ObservableObject<bool>(value: true);
 
-    public ObservableObject<bool> IsSelected { get; } = new ObservableObject<bool>(initialValue: false);
+    public ObservableObject<bool> IsSelected { get; } = new ObservableObject<bool>(value: false);
 
     protected RibbonPageViewModel(PerspectiveViewModel perspectiveViewData)
     {

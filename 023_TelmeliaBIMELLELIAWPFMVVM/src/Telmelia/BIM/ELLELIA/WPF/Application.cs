@@ -13,6 +13,8 @@ namespace Telmelia.BIM.ELLELIA.WPF
 	{
 		Demo,
 		NoLicense,
-		Licensed
+		Licensed,
+		// The Info page's name for NoLicense: no licence registered.
+		Unregistered = NoLicense
 	}
 }

@@ -34,7 +34,7 @@ namespace Telmelia.BIM.ELLELIA.WPF
         /// null when any of the three protected values is missing, fails to decrypt to text, or the
         /// last work time is older than MaxOfflineDays.
         /// </summary>
-        private UserData GetOfflineUser(LoginInformation loginInformation, AccountSettings accountSettings)
+        private Account.UserData GetOfflineUser(LoginInformation loginInformation, AccountSettings accountSettings)
         {
             if(loginInformation == null)
             {
@@ -88,7 +88,7 @@ namespace Telmelia.BIM.ELLELIA.WPF
             var licenseState = bool.Parse(licenseStateString);
 
             // The ids stay empty because no service call confirmed this user.
-            var user = new UserData(Guid.Empty, Guid.Empty, token, accountSettings.Username,
+            var user = new Account.UserData(Guid.Empty, Guid.Empty, token, accountSettings.Username,
                                        accountSettings.Fullname, accountSettings.Firstname,
                                        accountSettings.Lastname, accountSettings.Email, false, lastWorkTime, licenseState,
                                        string.Empty, string.Empty);
@@ -99,7 +99,7 @@ namespace Telmelia.BIM.ELLELIA.WPF
         /// Always returns true without a dialog when an activated user is found. Otherwise the
         /// result is whatever the login dialog reports.
         /// </summary>
-        public bool TryRetrieveLogin(LoginInformation loginInformation, AccountSettings accountSettings, out LoginData loginData)
+        public bool TryRetrieveLogin(LoginInformation loginInformation, AccountSettings accountSettings, out Account.Login.LoginData loginData)
         {
             if(loginInformation == null)
             {
@@ -144,12 +144,12 @@ namespace Telmelia.BIM.ELLELIA.WPF
                 return ShowLoginView(loginInformation, user, service, out loginData);
             }
 
-            loginData = new LoginData(service, user, loginInformation, LicensingType.RequiresTrial);
+            loginData = new Account.Login.LoginData(service, user, loginInformation, Account.Login.LicensingType.RequiresTrial);
             return true;
         }
 
-        private bool ShowLoginView(LoginInformation loginInformation, UserData userData, UpdateServiceBridge serviceBridge,
-                                   out LoginData loginData)
+        private bool ShowLoginView(LoginInformation loginInformation, Account.UserData userData, UpdateServiceBridge serviceBridge,
+                                   out Account.Login.LoginData loginData)
         {
             using(var viewModel = new LoginViewModel(loginInformation, _serviceConnectionErrorHandler))
             {
@@ -160,26 +160,26 @@ namespace Telmelia.BIM.ELLELIA.WPF
 
                 // The returned flag is passed on unchanged in both branches. Only the licensing
                 // type depends on whether the dialog left a user.
-                var loginSuccessful = ViewFactory.Show<LoginView>(viewModel, false);
+                var loginSuccessful = ViewFactory.Show<MVVM.Views.Account.LoginView>(viewModel, false);
                 // Callers get a user with empty values instead of null.
                 if(viewModel.CurrentUser == null)
                 {
                     //otherwise might cause errors
-                    var anonymousUser = new UserData(Guid.Empty, Guid.Empty, string.Empty, string.Empty, string.Empty,
+                    var anonymousUser = new Account.UserData(Guid.Empty, Guid.Empty, string.Empty, string.Empty, string.Empty,
                                                      string.Empty, string.Empty, string.Empty, false,
                                                      DateTime.MinValue, false, string.Empty, string.Empty);
-                    loginData = new LoginData(serviceBridge, anonymousUser, loginInformation, LicensingType.Unlicensed);
+                    loginData = new Account.Login.LoginData(serviceBridge, anonymousUser, loginInformation, Account.Login.LicensingType.Unlicensed);
                     return loginSuccessful;
                 }
 
                 // Activated users get RequiresTrial, the rest get Trial.
-                var licenseType = viewModel.CurrentUser.IsActivated ? LicensingType.RequiresTrial : LicensingType.Trial;
-                loginData = new LoginData(serviceBridge, viewModel.CurrentUser, loginInformation, licenseType);
+                var licenseType = viewModel.CurrentUser.IsActivated ? Account.Login.LicensingType.RequiresTrial : Account.Login.LicensingType.Trial;
+                loginData = new Account.Login.LoginData(serviceBridge, viewModel.CurrentUser, loginInformation, licenseType);
                 return loginSuccessful;
             }
         }
 
-        private static UserData ExecuteBackgroundLogin(OdidLoginProvider loginProvider, string refreshToken)
+        private static Account.UserData ExecuteBackgroundLogin(OdidLoginProvider loginProvider, string refreshToken)
         {
             // Runs on a pool thread so that blocking on the result cannot deadlock against the UI
             // thread's synchronization context.

@@ -14,7 +14,7 @@ namespace Telmelia.BIM.ELLELIA.WPF
         /// </summary>
         public static bool TryGenerateLoginData(CustomizationModel customizationModel, bool activateDebugSession,
             AccountSettings accountSettings,
-            out LoginData loginData)
+            out Account.Login.LoginData loginData)
         {
             if(customizationModel == null)
             {

@@ -105,7 +105,7 @@ public sealed class OverviewController
         List<CrossSectionData> crossSectionDatas = CreateCrossSectionDatas(dataAccessor, elevationExport.SectionNumbers).ToList();
         List<ElementEntryGroup> elementEntryGroups = CreateElementEntryGroups(dataAccessor, heatTransferValue).ToList();
 
-        return new OverviewModel
+        var overviewModel = new OverviewModel
         {
             BrandingManufacturer = BrandingManufacturer,
             BrandingHomepageUrl = BrandingHomepageUrl,
@@ -117,8 +117,8 @@ public sealed class OverviewController
             InsertionColorInside = GetModelColorString(ColorSelectionType.FillingEnvironmentInside),
             InsertionColorOutside = GetModelColorString(ColorSelectionType.FillingEnvironmentOutside),
             Frame = $"{elevationSize.X} x {elevationSize.Y}",
-            PreviewImage = previewExport.RenderElements.ExportAsBitmap(1000, 1000),
-            ElevationImage = elevationExport.RenderElements.ExportAsBitmap(1500, 1500),
+            PreviewImage = ImageFactory.ExportAsBitmap(previewExport.RenderElements, 1000, 1000),
+            ElevationImage = ImageFactory.ExportAsBitmap(elevationExport.RenderElements, 1500, 1500),
             UwValue = heatTransferValue.UValueText,
             TotalArea = heatTransferValue.AreaTotalText,
             ExportCuts = ExportSectionCuts,
@@ -132,9 +132,10 @@ public sealed class OverviewController
             ShowCompleteColor = colorSelectionLock == ColorSelectionLock.None,
             ShowPerspectiveColor = colorSelectionLock == ColorSelectionLock.Perspective || colorSelectionLock == ColorSelectionLock.Filling,
             ShowSeparatedColor = colorSelectionLock == ColorSelectionLock.Filling,
-            ElementEntryGroups = { elementEntryGroups },
-            CrossSectionDatas = { crossSectionDatas }
         };
+        overviewModel.ElementEntryGroups.AddRange(elementEntryGroups);
+        overviewModel.CrossSectionDatas.AddRange(crossSectionDatas);
+        return overviewModel;
     }
 
     private RenderElementExporterResult CreateRenderElementExporterResult(
@@ -201,8 +202,8 @@ public sealed class OverviewController
         // whatever order the dictionary holds.
         foreach (KeyValuePair<Section, int> sectionNumberKeyValuePair in sectionNumbers.OrderBy(kvp => kvp.Value))
         {
-            List<BlockElement> blockElements = dataAccessor
-                .GetBlocksTransformed(sectionNumberKeyValuePair.Key.BlockRefs)
+            List<BlockElement> blockElements = BlockTransformer
+                .GetBlocksTransformed(dataAccessor, sectionNumberKeyValuePair.Key.BlockRefs)
                 .Values
                 .SelectMany(block => block.Elements)
                 .ToList();
@@ -218,7 +219,7 @@ public sealed class OverviewController
 
             // The bitmap is handed to CrossSectionData and later released when the model is
             // disposed.
-            Bitmap bitmap = profileRenderElements.ExportAsBitmapByScale(5, 10);
+            Bitmap bitmap = ImageFactory.ExportAsBitmapByScale(profileRenderElements, 5, 10);
 
             CreateProfileEntries(
                 dataAccessor,

@@ -1,0 +1,199 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using System.Text.RegularExpressions;
+using Telmelia.BIM.ELLELIA.ConstructionModel;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
+using Telmelia.BIM.ELLELIA.Core.Customization;
+using Telmelia.BIM.ELLELIA.Core.VersionControl;
+using Telmelia.BIM.ELLELIA.Database.Model;
+using Telmelia.BIM.ELLELIA.ElevationModel;
+using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
+using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
+using Telmelia.BIM.ELLELIA.ElevationModel.Status;
+using Telmelia.BIM.ELLELIA.Exchange.ConstructionXml;
+using Telmelia.BIM.ELLELIA.WPF;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.Models;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.BackstageMenu;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Enums;
+using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Ribbon;
+using Telmelia.BIM.Shared.Translations;
+using Xunit;
+
+namespace Telmelia.BIM.ELLELIA.Editor.Tests
+{
+    /// <summary>
+    /// The editor's jobs through its own code, up to where they reach WPF: the selection dialog, the main
+    /// window and its file dialogs, and the message boxes are windows; everything behind them runs here.
+    /// </summary>
+    public sealed class EditorJobTests : EditorSession
+    {
+        [Fact]
+        public void ChosenSuiteOpensAsOneFieldElevationOfTheLaunchSize()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500);
+
+            Assert.Equal("AL70 Window", construction.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Name);
+            Assert.Equal(new Vector2(1200, 1500), construction.Size.CalculateAbsolutes().GetSize());
+            Assert.Single(construction.RootGrid.Elements.OfType<Surface>());
+        }
+
+        [Fact]
+        public void SavedPositionOpensAgainAsTheSameElevation()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500);
+            // A position opened from a file is saved back to it without the save dialog.
+            string file = Path.Combine(Root, "Position.ELLELIA");
+            File.WriteAllText(file, string.Empty);
+            var saving = new ConstructionFileController(construction, new CrossSectionLineContainer(), Startup, file);
+            // The main window's check of the position name, which passes for a named position.
+            saving.OnTryValidateFile += () => true;
+
+            Assert.True(saving.TrySaveFile());
+            Assert.Equal(file, Startup.UserSettings.FileSettings.RecentFiles.First());
+
+            // Opening: the main window's handler imports the file's elevation into its construction.
+            var opened = new Construction();
+            var opening = new ConstructionFileController(opened, new CrossSectionLineContainer(), Startup, null);
+            bool imported = false;
+            opening.OnOpenedFile += argument => imported = new VerboseConstructionImporter(opened, Startup).ImportVerbose(
+                argument.SimpleAsBimFileInformation.GetElevationFileInformation().GetElevationXml(), AskForSystem);
+
+            Assert.True(opening.TryOpenFileByFilename(file));
+            Assert.True(imported);
+            Assert.Equal(file, opening.FileStatus!.FilePath);
+            Assert.Equal("AL70 Window", opened.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Name);
+            Assert.Equal(new Vector2(1200, 1500), opened.Size.CalculateAbsolutes().GetSize());
+            Assert.Single(opened.RootGrid.Elements.OfType<Surface>());
+        }
+
+        /// <summary>
+        /// The file's suite stands in the catalogue, so the user is never asked for one.
+        /// </summary>
+        private static bool AskForSystem(Construction construction, out SystemContainer? systemContainer) =>
+            throw new InvalidOperationException("The importer asked for a system.");
+
+        [Theory]
+        [InlineData(DxfExportTypes.GeneralView)]
+        [InlineData(DxfExportTypes.Elevation)]
+        [InlineData(DxfExportTypes.HorizontalSection)]
+        [InlineData(DxfExportTypes.VerticalSection)]
+        public void DxfExportWritesTheChosenDrawing(DxfExportTypes exportType)
+        {
+            var settings = new DxfExportSettingsViewModel(ExportInformations(CreateElevation("AL70 Window", 1200, 1500)));
+            settings.DxfExport.Value = exportType;
+            string file = Path.Combine(Root, exportType + ".dxf");
+
+            settings.Export(file);
+
+            string dxf = File.ReadAllText(file);
+            Assert.Contains("ENTITIES", dxf);
+            Assert.Matches(new Regex(@"^\s*(LINE|LWPOLYLINE|POLYLINE|HATCH|ARC|CIRCLE|INSERT)\s*$", RegexOptions.Multiline), dxf);
+            Assert.EndsWith("EOF", dxf.TrimEnd());
+        }
+
+        [Fact]
+        public void PdfReportHasAPageForThePositionAndOneForEachCut()
+        {
+            var informations = ExportInformations(CreateElevation("AL70 Window", 1200, 1500));
+            var settings = new PdfExportSettingsViewModel(informations);
+            settings.ExportPositionImage.Value = true;
+
+            settings.ExportCuts.Value = false;
+            string withoutCuts = Path.Combine(Root, "WithoutCuts.pdf");
+            settings.Export(withoutCuts);
+            settings.ExportCuts.Value = true;
+            string withCuts = Path.Combine(Root, "WithCuts.pdf");
+            settings.Export(withCuts);
+
+            Assert.StartsWith("%PDF-", File.ReadAllText(withoutCuts));
+            // The overview page and the position image page; with cuts, one page more per section of the elevation.
+            Assert.Equal(2, PageCount(withoutCuts));
+            Assert.True(PageCount(withCuts) > 2);
+        }
+
+        private static int PageCount(string pdf) => Regex.Matches(File.ReadAllText(pdf), @"/Type\s*/Page(?!s)").Count;
+
+        [Fact]
+        public void IfcExportWritesTheDoorWithTheEnteredProject()
+        {
+            var construction = CreateElevation("AL75 Door", 1000, 2200);
+            var surface = construction.RootGrid.Elements.OfType<Surface>().Single();
+            Assert.NotEqual(ChangeInformationType.Failed, new ChangeSashTypeConstructionCommand(construction, SashType.DoorInsideLeft, new[] { surface }).Execute());
+            var settings = new IfcExportSettingsViewModel(ExportInformations(construction), Startup.LoginData.UserData)
+            {
+                ProjectName = "Sample project",
+                BuildingName = "House",
+            };
+            string file = Path.Combine(Root, "Door.ifc");
+
+            settings.Export(file);
+
+            string ifc = File.ReadAllText(file);
+            Assert.StartsWith("ISO-10303-21;", ifc);
+            Assert.Contains("FILE_SCHEMA(('IFC4'));", ifc);
+            Assert.Matches(new Regex(@"IFCPROJECT\([^;]*'Sample project'"), ifc);
+            Assert.Matches(new Regex(@"IFCBUILDING\([^;]*'House'"), ifc);
+            // A door elevation is exported as a window element (the editor's guess of the elevation type).
+            Assert.Contains("IFCWINDOW(", ifc);
+        }
+
+        private ExportInformationsModel ExportInformations(Construction construction) =>
+            new(construction, CrossSectionLines(construction), Startup.UserSettings,
+                new ConstructionFileController(construction, new CrossSectionLineContainer(), Startup, null), Startup.CustomizationModel);
+
+        [Fact]
+        public void RibbonCommandIsCommittedAndUndoneAndRedoneThroughTheVersionStack()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500);
+            // The main window's set-up: the elevation follows the construction, the selection lies on it, and
+            // every state is a JSON snapshot on the version stack.
+            var bridge = new ElevationBridge(construction);
+            using var evaluator = construction.TransactionHandler.Subscribe(new ConstructionEvaluator(bridge));
+            bridge.UpdateElevation(ConstructionEvaluation.UpdateEverything);
+            var statusHandler = new StatusHandler(bridge);
+            var versionStack = new VersionStack<string>(ConstructionVersionSource.CreateJsonBased(construction, Group), 100);
+            versionStack.Setup(TranslatedText.FromString("Bereit"));
+            var button = new RibbonButtonViewModel(TranslatedText.FromString("Paneel"), new TooltipViewModel(TranslatedText.Empty, TranslatedText.Empty));
+            var controller = new FillingTypeRibbonController(new RibbonControllerContent(construction, statusHandler, bridge), button, FillingType.Panel);
+            // As the main window evaluates a ribbon controller's command: a valid change is committed.
+            controller.OnEvaluateConstruction += (command, message) =>
+            {
+                if (command.Execute() == ChangeInformationType.Valid)
+                {
+                    versionStack.Commit(message);
+                }
+            };
+            controller.RegisterControlEvents();
+            statusHandler.Set(bridge.FenestrationElements.OfType<FillingElement>().ToList(), StatusType.Selected);
+            FillingType Filling() => construction.RootGrid.Elements.OfType<Surface>().Single().GetFilling().FillingType;
+
+            button.Clicked.Execute(null);
+
+            Assert.Equal(FillingType.Panel, Filling());
+            Assert.Equal(1, versionStack.StepsBackward);
+            versionStack.StepBackward(1);
+            Assert.Equal(FillingType.Glass, Filling());
+            Assert.Equal(1, versionStack.StepsForward);
+            versionStack.StepForward(1);
+            Assert.Equal(FillingType.Panel, Filling());
+        }
+
+        [Theory]
+        [InlineData(LicensingType.Licensed, "Registriert")]
+        [InlineData(LicensingType.NoLicense, "Unregistriert")]
+        public void InfoPageShowsWhetherTheProgramIsRegistered(LicensingType licensingType, string text)
+        {
+            var info = new InfoViewModel(new CustomizationModel(), FileVersionInfo.GetVersionInfo(typeof(InfoViewModel).Assembly.Location), licensingType);
+
+            Assert.Equal(text, info.LicenseInformation.Text);
+        }
+    }
+}
