@@ -48,8 +48,9 @@ public sealed class ClientBindingFactory : ServiceBindingFactory
         {
             OpenTimeout = TimeSpan.MaxValue,
             CloseTimeout = TimeSpan.MaxValue,
-            SendTimeout = TimeSpan.MaxValue,
-            ReceiveTimeout = TimeSpan.MaxValue,
+            // Mono hands these to the socket in whole milliseconds (Int32): the longest it takes.
+            SendTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
+            ReceiveTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
             MaxReceivedMessageSize = int.MaxValue,
             MaxBufferPoolSize = int.MaxValue
         };

@@ -49,7 +49,8 @@ public sealed class ConnectorClientFactory
             channel.ServiceChannel.Ping();
             return true;
         }
-        catch (EndpointNotFoundException)
+        // Mono reports a refused connection as the plain SocketException.
+        catch (Exception exception) when (exception is EndpointNotFoundException || exception is System.Net.Sockets.SocketException)
         {
             LoggerSingleton.Instance.AddMessage($"Unable to ping service at '{channel.ServiceAddress.AddressWithEndpoint}'. Tried {tries} times out of {maxTries}.", LoggerPriority.Error);
             return false;
@@ -73,8 +74,15 @@ public sealed class ConnectorClientFactory
             }
             // Abort rather than Close, since Close on a faulted channel throws; Dispose then
             // releases the proxy.
-            channel.Abort();
-            ((IDisposable)channel).Dispose();
+            try
+            {
+                channel.Abort();
+                ((IDisposable)channel).Dispose();
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                // Mono never made the channel of a refused connection; both calls try to make it again.
+            }
             // There is no sleep after the last try, so a failure returns without the extra delay.
             if (tries < MaxConnectionTries)
                 Thread.Sleep(ConnectionTimeOut);

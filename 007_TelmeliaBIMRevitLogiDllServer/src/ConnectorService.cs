@@ -50,7 +50,7 @@ public abstract class ConnectorService : IConnectorService, IConnectorServiceBas
         new ObserverManager<ConnectorServiceArgument>();
 
     private readonly FeatureMap<IConnectorServiceApiFunctions> _featureMap =
-        new FeatureMap<IConnectorServiceApiFunctions>(defaultSupport: false);
+        new FeatureMap<IConnectorServiceApiFunctions>(defaultFeatureSupport: false);
 
     protected ConnectorService(string apiPath, IntPtr targetFormHandle, bool rethrowServiceResponseErrors)
     {
@@ -82,7 +82,7 @@ public abstract class ConnectorService : IConnectorService, IConnectorServiceBas
         {
             // Enter is logged before the argument checks, so even a rejected call appears in the
             // log.
-            LoggerSingleton.Instance.AddCaller(CallerLogMode.Enter, memberName);
+            LoggerSingleton.Instance.AddCaller(CallerLogMode.Entering, memberName);
 
             if (serviceMethod == null)
             {
@@ -103,7 +103,7 @@ public abstract class ConnectorService : IConnectorService, IConnectorServiceBas
             _observerManager.OnNext(new ConnectorServiceArgument(this, memberName,
                 ConnectorServiceArgumentType.Leaving));
 
-            LoggerSingleton.Instance.AddCaller(CallerLogMode.Exit, memberName);
+            LoggerSingleton.Instance.AddCaller(CallerLogMode.Leaving, memberName);
 
             // OnCompleted is sent after every successful call, not once at shutdown, so an
             // observer must expect it many times.

@@ -5,7 +5,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
-using Telmelia.BIM.Revit.Core.Connector;
 
 namespace Telmelia.BIM.Revit.LogiDll.Server;
 

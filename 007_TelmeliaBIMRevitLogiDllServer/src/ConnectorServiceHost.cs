@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
-using Telmelia.BIM.Revit.Core.Connector;
 using Telmelia.BIM.Revit.LogiDll.Shared;
 using Telmelia.BIM.Revit.LogiDll.Shared.Contracts;
 

@@ -24,7 +24,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
         public static void Main(string[] args)
         {
             Environment.ExitCode = 0;
-            LoggerSingleton.Instance.LogModes.Add(LogMode.File | LogMode.CallerLogMode);
+            LoggerSingleton.Instance.LogModes.Add(LogMode.None); // the log stays in memory and is exported on a crash
 
             ArgumentReader argumentReader = new ArgumentReader(args, '?');
 
@@ -73,7 +73,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
             }
 
             int apiVersionValue = argumentReader.GetIntParameter("ApiVersion", -1);
-            if(!Enum.TryParse(apiVersionValue.ToString(), out ApiVersion apiVersion))
+            if(!Enum.TryParse(apiVersionValue.ToString(), out ApiVersion apiVersion) || !Enum.IsDefined(typeof(ApiVersion), apiVersion))
             {
                 Environment.ExitCode = 4;
                 LoggerSingleton.Instance.AddMessage("Invalid argument 'apiVersion'.");
@@ -82,7 +82,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
             }
 
             int serviceTypeValue = argumentReader.GetIntParameter("ServiceType", -1);
-            if(!Enum.TryParse(serviceTypeValue.ToString(), out ServiceType serviceType))
+            if(!Enum.TryParse(serviceTypeValue.ToString(), out ServiceType serviceType) || !Enum.IsDefined(typeof(ServiceType), serviceType))
             {
                 Environment.ExitCode = 5;
                 LoggerSingleton.Instance.AddMessage("Invalid argument 'serviceType'.");

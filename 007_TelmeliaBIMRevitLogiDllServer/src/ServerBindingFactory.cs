@@ -45,8 +45,9 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
                 MaxBufferPoolSize = Int32.MaxValue,
                 OpenTimeout = TimeSpan.MaxValue,
                 CloseTimeout = TimeSpan.MaxValue,
-                SendTimeout = TimeSpan.MaxValue,
-                ReceiveTimeout = TimeSpan.MaxValue,
+                // Mono hands these to the socket in whole milliseconds (Int32): the longest it takes.
+                SendTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
+                ReceiveTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
                 Security = new NetTcpSecurity
                 {
                     Mode = SecurityMode.Transport,

@@ -107,7 +107,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
                     _trayIcon?.Dispose();
                     _trayIcon = null;
 
-                    _connectorService?.DisconnectApi();
+                    ((IConnectorService)_connectorService)?.DisconnectApi();
                     _connectorService = null;
 
                     if(_serviceHost != null)
@@ -156,6 +156,8 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
         /// </summary>
         public void OnNext(ConnectorServiceArgument value)
         {
+            // Mono's WCF calls from a pool thread, not through the UI thread's synchronization context.
+            if(_serviceContainerForm.InvokeRequired) { _serviceContainerForm.Invoke((Action)(() => OnNext(value))); return; }
             switch(value.ArgumentType)
             {
                 case ConnectorServiceArgumentType.Entering:
@@ -180,6 +182,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
         /// </summary>
         public void OnError(Exception exception)
         {
+            if(_serviceContainerForm.InvokeRequired) { _serviceContainerForm.Invoke((Action)(() => OnError(exception))); return; }
             LoggerSingleton.Instance.AddCaller();
             LoggerSingleton.Instance.AddException(exception);
             string errorDialogText = TranslationSingleton.Instance.Tx("Ein Fehler ist aufgetreten und die Verbindung wird abgebrochen.");

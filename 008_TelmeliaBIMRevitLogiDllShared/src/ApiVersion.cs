@@ -18,5 +18,13 @@ namespace Telmelia.BIM.Revit.LogiDll.Shared
         // Summary:
         //     API version 3.
         V3 = 3,
+        //
+        // Summary:
+        //     API version 2 under the name other parts use.
+        Version2 = V2,
+        //
+        // Summary:
+        //     API version 3 under the name other parts use.
+        Version3 = V3,
     }
 }

@@ -20,5 +20,14 @@ namespace Telmelia.BIM.Revit.LogiDll.Shared
         //     You can use it to communicate with a Windows Communication Foundation (WCF) program
         //     on a different machine.
         NetTcp,
+        //
+        // Summary:
+        //     NetTcp under the names the plug-in uses.
+        Tcp = NetTcp,
+        TCP = NetTcp,
+        //
+        // Summary:
+        //     NetPipe under the name the plug-in uses.
+        Native = NetPipe,
     }
 }

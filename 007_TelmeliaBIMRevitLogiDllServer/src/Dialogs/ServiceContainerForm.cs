@@ -61,7 +61,8 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Dialogs
         /// </summary>
         private void ServiceContainerForm_VisibleChanged(object sender, EventArgs e)
         {
-            if (Visible)
+            // User32 is there on Windows only; elsewhere (Mono) the dialog shows without it.
+            if (Visible && System.Environment.OSVersion.Platform == System.PlatformID.Win32NT)
             {
                 // Handle is truncated to a 32-bit int for the native call.
                 SetForegroundWindow(Handle.ToInt32());

@@ -26,11 +26,11 @@ namespace Telmelia.BIM.Revit.LogiDll.Shared.Contracts
         ConnectResponse ConnectApi();
 
         /// <summary>
-        /// featureName is echoed back in FeatureRequestResponse.FeatureName so the caller can match
+        /// connectorFunction is echoed back in FeatureRequestResponse.FeatureName so the caller can match
         /// the answer to its query.
         /// </summary>
         [OperationContract]
-        FeatureRequestResponse FeatureSupported(string featureName);
+        FeatureRequestResponse FeatureSupported(string connectorFunction);
 
         /// <summary>
         /// The implementation needs to be non-blocking and return immediately.

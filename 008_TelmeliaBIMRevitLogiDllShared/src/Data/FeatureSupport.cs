@@ -25,6 +25,26 @@ namespace Telmelia.BIM.Revit.LogiDll.Shared.Data
         /// The feature is not supported by the Revit-API.
         /// </summary>
         [EnumMember]
-        Unsupported
+        Unsupported,
+
+        /// <summary>
+        /// The feature name is not known to the service at all.
+        /// </summary>
+        [EnumMember]
+        NotSupported,
+
+        /// <summary>
+        /// The feature needs a newer plug-in.
+        /// </summary>
+        [EnumMember]
+        PluginOutdated,
+
+        /// <summary>
+        /// The names the plug-in's commands use for the values above.
+        /// </summary>
+        Available = Supported,
+        Default = Supported,
+        NotAvailable = Unsupported,
+        UpdateRequired = PluginOutdated
     }
 }

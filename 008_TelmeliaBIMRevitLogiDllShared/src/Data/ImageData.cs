@@ -24,7 +24,16 @@ namespace Telmelia.BIM.Revit.LogiDll.Shared.Data
         Emf,
 
         [EnumMember]
-        Svg
+        Svg,
+
+        /// <summary>
+        /// Windows metafile, as the V2 API renders its plain drawings.
+        /// </summary>
+        [EnumMember]
+        Wmf,
+
+        [EnumMember]
+        Bmp
     }
 
     /// <summary>

@@ -8,5 +8,10 @@ namespace Telmelia.BIM.Revit.LogiDll.Shared.Response
     [DataContract]
     public abstract class BaseResponse
     {
+        /// <summary>
+        /// Messages the API gave for the call (import or export notes), null when it gave none.
+        /// </summary>
+        [DataMember]
+        public string[] Messages { get; set; }
     }
 }
