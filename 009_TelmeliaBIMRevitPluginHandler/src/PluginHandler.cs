@@ -274,12 +274,12 @@ namespace Telmelia.BIM.Revit.PluginHandler
         {
             if (EnvironmentPathManager.CreateRootedFilename(pluginRegistration.RootDirectory, buttonModel.SmallImageFilename, out string smallImage))
             {
-                ribbonButton.Image = new BitmapImage(new Uri(Path.GetFullPath(smallImage)));
+                SetImage(() => ribbonButton.Image = new BitmapImage(new Uri(Path.GetFullPath(smallImage))));
             }
 
             if (EnvironmentPathManager.CreateRootedFilename(pluginRegistration.RootDirectory, buttonModel.LargeImageFilename, out string largeImage))
             {
-                ribbonButton.LargeImage = new BitmapImage(new Uri(Path.GetFullPath(largeImage)));
+                SetImage(() => ribbonButton.LargeImage = new BitmapImage(new Uri(Path.GetFullPath(largeImage))));
             }
 
             if (languageModelReader.TryGetTranslation(buttonModel.ToolTip, out string text))
@@ -289,10 +289,26 @@ namespace Telmelia.BIM.Revit.PluginHandler
 
             if (EnvironmentPathManager.CreateRootedFilename(pluginRegistration.RootDirectory, buttonModel.TooltipImageFilename, out string tooltipImageFilename))
             {
-                ribbonButton.ToolTipImage = new BitmapImage(new Uri(Path.GetFullPath(tooltipImageFilename)));
+                SetImage(() => ribbonButton.ToolTipImage = new BitmapImage(new Uri(Path.GetFullPath(tooltipImageFilename))));
             }
 
             SetContextualHelp(ribbonButton, buttonModel);
+        }
+
+        /// <summary>
+        /// Images are WPF bitmaps (PresentationCore), made in a method of their own: a host without WPF (Mono) only
+        /// loses the image.
+        /// </summary>
+        private static void SetImage(Action setImage)
+        {
+            try
+            {
+                setImage();
+            }
+            catch (Exception ex) when (ex is FileNotFoundException || ex is TypeLoadException)
+            {
+                LoggerSingleton.Instance.AddException(ex);
+            }
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
@@ -67,6 +69,26 @@ namespace Telmelia.BIM.Revit.PluginHandler
 			EnvironmentConfiguration environmentConfiguration = GetEnvironmentConfiguration(PluginRegistration.AvailableStaticCommandModes);
 
 			return new ForwardedCommandParameter(PluginRegistration.ConfigurationKey, applicationData, environmentInformation, environmentSettings, environmentConfiguration, CommandModel.Arguments);
+		}
+
+		/// <summary>
+		/// The plug-in offers the LogiKal API when its ribbon holds an API job; a login or logout
+		/// button means the session is kept between jobs, a project selection button that projects
+		/// are selected.
+		/// </summary>
+		private static EnvironmentConfiguration GetEnvironmentConfiguration(IReadOnlyList<StaticCommandMode> availableModes)
+		{
+			StaticCommandMode[] apiModes =
+			{
+				StaticCommandMode.ApiCreateProject, StaticCommandMode.ApiCreateElevation, StaticCommandMode.ApiCreateEplElevation,
+				StaticCommandMode.ApiExportElevation, StaticCommandMode.ApiImportElevation, StaticCommandMode.ApiSynchronizeElevations,
+				StaticCommandMode.ApiEditElevation, StaticCommandMode.ApiSplitElevations, StaticCommandMode.ApiLogin,
+				StaticCommandMode.ApiLogout, StaticCommandMode.ApiSelectProject, StaticCommandMode.ApiDeselectProject
+			};
+
+			return new EnvironmentConfiguration(availableModes.Any(apiModes.Contains),
+				availableModes.Contains(StaticCommandMode.ApiLogin) || availableModes.Contains(StaticCommandMode.ApiLogout),
+				availableModes.Contains(StaticCommandMode.ApiSelectProject) || availableModes.Contains(StaticCommandMode.ApiDeselectProject));
 		}
 	}
 }

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Telmelia.BIM.Revit.Core.ElevationModels;
 using Telmelia.BIM.Revit.Core.Environment.Settings;
 using Telmelia.BIM.Revit.Core.Localization;
-using Telmelia.BIM.Revit.Core.Logging;
 using Telmelia.BIM.Revit.Dialogs.ElementSelection.Templates;
 using Telmelia.BIM.Revit.Dialogs.ElementSelection.ViewModels;
 using Telmelia.BIM.Revit.Dialogs.Shared;
@@ -125,8 +124,8 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
             yield return systemColumn;
 
             var categoryColumn = new ComboBoxColumnTemplate(
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementCategory), nameof(IComboBox<ElevationClassificationViewModel>.Items)),
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementCategory), nameof(IComboBox<ElevationClassificationViewModel>.SelectedItem)), nameof(ElevationClassificationViewModel.DisplayText));
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementCategory), nameof(ComboItemSource<ElementSelectionImportElementCategory>.Items)),
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementCategory), nameof(ComboItemSource<ElementSelectionImportElementCategory>.SelectedItem)), nameof(ElementSelectionImportElementCategory.DisplayText));
             categoryColumn.Header = TranslationSingleton.Instance.Tx("Familienkategorie", 1000, 517);
             categoryColumn.Width = 150;
             // Sorting dereferences the selected item, so every element must have a category
@@ -135,16 +134,16 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
             yield return categoryColumn;
 
             var hostingColumn = new ComboBoxColumnTemplate(
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementHosting), nameof(IComboBox<ElevationClassificationViewModel>.Items)),
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementHosting), nameof(IComboBox<ElevationClassificationViewModel>.SelectedItem)), nameof(ElevationClassificationViewModel.DisplayText));
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementHosting), nameof(ComboItemSource<ElementSelectionImportElementCategory>.Items)),
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementHosting), nameof(ComboItemSource<ElementSelectionImportElementCategory>.SelectedItem)), nameof(ElementSelectionImportElementCategory.DisplayText));
             hostingColumn.Header = TranslationSingleton.Instance.Tx("Familientyp", 1000, 518);
             hostingColumn.Width = 150;
             hostingColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.ElementHosting.SelectedItem.Tag, args);
             yield return hostingColumn;
 
             var shapeColumn = new ComboBoxColumnTemplate(
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementShape), nameof(IComboBox<ElevationClassificationViewModel>.Items)),
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementShape), nameof(IComboBox<ElevationClassificationViewModel>.SelectedItem)), nameof(ElevationClassificationViewModel.DisplayText));
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementShape), nameof(ComboItemSource<ElementSelectionImportElementCategory>.Items)),
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementShape), nameof(ComboItemSource<ElementSelectionImportElementCategory>.SelectedItem)), nameof(ElementSelectionImportElementCategory.DisplayText));
             shapeColumn.Header = TranslationSingleton.Instance.Tx("Familienform", 1000, 539);
             shapeColumn.Width = 150;
             shapeColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.ElementShape.SelectedItem.Tag, args);
@@ -165,7 +164,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
             // value held by that category entry and switching category shows that entry's own
             // value.
             var sillheightColumn = new TextBoxColumnTemplate(
-                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementCategory), nameof(IComboBox<ElevationClassificationViewModel>.SelectedItem), nameof(IElevationCategoryViewModel.SillHeight), nameof(InputViewModel<int?>.InputValue)),
+                ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementCategory), nameof(ComboItemSource<ElementSelectionImportElementCategory>.SelectedItem), nameof(ElementSelectionImportElementCategory.SillHeight), nameof(Telmelia.BIM.Revit.Dialogs.Settings.ViewModels.IntegerValueViewModel.InputValue)),
                 HorizontalAlignment.Right);
             sillheightColumn.Header = TranslationSingleton.Instance.Tx("Schwelle/Brüstung", 1000, 503);
             sillheightColumn.Width = 125;

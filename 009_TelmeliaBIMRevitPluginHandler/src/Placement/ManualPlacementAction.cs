@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using JetBrains.Annotations;
 using Telmelia.BIM.Revit.Core.Worker;
+using Telmelia.BIM.Revit.FamilyGeneration;
 using Telmelia.BIM.Revit.FamilyGeneration.Extensions;
 using Telmelia.BIM.Revit.FamilyGeneration.Placement;
 using Telmelia.BIM.Revit.FamilyGeneration.Scopes;

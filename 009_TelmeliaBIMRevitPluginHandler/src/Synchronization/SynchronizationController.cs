@@ -14,7 +14,6 @@ using Telmelia.BIM.Revit.Core.Localization;
 using Telmelia.BIM.Revit.Core.Utilities;
 using Telmelia.BIM.Revit.FamilyGeneration;
 using Telmelia.BIM.Revit.FamilyGeneration.WorkLoads;
-using Telmelia.BIM.Revit.LogiDll.Client.Extensions;
 using Telmelia.BIM.Revit.LogiDll.Shared.Contracts;
 using Telmelia.BIM.Revit.LogiDll.Shared.Data;
 using Telmelia.BIM.Revit.LogiDll.Shared.Response;

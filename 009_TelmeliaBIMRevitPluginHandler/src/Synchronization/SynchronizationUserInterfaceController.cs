@@ -12,7 +12,6 @@ using Telmelia.BIM.Revit.Core.Localization;
 using Telmelia.BIM.Revit.Dialogs;
 using Telmelia.BIM.Revit.Dialogs.EnhancedMessageBox;
 using Telmelia.BIM.Revit.Dialogs.Shared;
-using Telmelia.BIM.Revit.Dialogs.Shared.BlobImage;
 using Telmelia.BIM.Revit.Dialogs.Synchronization.Templates;
 using Telmelia.BIM.Revit.Dialogs.Synchronization.ViewModels;
 using Telmelia.BIM.Revit.Dialogs.Synchronization.Views;

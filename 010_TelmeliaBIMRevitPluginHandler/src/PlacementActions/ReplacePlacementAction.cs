@@ -7,7 +7,7 @@ using Telmelia.BIM.Revit.FamilyGeneration;
 using Telmelia.BIM.Revit.FamilyGeneration.ParameterHandling;
 using Telmelia.BIM.Shared.Math;
 
-namespace Telmelia.BIM.Revit.PluginHandler.PlacementActions
+namespace Telmelia.BIM.Revit.FamilyGeneration.Placement
 {
 	/// <summary>
 	/// Ermöglicht das Ersetzen von Elementen.
@@ -33,6 +33,16 @@ namespace Telmelia.BIM.Revit.PluginHandler.PlacementActions
 			_replaceElement = replaceElement ?? throw new ArgumentNullException(nameof(replaceElement));
 			_instanceGuid = instanceGuid;
 			_elevationInstances = elevationInstances ?? throw new ArgumentNullException(nameof(elevationInstances));
+		}
+
+		/// <summary>
+		/// The form the plug-in's work providers call: one element that takes one elevation instance
+		/// (none for <see cref="ElevationInstance.Empty"/>); parameters are transferred by the generator.
+		/// </summary>
+		public ReplacePlacementAction(Document document, FamilySymbol familySymbol, bool pinElements, bool transferParameters, Element replaceElement, ElevationInstance elevationInstance, Telmelia.BIM.Revit.Core.Worker.WorkUnitMessenger workUnitMessenger) :
+			this(document, familySymbol, pinElements, replaceElement, elevationInstance.InstanceGuid,
+				elevationInstance == ElevationInstance.Empty ? new Dictionary<Guid, ElevationInstance>() : new Dictionary<Guid, ElevationInstance> { { elevationInstance.InstanceGuid, elevationInstance } })
+		{
 		}
 
 		/// <inheritdoc />

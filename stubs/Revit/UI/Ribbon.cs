@@ -32,7 +32,7 @@ namespace Autodesk.Revit.UI
 
     public abstract class RibbonItemData
     {
-        private object _toolTipImage;
+        internal object _toolTipImage;
 
         protected RibbonItemData(string name)
         {
@@ -50,8 +50,8 @@ namespace Autodesk.Revit.UI
 
     public abstract class ButtonData : RibbonItemData
     {
-        private object _image;
-        private object _largeImage;
+        internal object _image;
+        internal object _largeImage;
 
         protected ButtonData(string name, string text) : base(name)
         {
@@ -106,7 +106,7 @@ namespace Autodesk.Revit.UI
             Name = data.Name;
             ToolTip = data.ToolTip;
             LongDescription = data.LongDescription;
-            ToolTipImage = data.ToolTipImage;
+            _toolTipImage = data._toolTipImage;
         }
 
         public string Name { get; }
@@ -148,8 +148,8 @@ namespace Autodesk.Revit.UI
         internal RibbonButton(ButtonData data) : base(data)
         {
             ItemText = data.Text;
-            Image = data.Image;
-            LargeImage = data.LargeImage;
+            _image = data._image;
+            _largeImage = data._largeImage;
         }
 
         public ImageSource Image { get => (ImageSource)_image; set => _image = value; }

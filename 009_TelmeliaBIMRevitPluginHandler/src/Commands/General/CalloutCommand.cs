@@ -9,7 +9,6 @@ using Telmelia.BIM.Revit.FamilyGeneration.Validation;
 using Telmelia.BIM.Revit.PluginHandler.SelectionFilter;
 using DB = Autodesk.Revit.DB;
 using Telmelia.BIM.Revit.FamilyGeneration.Converter;
-using Telmelia.BIM.Core.ElleliaAbSettings;
 using Telmelia.BIM.Revit.Core;
 using Telmelia.BIM.Revit.Core.Localization;
 using Autodesk.Revit.Creation;

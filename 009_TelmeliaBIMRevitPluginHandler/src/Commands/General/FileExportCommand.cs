@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 
 using Microsoft.Win32;
 
-using Telmelia.BIM.Core.ElleliaAbSettings;
 using Telmelia.BIM.Revit.Core;
 using Telmelia.BIM.Revit.Core.Exchange;
 using Telmelia.BIM.Revit.Core.Exchange.B2L;

@@ -7,7 +7,6 @@ using Autodesk.Revit.UI;
 
 using Microsoft.Win32;
 
-using Telmelia.BIM.Core.ElleliaAbSettings;
 using Telmelia.BIM.Revit.Core;
 using Telmelia.BIM.Revit.Core.ElevationModels;
 using Telmelia.BIM.Revit.Core.Exchange.L2B;
@@ -21,8 +20,6 @@ using Telmelia.BIM.Revit.PluginHandler.ElementSelection;
 using Telmelia.BIM.Revit.PluginHandler.WorkProvider;
 using Telmelia.BIM.Shared.Collections;
 using Telmelia.BIM.Revit.Core.Exchange.ELLELIA;
-using Telmelia.BIM.Core.ElleliaAbSettings.Extension;
-using Telmelia.BIM.Revit.Core.Extensions.Localization;
 using Telmelia.BIM.Revit.Core.Exchange;
 using Telmelia.BIM.Revit.Core.Localization;
 using Path = System.IO.Path;

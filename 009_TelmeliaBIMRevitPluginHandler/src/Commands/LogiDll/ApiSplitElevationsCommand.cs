@@ -188,8 +188,8 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll {
 
 				ElevationWorkSettings workSettings = new ElevationWorkSettings(shape: importedElevationModel.ElevationShape, plane: importedElevationModel.ElevationWorkPlane);
 
-				SynchronizationElevationWorkProvider synchronizationWorkProvider = new SynchronizationElevationWorkProvider(elevationModel: importedElevationModel, workSettings: workSettings, document: uiDocument.Document,
-					pinElements: pinElements, transferParameter: transferParameter, mappedElementInstanceGuid: elementInstanceAssignment);
+				SynchronizationElevationWorkProvider synchronizationWorkProvider = new SynchronizationElevationWorkProvider(elevation: importedElevationModel, elevationWorkSettings: workSettings, document: uiDocument.Document,
+					pinElements: pinElements, transferParameters: transferParameter, elementInstanceAssignment: elementInstanceAssignment);
 
 				ResponseResult generateResult = elevationFamilyGenerator.Generate(new IElevationWorkProvider[] { synchronizationWorkProvider });
 
@@ -240,11 +240,11 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll {
 			if (instancesToDelete.Length != 0) {
 				// Success here means non-null data, whereas the two branches below require a
 				// non-empty array.
-				return connectorService.ChangeElevationInstances(projectElevation, basementOffset: 0, instancesToDelete).ElevationData != null;
+				return connectorService.ChangeElevationInstances(projectElevation, elevationInstancesToAdd: 0, instancesToDelete).ElevationData != null;
 			}
 
 			if (settings.ZeroInstanceElementsToAlternative) {
-				return (connectorService.SetElevationAlternative(projectElevation, isAlternative: true).ElevationData?.Length ?? 0) != 0;
+				return (connectorService.SetElevationAlternative(projectElevation, alternative: true).ElevationData?.Length ?? 0) != 0;
 			}
 
 			return (connectorService.DeleteElevation(projectElevation).ElevationData?.Length ?? 0) != 0;

@@ -13,7 +13,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll {
 	public sealed class ApiSynchronizeCommand : ApiAccessingCommand {
 		protected override ForwardedCommandResult ExecuteApiAccessingCommand(ForwardedCommandParameter parameter, IConnectorService connectorService) {
 			SynchronizationUserInterfaceController synchronizationController =
-				new SynchronizationUserInterfaceController(uiApplication: parameter.UiApplication, settings: parameter.EnvironmentSettings, environmentInformation: parameter.EnvironmentInformation,
+				new SynchronizationUserInterfaceController(uiApplication: parameter.UiApplication, environmentSettings: parameter.EnvironmentSettings, environmentInformation: parameter.EnvironmentInformation,
 					configurationKey: parameter.ConfigurationKey, connectorService: connectorService);
 
 			ResponseResult synchronizationResult = synchronizationController.Synchronize();

@@ -6,7 +6,6 @@ using Telmelia.BIM.Revit.Core;
 using Telmelia.BIM.Revit.Core.Environment;
 using Telmelia.BIM.Revit.Core.Exchange.ELLELIA;
 using Telmelia.BIM.Revit.Core.Localization;
-using Telmelia.BIM.Revit.Core.Process;
 using Telmelia.BIM.Revit.Core.Utilities;
 using Telmelia.BIM.Revit.Dialogs.ElementSelection.Views;
 using Telmelia.BIM.Revit.Dialogs.Shared;
@@ -96,8 +95,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.SimpleAsBim
 
 				importViewModel.ApplyFrom(elements);
 
-				var dialogResult = ViewFactory.Create<ElementSelectionView>(importViewModel)
-					.ShowDialog(parameter.UiApplication.MainWindowHandle);
+				var dialogResult = ShowElementSelection(importViewModel, parameter.UiApplication.MainWindowHandle);
 
 				// Closing the dialog without confirming returns Cancel, and nothing is written to
 				// the model.
@@ -135,6 +133,15 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.SimpleAsBim
 						parameter.EnvironmentInformation)
 					.Generate(new IElevationWorkProvider[] { provider }));
 			}
+		}
+
+		/// <summary>
+		/// The selection dialog is a WPF window, shown from a method of its own: a host without WPF (Mono) still
+		/// runs the job up to it.
+		/// </summary>
+		private static bool ShowElementSelection(ElementSelectionImportViewModel importViewModel, IntPtr mainWindowHandle)
+		{
+			return ViewFactory.Create<ElementSelectionView>(importViewModel).ShowDialog(mainWindowHandle);
 		}
 
 		public bool IsCommandAvailable([CanBeNull] ForwardedCommandParameter parameter)

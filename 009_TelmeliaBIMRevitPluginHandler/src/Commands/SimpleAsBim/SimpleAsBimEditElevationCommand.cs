@@ -14,7 +14,6 @@ using Telmelia.BIM.Revit.Core.ElevationModels.Origin;
 using Telmelia.BIM.Revit.Core.Environment;
 using Telmelia.BIM.Revit.Core.Exchange;
 using Telmelia.BIM.Revit.Core.Exchange.ELLELIA;
-using Telmelia.BIM.Revit.Core.Process;
 
 namespace Telmelia.BIM.Revit.PluginHandler.Commands.SimpleAsBim
 {

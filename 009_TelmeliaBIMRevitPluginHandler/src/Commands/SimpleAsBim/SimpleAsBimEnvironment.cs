@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Revit.ApplicationServices;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Telmelia.BIM.Revit.FamilyGeneration.Converter;
 using Telmelia.BIM.Shared.Process;
 
