@@ -492,7 +492,7 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
             // Contours are generated for side indices 0, 1 and 2.
             for (var sectionSide = 0; sectionSide < 3; sectionSide++)
             {
-                foreach (var profileUsageType in EnumIterator.IterateAll<ProfileUsageType>())
+                foreach (var profileUsageType in EnumIterator.IterateAll<ProfileUsageType>().Distinct()) // the enum carries other names for the same usages
                 {
                     // This condition does not depend on the loop variables. When neither side has
                     // a filling, no contours are generated for any side or usage type.
