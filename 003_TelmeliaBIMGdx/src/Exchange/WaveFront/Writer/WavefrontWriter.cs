@@ -111,7 +111,6 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
             }
 
             var matrix = node.Payload.WorldMatrix;
-            var payloadSurfaces = surfacesResolved[node.Payload];
             var groupIndex = 0;
             foreach (var part in tessellation.Parts)
             {
@@ -123,7 +122,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Writer
 
                 // The material usage line is written before the empty check, so an empty part
                 // still leaves a group and usage line behind.
-                var surface = payloadSurfaces.GetPartSurface(part.Tag);
+                var surface = surfacesResolved[node.Payload].GetPartSurface(part.Tag);
 
                 if (_wavefrontConfiguration.NeedToWriteMaterialData && !(surface is null))
                 {
