@@ -17,7 +17,7 @@ namespace Telmelia.BIM.ELLELIA.IFC
         Window,
         Door,
         CurtainWall,
-        // The editor's guess when it finds neither door nor sliding sashes nor a curtain wall; the factory refuses it.
-        Undefined
+        // The editor's guess when it finds neither door nor sliding sashes nor a curtain wall: an ordinary window.
+        Undefined = Window
     }
 }

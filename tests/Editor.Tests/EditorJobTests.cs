@@ -145,6 +145,17 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.Contains("IFCWINDOW(", ifc);
         }
 
+        [Fact]
+        public void IfcExportWritesAnOrdinaryWindowAsWindow()
+        {
+            var settings = new IfcExportSettingsViewModel(ExportInformations(CreateElevation("AL70 Window", 1200, 1500)), Startup.LoginData.UserData);
+            string file = Path.Combine(Root, "Window.ifc");
+
+            settings.Export(file);
+
+            Assert.Contains("IFCWINDOW(", File.ReadAllText(file));
+        }
+
         private ExportInformationsModel ExportInformations(Construction construction) =>
             new(construction, CrossSectionLines(construction), Startup.UserSettings,
                 new ConstructionFileController(construction, new CrossSectionLineContainer(), Startup, null), Startup.CustomizationModel);

@@ -133,8 +133,8 @@ namespace Telmelia.BIM.ELLELIA.Gdx3DExport.Tests
             Assert.Throws<NotImplementedException>(() => IfcExporterFactory.Create(IfcVersion.Ifc2x3));
 
             var construction = CreateElevation("AL70 Window", 1200, 1000, SashType.FixedInside);
-            Assert.Throws<ArgumentOutOfRangeException>(() => Export(construction, IfcElevationType.Undefined, true, out _, out _));
-            Assert.False(File.Exists(TemporaryFile(IfcElevationType.Undefined + ".ifc")));
+            Assert.Throws<ArgumentOutOfRangeException>(() => Export(construction, (IfcElevationType)(-1), true, out _, out _));
+            Assert.False(File.Exists(TemporaryFile((IfcElevationType)(-1) + ".ifc")));
         }
     }
 }
