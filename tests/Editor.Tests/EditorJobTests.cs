@@ -16,6 +16,7 @@ using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
 using Telmelia.BIM.ELLELIA.ElevationModel.Status;
 using Telmelia.BIM.ELLELIA.Exchange.ConstructionXml;
+using Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile;
 using Telmelia.BIM.ELLELIA.WPF;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
@@ -72,6 +73,21 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.Equal("AL70 Window", opened.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Name);
             Assert.Equal(new Vector2(1200, 1500), opened.Size.CalculateAbsolutes().GetSize());
             Assert.Single(opened.RootGrid.Elements.OfType<Surface>());
+        }
+
+        [Fact]
+        public void RejectedOpenBecomesNeitherTheCurrentNorARecentFile()
+        {
+            string file = Path.Combine(Root, "Rejected.ELLELIA");
+            SimpleAsBimFileWriter.ExportToFile(file, CreateElevation("AL70 Window", 1200, 1500), new CrossSectionLineContainer(),
+                Startup.CustomizationModel, Startup.UserSettings);
+            var opening = new ConstructionFileController(new Construction(), new CrossSectionLineContainer(), Startup, null);
+            // The main window's handler rejects the entry when the user cancels the import.
+            opening.OnOpenedFile += argument => argument.RejectFileEntry();
+
+            Assert.False(opening.TryOpenFileByFilename(file));
+            Assert.Null(opening.FileStatus);
+            Assert.DoesNotContain(file, Startup.UserSettings.FileSettings.RecentFiles);
         }
 
         /// <summary>

@@ -161,19 +161,20 @@ public sealed class ConstructionFileController
     private bool TryCommunicateChange(Action<ConstructionFileControllerArgument>? callback, string filename, SimpleAsBimFileInformation fileInformation)
     {
         var argument = new ConstructionFileControllerArgument(filename, fileInformation);
-        // A handler may reject the entry; the callback still runs so it can react, but the path is
-        // neither remembered nor added to the recent files.
-        if (argument.IsFileEntryRejected)
-        {
-            callback?.Invoke(argument);
-            return false;
-        }
-
         // The recent-files list and file status change only after the file was written or read.
-        AddRecentFile(filename);
+        // The handler already sees the new file status; if it rejects the entry, the previous
+        // status comes back and the path is not added to the recent files.
+        var previousFileStatus = FileStatus;
         FileStatus = new FileStatus(filename);
 
         callback?.Invoke(argument);
+        if (argument.IsFileEntryRejected)
+        {
+            FileStatus = previousFileStatus;
+            return false;
+        }
+
+        AddRecentFile(filename);
         return true;
     }
 
