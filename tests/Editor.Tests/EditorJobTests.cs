@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.Core.Customization;
 using Telmelia.BIM.ELLELIA.Core.VersionControl;
@@ -211,6 +212,26 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.Equal(1, versionStack.StepsForward);
             versionStack.StepForward(1);
             Assert.Equal(FillingType.Panel, Filling());
+        }
+
+        [Fact]
+        public void MullionDraggedSidewaysResizesTheFieldsBesideIt()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 2);
+            var bridge = new ElevationBridge(construction);
+            bridge.UpdateElevation(ConstructionEvaluation.UpdateEverything);
+            // The renderer's drag: the profiles under the pointer, one transaction per step.
+            var mullion = bridge.FenestrationElements.OfType<ProfileElement>()
+                .Where(profile => profile.StartConnection.Location.Origin.X == 1 && profile.EndConnection.Location.Origin.X == 1).ToList();
+            using (construction.TransactionHandler.CreateScoped("UpdateMeasure"))
+            {
+                Assert.True(new ElevationResizeController(construction).TryResize(mullion, new System.Drawing.Point(50, 0),
+                    ElevationResizeType.CreateWithAdaption, out _));
+                construction.TransactionHandler.Commit();
+            }
+
+            Assert.Equal(1250, construction.Size[FieldDirection.Width][0].Distance);
+            Assert.Equal(new Vector2(2400, 1500), construction.Size.CalculateAbsolutes().GetSize());
         }
 
         [Theory]

@@ -59,11 +59,11 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
 
         /// <summary>
         /// A new elevation of the suite as ProgramInstanceFactory opens it for a chosen suite: one row, one
-        /// column, the launcher's ElementWidth by ElementHeight.
+        /// column (or the columns the new-position page asks for), the launcher's ElementWidth by ElementHeight.
         /// </summary>
-        protected Construction CreateElevation(string suiteName, int width, int height)
+        protected Construction CreateElevation(string suiteName, int width, int height, int columns = 1)
         {
-            var model = new MainWindowSizeModel(Startup, string.Empty, SelectSuite(suiteName), 1, 1, width, height);
+            var model = new MainWindowSizeModel(Startup, string.Empty, SelectSuite(suiteName), 1, columns, width, height);
             Assert.True(model.TryCreateConstruction(out var construction));
             return construction;
         }

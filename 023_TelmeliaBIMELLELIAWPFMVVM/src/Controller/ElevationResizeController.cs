@@ -142,12 +142,14 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
 				Point origin = profileElement.StartConnection.Location.Origin;
 				Point origin2 = profileElement.EndConnection.Location.Origin;
 				Alignment alignment = AlignmentUtils.GetAlignment(origin, origin2);
+				// AlignmentUtils reads an edge on an X grid line (a mullion) as Vertical: it moves the
+				// width fields at its X.
 				switch (alignment)
 				{
-				case Alignment.Horizontal:
+				case Alignment.Vertical:
 					dictionary.AddNested(FieldDirection.Width, origin.X);
 					break;
-				case Alignment.Vertical:
+				case Alignment.Horizontal:
 					dictionary.AddNested(FieldDirection.Height, origin.Y);
 					break;
 				case Alignment.Dual:
