@@ -11,6 +11,7 @@ using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.Core.Customization;
 using Telmelia.BIM.ELLELIA.Core.VersionControl;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ElevationModel;
 using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
@@ -232,6 +233,22 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
 
             Assert.Equal(1250, construction.Size[FieldDirection.Width][0].Distance);
             Assert.Equal(new Vector2(2400, 1500), construction.Size.CalculateAbsolutes().GetSize());
+        }
+
+        [Fact]
+        public void HorizontalSectionThroughAMullionShowsTheMullionAtItsPlace()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 2);
+            var mullion = construction.RootGrid.Elements.OfType<Edge>().Single(edge => edge.GetAlignment() == Alignment.Vertical && edge.StartNode.X == 1);
+            var mullionBlocks = mullion.GetSection()!.Section.BlockRefs.Select(blockRef => blockRef.BlockId).ToList();
+            // As the horizontal section view cuts along its line.
+            var line = CrossSectionLines(construction).Items.Single(item => item.Alignment == Alignment.Horizontal);
+            line.GetSectionLineValues(construction.Size.CalculateAbsolutes().GetSize(), out var start, out var end, 1);
+
+            var blocks = new CrossSectionBuilder(construction).BuildByCut(start, end);
+
+            Assert.Contains(blocks, block => mullionBlocks.Contains(block.Id) && block.Elements.CalculateBoundings() is var bounds
+                && bounds.P0.X < 1200 && bounds.P1.X > 1200);
         }
 
         [Theory]

@@ -58,8 +58,8 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Tests
         protected static CrossSectionLineContainer CrossSectionLines()
         {
             var container = new CrossSectionLineContainer();
-            container.Items.Add(new CrossSectionLine(Alignment.Horizontal) { Position = Width / 2 });
-            container.Items.Add(new CrossSectionLine(Alignment.Vertical) { Position = Height / 2 });
+            container.Items.Add(new CrossSectionLine(Alignment.Horizontal) { Position = Height / 2 });
+            container.Items.Add(new CrossSectionLine(Alignment.Vertical) { Position = Width / 2 });
             return container;
         }
 
