@@ -7,15 +7,18 @@ using System.Text.RegularExpressions;
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Core;
+using Telmelia.BIM.ELLELIA.ConstructionModel.Fields;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
 using Telmelia.BIM.ELLELIA.Core.Customization;
 using Telmelia.BIM.ELLELIA.Core.VersionControl;
+using Telmelia.BIM.ELLELIA.Database.Helper;
 using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ElevationModel;
 using Telmelia.BIM.ELLELIA.ElevationModel.CrossSection;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
 using Telmelia.BIM.ELLELIA.ElevationModel.Status;
 using Telmelia.BIM.ELLELIA.Exchange.ConstructionXml;
+using Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile;
 using Telmelia.BIM.ELLELIA.WPF;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon;
@@ -72,6 +75,21 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.Equal("AL70 Window", opened.ElevationGridPayload.SystemContainer.Suite.Item.SuiteDefinition.Name);
             Assert.Equal(new Vector2(1200, 1500), opened.Size.CalculateAbsolutes().GetSize());
             Assert.Single(opened.RootGrid.Elements.OfType<Surface>());
+        }
+
+        [Fact]
+        public void RejectedOpenBecomesNeitherTheCurrentNorARecentFile()
+        {
+            string file = Path.Combine(Root, "Rejected.ELLELIA");
+            SimpleAsBimFileWriter.ExportToFile(file, CreateElevation("AL70 Window", 1200, 1500), new CrossSectionLineContainer(),
+                Startup.CustomizationModel, Startup.UserSettings);
+            var opening = new ConstructionFileController(new Construction(), new CrossSectionLineContainer(), Startup, null);
+            // The main window's handler rejects the entry when the user cancels the import.
+            opening.OnOpenedFile += argument => argument.RejectFileEntry();
+
+            Assert.False(opening.TryOpenFileByFilename(file));
+            Assert.Null(opening.FileStatus);
+            Assert.DoesNotContain(file, Startup.UserSettings.FileSettings.RecentFiles);
         }
 
         /// <summary>
@@ -145,6 +163,17 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.Contains("IFCWINDOW(", ifc);
         }
 
+        [Fact]
+        public void IfcExportWritesAnOrdinaryWindowAsWindow()
+        {
+            var settings = new IfcExportSettingsViewModel(ExportInformations(CreateElevation("AL70 Window", 1200, 1500)), Startup.LoginData.UserData);
+            string file = Path.Combine(Root, "Window.ifc");
+
+            settings.Export(file);
+
+            Assert.Contains("IFCWINDOW(", File.ReadAllText(file));
+        }
+
         private ExportInformationsModel ExportInformations(Construction construction) =>
             new(construction, CrossSectionLines(construction), Startup.UserSettings,
                 new ConstructionFileController(construction, new CrossSectionLineContainer(), Startup, null), Startup.CustomizationModel);
@@ -184,6 +213,42 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.Equal(1, versionStack.StepsForward);
             versionStack.StepForward(1);
             Assert.Equal(FillingType.Panel, Filling());
+        }
+
+        [Fact]
+        public void MullionDraggedSidewaysResizesTheFieldsBesideIt()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 2);
+            var bridge = new ElevationBridge(construction);
+            bridge.UpdateElevation(ConstructionEvaluation.UpdateEverything);
+            // The renderer's drag: the profiles under the pointer, one transaction per step.
+            var mullion = bridge.FenestrationElements.OfType<ProfileElement>()
+                .Where(profile => profile.StartConnection.Location.Origin.X == 1 && profile.EndConnection.Location.Origin.X == 1).ToList();
+            using (construction.TransactionHandler.CreateScoped("UpdateMeasure"))
+            {
+                Assert.True(new ElevationResizeController(construction).TryResize(mullion, new System.Drawing.Point(50, 0),
+                    ElevationResizeType.CreateWithAdaption, out _));
+                construction.TransactionHandler.Commit();
+            }
+
+            Assert.Equal(1250, construction.Size[FieldDirection.Width][0].Distance);
+            Assert.Equal(new Vector2(2400, 1500), construction.Size.CalculateAbsolutes().GetSize());
+        }
+
+        [Fact]
+        public void HorizontalSectionThroughAMullionShowsTheMullionAtItsPlace()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 2);
+            var mullion = construction.RootGrid.Elements.OfType<Edge>().Single(edge => edge.GetAlignment() == Alignment.Vertical && edge.StartNode.X == 1);
+            var mullionBlocks = mullion.GetSection()!.Section.BlockRefs.Select(blockRef => blockRef.BlockId).ToList();
+            // As the horizontal section view cuts along its line.
+            var line = CrossSectionLines(construction).Items.Single(item => item.Alignment == Alignment.Horizontal);
+            line.GetSectionLineValues(construction.Size.CalculateAbsolutes().GetSize(), out var start, out var end, 1);
+
+            var blocks = new CrossSectionBuilder(construction).BuildByCut(start, end);
+
+            Assert.Contains(blocks, block => mullionBlocks.Contains(block.Id) && block.Elements.CalculateBoundings() is var bounds
+                && bounds.P0.X < 1200 && bounds.P1.X > 1200);
         }
 
         [Theory]
