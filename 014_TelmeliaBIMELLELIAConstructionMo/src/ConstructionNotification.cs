@@ -16,6 +16,12 @@ public enum ConstructionNotification
     ChangedSystem,
     ChangedDistance,
 
+    /// <summary>
+    /// Read by the editor to clear its selection when a transaction ends; no command reports them.
+    /// </summary>
+    TransactionCommit,
+    TransactionRollback,
+
     // The same kinds under the names their readers use.
     Add = AddedElement,
     Remove = RemovedElement,
@@ -26,11 +32,5 @@ public enum ConstructionNotification
     SizeChanged = ResizedGrid,
     ElementsChanged = CreatedGrid,
     GridOrderChanged = CreatedGrid,
-    SuiteChanged = ChangedSystem,
-
-    /// <summary>
-    /// Read by the editor to clear its selection when a transaction ends; no command reports them.
-    /// </summary>
-    TransactionCommit,
-    TransactionRollback
+    SuiteChanged = ChangedSystem
 }
