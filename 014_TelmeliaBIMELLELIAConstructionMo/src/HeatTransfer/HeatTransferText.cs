@@ -1,3 +1,4 @@
+using System.Globalization;
 using JetBrains.Annotations;
 using Telmelia.BIM.ELLELIA.Core.Math;
 
@@ -12,7 +13,9 @@ public static class HeatTransferText
     /// </summary>
     public static string CreateUValueText(float uValue)
     {
-        var uSize = uValue < 1.0f ? MathUtils.CeilingRound((double)uValue, 2) : MathUtils.CeilingRound((double)uValue, 1);
+        // Rounded up from the float's own digits: widened to double, 1.1f reads 1.1000000238 and rounds up to 1.2.
+        var uDigits = decimal.Parse(uValue.ToString(CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture);
+        var uSize = uValue < 1.0f ? decimal.Ceiling(uDigits * 100) / 100 : decimal.Ceiling(uDigits * 10) / 10;
         return $"{uSize} W/(m²K)";
     }
 
