@@ -81,7 +81,10 @@ namespace Telmelia.BIM.ELLELIA.Database.Tests
             var mullion = _dataAccessor.GetBlockBy(2);
 
             Assert.Equal("70.200", mullion.Name);
-            Assert.Single(mullion.Elements.OfType<Polygon>());
+            // The outline is closed: four edges, the last one ending where the first one starts.
+            var outline = Assert.Single(mullion.Elements.OfType<Polygon>()).Elements;
+            Assert.Equal(4, outline.Count);
+            Assert.Equal(outline.First().StartPoint, outline.Last().EndPoint);
             Assert.Equal(new[] { 1, 1, 2, 2 }, mullion.Elements.OfType<GlassPoint>().Select(p => p.GlassPointSide).ToArray());
             Assert.Single(mullion.Elements.OfType<GlassSeparator>());
             Assert.Throws<Exception>(() => _dataAccessor.GetBlockBy(99));

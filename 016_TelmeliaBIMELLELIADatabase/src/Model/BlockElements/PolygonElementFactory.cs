@@ -96,13 +96,8 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
             Vertex currentPoint = null;
             for (int i = 0; i < vertices.Length; i++)
             {
-                // In a closed polygon the last vertex repeats the first within 1e-05, so it is
-                // skipped to avoid a zero-length closing segment.
-                if (polygon && i == vertices.Length - 1)
-                {
-                    continue;
-                }
-
+                // In a closed polygon the last vertex repeats the first within 1e-05, so the edge (or
+                // arc) to it closes the outline.
                 Vertex vertex = vertices[i];
                 if (currentPoint == null)
                 {
