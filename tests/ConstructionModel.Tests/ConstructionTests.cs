@@ -130,6 +130,26 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
             Assert.Equal(0f, value.FillingPanel.Area, 4);
             Assert.Equal(1.2144f, value.AreaTotal, 4);
             Assert.Equal((1.6f * 0.264f + 1.1f * 0.9504f + 0.04f * 3.92f) / 1.2144f, value.UValueTotal, 4);
+            Assert.Equal($"{1.1} W/(m²K)", value.FillingGlass.UValueText);
+        }
+
+        [Fact]
+        public void ChangingAFieldSizeDoesNotReportATransactionEnd()
+        {
+            // The editor clears its selection on TransactionCommit and TransactionRollback, so a
+            // dimension change must report neither.
+            var construction = CreateConstruction(1, 2, 1200, 700);
+            var notifications = new Recorder();
+            using (construction.TransactionHandler.Subscribe(notifications))
+            using (construction.TransactionHandler.CreateScoped("UpdateMeasure"))
+            {
+                construction.Size[Fields.FieldDirection.AxisX].UpdateFields((_, _) => 800, 0);
+                construction.TransactionHandler.Commit();
+            }
+
+            Assert.Contains(ConstructionNotification.ChangedDistance, notifications.Values);
+            Assert.DoesNotContain(ConstructionNotification.TransactionCommit, notifications.Values);
+            Assert.DoesNotContain(ConstructionNotification.TransactionRollback, notifications.Values);
         }
 
         [Fact]
@@ -153,6 +173,17 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
             var middle = surfaces[0].Edges.Intersect(surfaces[1].Edges).Single();
             Assert.Equal(DatabaseSashType.WindowInside, middle.GetSection().Side1.Sashtype);
             Assert.Equal(DatabaseSashType.WindowInside, middle.GetSection().Side2.Sashtype);
+        }
+
+        private sealed class Recorder : System.IObserver<ConstructionArgument>
+        {
+            public System.Collections.Generic.List<ConstructionNotification> Values { get; } = new();
+
+            public void OnNext(ConstructionArgument value) => Values.Add(value.Notification);
+
+            public void OnError(System.Exception error) => throw error;
+
+            public void OnCompleted() { }
         }
 
         /// <summary>
