@@ -8,6 +8,7 @@ using Telmelia.BIM.ELLELIA.Database.Model;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElements;
 using Telmelia.BIM.ELLELIA.ElevationModel.FenestrationSymbols;
 using Telmelia.BIM.ELLELIA.ElevationModel.Status;
+using Telmelia.BIM.Shared.LogiKal;
 using Xunit;
 
 namespace Telmelia.BIM.ELLELIA.ElevationModel.Tests
@@ -44,6 +45,9 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.Tests
             EditorElevation.Assert(new ChangeSashTypeConstructionCommand(editor.Construction, SashType.TurnTiltInsideLeft, new[] { left }).Execute());
             Assert.Contains(SymbolOf(0), handler.Get(StatusType.Selected));
             Assert.Equal(SashType.TurnTiltInsideLeft, SymbolOf(0).SashType);
+            // Its front is drawn dashed (the ninth pattern, 018's Dash) and its back dotted (the fourth).
+            var geometry = SymbolOf(0).SymbolDescription.SymbolGeometry[SymbolView.HandleBasedEurope];
+            Assert.Equal((LogiKalLinePattern.Pattern9, LogiKalLinePattern.Pattern4), (geometry.FrontPattern, geometry.BackPattern));
 
             // Clearing tells once per status that held elements.
             Assert.True(handler.Set(new[] { SymbolOf(1) }, StatusType.Highlighted));

@@ -22,7 +22,7 @@ public static class SymbolFactory
         {
             case SashType.FixedSash:
             case SashType.FixedFillerSash:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.FixedCross;
                 pathTemplateHingeBased = SymbolPathFactory.FixedCross;
@@ -30,14 +30,14 @@ public static class SymbolFactory
                 break;
             case SashType.CounterSash:
                 frontPattern = LogiKalLinePattern.Dot;
-                backPattern = LogiKalLinePattern.Dashed;
+                backPattern = LogiKalLinePattern.Dash;
                 pathTemplateHandleBased = SymbolPathFactory.FixedCross;
                 pathTemplateHingeBased = SymbolPathFactory.FixedCross;
                 symbolStretch = SymbolStretch.Proportional;
                 break;
             case SashType.TurnTiltRightSash:
             case SashType.TurnTiltRightFrameLeft:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.TurnTiltRight;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TurnTiltRight, transform);
@@ -45,7 +45,7 @@ public static class SymbolFactory
                 break;
             case SashType.TurnTiltLeftSash:
             case SashType.TurnTiltLeftFrameRight:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.TurnTiltLeft;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TurnTiltLeft, transform);
@@ -53,14 +53,14 @@ public static class SymbolFactory
                 break;
             case SashType.TopHungInwardSash:
                 frontPattern = LogiKalLinePattern.Dot;
-                backPattern = LogiKalLinePattern.Dashed;
+                backPattern = LogiKalLinePattern.Dash;
                 pathTemplateHandleBased = SymbolPathFactory.TopHung;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TopHung, transform);
                 symbolStretch = SymbolStretch.AntiProportional;
                 break;
             case SashType.BottomHungInwardSash:
             case SashType.BottomHungOutwardSash:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.BottomHung;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.BottomHung, transform);
@@ -70,7 +70,7 @@ public static class SymbolFactory
             // in their line patterns. Turn-right inward and outward types use TurnLeft.
             case SashType.TurnLeftSash:
             case SashType.FrameTurnLeft:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.TurnRight;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TurnRight, transform);
@@ -79,14 +79,14 @@ public static class SymbolFactory
             case SashType.FrameTurnRight:
             case SashType.TurnRightSash:
                 frontPattern = LogiKalLinePattern.Dot;
-                backPattern = LogiKalLinePattern.Dashed;
+                backPattern = LogiKalLinePattern.Dash;
                 pathTemplateHandleBased = SymbolPathFactory.TurnRight;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TurnRight, transform);
                 symbolStretch = SymbolStretch.AntiProportional;
                 break;
             case SashType.TurnRightInwardSash:
             case SashType.TurnRightOutwardSash:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.TurnLeft;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TurnLeft, transform);
@@ -95,7 +95,7 @@ public static class SymbolFactory
             case SashType.TurnLeftInwardSash:
             case SashType.TurnLeftOutwardSash:
                 frontPattern = LogiKalLinePattern.Dot;
-                backPattern = LogiKalLinePattern.Dashed;
+                backPattern = LogiKalLinePattern.Dash;
                 pathTemplateHandleBased = SymbolPathFactory.TurnLeft;
                 pathTemplateHingeBased = Transform(SymbolPathFactory.TurnLeft, transform);
                 symbolStretch = SymbolStretch.AntiProportional;
@@ -104,35 +104,35 @@ public static class SymbolFactory
             // the same after the flip, it is not flipped for the hinge-based view.
             case SashType.SlidingSashLeftInward:
             case SashType.SlidingSashLeftOutward:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.FixedCross;
                 pathTemplateHingeBased = SymbolPathFactory.FixedCross;
                 symbolStretch = SymbolStretch.Proportional;
                 break;
             case SashType.SlidingSashLeftSlideInward:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.OpenLeftSlide;
                 pathTemplateHingeBased = SymbolPathFactory.OpenLeftSlide;
                 symbolStretch = SymbolStretch.Proportional;
                 break;
             case SashType.SlidingSashLeftSlideOutward:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.OpenRightSlide;
                 pathTemplateHingeBased = SymbolPathFactory.OpenRightSlide;
                 symbolStretch = SymbolStretch.Proportional;
                 break;
             case SashType.SlidingSashLeftLiftInward:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.OpenLeftLiftAndSlide;
                 pathTemplateHingeBased = SymbolPathFactory.OpenLeftLiftAndSlide;
                 symbolStretch = SymbolStretch.Proportional;
                 break;
             case SashType.SlidingSashLeftLiftSlideInward:
-                frontPattern = LogiKalLinePattern.Dashed;
+                frontPattern = LogiKalLinePattern.Dash;
                 backPattern = LogiKalLinePattern.Dot;
                 pathTemplateHandleBased = SymbolPathFactory.OpenRightLiftAndSlide;
                 pathTemplateHingeBased = SymbolPathFactory.OpenRightLiftAndSlide;

@@ -38,28 +38,27 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
         /// </summary>
         private static int[] ConvertToDistancePattern(LogiKalLinePattern linePattern)
         {
-            // The patterns are numbered in this order (Pattern1 is the dash-dot-dash, Pattern4 the dot).
             switch (linePattern)
             {
-                case LogiKalLinePattern.Pattern1: // DashDotDash
+                case LogiKalLinePattern.DashDotDash:
                     return new[] { 0, -16, 80, -16 };
-                case LogiKalLinePattern.Pattern2: // DotED
+                case LogiKalLinePattern.DotED:
                     return new[] { 8, -16 };
-                case LogiKalLinePattern.Pattern3: // DashDotED
+                case LogiKalLinePattern.DashDotED:
                     return new[] { 56, -56 };
-                case LogiKalLinePattern.Pattern4: // Dot
+                case LogiKalLinePattern.Dot:
                     return new[] { 8 };
-                case LogiKalLinePattern.Pattern5: // DashDotDotDash
+                case LogiKalLinePattern.DashDotDotDash:
                     return new[] { 0, -16, 0, -16, 96, -16 };
-                case LogiKalLinePattern.Pattern6: // DashED
+                case LogiKalLinePattern.DashED:
                     return new[] { 88, -48 };
-                case LogiKalLinePattern.Pattern7: // SingleDashDotG
+                case LogiKalLinePattern.SingleDashDotG:
                     return new[] { 0, -8, 0, -8 };
-                case LogiKalLinePattern.Pattern8: // DoubleDashDotG
+                case LogiKalLinePattern.DoubleDashDotG:
                     return new[] { 0, -4, 0, -4, 0, -8 };
-                case LogiKalLinePattern.Pattern9: // Dash
+                case LogiKalLinePattern.Dash:
                     return new[] { 0, -16 };
-                case LogiKalLinePattern.Pattern10: // DotBA
+                case LogiKalLinePattern.DotBA:
                     return new[] { 0, -8 };
                 default:
                     throw new ArgumentOutOfRangeException(nameof(linePattern), linePattern, null);

@@ -103,7 +103,7 @@ public sealed class CrossSectionLineRenderFactory : IRenderFactory<CrossSectionL
             DepthSpan.SectionLineDepthSpan,
             crossSectionLine.Alignment,
             linePoints,
-            LogiKalLinePattern.Dashed,
+            LogiKalLinePattern.Dash,
             arrowStartPolyLine,
             arrowEndPolyLine,
             LogiKalLinePattern.Dot) { LinkedData = { crossSectionLine } };

@@ -15,9 +15,19 @@ namespace Telmelia.BIM.Shared.LogiKal
         Pattern8,
         Pattern9,
         Pattern10,
+        // The patterns' names, in the same order (018 DxfLinePatternFactory).
+        DashDotDash = Pattern1,
+        DotED = Pattern2,
+        DashDotED = Pattern3,
+        Dot = Pattern4,
+        DashDotDotDash = Pattern5,
+        DashED = Pattern6,
+        SingleDashDotG = Pattern7,
+        DoubleDashDotG = Pattern8,
+        Dash = Pattern9,
+        DotBA = Pattern10,
         Continuous = -1, // no dash array: LogiKalLinePatternConverter returns null for it
         Solid = Continuous,
-        Dashed = Pattern2,
-        Dot = Pattern4
+        Dashed = Dash
     }
 }
