@@ -122,26 +122,29 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
         TDBL = OpenLeftSlide,
         TDBR = OpenRightSlide,
         // 023 insertion type gallery, sash images and bottom profiles.
-        Fixed = FixedCasement,
         Style = FixedCasement,
         TurnLeft = TurnInsideLeft,
         TurnRight = TurnInsideRight,
         TurnLeftOutside = TurnOutsideLeft,
         TurnRightOutside = TurnOutsideRight,
-        Tilt = BottomHungInsideLeft,
         TiltLeft = BottomHungInsideLeft,
         TiltRight = BottomHungInsideRight,
         Valve = TopHungOutsideOpen,
-        Oneleaved = DoorInsideLeft,
         OneleavedInsideLeft = DoorInsideLeft,
         OneleavedInsideRight = DoorInsideRight,
         OneleavedOutsideLeft = DoorOutsideLeft,
         OneleavedOutsideRight = DoorOutsideRight,
-        Leaf = DoorOutsideLeft,
         Dividable = FixedInside,
         DividableNoHandle = FixedOutside,
         DividableElectric = Panel,
         Exist = Frame,
+        // Gallery names (023 InsertionTypeRibbonController) listed beside the types above, for which the catalogue
+        // has no code (stored sub types run up to 26): each takes a value of its own, so the gallery offers no
+        // type twice.
+        Fixed = 27,
+        Tilt = 28,
+        Oneleaved = 29,
+        Leaf = 30,
         // 014 DoubleCasementTypeConverter: the sash pairs of a double casement (side 1 left, side 2 right).
         TurnSash = TurnInsideLeft,
         TurnSashInverted = TurnInsideRight,

@@ -140,6 +140,7 @@ public static class SymbolFactory
                 break;
             // These types get an empty path, so the symbol draws nothing.
             case SashType.Undefined:
+            case SashType.Fixed or SashType.Tilt or SashType.Oneleaved or SashType.Leaf: // no code in the catalogue
             case SashType.FormPanel:
             case SashType.Abstract:
                 frontPattern = LogiKalLinePattern.Dot;

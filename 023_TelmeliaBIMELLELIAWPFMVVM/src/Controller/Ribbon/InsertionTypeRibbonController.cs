@@ -237,6 +237,8 @@ public sealed class InsertionTypeRibbonController : RibbonController<RibbonGalle
         return sashType switch
         {
             SashType.None => new TranslatedText(() => Tx("Unbekannt")),
+            // Listed types the catalogue has no code for (never offered, see OnUpdateControlContent).
+            SashType.Fixed or SashType.Tilt or SashType.Oneleaved or SashType.Leaf => new TranslatedText(() => Tx("Unbekannt")),
             SashType.Panel => new TranslatedText(() => Tx("Festflügel")),
             SashType.FixedOutside => new TranslatedText(() => Tx("Festverglasung von außen")),
             SashType.FixedInside => new TranslatedText(() => Tx("Festverglasung von innen")),
