@@ -41,6 +41,8 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
                 var side = edge.GetSurfaceSideNumber(surface);
                 Assert.Equal(DatabaseSashType.FixedGlazingInside, section.InstanceSide(side).Sashtype);
                 Assert.Equal(DatabaseSashType.Frame, section.InstanceSide(3 - side).Sashtype);
+                // A fixed glazing is no fixed unit, for which the editor's drag turns the Ctrl key round.
+                Assert.NotEqual(DatabaseSashType.FixedUnit, section.InstanceSide(side).Sashtype);
             }
         }
 

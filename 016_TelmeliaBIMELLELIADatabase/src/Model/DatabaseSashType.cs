@@ -17,13 +17,14 @@ namespace Telmelia.BIM.ELLELIA.Database.Model
         SlideDirectionLeft = 9,
         SlideDirectionRight = 10,
         // Names other parts use for the same values: 014 (a side without an insertion is the frame; the fixed part of a
-        // lift-and-slide), 017 (door side, hinged = frame side of a section contour), 023 (double casement pairs).
+        // lift-and-slide), 017 (door side, hinged = frame side of a section contour), 023 (double casement pairs; the
+        // fixed unit of a drag is that fixed part, not a fixed glazing).
         None = Frame,
         Hinged = Frame,
         Exist = Frame,
         Fixed = SlideDirectionFixed,
         Door = DoorInside,
-        FixedUnit = FixedGlazingInside,
+        FixedUnit = SlideDirectionFixed,
         TwoIw_InsideTop = WindowInside,
         TwoIw_OutsideTop = WindowOutside,
         TwoEDoor_InsideRight = DoorInside,
