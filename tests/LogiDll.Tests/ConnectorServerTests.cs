@@ -5,6 +5,10 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Telmelia.BIM.Revit.Core.ElevationModels;
+using Telmelia.BIM.Revit.Core.ElevationModels.Origin;
+using Telmelia.BIM.Revit.Core.Exchange.B2L;
+using Telmelia.BIM.Revit.Core.FenestrationElements;
 using Telmelia.BIM.Revit.LogiDll.Client;
 using Telmelia.BIM.Revit.LogiDll.Shared;
 using Telmelia.BIM.Revit.LogiDll.Shared.Data;
@@ -128,6 +132,47 @@ namespace LogiDll.Tests
                 {
                     File.Delete(exportFile);
                 }
+                ConnectorServer.DeleteApiDirectory(apiPath);
+            }
+        }
+
+        /// <summary>
+        /// The export elevation job's part: the element as the plug-in writes it to B2L (its outline with X along the
+        /// width, Y along the height) comes back from LogiKal as an elevation of the element's width and height.
+        /// </summary>
+        [Fact]
+        public void ImportB2L_KeepsTheElementsWidthAndHeight()
+        {
+            var apiPath = ConnectorServer.CreateApiDirectory(ApiVersion.V3);
+            var bridge = new ApiServiceBridge(new ConnectorServiceWrapper(apiPath, ApiVersion.V3, ServiceType.NetTcp, new CultureInfo("de-DE")));
+            var serverProcessId = 0;
+            try
+            {
+                serverProcessId = ConnectorServer.Within(() => bridge.Ping()).ProcessId;
+                ConnectorServer.Within(() => bridge.ConnectApi());
+                var project = ConnectorServer.Within(() => bridge.CreateProject()).ProjectData;
+
+                var level = new ElementIdentifier(311, "l-311", "EG");
+                var document = new ElementDocument(Guid.NewGuid(), new ElementProject(new ElementIdentifier(1, "p-1", "Projekt"), "Rathaus",
+                    "", "", "", "", "", "", "", "", ""), new[] { new ElementLevel(level, 0, 0) });
+                var element = new FenestrationElement<string>("window", document, ElementClassification.Window, new ElementIdentifier(501, "e-501", "Fenster"),
+                    ElementIdentifier.Empty, new ElementIdentifier(40, "t-40", "Typ"), level, new ElementIdentifier(41, "f-41", "Familie"), ElementIdentifier.Empty,
+                    new UnknownElementOrigin(), "M1", "T1", 2100, 1050, Guid.Empty, Guid.Empty, "", "", 1);
+                byte[] b2L;
+                using (var stream = new MemoryStream())
+                {
+                    new ElevationZipExporter<string>(new ElevationXmlExporter<string>(new IElevationShapeBuilder<string>[] { new GenericElevationShapeBuilder<string>() }))
+                        .WriteToStream(stream, new ElevationXmlElement<string>(element, true));
+                    b2L = stream.ToArray();
+                }
+
+                var imported = Assert.Single(ConnectorServer.Within(() => bridge.ImportB2L(project.ProjectGuid, b2L)).ElevationData);
+                Assert.Equal((1050d, 2100d), (imported.Width, imported.Height));
+            }
+            finally
+            {
+                bridge.Dispose();
+                ConnectorServer.WaitForExit(serverProcessId);
                 ConnectorServer.DeleteApiDirectory(apiPath);
             }
         }

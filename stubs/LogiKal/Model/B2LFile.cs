@@ -141,8 +141,8 @@ namespace LogiKal.StandIn.Model
         }
 
         /// <summary>
-        /// The size of the opening is the extent of its grid: the wider horizontal axis gives the
-        /// width, Z the height.
+        /// The size of the opening is the extent of its grid: the plug-in writes the outline with X
+        /// along the width, Y along the height and Z = 0.
         /// </summary>
         private static void SetSize(B2LElevation elevation, XElement grid)
         {
@@ -158,8 +158,8 @@ namespace LogiKal.StandIn.Model
                 return values.Max() - values.Min();
             }
 
-            elevation.Width = Math.Max(Extent("X"), Extent("Y"));
-            elevation.Height = Extent("Z");
+            elevation.Width = Extent("X");
+            elevation.Height = Extent("Y");
         }
     }
 }
