@@ -55,9 +55,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Example
                 var result = RibbonCommandInvoker.Execute(button, uiApplication, out var message);
                 Console.WriteLine($"  {button.ItemText,-36} {result}{(string.IsNullOrEmpty(message) ? string.Empty : ": " + message)}");
 
-                // Where a job stopped: the first exception the plug-in logged (its crash report holds the rest).
-                var stop = LoggerSingleton.Instance.LogEntries.Skip(logged).FirstOrDefault(entry => entry.Priority == LoggerPriority.Exception);
-                if (stop != null)
+                // Where a job that did not succeed stopped: the last exception the plug-in logged, the one the job ended
+                // with (its crash report holds the rest; a job may log and retry on its way, e.g. pinging the server).
+                var stop = LoggerSingleton.Instance.LogEntries.Skip(logged).LastOrDefault(entry => entry.Priority == LoggerPriority.Exception);
+                if (result != Result.Succeeded && stop != null)
                     Console.WriteLine($"  {string.Empty,-36} ended at: {FirstLines(stop.Message)}");
             }
 
