@@ -312,7 +312,6 @@ namespace Orgadata.LogiDll.API.V2
         internal string ElevationNo { get; private set; }
         internal int ElevationAmount { get; private set; } = 1;
         internal LogiDllProject ToProject { get; private set; }
-        internal bool IsElevationAmountReadOnly { get; private set; }
 
         public void SetSourceElevationGuid(string elevationGuid) => SourceElevationGuid = elevationGuid;
 
@@ -322,7 +321,10 @@ namespace Orgadata.LogiDll.API.V2
 
         public void SetToProject(LogiDllProject project) => ToProject = project;
 
-        public void SetIsElevationAmountReadOnly(bool readOnly) => IsElevationAmountReadOnly = readOnly;
+        /// <summary>Only the copy dialog honours it, and the stand-in shows none.</summary>
+        public void SetIsElevationAmountReadOnly(bool readOnly)
+        {
+        }
 
         public void Dispose()
         {

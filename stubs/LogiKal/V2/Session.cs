@@ -118,14 +118,16 @@ namespace Orgadata.LogiDll.API.V2
         }
     }
 
+    /// <summary>The stand-in runs its input of elements and printouts in the caller's process either way.</summary>
     public sealed class LogiDllProjectCenterSettings
     {
-        public bool SpawnOwnProcessForIOE { get; private set; } = true;
-        public bool SpawnOwnProcessForPrintout { get; private set; } = true;
+        public void SetSpawnOwnProcessForIOE(bool spawn)
+        {
+        }
 
-        public void SetSpawnOwnProcessForIOE(bool spawn) => SpawnOwnProcessForIOE = spawn;
-
-        public void SetSpawnOwnProcessForPrintout(bool spawn) => SpawnOwnProcessForPrintout = spawn;
+        public void SetSpawnOwnProcessForPrintout(bool spawn)
+        {
+        }
     }
 
     public sealed class LogiDllProjectCenter : IDisposable

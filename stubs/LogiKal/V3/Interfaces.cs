@@ -245,7 +245,7 @@ namespace Telmelia.Lk.Api.Client.Ui
         public static IServiceProxyUiResult CreateServiceProxy(string applicationPath, string arguments)
         {
             if (applicationPath == null) throw new ArgumentNullException(nameof(applicationPath));
-            return new LogiKal.StandIn.V3.ServiceProxyUiResult(new LogiKal.StandIn.V3.ServiceProxyUi(applicationPath, arguments));
+            return new LogiKal.StandIn.V3.ServiceProxyUiResult(new LogiKal.StandIn.V3.ServiceProxyUi(applicationPath));
         }
     }
 }

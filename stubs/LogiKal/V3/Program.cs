@@ -28,8 +28,6 @@ namespace LogiKal.StandIn.V3
 
         public static OperationCode From(bool success) => success ? OperationCode.Success : OperationCode.Fail;
 
-        public override string ToString() => OperationCode.ToString();
-
         public void Dispose()
         {
         }
@@ -280,13 +278,10 @@ namespace LogiKal.StandIn.V3
         private readonly string _applicationPath;
         private LogiKalDatabase _database;
 
-        public ServiceProxyUi(string applicationPath, string arguments)
+        public ServiceProxyUi(string applicationPath)
         {
             _applicationPath = applicationPath;
-            Arguments = arguments;
         }
-
-        public string Arguments { get; }
 
         /// <summary>Starts the program: opens the data of the folder WinStart.exe is in.</summary>
         public void Start()
