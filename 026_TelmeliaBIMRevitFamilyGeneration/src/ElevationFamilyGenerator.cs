@@ -5,6 +5,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Telmelia.BIM.Revit.Core;
+using Telmelia.BIM.Revit.Core.ElevationModels;
 using Telmelia.BIM.Revit.Core.Environment;
 using Telmelia.BIM.Revit.Core.Environment.Settings;
 using Telmelia.BIM.Revit.Core.Worker;
@@ -18,9 +19,9 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
 {
     /// <summary>
     /// Generates the families elevations need and brings them into the model. For each work provider: one family
-    /// with one type per requirement (from the requirement's template, named after the elevation, carrying the
-    /// elevation's values and origin), a drafting view for the elevation when the settings ask for drafts, then the
-    /// provider's placements; the families the new ones supersede are given the user's values (when asked) and
+    /// with one type per requirement (from the requirement's template, with the elevation's meshes as its body, named
+    /// after the elevation, carrying the elevation's values and origin), a drafting view holding the elevation's drawing
+    /// when the settings ask for drafts, then the provider's placements; the families the new ones supersede are given the user's values (when asked) and
     /// removed once nothing uses them (when asked). Everything runs in one transaction group: it stays all or nothing.
     /// </summary>
     public sealed class ElevationFamilyGenerator
@@ -97,7 +98,7 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
                         continue;
                     }
 
-                    var draftingViewIdentifier = _settings.CreateDraft ? CreateDraftingView(FamilyNaming.GetBaseName(elevation)) : string.Empty;
+                    var draftingViewIdentifier = _settings.CreateDraft ? CreateDraftingView(elevation) : string.Empty;
                     var generatedSymbols = new List<FamilySymbol>();
 
                     foreach (var requirement in plan.Requirements)
@@ -136,6 +137,7 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
         {
             var factory = new AssemblyLineFactory<ElevationWorkLoad, ElevationWorkTarget>();
             factory.AddWorkUnit<FamilyDocumentWorkUnit>();
+            factory.AddWorkUnit<FamilyBodyWorkUnit>();
             factory.AddWorkUnit<FamilyTypeWorkUnit>();
             factory.AddWorkUnit<FamilyLoadWorkUnit>();
             return factory;
@@ -172,11 +174,12 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
             }
         }
 
-        private string CreateDraftingView(string name)
+        private string CreateDraftingView(ElevationModel elevation)
         {
             using (var transaction = TransactionFactory.CreateOpenTransaction(_document, GenerationTranslation.Tx("Zeichenansicht erstellen")))
             {
-                var view = new DraftingViewController(_document).CreateDraftingView(name);
+                var view = new DraftingViewController(_document).CreateDraftingView(FamilyNaming.GetBaseName(elevation));
+                new ElevationDraft(_document, view, _settings).Draw(elevation);
                 transaction.Commit();
                 return view.UniqueId;
             }

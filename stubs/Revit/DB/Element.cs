@@ -90,6 +90,15 @@ namespace Autodesk.Revit.DB
 
         public IList<Parameter> GetOrderedParameters() => _parameters.ToList();
 
+        /// <summary>The element's geometry; null for elements without any.</summary>
+        public GeometryElement get_Geometry(Options options)
+        {
+            var objects = GetGeometryObjects();
+            return objects is null ? null : new GeometryElement(objects);
+        }
+
+        internal virtual IReadOnlyList<GeometryObject> GetGeometryObjects() => null;
+
         public virtual ElementId GetTypeId() => ElementId.InvalidElementId;
 
         /// <summary>The types this element may be changed to; none for elements without a type.</summary>
@@ -165,6 +174,7 @@ namespace Autodesk.Revit.DB
             [BuiltInCategory.OST_Schedules] = "Schedules",
             [BuiltInCategory.OST_Callouts] = "Callouts",
             [BuiltInCategory.OST_ProjectInformation] = "Project Information",
+            [BuiltInCategory.OST_Lines] = "Lines",
         };
 
         private Category(BuiltInCategory builtInCategory)

@@ -15,6 +15,7 @@ namespace Autodesk.Revit.DB
         OST_Schedules = -2000573,
         OST_Callouts = -2000537,
         OST_ProjectInformation = -2003101,
+        OST_Lines = -2000051,
     }
 
     public enum BuiltInParameter

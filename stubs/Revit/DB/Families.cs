@@ -1,6 +1,6 @@
 // Stand-in for the Autodesk Revit API (not the real library): families, their types (symbols) and instances.
-// No geometry is modelled: a family is its category, hosting, parameters and types; an instance is its type, host,
-// point and parameters.
+// A family is its category, hosting, parameters and types (its body stays in its family document); an instance is its
+// type, host, point and parameters.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB
 
             var bitmap = new Bitmap(size.Width, size.Height);
             using (var graphics = Graphics.FromImage(bitmap))
-                graphics.Clear(Color.White);
+                graphics.Clear(System.Drawing.Color.White);
 
             return bitmap;
         }
@@ -71,6 +71,9 @@ namespace Autodesk.Revit.DB
             new HashSet<ElementId>(Document.Elements.OfType<FamilySymbol>().Where(symbol => ReferenceEquals(symbol.Family, this)).Select(symbol => symbol.Id));
 
         internal FamilyHostingBehavior HostingBehavior => (FamilyHostingBehavior)get_Parameter(BuiltInParameter.FAMILY_HOSTING_BEHAVIOR).AsInteger();
+
+        /// <summary>The family document the family was loaded from last (what <see cref="Document.EditFamily"/> opens).</summary>
+        internal Document FamilyDocument { get; set; }
 
         /// <summary>The instance parameters the family defines; every instance gets them.</summary>
         internal List<InternalDefinition> InstanceParameterDefinitions { get; } = new List<InternalDefinition>();
@@ -206,6 +209,19 @@ namespace Autodesk.Revit.Creation
         internal Document(DB.Document document)
         {
             _document = document;
+        }
+
+        /// <summary>Draws <paramref name="geometryCurve"/> (a line or an arc) as a detail curve into <paramref name="view"/>.</summary>
+        public DetailCurve NewDetailCurve(View view, Curve geometryCurve)
+        {
+            if (view is null)
+                throw new ArgumentNullException(nameof(view));
+            if (!ReferenceEquals(view.Document, _document) || view.ViewType == ViewType.ThreeD || view.ViewType == ViewType.Schedule)
+                throw new Exceptions.ArgumentException($"Detail curves cannot be drawn into the view {view.Id}.");
+
+            var curve = new DetailCurve(view, geometryCurve ?? throw new ArgumentNullException(nameof(geometryCurve)));
+            _document.AddElement(curve);
+            return curve;
         }
 
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType) =>

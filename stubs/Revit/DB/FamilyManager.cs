@@ -180,6 +180,10 @@ namespace Autodesk.Revit.DB
                     project.AddElement(family);
                 }
 
+                var previousDocument = family.FamilyDocument;
+                project.RecordChange(() => family.FamilyDocument = previousDocument);
+                family.FamilyDocument = familyDocument;
+
                 foreach (var parameter in manager.Parameters.Where(parameter => parameter.IsInstance))
                 {
                     if (family.InstanceParameterDefinitions.All(definition => definition.Name != parameter.Definition.Name))

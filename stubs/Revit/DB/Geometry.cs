@@ -1,5 +1,5 @@
 // Stand-in for the Autodesk Revit API (not the real library): the geometry types the plug-in and its family
-// generation use (points, lines, element locations). Coordinates are in feet, as in Revit.
+// generation use (points, lines, arcs, element locations). Coordinates are in feet, as in Revit.
 using System;
 
 namespace Autodesk.Revit.DB
@@ -97,6 +97,61 @@ namespace Autodesk.Revit.DB
         }
 
         public override double Length => _start.DistanceTo(_end);
+    }
+
+    /// <summary>A bound arc of a circle, counter-clockwise from its start angle to its end angle (radians).</summary>
+    public class Arc : Curve
+    {
+        private readonly XYZ _xAxis;
+        private readonly XYZ _yAxis;
+        private readonly double _startAngle;
+        private readonly double _endAngle;
+
+        private Arc(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
+        {
+            Center = center;
+            Radius = radius;
+            _startAngle = startAngle;
+            _endAngle = endAngle;
+            _xAxis = xAxis;
+            _yAxis = yAxis;
+        }
+
+        /// <summary>
+        /// The arc around <paramref name="center"/> in the plane of the two unit axes, from <paramref name="startAngle"/>
+        /// to <paramref name="endAngle"/> measured from <paramref name="xAxis"/> towards <paramref name="yAxis"/>.
+        /// </summary>
+        public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
+        {
+            if (center is null || xAxis is null || yAxis is null)
+                throw new ArgumentNullException(center is null ? nameof(center) : xAxis is null ? nameof(xAxis) : nameof(yAxis));
+            if (radius <= 1e-9)
+                throw new Exceptions.ArgumentException("The radius of an arc must be positive.");
+            if (endAngle <= startAngle || endAngle - startAngle >= 2 * Math.PI)
+                throw new Exceptions.ArgumentException("The end angle must lie after the start angle, less than a full turn.");
+            if (Math.Abs(xAxis.GetLength() - 1) > 1e-9 || Math.Abs(yAxis.GetLength() - 1) > 1e-9 || Math.Abs(xAxis.DotProduct(yAxis)) > 1e-9)
+                throw new Exceptions.ArgumentException("The axes of an arc must be perpendicular unit vectors.");
+
+            return new Arc(center, radius, startAngle, endAngle, xAxis, yAxis);
+        }
+
+        public XYZ Center { get; }
+
+        public double Radius { get; }
+
+        public override XYZ GetEndPoint(int index)
+        {
+            switch (index)
+            {
+                case 0: return PointAt(_startAngle);
+                case 1: return PointAt(_endAngle);
+                default: throw new ArgumentOutOfRangeException(nameof(index));
+            }
+        }
+
+        public override double Length => Radius * (_endAngle - _startAngle);
+
+        private XYZ PointAt(double angle) => Center + _xAxis * (Radius * Math.Cos(angle)) + _yAxis * (Radius * Math.Sin(angle));
     }
 
     public abstract class Location

@@ -8,6 +8,8 @@ namespace Autodesk.Revit.DB
 {
     public class View : Element
     {
+        private readonly Dictionary<ElementId, OverrideGraphicSettings> _overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
+
         protected internal View(Document document, ViewType viewType, string name) : base(document)
         {
             ViewType = viewType;
@@ -18,6 +20,25 @@ namespace Autodesk.Revit.DB
         public ViewType ViewType { get; }
 
         public bool IsTemplate { get; protected internal set; }
+
+        public void SetElementOverrides(ElementId elementId, OverrideGraphicSettings overrideGraphicSettings)
+        {
+            if (elementId is null || overrideGraphicSettings is null)
+                throw new ArgumentNullException(elementId is null ? nameof(elementId) : nameof(overrideGraphicSettings));
+
+            var hadOverrides = _overrides.TryGetValue(elementId, out var previous);
+            Document.RecordChange(() =>
+            {
+                if (hadOverrides)
+                    _overrides[elementId] = previous;
+                else
+                    _overrides.Remove(elementId);
+            });
+            _overrides[elementId] = overrideGraphicSettings;
+        }
+
+        public OverrideGraphicSettings GetElementOverrides(ElementId elementId) =>
+            _overrides.TryGetValue(elementId, out var overrides) ? overrides : new OverrideGraphicSettings();
 
         /// <summary>Whether model elements (walls, family instances) show in this kind of view.</summary>
         internal bool ShowsModelElements =>
