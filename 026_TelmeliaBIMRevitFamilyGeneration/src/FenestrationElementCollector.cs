@@ -125,7 +125,10 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
             return true;
         }
 
-        /// <summary>A curtain wall measures its length and height; other elements the design size of their family.</summary>
+        /// <summary>
+        /// A curtain wall measures its length and height; other elements the design size of their family, or, where their
+        /// family has none (the plug-in did not make it), their type's own width and height.
+        /// </summary>
         private static void GetSize(Element element, ElementParameterController parameters, out double width, out double height)
         {
             if (element is Wall wall && wall.Location is LocationCurve locationCurve)
@@ -135,8 +138,13 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
                 return;
             }
 
-            width = ReadLength(parameters, UnlinkedParameterDefinitionType.DesignWidthIdentifier);
-            height = ReadLength(parameters, UnlinkedParameterDefinitionType.DesignHeightIdentifier);
+            var type = element as ElementType ?? element.GetElementType();
+            width = parameters.TryGetParameter(UnlinkedParameterDefinitionType.DesignWidthIdentifier, out _)
+                ? ReadLength(parameters, UnlinkedParameterDefinitionType.DesignWidthIdentifier)
+                : UnitConverter.FeetToMillimeter(type?.get_Parameter(BuiltInParameter.FAMILY_WIDTH_PARAM)?.AsDouble() ?? 0);
+            height = parameters.TryGetParameter(UnlinkedParameterDefinitionType.DesignHeightIdentifier, out _)
+                ? ReadLength(parameters, UnlinkedParameterDefinitionType.DesignHeightIdentifier)
+                : UnitConverter.FeetToMillimeter(type?.get_Parameter(BuiltInParameter.FAMILY_HEIGHT_PARAM)?.AsDouble() ?? 0);
         }
 
         private static IElementOrigin ReadOrigin(ElementParameterController parameters)

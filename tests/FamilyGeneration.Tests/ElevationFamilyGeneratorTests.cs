@@ -101,6 +101,35 @@ namespace Telmelia.BIM.Revit.FamilyGeneration.Tests
         }
 
         [Fact]
+        public void Collect_WindowTheGeneratorDidNotMake_HasItsTypesWidthAndHeight()
+        {
+            var scene = new RevitScene();
+            var familyDocument = scene.Document.Application.NewFamilyDocument("Metric Window.rft");
+            using (var transaction = new Transaction(familyDocument, "type"))
+            {
+                transaction.Start();
+                var manager = familyDocument.FamilyManager;
+                manager.NewType("1050 x 2100");
+                manager.Set(manager.get_Parameter("Width"), 1050 / 304.8);
+                manager.Set(manager.get_Parameter("Height"), 2100 / 304.8);
+                transaction.Commit();
+            }
+
+            var symbol = scene.Document.GetElement(familyDocument.LoadFamily(scene.Document, null).GetFamilySymbolIds().Single()) as FamilySymbol;
+            using (var transaction = new Transaction(scene.Document, "place"))
+            {
+                transaction.Start();
+                symbol.Activate();
+                scene.Document.Create.NewFamilyInstance(new XYZ(5, 0, 0), symbol, scene.Wall, scene.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                transaction.Commit();
+            }
+
+            var window = FenestrationElementCollector.Collect(scene.Document).Single();
+            Assert.Equal(1050, window.ElementWidth, 6);
+            Assert.Equal(2100, window.ElementHeight, 6);
+        }
+
+        [Fact]
         public void Generate_NothingGeneratable_FailsLeavesNothingAndTellsTheUser()
         {
             var scene = new RevitScene();

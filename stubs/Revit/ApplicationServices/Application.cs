@@ -105,7 +105,7 @@ namespace Autodesk.Revit.ApplicationServices
         /// Creates a family document from a family template (*.rft). The stand-in reads what the template stands for
         /// from its file name, as Revit's own templates are named: "Window" and "Door" templates give wall-hosted
         /// windows and doors, "wall/face/roof/floor/ceiling based" templates give generic models with that host, any
-        /// other template a free generic model.
+        /// other template a free generic model. Window and door families have Revit's type parameters "Width" and "Height".
         /// </summary>
         public Document NewFamilyDocument(string templateFileName)
         {
@@ -141,6 +141,11 @@ namespace Autodesk.Revit.ApplicationServices
                 document.AddElement(family);
                 document.OwnerFamily = family;
                 document.FamilyManager = new FamilyManager(document);
+                if (category != BuiltInCategory.OST_GenericModel)
+                {
+                    document.FamilyManager.AddBuiltInParameter(BuiltInParameter.FAMILY_WIDTH_PARAM, "Width", SpecTypeId.Length, GroupTypeId.Geometry);
+                    document.FamilyManager.AddBuiltInParameter(BuiltInParameter.FAMILY_HEIGHT_PARAM, "Height", SpecTypeId.Length, GroupTypeId.Geometry);
+                }
             });
 
             _documents.Add(document);

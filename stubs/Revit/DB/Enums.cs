@@ -27,6 +27,8 @@ namespace Autodesk.Revit.DB
         ALL_MODEL_MARK = -1001203,
         ALL_MODEL_TYPE_MARK = -1010108,
         INSTANCE_SILL_HEIGHT_PARAM = -1001364,
+        FAMILY_WIDTH_PARAM = -1001306,
+        FAMILY_HEIGHT_PARAM = -1001307,
     }
 
     /// <summary>What a family is hosted by; it comes with the family template.</summary>

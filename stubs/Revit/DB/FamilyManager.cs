@@ -90,6 +90,10 @@ namespace Autodesk.Revit.DB
             return parameter;
         }
 
+        /// <summary>Gives the family one of Revit's own parameters (as its template does).</summary>
+        internal void AddBuiltInParameter(BuiltInParameter builtInParameter, string name, ForgeTypeId specTypeId, ForgeTypeId groupTypeId) =>
+            _parameters.Add(new FamilyParameter(new InternalDefinition(name, specTypeId, groupTypeId, builtInParameter, true), false, new ElementId(builtInParameter)));
+
         public FamilyParameter get_Parameter(string name) => _parameters.FirstOrDefault(parameter => parameter.Definition.Name == name);
 
         /// <summary>Adds a type and makes it the current type.</summary>
