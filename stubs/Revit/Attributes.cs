@@ -7,7 +7,6 @@ namespace Autodesk.Revit.Attributes
     public enum TransactionMode
     {
         Manual = 1,
-        ReadOnly = 2,
     }
 
     /// <summary>How Revit regenerates the model for an external command.</summary>
@@ -21,10 +20,7 @@ namespace Autodesk.Revit.Attributes
     {
         public TransactionAttribute(TransactionMode mode)
         {
-            Mode = mode;
         }
-
-        public TransactionMode Mode { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
@@ -32,9 +28,6 @@ namespace Autodesk.Revit.Attributes
     {
         public RegenerationAttribute(RegenerationOption option)
         {
-            Option = option;
         }
-
-        public RegenerationOption Option { get; }
     }
 }

@@ -4,7 +4,7 @@ namespace Autodesk.Revit.Exceptions
     /// <summary>Base of the exceptions the stand-in API throws.</summary>
     public class ApplicationException : System.ApplicationException
     {
-        public ApplicationException(string message) : base(message)
+        internal ApplicationException(string message) : base(message)
         {
         }
     }
@@ -12,7 +12,7 @@ namespace Autodesk.Revit.Exceptions
     /// <summary>The user cancelled an interactive operation (a pick or a placement prompt ended with Esc).</summary>
     public class OperationCanceledException : ApplicationException
     {
-        public OperationCanceledException(string message) : base(message)
+        internal OperationCanceledException(string message) : base(message)
         {
         }
     }
@@ -20,7 +20,7 @@ namespace Autodesk.Revit.Exceptions
     /// <summary>The operation is not possible in the current state of the document or view.</summary>
     public class InvalidOperationException : ApplicationException
     {
-        public InvalidOperationException(string message) : base(message)
+        internal InvalidOperationException(string message) : base(message)
         {
         }
     }
@@ -28,7 +28,7 @@ namespace Autodesk.Revit.Exceptions
     /// <summary>A document was changed while no transaction was open on it.</summary>
     public class ModificationOutsideTransactionException : InvalidOperationException
     {
-        public ModificationOutsideTransactionException(string message) : base(message)
+        internal ModificationOutsideTransactionException(string message) : base(message)
         {
         }
     }
@@ -36,7 +36,7 @@ namespace Autodesk.Revit.Exceptions
     /// <summary>An element was used after it was deleted.</summary>
     public class InvalidObjectException : InvalidOperationException
     {
-        public InvalidObjectException(string message) : base(message)
+        internal InvalidObjectException(string message) : base(message)
         {
         }
     }
@@ -44,7 +44,7 @@ namespace Autodesk.Revit.Exceptions
     /// <summary>An argument the API cannot accept (a duplicate name, a type that does not fit).</summary>
     public class ArgumentException : ApplicationException
     {
-        public ArgumentException(string message) : base(message)
+        internal ArgumentException(string message) : base(message)
         {
         }
     }

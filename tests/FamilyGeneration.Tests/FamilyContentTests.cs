@@ -50,6 +50,7 @@ namespace Telmelia.BIM.Revit.FamilyGeneration.Tests
             _scene.Settings.ImportModelType = ImportModelType.DirectShape;
             var meshes = Generate().OfType<DirectShape>().Single().get_Geometry(new Options()).Cast<Mesh>().ToList();
             Assert.Equal(5, meshes.Sum(mesh => mesh.NumTriangles));
+            Assert.All(meshes, mesh => Assert.Equal("Frame", _scene.Document.EditFamily(_scene.Document.CollectElements<Family>().Last()).GetElement(mesh.MaterialElementId).Name));
 
             TaskDialog.ClearShownDialogs();
             _scene.Settings.ImportModelType = ImportModelType.Tessellated;
@@ -70,8 +71,10 @@ namespace Telmelia.BIM.Revit.FamilyGeneration.Tests
 
             var view = _scene.Document.CollectElements<ViewDrafting>().Single();
             var curves = new FilteredElementCollector(_scene.Document, view.Id).OfClass(typeof(DetailCurve)).Cast<DetailCurve>().ToList();
-            string ColorOf(DetailCurve curve) => view.GetElementOverrides(curve.Id).ProjectionLineColor.ToString();
-            Assert.Equal(new[] { "RGB 255-0-0", "RGB 0-0-255", "RGB 0-0-255", "invalid" }, curves.Select(ColorOf));
+            string ColorOf(DetailCurve curve) => view.GetElementOverrides(curve.Id).ProjectionLineColor is var color && color.IsValid
+                ? $"{color.Red}-{color.Green}-{color.Blue}"
+                : "none";
+            Assert.Equal(new[] { "255-0-0", "0-0-255", "0-0-255", "none" }, curves.Select(ColorOf));
 
             // The E001 sign (a line 10 long), fitted into 200 x 200 and turned upright, right of the drawing; no arrow.
             var sign = (Line)curves.Last().GeometryCurve;

@@ -1,5 +1,5 @@
 // Stand-in for the Autodesk Revit API (not the real library): the Revit application session. A host creates it,
-// sets what Revit would know (language, user, version) and makes documents with NewProjectDocument.
+// sets its language and makes documents with NewProjectDocument.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,27 +42,12 @@ namespace Autodesk.Revit.ApplicationServices
 
         public LanguageType Language { get; set; } = LanguageType.English_USA;
 
-        public string Username { get; set; } = Environment.UserName;
+        public string Username { get; } = Environment.UserName;
 
-        public string VersionNumber { get; set; } = "2024";
-
-        public string VersionName { get; set; } = "Autodesk Revit 2024 (stand-in)";
-
-        public string VersionBuild { get; set; } = "24.0.0.0";
+        public string VersionBuild { get; } = "24.0.0.0";
 
         /// <summary>The folder family templates are read from.</summary>
-        public string FamilyTemplatePath { get; set; } = Path.Combine(Path.GetTempPath(), "RevitStandIn", "Family Templates");
-
-        /// <summary>Stand-in: the handle of Revit's main window that every UIApplication of this session reports.</summary>
-        public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
-
-        /// <summary>Raised after a transaction was committed on one of the session's documents.</summary>
-        public event EventHandler<DB.Events.DocumentChangedEventArgs> DocumentChanged;
-
-        internal void RaiseDocumentChanged(DB.Events.DocumentChangedEventArgs args) => DocumentChanged?.Invoke(this, args);
-
-        /// <summary>The documents open in this session.</summary>
-        public IReadOnlyList<Document> Documents => _documents.Where(document => document.IsValidObject).ToList();
+        public string FamilyTemplatePath { get; } = Path.Combine(Path.GetTempPath(), "RevitStandIn", "Family Templates");
 
         /// <summary>
         /// Creates a project the way Revit's default template does: project information, one level ("Level 1") with
@@ -89,8 +74,8 @@ namespace Autodesk.Revit.ApplicationServices
                     document.AddElement(new ViewFamilyType(document, name, viewFamily));
                 }
 
-                document.AddElement(new WallType(document, "Generic - 200mm", WallKind.Basic, 200 / 304.8));
-                document.AddElement(new WallType(document, "Curtain Wall 1", WallKind.Curtain, 0));
+                document.AddElement(new WallType(document, "Generic - 200mm", WallKind.Basic));
+                document.AddElement(new WallType(document, "Curtain Wall 1", WallKind.Curtain));
 
                 var level = Level.Create(document, 0);
                 var floorPlanType = document.Elements.OfType<ViewFamilyType>().First(type => type.ViewFamily == ViewFamily.FloorPlan);
@@ -158,27 +143,11 @@ namespace Autodesk.Revit.ApplicationServices
     {
         private readonly Application _application;
 
-        /// <summary>Stand-in: the host hands over its session.</summary>
-        public ControlledApplication(Application application)
+        internal ControlledApplication(Application application)
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
         }
 
         public LanguageType Language => _application.Language;
-
-        public string VersionNumber => _application.VersionNumber;
-
-        public string VersionName => _application.VersionName;
-
-        public string VersionBuild => _application.VersionBuild;
-
-        public event EventHandler<DB.Events.DocumentChangedEventArgs> DocumentChanged
-        {
-            add => _application.DocumentChanged += value;
-            remove => _application.DocumentChanged -= value;
-        }
-
-        /// <summary>Stand-in: the session behind this view of it.</summary>
-        public Application Application => _application;
     }
 }

@@ -26,8 +26,6 @@ namespace Autodesk.Revit.DB
         public bool IsValid { get; private set; } = true;
 
         internal static Color Invalid => new Color(0, 0, 0) { IsValid = false };
-
-        public override string ToString() => IsValid ? $"RGB {Red}-{Green}-{Blue}" : "invalid";
     }
 
     public class Material : Element

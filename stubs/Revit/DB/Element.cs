@@ -73,11 +73,9 @@ namespace Autodesk.Revit.DB
         public ElementId LevelId { get; protected internal set; } = ElementId.InvalidElementId;
 
         /// <summary>The view a view-specific element (like a callout) belongs to.</summary>
-        public ElementId OwnerViewId { get; protected internal set; } = ElementId.InvalidElementId;
+        internal ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
 
-        public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
-
-        public ParameterSet Parameters => new ParameterSet(_parameters);
+        internal bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
 
         public Parameter get_Parameter(BuiltInParameter parameterId) =>
             _parameters.FirstOrDefault(parameter => parameter.Definition is InternalDefinition definition &&
@@ -85,8 +83,6 @@ namespace Autodesk.Revit.DB
                                                     parameterId != BuiltInParameter.INVALID);
 
         public Parameter LookupParameter(string name) => _parameters.FirstOrDefault(parameter => parameter.Definition.Name == name);
-
-        public IList<Parameter> GetParameters(string name) => _parameters.Where(parameter => parameter.Definition.Name == name).ToList();
 
         public IList<Parameter> GetOrderedParameters() => _parameters.ToList();
 
@@ -139,25 +135,6 @@ namespace Autodesk.Revit.DB
         }
 
         public override string ToString() => $"{GetType().Name} {Id} '{_name}'";
-    }
-
-    /// <summary>The parameters of an element.</summary>
-    public class ParameterSet : IEnumerable<Parameter>
-    {
-        private readonly IReadOnlyList<Parameter> _parameters;
-
-        internal ParameterSet(IEnumerable<Parameter> parameters)
-        {
-            _parameters = parameters.ToList();
-        }
-
-        public int Size => _parameters.Count;
-
-        public bool IsEmpty => _parameters.Count == 0;
-
-        public IEnumerator<Parameter> GetEnumerator() => _parameters.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Category

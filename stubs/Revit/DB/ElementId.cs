@@ -29,8 +29,6 @@ namespace Autodesk.Revit.DB
 
         public long Value { get; }
 
-        public int IntegerValue => checked((int)Value);
-
         public bool Equals(ElementId other) => other is object && other.Value == Value;
 
         public override bool Equals(object obj) => Equals(obj as ElementId);
@@ -51,11 +49,11 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Element> _elements = new List<Element>();
 
-        public int Size => _elements.Count;
+        internal ElementSet()
+        {
+        }
 
-        public bool IsEmpty => _elements.Count == 0;
-
-        public bool Insert(Element element)
+        internal bool Insert(Element element)
         {
             if (_elements.Contains(element))
                 return false;
@@ -74,11 +72,11 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Category> _categories = new List<Category>();
 
-        public int Size => _categories.Count;
+        internal CategorySet()
+        {
+        }
 
-        public bool IsEmpty => _categories.Count == 0;
-
-        public bool Insert(Category category)
+        internal bool Insert(Category category)
         {
             if (_categories.Contains(category))
                 return false;
@@ -86,8 +84,6 @@ namespace Autodesk.Revit.DB
             _categories.Add(category);
             return true;
         }
-
-        public bool Contains(Category category) => _categories.Contains(category);
 
         public IEnumerator<Category> GetEnumerator() => _categories.GetEnumerator();
 

@@ -4,7 +4,6 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory
     {
-        INVALID = -1,
         OST_Walls = -2000011,
         OST_Windows = -2000014,
         OST_Doors = -2000023,
@@ -44,7 +43,6 @@ namespace Autodesk.Revit.DB
 
     public enum ViewType
     {
-        Undefined = 0,
         FloorPlan = 1,
         CeilingPlan = 2,
         Elevation = 3,
@@ -56,7 +54,6 @@ namespace Autodesk.Revit.DB
         DraftingView = 10,
         Legend = 11,
         EngineeringPlan = 115,
-        AreaPlan = 116,
         Section = 117,
         Detail = 118,
     }
@@ -64,7 +61,6 @@ namespace Autodesk.Revit.DB
     /// <summary>The family of a view type (<see cref="ViewFamilyType"/>).</summary>
     public enum ViewFamily
     {
-        Invalid = 0,
         ThreeDimensional = 102,
         FloorPlan = 109,
         CeilingPlan = 110,
@@ -77,7 +73,6 @@ namespace Autodesk.Revit.DB
 
     public enum StorageType
     {
-        None = 0,
         Integer = 1,
         Double = 2,
         String = 3,
@@ -99,10 +94,8 @@ namespace Autodesk.Revit.DB
 
     public enum WallKind
     {
-        Unknown = -1,
         Basic = 0,
         Curtain = 1,
-        Stacked = 2,
     }
 
     public enum TransactionStatus
@@ -111,8 +104,6 @@ namespace Autodesk.Revit.DB
         Started = 1,
         RolledBack = 2,
         Committed = 3,
-        Pending = 4,
-        Error = 5,
     }
 }
 
@@ -121,9 +112,5 @@ namespace Autodesk.Revit.DB.Structure
     public enum StructuralType
     {
         NonStructural = 0,
-        Beam = 1,
-        Brace = 2,
-        Column = 3,
-        Footing = 4,
     }
 }

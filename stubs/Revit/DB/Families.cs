@@ -63,10 +63,6 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public bool IsInPlace => false;
-
-        public bool IsEditable => true;
-
         public ISet<ElementId> GetFamilySymbolIds() =>
             new HashSet<ElementId>(Document.Elements.OfType<FamilySymbol>().Where(symbol => ReferenceEquals(symbol.Family, this)).Select(symbol => symbol.Id));
 
@@ -95,7 +91,7 @@ namespace Autodesk.Revit.DB
 
         public override string FamilyName => Family.Name;
 
-        public bool IsActive => _isActive;
+        internal bool IsActive => _isActive;
 
         /// <summary>Makes the symbol ready for placement (needs an open transaction).</summary>
         public void Activate()
@@ -148,9 +144,7 @@ namespace Autodesk.Revit.DB
 
         public StructuralType StructuralType { get; }
 
-        public bool FacingFlipped => _facingFlipped;
-
-        public XYZ FacingOrientation => _facingFlipped ? -_facing : _facing;
+        public XYZ FacingOrientation => _facingFlipped ? new XYZ(-_facing.X, -_facing.Y, -_facing.Z) : _facing;
 
         public bool flipFacing()
         {
@@ -226,15 +220,6 @@ namespace Autodesk.Revit.Creation
 
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType) =>
             Place(location, symbol, host, level, structuralType);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, StructuralType structuralType) =>
-            Place(location, symbol, host, host is null ? null : _document.GetElement(host.LevelId) as Level, structuralType);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) =>
-            Place(location, symbol, null, level, structuralType);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) =>
-            Place(location, symbol, null, null, structuralType);
 
         private FamilyInstance Place(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType)
         {

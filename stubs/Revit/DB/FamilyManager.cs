@@ -9,20 +9,17 @@ namespace Autodesk.Revit.DB
 {
     public class FamilyParameter
     {
-        internal FamilyParameter(InternalDefinition definition, bool isInstance, ElementId id)
+        internal FamilyParameter(InternalDefinition definition, bool isInstance)
         {
             Definition = definition;
             IsInstance = isInstance;
-            Id = id;
         }
 
-        public InternalDefinition Definition { get; }
+        internal InternalDefinition Definition { get; }
 
-        public bool IsInstance { get; }
+        internal bool IsInstance { get; }
 
-        public ElementId Id { get; }
-
-        public StorageType StorageType => FamilyManager.GetStorageType(Definition.GetDataType());
+        internal StorageType StorageType => FamilyManager.GetStorageType(Definition.GetDataType());
     }
 
     /// <summary>A type of the family being edited, with one value per family parameter.</summary>
@@ -33,17 +30,9 @@ namespace Autodesk.Revit.DB
             Name = name;
         }
 
-        public string Name { get; }
+        internal string Name { get; }
 
         internal Dictionary<string, object> Values { get; } = new Dictionary<string, object>();
-
-        public bool HasValue(FamilyParameter familyParameter) => Values.ContainsKey(familyParameter.Definition.Name);
-
-        public double? AsDouble(FamilyParameter familyParameter) => Values.TryGetValue(familyParameter.Definition.Name, out var value) ? value as double? : null;
-
-        public int? AsInteger(FamilyParameter familyParameter) => Values.TryGetValue(familyParameter.Definition.Name, out var value) ? value as int? : null;
-
-        public string AsString(FamilyParameter familyParameter) => Values.TryGetValue(familyParameter.Definition.Name, out var value) ? value as string : null;
     }
 
     public class FamilyManager
@@ -58,23 +47,9 @@ namespace Autodesk.Revit.DB
             _document = document;
         }
 
-        public IEnumerable<FamilyParameter> Parameters => _parameters.ToList();
+        internal IEnumerable<FamilyParameter> Parameters => _parameters.ToList();
 
-        public IEnumerable<FamilyType> Types => _types.ToList();
-
-        public FamilyType CurrentType
-        {
-            get => _currentType;
-            set
-            {
-                if (value is null || !_types.Contains(value))
-                    throw new Exceptions.ArgumentException("The type does not belong to this family.");
-
-                var previous = _currentType;
-                _document.RecordChange(() => _currentType = previous);
-                _currentType = value;
-            }
-        }
+        internal IEnumerable<FamilyType> Types => _types.ToList();
 
         public FamilyParameter AddParameter(string parameterName, ForgeTypeId groupTypeId, ForgeTypeId specTypeId, bool isInstance)
         {
@@ -83,8 +58,7 @@ namespace Autodesk.Revit.DB
             if (get_Parameter(parameterName) != null)
                 throw new Exceptions.ArgumentException($"The family already has a parameter '{parameterName}'.");
 
-            var parameter = new FamilyParameter(new InternalDefinition(parameterName, specTypeId, groupTypeId, BuiltInParameter.INVALID, true),
-                isInstance, _document.GetParameterId(parameterName));
+            var parameter = new FamilyParameter(new InternalDefinition(parameterName, specTypeId, groupTypeId, BuiltInParameter.INVALID, true), isInstance);
             _document.RecordChange(() => _parameters.Remove(parameter));
             _parameters.Add(parameter);
             return parameter;
@@ -92,7 +66,7 @@ namespace Autodesk.Revit.DB
 
         /// <summary>Gives the family one of Revit's own parameters (as its template does).</summary>
         internal void AddBuiltInParameter(BuiltInParameter builtInParameter, string name, ForgeTypeId specTypeId, ForgeTypeId groupTypeId) =>
-            _parameters.Add(new FamilyParameter(new InternalDefinition(name, specTypeId, groupTypeId, builtInParameter, true), false, new ElementId(builtInParameter)));
+            _parameters.Add(new FamilyParameter(new InternalDefinition(name, specTypeId, groupTypeId, builtInParameter, true), false));
 
         public FamilyParameter get_Parameter(string name) => _parameters.FirstOrDefault(parameter => parameter.Definition.Name == name);
 

@@ -14,9 +14,9 @@ namespace Autodesk.Revit.DB
             Inverted = inverted;
         }
 
-        public bool Inverted { get; }
+        private bool Inverted { get; }
 
-        public bool PassesFilter(Element element)
+        internal bool PassesFilter(Element element)
         {
             if (element is null)
                 throw new ArgumentNullException(nameof(element));
@@ -24,40 +24,14 @@ namespace Autodesk.Revit.DB
             return Matches(element) != Inverted;
         }
 
-        public bool PassesFilter(Document document, ElementId elementId)
-        {
-            var element = document.GetElement(elementId);
-            return element != null && PassesFilter(element);
-        }
-
         protected abstract bool Matches(Element element);
-    }
-
-    public class ElementCategoryFilter : ElementFilter
-    {
-        private readonly ElementId _categoryId;
-
-        public ElementCategoryFilter(BuiltInCategory category) : this(category, false)
-        {
-        }
-
-        public ElementCategoryFilter(BuiltInCategory category, bool inverted) : base(inverted)
-        {
-            _categoryId = new ElementId(category);
-        }
-
-        protected override bool Matches(Element element) => element.Category?.Id == _categoryId;
     }
 
     public class ElementMulticategoryFilter : ElementFilter
     {
         private readonly HashSet<ElementId> _categoryIds;
 
-        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) : this(categories, false)
-        {
-        }
-
-        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories, bool inverted) : base(inverted)
+        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) : base(false)
         {
             _categoryIds = new HashSet<ElementId>((categories ?? throw new ArgumentNullException(nameof(categories))).Select(category => new ElementId(category)));
         }
@@ -65,7 +39,7 @@ namespace Autodesk.Revit.DB
         protected override bool Matches(Element element) => element.Category != null && _categoryIds.Contains(element.Category.Id);
     }
 
-    public class ElementClassFilter : ElementFilter
+    internal class ElementClassFilter : ElementFilter
     {
         private readonly Type _type;
 
@@ -84,10 +58,6 @@ namespace Autodesk.Revit.DB
     /// <summary>Passes element types (or, inverted, everything that is no type).</summary>
     public class ElementIsElementTypeFilter : ElementFilter
     {
-        public ElementIsElementTypeFilter() : this(false)
-        {
-        }
-
         public ElementIsElementTypeFilter(bool inverted) : base(inverted)
         {
         }
@@ -95,33 +65,13 @@ namespace Autodesk.Revit.DB
         protected override bool Matches(Element element) => element is ElementType;
     }
 
-    public class LogicalOrFilter : ElementFilter
-    {
-        private readonly IList<ElementFilter> _filters;
-
-        public LogicalOrFilter(ElementFilter filter1, ElementFilter filter2) : this(new[] { filter1, filter2 })
-        {
-        }
-
-        public LogicalOrFilter(IList<ElementFilter> filters) : base(false)
-        {
-            _filters = filters?.ToList() ?? throw new ArgumentNullException(nameof(filters));
-        }
-
-        protected override bool Matches(Element element) => _filters.Any(filter => filter.PassesFilter(element));
-    }
-
     public class LogicalAndFilter : ElementFilter
     {
         private readonly IList<ElementFilter> _filters;
 
-        public LogicalAndFilter(ElementFilter filter1, ElementFilter filter2) : this(new[] { filter1, filter2 })
+        public LogicalAndFilter(ElementFilter filter1, ElementFilter filter2) : base(false)
         {
-        }
-
-        public LogicalAndFilter(IList<ElementFilter> filters) : base(false)
-        {
-            _filters = filters?.ToList() ?? throw new ArgumentNullException(nameof(filters));
+            _filters = new[] { filter1, filter2 };
         }
 
         protected override bool Matches(Element element) => _filters.All(filter => filter.PassesFilter(element));
@@ -152,14 +102,6 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector OfClass(Type type) => WherePasses(new ElementClassFilter(type));
 
-        public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
-
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) => WherePasses(new ElementCategoryFilter((BuiltInCategory)categoryId.Value));
-
-        public FilteredElementCollector WhereElementIsElementType() => WherePasses(new ElementIsElementTypeFilter(false));
-
-        public FilteredElementCollector WhereElementIsNotElementType() => WherePasses(new ElementIsElementTypeFilter(true));
-
         public FilteredElementCollector WherePasses(ElementFilter filter)
         {
             _filters.Add(filter ?? throw new ArgumentNullException(nameof(filter)));
@@ -169,10 +111,6 @@ namespace Autodesk.Revit.DB
         public IList<Element> ToElements() => Collect().ToList();
 
         public ICollection<ElementId> ToElementIds() => Collect().Select(element => element.Id).ToList();
-
-        public Element FirstElement() => Collect().FirstOrDefault();
-
-        public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
 
         public int GetElementCount() => Collect().Count();
 

@@ -9,16 +9,16 @@ namespace Autodesk.Revit.DB
     /// <summary>Identifies a spec (data type) or a parameter group by a type id string; equal ids are equal.</summary>
     public class ForgeTypeId : IEquatable<ForgeTypeId>
     {
-        public ForgeTypeId() : this(string.Empty)
+        internal ForgeTypeId() : this(string.Empty)
         {
         }
 
-        public ForgeTypeId(string typeId)
+        internal ForgeTypeId(string typeId)
         {
             TypeId = typeId ?? string.Empty;
         }
 
-        public string TypeId { get; }
+        internal string TypeId { get; }
 
         public bool Empty() => TypeId.Length == 0;
 
@@ -67,10 +67,9 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Geometry { get; } = new ForgeTypeId("autodesk.parameter.group:geometry-1.0.0");
         public static ForgeTypeId Constraints { get; } = new ForgeTypeId("autodesk.parameter.group:constraints-1.0.0");
         public static ForgeTypeId Construction { get; } = new ForgeTypeId("autodesk.parameter.group:construction-1.0.0");
-        public static ForgeTypeId Text { get; } = new ForgeTypeId("autodesk.parameter.group:text-1.0.0");
 
         /// <summary>Parameters not assigned to a group ("Other").</summary>
-        public static ForgeTypeId Invalid { get; } = new ForgeTypeId(string.Empty);
+        internal static ForgeTypeId Invalid { get; } = new ForgeTypeId(string.Empty);
     }
 
     public static class LabelUtils
@@ -82,7 +81,6 @@ namespace Autodesk.Revit.DB
             [GroupTypeId.Geometry] = "Dimensions",
             [GroupTypeId.Constraints] = "Constraints",
             [GroupTypeId.Construction] = "Construction",
-            [GroupTypeId.Text] = "Text",
         };
 
         public static string GetLabelForGroup(ForgeTypeId groupTypeId)
@@ -102,7 +100,7 @@ namespace Autodesk.Revit.DB
             UnitSystem = unitSystem;
         }
 
-        public UnitSystem UnitSystem { get; }
+        internal UnitSystem UnitSystem { get; }
     }
 
     public static class UnitFormatUtils

@@ -6,10 +6,6 @@ namespace Autodesk.Revit.DB
 {
     public class XYZ
     {
-        public XYZ() : this(0, 0, 0)
-        {
-        }
-
         public XYZ(double x, double y, double z)
         {
             X = x;
@@ -20,13 +16,12 @@ namespace Autodesk.Revit.DB
         public static XYZ Zero { get; } = new XYZ(0, 0, 0);
         public static XYZ BasisX { get; } = new XYZ(1, 0, 0);
         public static XYZ BasisY { get; } = new XYZ(0, 1, 0);
-        public static XYZ BasisZ { get; } = new XYZ(0, 0, 1);
 
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
 
-        public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
+        internal double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
 
         public XYZ Normalize()
         {
@@ -36,18 +31,12 @@ namespace Autodesk.Revit.DB
 
         public double DotProduct(XYZ other) => X * other.X + Y * other.Y + Z * other.Z;
 
-        public XYZ CrossProduct(XYZ other) =>
-            new XYZ(Y * other.Z - Z * other.Y, Z * other.X - X * other.Z, X * other.Y - Y * other.X);
+        internal double DistanceTo(XYZ other) => (this - other).GetLength();
 
-        public double DistanceTo(XYZ other) => (this - other).GetLength();
-
-        public bool IsAlmostEqualTo(XYZ other) => DistanceTo(other) < 1e-9;
+        internal bool IsAlmostEqualTo(XYZ other) => DistanceTo(other) < 1e-9;
 
         public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static XYZ operator -(XYZ a) => new XYZ(-a.X, -a.Y, -a.Z);
-        public static XYZ operator *(XYZ a, double value) => new XYZ(a.X * value, a.Y * value, a.Z * value);
-        public static XYZ operator *(double value, XYZ a) => a * value;
         public static XYZ operator /(XYZ a, double value) => new XYZ(a.X / value, a.Y / value, a.Z / value);
 
         public override string ToString() => $"({X}, {Y}, {Z})";
@@ -84,7 +73,7 @@ namespace Autodesk.Revit.DB
             return new Line(endpoint1, endpoint2);
         }
 
-        public XYZ Direction => (_end - _start).Normalize();
+        internal XYZ Direction => (_end - _start).Normalize();
 
         public override XYZ GetEndPoint(int index)
         {
@@ -135,9 +124,9 @@ namespace Autodesk.Revit.DB
             return new Arc(center, radius, startAngle, endAngle, xAxis, yAxis);
         }
 
-        public XYZ Center { get; }
+        private XYZ Center { get; }
 
-        public double Radius { get; }
+        private double Radius { get; }
 
         public override XYZ GetEndPoint(int index)
         {
@@ -151,7 +140,11 @@ namespace Autodesk.Revit.DB
 
         public override double Length => Radius * (_endAngle - _startAngle);
 
-        private XYZ PointAt(double angle) => Center + _xAxis * (Radius * Math.Cos(angle)) + _yAxis * (Radius * Math.Sin(angle));
+        private XYZ PointAt(double angle)
+        {
+            var (x, y) = (Radius * Math.Cos(angle), Radius * Math.Sin(angle));
+            return new XYZ(Center.X + x * _xAxis.X + y * _yAxis.X, Center.Y + x * _xAxis.Y + y * _yAxis.Y, Center.Z + x * _xAxis.Z + y * _yAxis.Z);
+        }
     }
 
     public abstract class Location
@@ -160,19 +153,17 @@ namespace Autodesk.Revit.DB
 
     public class LocationPoint : Location
     {
-        public LocationPoint(XYZ point)
+        internal LocationPoint(XYZ point)
         {
             Point = point ?? throw new ArgumentNullException(nameof(point));
         }
 
         public XYZ Point { get; }
-
-        public double Rotation => 0;
     }
 
     public class LocationCurve : Location
     {
-        public LocationCurve(Curve curve)
+        internal LocationCurve(Curve curve)
         {
             Curve = curve ?? throw new ArgumentNullException(nameof(curve));
         }

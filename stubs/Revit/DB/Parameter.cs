@@ -28,7 +28,7 @@ namespace Autodesk.Revit.DB
     /// <summary>The definition of a built-in parameter or of a parameter a family defines.</summary>
     public class InternalDefinition : Definition
     {
-        public InternalDefinition(string name, ForgeTypeId dataType, ForgeTypeId groupTypeId, BuiltInParameter builtInParameter, bool visible)
+        internal InternalDefinition(string name, ForgeTypeId dataType, ForgeTypeId groupTypeId, BuiltInParameter builtInParameter, bool visible)
             : base(name, dataType, groupTypeId)
         {
             BuiltInParameter = builtInParameter;
@@ -53,17 +53,13 @@ namespace Autodesk.Revit.DB
             Id = id ?? ElementId.InvalidElementId;
         }
 
-        public Element Element { get; }
+        internal Element Element { get; }
 
         public Definition Definition { get; }
 
         public StorageType StorageType { get; }
 
         public bool IsReadOnly { get; }
-
-        public bool UserModifiable => !IsReadOnly;
-
-        public bool IsShared => false;
 
         /// <summary>The id of the parameter (a built-in parameter's own value, or the document's id for a family parameter name).</summary>
         public ElementId Id { get; }

@@ -34,9 +34,15 @@ namespace Autodesk.Revit.DB
 
     public class BoundingBoxXYZ
     {
-        public XYZ Min { get; set; }
+        internal BoundingBoxXYZ(XYZ min, XYZ max)
+        {
+            Min = min;
+            Max = max;
+        }
 
-        public XYZ Max { get; set; }
+        public XYZ Min { get; }
+
+        public XYZ Max { get; }
     }
 
     /// <summary>A planar face of a solid: its outer loop of corner points and its material.</summary>
@@ -82,11 +88,8 @@ namespace Autodesk.Revit.DB
         public BoundingBoxXYZ GetBoundingBox()
         {
             var points = Faces.SelectMany(face => face.Loop).ToList();
-            return new BoundingBoxXYZ
-            {
-                Min = new XYZ(points.Min(point => point.X), points.Min(point => point.Y), points.Min(point => point.Z)),
-                Max = new XYZ(points.Max(point => point.X), points.Max(point => point.Y), points.Max(point => point.Z)),
-            };
+            return new BoundingBoxXYZ(new XYZ(points.Min(point => point.X), points.Min(point => point.Y), points.Min(point => point.Z)),
+                new XYZ(points.Max(point => point.X), points.Max(point => point.Y), points.Max(point => point.Z)));
         }
     }
 
@@ -132,13 +135,6 @@ namespace Autodesk.Revit.DB
         Salvage,
     }
 
-    public enum TessellatedShapeBuilderOutcome
-    {
-        Mesh = 1,
-        Nothing = 3,
-        Solid = 4,
-    }
-
     /// <summary>
     /// Builds geometry from sets of connected faces: a set whose every edge is shared by exactly two of its faces
     /// becomes a <see cref="Solid"/> when the target is a solid; otherwise (target mesh, or the fallback salvage)
@@ -151,9 +147,9 @@ namespace Autodesk.Revit.DB
         private List<TessellatedFace> _openSet;
         private TessellatedShapeBuilderResult _result;
 
-        public TessellatedShapeBuilderTarget Target { get; set; } = TessellatedShapeBuilderTarget.Solid;
+        public TessellatedShapeBuilderTarget Target { private get; set; } = TessellatedShapeBuilderTarget.Solid;
 
-        public TessellatedShapeBuilderFallback Fallback { get; set; } = TessellatedShapeBuilderFallback.Abort;
+        public TessellatedShapeBuilderFallback Fallback { private get; set; } = TessellatedShapeBuilderFallback.Abort;
 
         public void OpenConnectedFaceSet(bool isSolid)
         {
@@ -231,12 +227,7 @@ namespace Autodesk.Revit.DB
         internal TessellatedShapeBuilderResult(IList<GeometryObject> objects)
         {
             _objects = objects;
-            Outcome = objects.Count == 0 ? TessellatedShapeBuilderOutcome.Nothing
-                : objects.All(each => each is Solid) ? TessellatedShapeBuilderOutcome.Solid
-                : TessellatedShapeBuilderOutcome.Mesh;
         }
-
-        public TessellatedShapeBuilderOutcome Outcome { get; }
 
         public IList<GeometryObject> GetGeometricalObjects() => _objects.ToList();
     }

@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB
     public abstract class TransactionScopeBase : IDisposable
     {
         private readonly List<Action> _undoRecords = new List<Action>();
-        private string _name;
+        private readonly string _name;
 
         internal TransactionScopeBase(Document document, string name)
         {
@@ -22,15 +22,7 @@ namespace Autodesk.Revit.DB
 
         internal TransactionStatus Status { get; private set; } = TransactionStatus.Uninitialized;
 
-        public bool IsValidObject => true;
-
         public TransactionStatus GetStatus() => Status;
-
-        public bool HasStarted() => Status != TransactionStatus.Uninitialized;
-
-        public bool HasEnded() => Status == TransactionStatus.Committed || Status == TransactionStatus.RolledBack;
-
-        internal string Name => _name;
 
         internal void Record(Action undo) => _undoRecords.Add(undo);
 
@@ -72,8 +64,6 @@ namespace Autodesk.Revit.DB
                 throw new Exceptions.InvalidOperationException($"'{_name}' is not open.");
         }
 
-        internal void SetScopeName(string name) => _name = name ?? string.Empty;
-
         /// <summary>A scope still open when disposed is rolled back.</summary>
         public void Dispose()
         {
@@ -85,29 +75,15 @@ namespace Autodesk.Revit.DB
     /// <summary>Groups changes to a document; only while one is open can the document be changed.</summary>
     public class Transaction : TransactionScopeBase
     {
-        public Transaction(Document document) : base(document, string.Empty)
-        {
-        }
-
         public Transaction(Document document, string name) : base(document, name)
         {
         }
 
         public TransactionStatus Start() => StartScope();
 
-        public TransactionStatus Start(string name)
-        {
-            SetScopeName(name);
-            return StartScope();
-        }
-
         public TransactionStatus Commit() => CommitScope();
 
         public TransactionStatus RollBack() => RollBackScope();
-
-        public string GetName() => Name;
-
-        public void SetName(string name) => SetScopeName(name);
     }
 
     /// <summary>A part of an open transaction that can be rolled back on its own.</summary>
@@ -127,31 +103,15 @@ namespace Autodesk.Revit.DB
     /// <summary>Bundles several transactions; rolling it back undoes all of them.</summary>
     public class TransactionGroup : TransactionScopeBase
     {
-        public TransactionGroup(Document document) : base(document, string.Empty)
-        {
-        }
-
         public TransactionGroup(Document document, string name) : base(document, name)
         {
         }
 
         public TransactionStatus Start() => StartScope();
 
-        public TransactionStatus Start(string name)
-        {
-            SetScopeName(name);
-            return StartScope();
-        }
-
-        public TransactionStatus Commit() => CommitScope();
-
-        /// <summary>Commits the group as one change (the stand-in keeps no undo history, so this is the same as Commit).</summary>
+        /// <summary>Commits the group as one change (the stand-in keeps no undo history).</summary>
         public TransactionStatus Assimilate() => CommitScope();
 
         public TransactionStatus RollBack() => RollBackScope();
-
-        public string GetName() => Name;
-
-        public void SetName(string name) => SetScopeName(name);
     }
 }

@@ -96,13 +96,13 @@ namespace Autodesk.Revit.DB
             LevelId = level.Id;
         }
 
-        public Level GenLevel { get; }
+        internal Level GenLevel { get; }
 
         internal override bool Shows(Element element) =>
             element.OwnerViewId == Id || (base.Shows(element) && element.LevelId == GenLevel.Id);
 
         /// <summary>Creates a floor or ceiling plan of <paramref name="levelId"/>.</summary>
-        public static ViewPlan Create(Document document, ElementId viewFamilyTypeId, ElementId levelId)
+        internal static ViewPlan Create(Document document, ElementId viewFamilyTypeId, ElementId levelId)
         {
             var viewFamilyType = GetViewFamilyType(document, viewFamilyTypeId, ViewFamily.FloorPlan);
             var level = document.GetElement(levelId) as Level ?? throw new Exceptions.ArgumentException("levelId is no level.");
@@ -151,37 +151,23 @@ namespace Autodesk.Revit.DB
             if (point1 is null || point2 is null || Math.Abs(point1.X - point2.X) < 1e-9 || Math.Abs(point1.Y - point2.Y) < 1e-9)
                 throw new Exceptions.ArgumentException("The callout corners must span an area.");
 
-            document.AddElement(new ReferenceCallout(document, parentView, referencedView, point1, point2));
+            document.AddElement(new ReferenceCallout(document, parentView, referencedView));
         }
     }
 
-    /// <summary>
-    /// Stand-in only: the view reference a reference callout leaves in its parent view, so hosts can see which
-    /// callouts were placed (Revit shows these as callout heads).
-    /// </summary>
-    public class ReferenceCallout : Element
+    /// <summary>Stand-in only: the view reference a reference callout leaves in its parent view (Revit shows it as a callout head).</summary>
+    internal class ReferenceCallout : Element
     {
-        internal ReferenceCallout(Document document, View parentView, View referencedView, XYZ point1, XYZ point2) : base(document)
+        internal ReferenceCallout(Document document, View parentView, View referencedView) : base(document)
         {
             OwnerViewId = parentView.Id;
-            ReferencedViewId = referencedView.Id;
-            Minimum = new XYZ(Math.Min(point1.X, point2.X), Math.Min(point1.Y, point2.Y), Math.Min(point1.Z, point2.Z));
-            Maximum = new XYZ(Math.Max(point1.X, point2.X), Math.Max(point1.Y, point2.Y), Math.Max(point1.Z, point2.Z));
             Category = Category.GetCategory(document, BuiltInCategory.OST_Callouts);
             InitializeName(referencedView.Name);
         }
-
-        public ElementId ReferencedViewId { get; }
-
-        public XYZ Minimum { get; }
-
-        public XYZ Maximum { get; }
     }
 
     public class ViewSchedule : View
     {
-        private readonly List<ScheduleHeaderGroup> _headerGroups = new List<ScheduleHeaderGroup>();
-
         private ViewSchedule(Document document, ElementId categoryId)
             : base(document, ViewType.Schedule, $"{Category.GetCategory(document, categoryId).Name} Schedule")
         {
@@ -189,9 +175,6 @@ namespace Autodesk.Revit.DB
         }
 
         public ScheduleDefinition Definition { get; }
-
-        /// <summary>Stand-in only: the header groups made with <see cref="GroupHeaders"/>.</summary>
-        public IReadOnlyList<ScheduleHeaderGroup> HeaderGroups => _headerGroups;
 
         public static ViewSchedule CreateSchedule(Document document, ElementId categoryId)
         {
@@ -205,35 +188,15 @@ namespace Autodesk.Revit.DB
             return schedule;
         }
 
-        /// <summary>Groups the header cells of the columns <paramref name="left"/> to <paramref name="right"/> under one caption.</summary>
+        /// <summary>
+        /// Groups the header cells of the columns <paramref name="left"/> to <paramref name="right"/> under one caption
+        /// (the stand-in draws no schedule: it checks the range).
+        /// </summary>
         public void GroupHeaders(int top, int left, int bottom, int right, string caption)
         {
             if (left < 0 || right < left || right >= Definition.GetFieldCount() || top < 0 || bottom < top)
                 throw new Exceptions.ArgumentException("The header range lies outside the schedule.");
-
-            var group = new ScheduleHeaderGroup(top, left, bottom, right, caption ?? string.Empty);
-            Document.RecordChange(() => _headerGroups.Remove(group));
-            _headerGroups.Add(group);
         }
-    }
-
-    /// <summary>Stand-in only: one group of header cells of a schedule.</summary>
-    public sealed class ScheduleHeaderGroup
-    {
-        internal ScheduleHeaderGroup(int top, int left, int bottom, int right, string caption)
-        {
-            Top = top;
-            Left = left;
-            Bottom = bottom;
-            Right = right;
-            Caption = caption;
-        }
-
-        public int Top { get; }
-        public int Left { get; }
-        public int Bottom { get; }
-        public int Right { get; }
-        public string Caption { get; }
     }
 
     /// <summary>The fields (columns) of a schedule.</summary>
@@ -248,7 +211,7 @@ namespace Autodesk.Revit.DB
             CategoryId = categoryId;
         }
 
-        public ElementId CategoryId { get; }
+        internal ElementId CategoryId { get; }
 
         /// <summary>One field per parameter the elements of the category (or their types) have.</summary>
         public IList<SchedulableField> GetSchedulableFields()
@@ -261,7 +224,7 @@ namespace Autodesk.Revit.DB
             foreach (var parameter in elements.Concat(types).SelectMany(element => element.GetOrderedParameters()))
             {
                 if (result.All(field => field.ParameterId != parameter.Id))
-                    result.Add(new SchedulableField(parameter.Id, parameter.Definition.Name));
+                    result.Add(new SchedulableField(parameter.Id));
             }
 
             return result;
@@ -272,44 +235,29 @@ namespace Autodesk.Revit.DB
             if (schedulableField is null)
                 throw new ArgumentNullException(nameof(schedulableField));
 
-            var field = new ScheduleField(schedulableField.ParameterId, schedulableField.Name);
+            var field = new ScheduleField();
             _schedule.Document.RecordChange(() => _fields.Remove(field));
             _fields.Add(field);
             return field;
         }
 
-        public int GetFieldCount() => _fields.Count;
-
-        public ScheduleField GetField(int index) => _fields[index];
+        internal int GetFieldCount() => _fields.Count;
     }
 
     public class SchedulableField
     {
-        internal SchedulableField(ElementId parameterId, string name)
+        internal SchedulableField(ElementId parameterId)
         {
             ParameterId = parameterId;
-            Name = name;
         }
 
         public ElementId ParameterId { get; }
-
-        internal string Name { get; }
-
-        public string GetName(Document document) => Name;
     }
 
     public class ScheduleField
     {
-        internal ScheduleField(ElementId parameterId, string name)
+        internal ScheduleField()
         {
-            ParameterId = parameterId;
-            ColumnHeading = name;
         }
-
-        public ElementId ParameterId { get; }
-
-        public string ColumnHeading { get; set; }
-
-        public string GetName() => ColumnHeading;
     }
 }

@@ -19,7 +19,7 @@ namespace Autodesk.Revit.DB
 
         public double ProjectElevation => Elevation;
 
-        public static Level Create(Document document, double elevation)
+        internal static Level Create(Document document, double elevation)
         {
             if (document is null)
                 throw new ArgumentNullException(nameof(document));
@@ -37,17 +37,14 @@ namespace Autodesk.Revit.DB
 
     public class WallType : ElementType
     {
-        internal WallType(Document document, string name, WallKind kind, double width) : base(document)
+        internal WallType(Document document, string name, WallKind kind) : base(document)
         {
             InitializeName(name);
             Kind = kind;
-            Width = width;
             Category = Category.GetCategory(document, BuiltInCategory.OST_Walls);
         }
 
         public WallKind Kind { get; }
-
-        public double Width { get; }
 
         public override string FamilyName => Kind == WallKind.Curtain ? "Curtain Wall" : "Basic Wall";
     }
@@ -55,12 +52,10 @@ namespace Autodesk.Revit.DB
     public class Wall : Element
     {
         private readonly ElementId _wallTypeId;
-        private bool _flipped;
 
-        private Wall(Document document, Curve curve, WallType wallType, Level level, double height, double offset, bool flip) : base(document)
+        private Wall(Document document, Curve curve, WallType wallType, Level level, double height, double offset) : base(document)
         {
             _wallTypeId = wallType.Id;
-            _flipped = flip;
             Location = new LocationCurve(curve);
             LevelId = level.Id;
             Category = Category.GetCategory(document, BuiltInCategory.OST_Walls);
@@ -83,7 +78,7 @@ namespace Autodesk.Revit.DB
 
             var wallType = document.GetElement(wallTypeId) as WallType ?? throw new Exceptions.ArgumentException("wallTypeId is no wall type.");
             var level = document.GetElement(levelId) as Level ?? throw new Exceptions.ArgumentException("levelId is no level.");
-            var wall = new Wall(document, curve, wallType, level, height, offset, flip);
+            var wall = new Wall(document, curve, wallType, level, height, offset);
             document.AddElement(wall);
             return wall;
         }
@@ -91,10 +86,6 @@ namespace Autodesk.Revit.DB
         public WallType WallType => (WallType)Document.GetElement(_wallTypeId);
 
         public override ElementId GetTypeId() => _wallTypeId;
-
-        public bool Flipped => _flipped;
-
-        public double Width => WallType.Width;
 
         /// <summary>The grid of a curtain wall; null for other walls.</summary>
         public CurtainGrid CurtainGrid { get; }
@@ -113,46 +104,6 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetUGridLineIds() => GetLines(true);
 
         public ICollection<ElementId> GetVGridLineIds() => GetLines(false);
-
-        /// <summary>
-        /// Adds a horizontal (U) grid line at the height of <paramref name="position"/> or a vertical (V) one where
-        /// <paramref name="position"/> lies along the wall.
-        /// </summary>
-        public CurtainGridLine AddGridLine(bool isUGridLine, XYZ position, bool oneSegmentOnly)
-        {
-            if (position is null)
-                throw new ArgumentNullException(nameof(position));
-
-            var curve = ((LocationCurve)_wall.Location).Curve;
-            var start = curve.GetEndPoint(0);
-            var end = curve.GetEndPoint(1);
-            var level = (Level)_wall.Document.GetElement(_wall.LevelId);
-            var bottom = level.Elevation + _wall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
-            var top = bottom + _wall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
-
-            Line fullCurve;
-            if (isUGridLine)
-            {
-                if (position.Z <= bottom || position.Z >= top)
-                    throw new Exceptions.ArgumentException("The grid line lies outside the wall.");
-
-                fullCurve = Line.CreateBound(new XYZ(start.X, start.Y, position.Z), new XYZ(end.X, end.Y, position.Z));
-            }
-            else
-            {
-                var direction = end - start;
-                var along = (position - start).DotProduct(direction) / direction.DotProduct(direction);
-                if (along <= 0 || along >= 1)
-                    throw new Exceptions.ArgumentException("The grid line lies outside the wall.");
-
-                var point = start + direction * along;
-                fullCurve = Line.CreateBound(new XYZ(point.X, point.Y, bottom), new XYZ(point.X, point.Y, top));
-            }
-
-            var gridLine = new CurtainGridLine(_wall, isUGridLine, fullCurve);
-            _wall.Document.AddElement(gridLine);
-            return gridLine;
-        }
 
         private ICollection<ElementId> GetLines(bool isUGridLine) =>
             _wall.Document.Elements.OfType<CurtainGridLine>()
@@ -174,7 +125,7 @@ namespace Autodesk.Revit.DB
 
         internal Wall Wall { get; }
 
-        public bool IsUGridLine { get; }
+        internal bool IsUGridLine { get; }
 
         public Curve FullCurve { get; }
     }
@@ -197,19 +148,17 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public new string Name { get => Get("Project Name"); set => Set("Project Name", value); }
-        public string Number { get => Get("Project Number"); set => Set("Project Number", value); }
-        public string Address { get => Get("Project Address"); set => Set("Project Address", value); }
-        public string Author { get => Get("Author"); set => Set("Author", value); }
-        public string BuildingName { get => Get("Building Name"); set => Set("Building Name", value); }
-        public string ClientName { get => Get("Client Name"); set => Set("Client Name", value); }
-        public string IssueDate { get => Get("Project Issue Date"); set => Set("Project Issue Date", value); }
-        public string OrganizationDescription { get => Get("Organization Description"); set => Set("Organization Description", value); }
-        public string OrganizationName { get => Get("Organization Name"); set => Set("Organization Name", value); }
-        public string Status { get => Get("Project Status"); set => Set("Project Status", value); }
+        public new string Name => Get("Project Name");
+        public string Number => Get("Project Number");
+        public string Address => Get("Project Address");
+        public string Author => Get("Author");
+        public string BuildingName => Get("Building Name");
+        public string ClientName => Get("Client Name");
+        public string IssueDate => Get("Project Issue Date");
+        public string OrganizationDescription => Get("Organization Description");
+        public string OrganizationName => Get("Organization Name");
+        public string Status => Get("Project Status");
 
         private string Get(string name) => LookupParameter(name).AsString() ?? string.Empty;
-
-        private void Set(string name, string value) => LookupParameter(name).Set(value);
     }
 }

@@ -15,7 +15,7 @@ namespace Autodesk.Revit.UI
     public class UIControlledApplication
     {
         /// <summary>The tab panels land on when no tab is named.</summary>
-        public const string AddInsTabName = "Add-Ins";
+        private const string AddInsTabName = "Add-Ins";
 
         private readonly List<string> _tabs = new List<string> { AddInsTabName };
         private readonly List<(string Tab, RibbonPanel Panel)> _panels = new List<(string, RibbonPanel)>();
@@ -28,10 +28,6 @@ namespace Autodesk.Revit.UI
 
         public ControlledApplication ControlledApplication { get; }
 
-        public AddInId ActiveAddInId { get; set; } = new AddInId(Guid.Empty);
-
-        public IntPtr MainWindowHandle => ControlledApplication.Application.MainWindowHandle;
-
         public void CreateRibbonTab(string tabName)
         {
             if (string.IsNullOrEmpty(tabName))
@@ -41,8 +37,6 @@ namespace Autodesk.Revit.UI
 
             _tabs.Add(tabName);
         }
-
-        public RibbonPanel CreateRibbonPanel(string panelName) => CreateRibbonPanel(AddInsTabName, panelName);
 
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
         {
@@ -57,8 +51,6 @@ namespace Autodesk.Revit.UI
             _panels.Add((tabName, panel));
             return panel;
         }
-
-        public List<RibbonPanel> GetRibbonPanels() => GetRibbonPanels(AddInsTabName);
 
         public List<RibbonPanel> GetRibbonPanels(string tabName) =>
             _panels.Where(entry => entry.Tab == tabName).Select(entry => entry.Panel).ToList();
@@ -80,8 +72,9 @@ namespace Autodesk.Revit.UI
         /// <summary>The document the user works in; the host sets it (Revit: the active window).</summary>
         public UIDocument ActiveUIDocument { get; set; }
 
-        public IntPtr MainWindowHandle => Application.MainWindowHandle;
+        /// <summary>The handle of Revit's main window; the stand-in has no window.</summary>
+        public IntPtr MainWindowHandle => IntPtr.Zero;
 
-        public AddInId ActiveAddInId { get; set; } = new AddInId(Guid.Empty);
+        public AddInId ActiveAddInId { get; set; } = new AddInId(Guid.Empty, string.Empty);
     }
 }

@@ -33,17 +33,12 @@ namespace Autodesk.Revit.UI
     /// <summary>What Revit hands an external command.</summary>
     public class ExternalCommandData
     {
-        /// <summary>Stand-in: a host running a command creates this.</summary>
-        public ExternalCommandData(UIApplication application)
+        internal ExternalCommandData(UIApplication application)
         {
             Application = application ?? throw new ArgumentNullException(nameof(application));
         }
 
         public UIApplication Application { get; }
-
-        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
-
-        public View View => Application.ActiveUIDocument?.ActiveView;
     }
 
     /// <summary>Identifies the add-in a command belongs to.</summary>
@@ -51,58 +46,27 @@ namespace Autodesk.Revit.UI
     {
         private readonly string _name;
 
-        public AddInId(Guid value) : this(value, string.Empty)
-        {
-        }
-
         /// <summary>Stand-in: Revit reads the name from the add-in manifest; the host passes it here.</summary>
         public AddInId(Guid value, string name)
         {
-            GUID = value;
             _name = name ?? string.Empty;
         }
-
-        public Guid GUID { get; }
-
-        public Guid GetGUID() => GUID;
 
         public string GetAddInName() => _name;
     }
 
-    /// <summary>The buttons of Revit's common message boxes.</summary>
-    [Flags]
-    public enum TaskDialogCommonButtons
-    {
-        None = 0,
-        Ok = 1,
-        Yes = 2,
-        No = 4,
-        Cancel = 8,
-        Retry = 16,
-        Close = 32,
-    }
-
     public enum TaskDialogResult
     {
-        None = 0,
-        Ok = 1,
-        Cancel = 2,
-        Retry = 4,
-        Yes = 6,
-        No = 7,
         Close = 8,
     }
 
     /// <summary>
-    /// Revit's message box. The stand-in shows nothing: it records every dialog in <see cref="ShownDialogs"/> and
-    /// answers with <see cref="DefaultResult"/>, which a host or test sets.
+    /// Revit's message box with its one button, Close. The stand-in shows nothing: it records every dialog in
+    /// <see cref="ShownDialogs"/>; the user closes it.
     /// </summary>
-    public class TaskDialog
+    public static class TaskDialog
     {
         private static readonly List<(string Title, string MainInstruction)> Shown = new List<(string, string)>();
-
-        /// <summary>Stand-in: the answer every dialog gets.</summary>
-        public static TaskDialogResult DefaultResult { get; set; } = TaskDialogResult.Close;
 
         /// <summary>Stand-in: the dialogs shown so far (title and main instruction), oldest first.</summary>
         public static IReadOnlyList<(string Title, string MainInstruction)> ShownDialogs
@@ -121,14 +85,12 @@ namespace Autodesk.Revit.UI
                 Shown.Clear();
         }
 
-        public static TaskDialogResult Show(string title, string mainInstruction) => Show(title, mainInstruction, TaskDialogCommonButtons.Close);
-
-        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons)
+        public static TaskDialogResult Show(string title, string mainInstruction)
         {
             lock (Shown)
                 Shown.Add((title ?? string.Empty, mainInstruction ?? string.Empty));
 
-            return DefaultResult;
+            return TaskDialogResult.Close;
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Autodesk Revit API (not the real library): the ribbon an add-in builds (panels, push buttons,
-// split buttons, stacked buttons, images, tooltips, contextual help). Nothing is drawn; everything is recorded for a
-// host to read back. Images are kept untyped inside, so the classes load under Mono, which has no WPF.
+// split buttons, stacked buttons, images, tooltips, contextual help). Nothing is drawn; what a host reads back (items,
+// texts, stacking, separators) is recorded; images, tooltips and help are taken and not shown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,10 +10,7 @@ namespace Autodesk.Revit.UI
 {
     public enum ContextualHelpType
     {
-        None = 0,
-        ContextId = 1,
         Url = 2,
-        Helpfile = 3,
         ChmFile = 4,
     }
 
@@ -21,48 +18,27 @@ namespace Autodesk.Revit.UI
     {
         public ContextualHelp(ContextualHelpType helpType, string helpPath)
         {
-            HelpType = helpType;
-            HelpPath = helpPath ?? string.Empty;
         }
-
-        public ContextualHelpType HelpType { get; }
-
-        public string HelpPath { get; set; }
     }
 
     public abstract class RibbonItemData
     {
-        internal object _toolTipImage;
-
         protected RibbonItemData(string name)
         {
             Name = name ?? throw new ArgumentNullException(nameof(name));
         }
 
-        public string Name { get; }
-
-        public string ToolTip { get; set; } = string.Empty;
-
-        public string LongDescription { get; set; } = string.Empty;
-
-        public ImageSource ToolTipImage { get => (ImageSource)_toolTipImage; set => _toolTipImage = value; }
+        internal string Name { get; }
     }
 
     public abstract class ButtonData : RibbonItemData
     {
-        internal object _image;
-        internal object _largeImage;
-
         protected ButtonData(string name, string text) : base(name)
         {
             Text = text ?? string.Empty;
         }
 
-        public string Text { get; set; }
-
-        public ImageSource Image { get => (ImageSource)_image; set => _image = value; }
-
-        public ImageSource LargeImage { get => (ImageSource)_largeImage; set => _largeImage = value; }
+        public string Text { get; }
     }
 
     /// <summary>A button that runs the external command <see cref="ClassName"/> of the assembly <see cref="AssemblyName"/>.</summary>
@@ -74,17 +50,17 @@ namespace Autodesk.Revit.UI
             ClassName = className ?? throw new ArgumentNullException(nameof(className));
         }
 
-        public string AssemblyName { get; set; }
+        internal string AssemblyName { get; }
 
-        public string ClassName { get; set; }
+        internal string ClassName { get; }
 
         /// <summary>The class (an IExternalCommandAvailability) that tells when the button is enabled.</summary>
-        public string AvailabilityClassName { get; set; } = string.Empty;
+        public string AvailabilityClassName { internal get; set; } = string.Empty;
     }
 
     public class PulldownButtonData : ButtonData
     {
-        public PulldownButtonData(string name, string text) : base(name, text)
+        internal PulldownButtonData(string name, string text) : base(name, text)
         {
         }
     }
@@ -98,30 +74,22 @@ namespace Autodesk.Revit.UI
 
     public abstract class RibbonItem
     {
-        private object _toolTipImage;
-        private ContextualHelp _contextualHelp;
-
         internal RibbonItem(RibbonItemData data)
         {
             Name = data.Name;
-            ToolTip = data.ToolTip;
-            LongDescription = data.LongDescription;
-            _toolTipImage = data._toolTipImage;
         }
 
-        public string Name { get; }
+        internal string Name { get; }
 
-        public string ItemText { get; set; } = string.Empty;
+        public string ItemText { get; internal set; } = string.Empty;
 
-        public string ToolTip { get; set; }
+        public string ToolTip { private get; set; }
 
-        public string LongDescription { get; set; }
-
-        public ImageSource ToolTipImage { get => (ImageSource)_toolTipImage; set => _toolTipImage = value; }
-
-        public bool Enabled { get; set; } = true;
-
-        public bool Visible { get; set; } = true;
+        /// <summary>Taken, not drawn.</summary>
+        public ImageSource ToolTipImage
+        {
+            set { }
+        }
 
         /// <summary>Stand-in: whether the item sits in a stack of two or three small buttons.</summary>
         public bool IsStacked { get; internal set; }
@@ -129,37 +97,31 @@ namespace Autodesk.Revit.UI
         /// <summary>Stand-in: whether a separator follows the item on its panel or in its drop-down.</summary>
         public bool IsFollowedBySeparator { get; internal set; }
 
-        /// <summary>Stand-in: whether images were set (they are not drawn).</summary>
-        public bool HasToolTipImage => _toolTipImage != null;
-
         public void SetContextualHelp(ContextualHelp contextualHelp)
         {
-            _contextualHelp = contextualHelp ?? throw new ArgumentNullException(nameof(contextualHelp));
+            if (contextualHelp is null)
+                throw new ArgumentNullException(nameof(contextualHelp));
         }
-
-        public ContextualHelp GetContextualHelp() => _contextualHelp;
     }
 
     public class RibbonButton : RibbonItem
     {
-        private object _image;
-        private object _largeImage;
-
         internal RibbonButton(ButtonData data) : base(data)
         {
             ItemText = data.Text;
-            _image = data._image;
-            _largeImage = data._largeImage;
         }
 
-        public ImageSource Image { get => (ImageSource)_image; set => _image = value; }
+        /// <summary>Taken, not drawn.</summary>
+        public ImageSource Image
+        {
+            set { }
+        }
 
-        public ImageSource LargeImage { get => (ImageSource)_largeImage; set => _largeImage = value; }
-
-        /// <summary>Stand-in: whether a small / large image was set (they are not drawn).</summary>
-        public bool HasImage => _image != null;
-
-        public bool HasLargeImage => _largeImage != null;
+        /// <summary>Taken, not drawn.</summary>
+        public ImageSource LargeImage
+        {
+            set { }
+        }
     }
 
     public class PushButton : RibbonButton
@@ -171,11 +133,11 @@ namespace Autodesk.Revit.UI
             AvailabilityClassName = data.AvailabilityClassName;
         }
 
-        public string AssemblyName { get; set; }
+        public string AssemblyName { get; }
 
-        public string ClassName { get; set; }
+        public string ClassName { get; }
 
-        public string AvailabilityClassName { get; set; }
+        public string AvailabilityClassName { get; }
     }
 
     public class PulldownButton : RibbonButton
@@ -228,7 +190,7 @@ namespace Autodesk.Revit.UI
             }
         }
 
-        public bool IsSynchronizedWithCurrentItem { get; set; } = true;
+        public bool IsSynchronizedWithCurrentItem { private get; set; } = true;
     }
 
     public class RibbonPanel
@@ -241,13 +203,9 @@ namespace Autodesk.Revit.UI
             Title = name;
         }
 
-        public string Name { get; }
+        internal string Name { get; }
 
         public string Title { get; set; }
-
-        public bool Enabled { get; set; } = true;
-
-        public bool Visible { get; set; } = true;
 
         public RibbonItem AddItem(RibbonItemData itemData)
         {

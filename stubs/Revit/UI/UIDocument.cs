@@ -11,7 +11,6 @@ namespace Autodesk.Revit.UI
     public class UIDocument
     {
         private readonly Queue<IReadOnlyList<(XYZ Point, Element Host)>> _placements = new Queue<IReadOnlyList<(XYZ, Element)>>();
-        private readonly Queue<IReadOnlyList<ElementId>> _matches = new Queue<IReadOnlyList<ElementId>>();
 
         public UIDocument(Document document)
         {
@@ -38,12 +37,6 @@ namespace Autodesk.Revit.UI
         public void EnqueueInstancePlacement(Element host, params XYZ[] points)
         {
             _placements.Enqueue(points.Select(point => (point, host)).ToList());
-        }
-
-        /// <summary>Stand-in: queues the elements the user picks in the next <see cref="PromptToMatchElementType"/>, then Esc.</summary>
-        public void EnqueueTypeMatch(params ElementId[] elementIds)
-        {
-            _matches.Enqueue(elementIds.ToList());
         }
 
         /// <summary>
@@ -73,29 +66,13 @@ namespace Autodesk.Revit.UI
             throw new Exceptions.OperationCanceledException("The placement was ended by the user.");
         }
 
-        /// <summary>Lets the user pick elements that take over <paramref name="elementType"/>; ends with Esc like a placement.</summary>
+        /// <summary>Lets the user pick elements that take over <paramref name="elementType"/>; the user ends it with Esc.</summary>
         public void PromptToMatchElementType(ElementType elementType)
         {
             if (elementType is null)
                 throw new ArgumentNullException(nameof(elementType));
 
             EnsurePromptPossible();
-            if (_matches.Count > 0)
-            {
-                var picks = _matches.Dequeue();
-                using (var transaction = new Transaction(Document, "Match Type"))
-                {
-                    transaction.Start();
-                    foreach (var element in picks.Select(Document.GetElement).Where(element => element != null))
-                    {
-                        if (element.GetValidTypes().Contains(elementType.Id))
-                            element.ChangeTypeId(elementType.Id);
-                    }
-
-                    transaction.Commit();
-                }
-            }
-
             throw new Exceptions.OperationCanceledException("Matching was ended by the user.");
         }
 
