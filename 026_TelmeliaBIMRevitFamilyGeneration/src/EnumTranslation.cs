@@ -22,9 +22,9 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
                 case ElementClassification classification:
                     switch (classification)
                     {
-                        case ElementClassification.Door: return "Tür";
-                        case ElementClassification.Window: return "Fenster";
-                        case ElementClassification.CurtainWall: return "Fassade";
+                        case ElementClassification.Door: return "Türelement";
+                        case ElementClassification.Window: return "Fensterelement";
+                        case ElementClassification.CurtainWall: return "Fassadenelement";
                         case ElementClassification.Unknown: return "Unbekannt";
                     }
 
@@ -32,7 +32,7 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
                 case FamilyHostingBehavior hostingBehavior:
                     switch (hostingBehavior)
                     {
-                        case FamilyHostingBehavior.None: return "Freistehend";
+                        case FamilyHostingBehavior.None: return "Generisch";
                         case FamilyHostingBehavior.Wall: return "Wandbasiert";
                         case FamilyHostingBehavior.Floor: return "Geschossdeckenbasiert";
                         case FamilyHostingBehavior.Ceiling: return "Deckenbasiert";

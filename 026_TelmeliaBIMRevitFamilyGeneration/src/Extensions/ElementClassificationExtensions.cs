@@ -17,7 +17,5 @@ namespace Telmelia.BIM.Revit.FamilyGeneration.Extensions
 
         /// <summary>The preferred category of an elevation of this classification.</summary>
         public static ElementClassification GetCompatible(this ElementClassification classification) => classification.GetCompatibles()[0];
-
-        public static string AsDisplayableText(this ElementClassification classification) => EnumTranslation.Get(classification);
     }
 }

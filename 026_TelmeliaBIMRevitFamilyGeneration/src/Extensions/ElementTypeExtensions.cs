@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using Autodesk.Revit.DB;
+using Telmelia.BIM.Shared.NativeMethods;
 
 namespace Telmelia.BIM.Revit.FamilyGeneration.Extensions
 {
@@ -27,15 +28,9 @@ namespace Telmelia.BIM.Revit.FamilyGeneration.Extensions
                 }
                 finally
                 {
-                    NativeMethods.DeleteObject(handle);
+                    GdiNativeMethods.DeleteObject(handle);
                 }
             }
-        }
-
-        private static class NativeMethods
-        {
-            [System.Runtime.InteropServices.DllImport("gdi32.dll")]
-            internal static extern bool DeleteObject(IntPtr handle);
         }
     }
 }
