@@ -4,7 +4,6 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory
     {
-        INVALID = -1,
         OST_Walls = -2000011,
         OST_Windows = -2000014,
         OST_Doors = -2000023,
@@ -15,6 +14,7 @@ namespace Autodesk.Revit.DB
         OST_Schedules = -2000573,
         OST_Callouts = -2000537,
         OST_ProjectInformation = -2003101,
+        OST_Lines = -2000051,
     }
 
     public enum BuiltInParameter
@@ -26,6 +26,8 @@ namespace Autodesk.Revit.DB
         ALL_MODEL_MARK = -1001203,
         ALL_MODEL_TYPE_MARK = -1010108,
         INSTANCE_SILL_HEIGHT_PARAM = -1001364,
+        FAMILY_WIDTH_PARAM = -1001306,
+        FAMILY_HEIGHT_PARAM = -1001307,
     }
 
     /// <summary>What a family is hosted by; it comes with the family template.</summary>
@@ -41,7 +43,6 @@ namespace Autodesk.Revit.DB
 
     public enum ViewType
     {
-        Undefined = 0,
         FloorPlan = 1,
         CeilingPlan = 2,
         Elevation = 3,
@@ -53,7 +54,6 @@ namespace Autodesk.Revit.DB
         DraftingView = 10,
         Legend = 11,
         EngineeringPlan = 115,
-        AreaPlan = 116,
         Section = 117,
         Detail = 118,
     }
@@ -61,7 +61,6 @@ namespace Autodesk.Revit.DB
     /// <summary>The family of a view type (<see cref="ViewFamilyType"/>).</summary>
     public enum ViewFamily
     {
-        Invalid = 0,
         ThreeDimensional = 102,
         FloorPlan = 109,
         CeilingPlan = 110,
@@ -74,7 +73,6 @@ namespace Autodesk.Revit.DB
 
     public enum StorageType
     {
-        None = 0,
         Integer = 1,
         Double = 2,
         String = 3,
@@ -96,10 +94,8 @@ namespace Autodesk.Revit.DB
 
     public enum WallKind
     {
-        Unknown = -1,
         Basic = 0,
         Curtain = 1,
-        Stacked = 2,
     }
 
     public enum TransactionStatus
@@ -108,8 +104,6 @@ namespace Autodesk.Revit.DB
         Started = 1,
         RolledBack = 2,
         Committed = 3,
-        Pending = 4,
-        Error = 5,
     }
 }
 
@@ -118,9 +112,5 @@ namespace Autodesk.Revit.DB.Structure
     public enum StructuralType
     {
         NonStructural = 0,
-        Beam = 1,
-        Brace = 2,
-        Column = 3,
-        Footing = 4,
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Autodesk Revit API (not the real library): families, their types (symbols) and instances.
-// No geometry is modelled: a family is its category, hosting, parameters and types; an instance is its type, host,
-// point and parameters.
+// A family is its category, hosting, parameters and types (its body stays in its family document); an instance is its
+// type, host, point and parameters.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB
 
             var bitmap = new Bitmap(size.Width, size.Height);
             using (var graphics = Graphics.FromImage(bitmap))
-                graphics.Clear(Color.White);
+                graphics.Clear(System.Drawing.Color.White);
 
             return bitmap;
         }
@@ -63,14 +63,13 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public bool IsInPlace => false;
-
-        public bool IsEditable => true;
-
         public ISet<ElementId> GetFamilySymbolIds() =>
             new HashSet<ElementId>(Document.Elements.OfType<FamilySymbol>().Where(symbol => ReferenceEquals(symbol.Family, this)).Select(symbol => symbol.Id));
 
         internal FamilyHostingBehavior HostingBehavior => (FamilyHostingBehavior)get_Parameter(BuiltInParameter.FAMILY_HOSTING_BEHAVIOR).AsInteger();
+
+        /// <summary>The family document the family was loaded from last (what <see cref="Document.EditFamily"/> opens).</summary>
+        internal Document FamilyDocument { get; set; }
 
         /// <summary>The instance parameters the family defines; every instance gets them.</summary>
         internal List<InternalDefinition> InstanceParameterDefinitions { get; } = new List<InternalDefinition>();
@@ -92,7 +91,7 @@ namespace Autodesk.Revit.DB
 
         public override string FamilyName => Family.Name;
 
-        public bool IsActive => _isActive;
+        internal bool IsActive => _isActive;
 
         /// <summary>Makes the symbol ready for placement (needs an open transaction).</summary>
         public void Activate()
@@ -145,9 +144,7 @@ namespace Autodesk.Revit.DB
 
         public StructuralType StructuralType { get; }
 
-        public bool FacingFlipped => _facingFlipped;
-
-        public XYZ FacingOrientation => _facingFlipped ? -_facing : _facing;
+        public XYZ FacingOrientation => _facingFlipped ? new XYZ(-_facing.X, -_facing.Y, -_facing.Z) : _facing;
 
         public bool flipFacing()
         {
@@ -208,17 +205,21 @@ namespace Autodesk.Revit.Creation
             _document = document;
         }
 
+        /// <summary>Draws <paramref name="geometryCurve"/> (a line or an arc) as a detail curve into <paramref name="view"/>.</summary>
+        public DetailCurve NewDetailCurve(View view, Curve geometryCurve)
+        {
+            if (view is null)
+                throw new ArgumentNullException(nameof(view));
+            if (!ReferenceEquals(view.Document, _document) || view.ViewType == ViewType.ThreeD || view.ViewType == ViewType.Schedule)
+                throw new Exceptions.ArgumentException($"Detail curves cannot be drawn into the view {view.Id}.");
+
+            var curve = new DetailCurve(view, geometryCurve ?? throw new ArgumentNullException(nameof(geometryCurve)));
+            _document.AddElement(curve);
+            return curve;
+        }
+
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType) =>
             Place(location, symbol, host, level, structuralType);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, StructuralType structuralType) =>
-            Place(location, symbol, host, host is null ? null : _document.GetElement(host.LevelId) as Level, structuralType);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) =>
-            Place(location, symbol, null, level, structuralType);
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) =>
-            Place(location, symbol, null, null, structuralType);
 
         private FamilyInstance Place(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType)
         {

@@ -1,15 +1,11 @@
 // Stand-in for the Autodesk Revit API (not the real library): the geometry types the plug-in and its family
-// generation use (points, lines, element locations). Coordinates are in feet, as in Revit.
+// generation use (points, lines, arcs, element locations). Coordinates are in feet, as in Revit.
 using System;
 
 namespace Autodesk.Revit.DB
 {
     public class XYZ
     {
-        public XYZ() : this(0, 0, 0)
-        {
-        }
-
         public XYZ(double x, double y, double z)
         {
             X = x;
@@ -20,13 +16,12 @@ namespace Autodesk.Revit.DB
         public static XYZ Zero { get; } = new XYZ(0, 0, 0);
         public static XYZ BasisX { get; } = new XYZ(1, 0, 0);
         public static XYZ BasisY { get; } = new XYZ(0, 1, 0);
-        public static XYZ BasisZ { get; } = new XYZ(0, 0, 1);
 
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
 
-        public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
+        internal double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
 
         public XYZ Normalize()
         {
@@ -36,18 +31,12 @@ namespace Autodesk.Revit.DB
 
         public double DotProduct(XYZ other) => X * other.X + Y * other.Y + Z * other.Z;
 
-        public XYZ CrossProduct(XYZ other) =>
-            new XYZ(Y * other.Z - Z * other.Y, Z * other.X - X * other.Z, X * other.Y - Y * other.X);
+        internal double DistanceTo(XYZ other) => (this - other).GetLength();
 
-        public double DistanceTo(XYZ other) => (this - other).GetLength();
-
-        public bool IsAlmostEqualTo(XYZ other) => DistanceTo(other) < 1e-9;
+        internal bool IsAlmostEqualTo(XYZ other) => DistanceTo(other) < 1e-9;
 
         public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static XYZ operator -(XYZ a) => new XYZ(-a.X, -a.Y, -a.Z);
-        public static XYZ operator *(XYZ a, double value) => new XYZ(a.X * value, a.Y * value, a.Z * value);
-        public static XYZ operator *(double value, XYZ a) => a * value;
         public static XYZ operator /(XYZ a, double value) => new XYZ(a.X / value, a.Y / value, a.Z / value);
 
         public override string ToString() => $"({X}, {Y}, {Z})";
@@ -84,7 +73,7 @@ namespace Autodesk.Revit.DB
             return new Line(endpoint1, endpoint2);
         }
 
-        public XYZ Direction => (_end - _start).Normalize();
+        internal XYZ Direction => (_end - _start).Normalize();
 
         public override XYZ GetEndPoint(int index)
         {
@@ -99,25 +88,82 @@ namespace Autodesk.Revit.DB
         public override double Length => _start.DistanceTo(_end);
     }
 
+    /// <summary>A bound arc of a circle, counter-clockwise from its start angle to its end angle (radians).</summary>
+    public class Arc : Curve
+    {
+        private readonly XYZ _xAxis;
+        private readonly XYZ _yAxis;
+        private readonly double _startAngle;
+        private readonly double _endAngle;
+
+        private Arc(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
+        {
+            Center = center;
+            Radius = radius;
+            _startAngle = startAngle;
+            _endAngle = endAngle;
+            _xAxis = xAxis;
+            _yAxis = yAxis;
+        }
+
+        /// <summary>
+        /// The arc around <paramref name="center"/> in the plane of the two unit axes, from <paramref name="startAngle"/>
+        /// to <paramref name="endAngle"/> measured from <paramref name="xAxis"/> towards <paramref name="yAxis"/>.
+        /// </summary>
+        public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
+        {
+            if (center is null || xAxis is null || yAxis is null)
+                throw new ArgumentNullException(center is null ? nameof(center) : xAxis is null ? nameof(xAxis) : nameof(yAxis));
+            if (radius <= 1e-9)
+                throw new Exceptions.ArgumentException("The radius of an arc must be positive.");
+            if (endAngle <= startAngle || endAngle - startAngle >= 2 * Math.PI)
+                throw new Exceptions.ArgumentException("The end angle must lie after the start angle, less than a full turn.");
+            if (Math.Abs(xAxis.GetLength() - 1) > 1e-9 || Math.Abs(yAxis.GetLength() - 1) > 1e-9 || Math.Abs(xAxis.DotProduct(yAxis)) > 1e-9)
+                throw new Exceptions.ArgumentException("The axes of an arc must be perpendicular unit vectors.");
+
+            return new Arc(center, radius, startAngle, endAngle, xAxis, yAxis);
+        }
+
+        private XYZ Center { get; }
+
+        private double Radius { get; }
+
+        public override XYZ GetEndPoint(int index)
+        {
+            switch (index)
+            {
+                case 0: return PointAt(_startAngle);
+                case 1: return PointAt(_endAngle);
+                default: throw new ArgumentOutOfRangeException(nameof(index));
+            }
+        }
+
+        public override double Length => Radius * (_endAngle - _startAngle);
+
+        private XYZ PointAt(double angle)
+        {
+            var (x, y) = (Radius * Math.Cos(angle), Radius * Math.Sin(angle));
+            return new XYZ(Center.X + x * _xAxis.X + y * _yAxis.X, Center.Y + x * _xAxis.Y + y * _yAxis.Y, Center.Z + x * _xAxis.Z + y * _yAxis.Z);
+        }
+    }
+
     public abstract class Location
     {
     }
 
     public class LocationPoint : Location
     {
-        public LocationPoint(XYZ point)
+        internal LocationPoint(XYZ point)
         {
             Point = point ?? throw new ArgumentNullException(nameof(point));
         }
 
         public XYZ Point { get; }
-
-        public double Rotation => 0;
     }
 
     public class LocationCurve : Location
     {
-        public LocationCurve(Curve curve)
+        internal LocationCurve(Curve curve)
         {
             Curve = curve ?? throw new ArgumentNullException(nameof(curve));
         }
