@@ -1,6 +1,5 @@
-// Stand-in for OpenTK's GLWpfControl (not the real OpenTK GLWpfControl library): a plain WPF element that keeps the
-// settings it was started with and raises Render, with the time since the last frame, each time WPF renders it.
-// No OpenGL context is created.
+// Stand-in for OpenTK's GLWpfControl (not the real OpenTK GLWpfControl library): a plain WPF element that, once
+// started, raises Render, with the time since the last frame, each time WPF renders it. No OpenGL context is created.
 using System;
 using System.Diagnostics;
 using System.Windows;
@@ -11,23 +10,23 @@ namespace OpenTK.Wpf
     public class GLWpfControl : FrameworkElement
     {
         private readonly Stopwatch _stopwatch = new Stopwatch();
+        private bool _started;
 
         /// <summary>Raised on every frame with the time passed since the previous one.</summary>
         public event Action<TimeSpan> Render;
 
-        /// <summary>The settings given to <see cref="Start"/>; null before it is called.</summary>
-        public GLWpfControlSettings Settings { get; private set; }
-
         public void Start(GLWpfControlSettings settings)
         {
-            Settings = settings ?? throw new ArgumentNullException(nameof(settings));
+            if (settings == null)
+                throw new ArgumentNullException(nameof(settings));
+            _started = true;
             _stopwatch.Restart();
         }
 
         protected override void OnRender(DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
-            if (Settings == null)
+            if (!_started)
                 return;
 
             TimeSpan elapsed = _stopwatch.Elapsed;

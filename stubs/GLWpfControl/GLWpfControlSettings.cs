@@ -4,8 +4,8 @@ namespace OpenTK.Wpf
 {
     public sealed class GLWpfControlSettings
     {
-        public int MajorVersion { get; set; } = 3;
+        public int MajorVersion { get; set; }
 
-        public int MinorVersion { get; set; } = 3;
+        public int MinorVersion { get; set; }
     }
 }

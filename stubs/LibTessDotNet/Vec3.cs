@@ -12,7 +12,5 @@ namespace Telmelia.BIM.Gdx.LibTessDotNet
         public float X;
         public float Y;
         public float Z;
-
-        public override string ToString() => System.FormattableString.Invariant($"{X}, {Y}, {Z}");
     }
 }

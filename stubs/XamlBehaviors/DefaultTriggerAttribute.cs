@@ -13,21 +13,12 @@ namespace Microsoft.Xaml.Behaviors
     {
         public DefaultTriggerAttribute(Type targetType, Type triggerType, params object[] parameters)
         {
+            if (targetType == null) throw new ArgumentNullException(nameof(targetType));
             if (triggerType == null) throw new ArgumentNullException(nameof(triggerType));
             if (!typeof(TriggerBase).IsAssignableFrom(triggerType))
             {
                 throw new ArgumentException($"{triggerType.FullName} is no {nameof(TriggerBase)}.", nameof(triggerType));
             }
-
-            TargetType = targetType ?? throw new ArgumentNullException(nameof(targetType));
-            TriggerType = triggerType;
-            Parameters = parameters ?? Array.Empty<object>();
         }
-
-        public Type TargetType { get; }
-
-        public Type TriggerType { get; }
-
-        public object[] Parameters { get; }
     }
 }

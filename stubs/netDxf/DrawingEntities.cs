@@ -14,8 +14,6 @@ namespace netDxf
         {
         }
 
-        public int Count => _entities.Count;
-
         public void Add(EntityObject entity)
         {
             if (entity == null)

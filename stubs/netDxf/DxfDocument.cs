@@ -18,11 +18,6 @@ namespace netDxf
         private const string ModelSpaceName = "*Model_Space";
         private const string PaperSpaceName = "*Paper_Space";
 
-        public DxfDocument()
-            : this(DxfVersion.AutoCad2004)
-        {
-        }
-
         public DxfDocument(DxfVersion version)
         {
             Version = version;
@@ -88,8 +83,8 @@ namespace netDxf
             var points = Entities.SelectMany(entity => entity.ExtentPoints()).ToList();
             if (points.Count == 0)
             {
-                min = Vector2.Zero;
-                max = Vector2.Zero;
+                min = default;
+                max = default;
                 return;
             }
             min = new Vector2(points.Min(point => point.X), points.Min(point => point.Y));
@@ -151,9 +146,7 @@ namespace netDxf
             var textStyles = Distinct(new[] { TextStyle.Default }
                 .Concat(allEntities.OfType<Text>().Select(text => text.Style))
                 .Concat(dimensionStyles.Select(style => style.TextStyle)), style => style.Name);
-            var layers = Distinct(new[] { Layer.Default }.Concat(allEntities.Select(entity => entity.Layer)), layer => layer.Name);
             var linetypes = Distinct(new[] { Linetype.ByBlock, Linetype.ByLayer, Linetype.Continuous }
-                .Concat(layers.Select(layer => layer.Linetype))
                 .Concat(allEntities.Select(entity => entity.Linetype)), linetype => linetype.Name);
 
             writer.Write(0, "SECTION");
@@ -189,13 +182,14 @@ namespace netDxf
                 }
             });
 
-            WriteTable(writer, "LAYER", layers, (layer, handle) =>
+            // The layer "0", white/black (colour 7), drawn continuous.
+            WriteTable(writer, "LAYER", new[] { "0" }, (name, handle) =>
             {
                 writer.Write(100, "AcDbLayerTableRecord");
-                writer.Write(2, layer.Name);
+                writer.Write(2, name);
                 writer.Write(70, 0);
-                writer.Write(62, layer.Color);
-                writer.Write(6, layer.Linetype.Name);
+                writer.Write(62, 7);
+                writer.Write(6, Linetype.Continuous.Name);
                 writer.Write(370, -3);
             });
 
@@ -292,7 +286,7 @@ namespace netDxf
                 writer.Write(100, "AcDbEntity");
                 if (name == PaperSpaceName)
                     writer.Write(67, 1);
-                writer.Write(8, Layer.Default.Name);
+                writer.Write(8, "0");
                 writer.Write(100, "AcDbBlockBegin");
                 writer.Write(2, name);
                 // Anonymous blocks (names starting with *) carry the flag 1.
@@ -308,7 +302,7 @@ namespace netDxf
                 writer.Write(100, "AcDbEntity");
                 if (name == PaperSpaceName)
                     writer.Write(67, 1);
-                writer.Write(8, Layer.Default.Name);
+                writer.Write(8, "0");
                 writer.Write(100, "AcDbBlockEnd");
             }
             writer.Write(0, "ENDSEC");

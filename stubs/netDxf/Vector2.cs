@@ -15,8 +15,6 @@ namespace netDxf
 
         public double Y { get; }
 
-        public static Vector2 Zero => new Vector2(0, 0);
-
         public static Vector2 UnitX => new Vector2(1, 0);
 
         /// <summary>
@@ -35,7 +33,5 @@ namespace netDxf
         public static Vector2 operator *(Vector2 a, double factor) => new Vector2(a.X * factor, a.Y * factor);
 
         public static double Dot(Vector2 a, Vector2 b) => a.X * b.X + a.Y * b.Y;
-
-        public override string ToString() => FormattableString.Invariant($"{X};{Y}");
     }
 }

@@ -1,5 +1,4 @@
 // Replacement for netDxf's Vector3 (not the real netDxf library): a 3D point in double precision.
-using System;
 
 namespace netDxf
 {
@@ -17,7 +16,5 @@ namespace netDxf
         public double Y { get; }
 
         public double Z { get; }
-
-        public override string ToString() => FormattableString.Invariant($"{X};{Y};{Z}");
     }
 }

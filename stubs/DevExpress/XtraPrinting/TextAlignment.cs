@@ -6,11 +6,5 @@ namespace DevExpress.XtraPrinting
         TopLeft,
         TopCenter,
         TopRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight,
     }
 }

@@ -1,7 +1,6 @@
-// Stand-in for SharpShell's COMServerAssociationAttribute (not the real SharpShell library): records which
-// files a shell server is registered for. Nothing here registers anything with a shell.
+// Stand-in for SharpShell's COMServerAssociationAttribute (not the real SharpShell library): names the files a
+// shell server is registered for. Nothing here registers anything with a shell.
 using System;
-using System.Collections.Generic;
 
 namespace SharpShell.Attributes
 {
@@ -10,12 +9,6 @@ namespace SharpShell.Attributes
     {
         public COMServerAssociationAttribute(AssociationType associationType, params string[] associations)
         {
-            AssociationType = associationType;
-            Associations = associations ?? new string[0];
         }
-
-        public AssociationType AssociationType { get; }
-
-        public IReadOnlyList<string> Associations { get; }
     }
 }

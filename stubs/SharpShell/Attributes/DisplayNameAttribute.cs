@@ -9,9 +9,6 @@ namespace SharpShell.Attributes
     {
         public DisplayNameAttribute(string displayName)
         {
-            DisplayName = displayName;
         }
-
-        public string DisplayName { get; }
     }
 }

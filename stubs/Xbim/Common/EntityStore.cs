@@ -20,8 +20,6 @@ namespace Xbim.Common
 
         public IEntityCollection Instances => this;
 
-        public int Count => _entities.Count;
-
         internal bool InTransaction => _transaction != null;
 
         public ITransaction BeginTransaction(string name)

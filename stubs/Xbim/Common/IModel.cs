@@ -27,8 +27,6 @@ namespace Xbim.Common
 
     public interface IEntityCollection : IEnumerable<PersistEntity>
     {
-        int Count { get; }
-
         T New<T>() where T : PersistEntity, new();
 
         T New<T>(Action<T> init) where T : PersistEntity, new();

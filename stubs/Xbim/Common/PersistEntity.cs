@@ -82,8 +82,6 @@ namespace Xbim.Common
 
         public int Count => _items.Count;
 
-        public T this[int index] => _items[index];
-
         public void Add(T item)
         {
             _owner.LogChange(() => _items.RemoveAt(_items.Count - 1));

@@ -26,8 +26,9 @@ namespace Xbim.Common.Step21
     }
 
     /// <summary>
-    /// FILE_NAME: name, time stamp, authors, organisations, preprocessor, originating system and
-    /// authorisation. Fields left empty are filled from the editor credentials when the file is saved.
+    /// FILE_NAME: name, time stamp, authors, organisations, preprocessor and originating system (the
+    /// authorisation is written empty). Fields left empty are filled from the editor credentials when the
+    /// file is saved.
     /// </summary>
     public sealed class StepFileName
     {
@@ -47,8 +48,6 @@ namespace Xbim.Common.Step21
         public string PreprocessorVersion { get; set; } = string.Empty;
 
         public string OriginatingSystem { get; set; } = string.Empty;
-
-        public string AuthorizationName { get; set; } = string.Empty;
     }
 
     /// <summary>

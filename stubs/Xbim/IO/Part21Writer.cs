@@ -25,7 +25,7 @@ namespace Xbim.IO
             writer.Write($"FILE_DESCRIPTION({List(description.Description)},{String(description.ImplementationLevel)});\n");
             StepFileName name = header.FileName;
             writer.Write($"FILE_NAME({String(name.Name)},{String(name.TimeStamp)},{List(name.AuthorName)},{List(name.Organization)},"
-                + $"{String(name.PreprocessorVersion)},{String(name.OriginatingSystem)},{String(name.AuthorizationName)});\n");
+                + $"{String(name.PreprocessorVersion)},{String(name.OriginatingSystem)},'');\n");
             writer.Write($"FILE_SCHEMA({List(header.FileSchema.Schemas)});\n");
             writer.Write("ENDSEC;\n");
             writer.Write("DATA;\n");

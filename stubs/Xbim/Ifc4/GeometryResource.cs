@@ -113,8 +113,6 @@ namespace Xbim.Ifc4.GeometricConstraintResource
     [ExpressAttributes("PlacementRelTo", "RelativePlacement")]
     public sealed class IfcLocalPlacement : IfcObjectPlacement
     {
-        public IfcObjectPlacement PlacementRelTo { get => GetValue<IfcObjectPlacement>(); set => SetValue(value); }
-
         public IfcAxis2Placement RelativePlacement { get => GetValue<IfcAxis2Placement>(); set => SetValue(value); }
     }
 }

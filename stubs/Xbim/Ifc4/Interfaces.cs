@@ -2,23 +2,23 @@
 // replacement use (only the values used).
 namespace Xbim.Ifc4.Interfaces
 {
-    public enum IfcElementCompositionEnum { COMPLEX, ELEMENT, PARTIAL }
+    public enum IfcElementCompositionEnum { ELEMENT, PARTIAL }
 
-    public enum IfcLayerSetDirectionEnum { AXIS1, AXIS2, AXIS3 }
+    public enum IfcLayerSetDirectionEnum { AXIS1 }
 
-    public enum IfcDirectionSenseEnum { POSITIVE, NEGATIVE }
+    public enum IfcDirectionSenseEnum { POSITIVE }
 
-    public enum IfcWindowTypeEnum { WINDOW, USERDEFINED, NOTDEFINED }
+    public enum IfcWindowTypeEnum { WINDOW }
 
-    public enum IfcWindowTypePartitioningEnum { USERDEFINED, NOTDEFINED }
+    public enum IfcWindowTypePartitioningEnum { NOTDEFINED }
 
-    public enum IfcDoorTypeEnum { DOOR, USERDEFINED, NOTDEFINED }
+    public enum IfcDoorTypeEnum { DOOR }
 
-    public enum IfcDoorTypeOperationEnum { USERDEFINED, NOTDEFINED }
+    public enum IfcDoorTypeOperationEnum { NOTDEFINED }
 
-    public enum IfcCurtainWallTypeEnum { USERDEFINED, NOTDEFINED }
+    public enum IfcCurtainWallTypeEnum { NOTDEFINED }
 
-    public enum IfcChangeActionEnum { NOCHANGE, MODIFIED, ADDED, DELETED, NOTDEFINED }
+    public enum IfcChangeActionEnum { ADDED }
 
     public enum IfcUnitEnum { AREAUNIT, LENGTHUNIT, MASSUNIT, PLANEANGLEUNIT, SOLIDANGLEUNIT, THERMODYNAMICTEMPERATUREUNIT, TIMEUNIT, VOLUMEUNIT }
 

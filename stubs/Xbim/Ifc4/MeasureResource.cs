@@ -75,8 +75,6 @@ namespace Xbim.Ifc4.MeasureResource
         public string ExpressTypeName => nameof(IfcPositiveRatioMeasure);
 
         public string ToStepValue() => Part21Writer.Real(_value);
-
-        public static implicit operator double(IfcPositiveRatioMeasure value) => value._value;
     }
 
     public readonly struct IfcThermalTransmittanceMeasure : IfcValue
@@ -93,8 +91,6 @@ namespace Xbim.Ifc4.MeasureResource
         public string ExpressTypeName => nameof(IfcThermalTransmittanceMeasure);
 
         public string ToStepValue() => Part21Writer.Real(_value);
-
-        public static implicit operator double(IfcThermalTransmittanceMeasure value) => value._value;
     }
 
     public readonly struct IfcBoolean : IfcValue
@@ -106,8 +102,6 @@ namespace Xbim.Ifc4.MeasureResource
         public string ExpressTypeName => nameof(IfcBoolean);
 
         public string ToStepValue() => _value ? ".T." : ".F.";
-
-        public static implicit operator bool(IfcBoolean value) => value._value;
     }
 
     [ExpressAttributes("Dimensions=*", "UnitType")]

@@ -11,8 +11,6 @@ namespace Xbim.Ifc4.RepresentationResource
     [ExpressAttributes("ContextIdentifier", "ContextType")]
     public abstract class IfcRepresentationContext : PersistEntity
     {
-        public string ContextIdentifier { get => GetValue<string>(); set => SetValue(value); }
-
         public string ContextType { get => GetValue<string>(); set => SetValue(value); }
     }
 

@@ -1,4 +1,5 @@
-// Replacement for netDxf's EntityObject (not the real netDxf library): the base of every drawing entity.
+// Replacement for netDxf's EntityObject (not the real netDxf library): the base of every drawing entity (all on
+// the layer "0").
 using System.Collections.Generic;
 using netDxf.IO;
 using netDxf.Tables;
@@ -7,8 +8,6 @@ namespace netDxf.Entities
 {
     public abstract class EntityObject
     {
-        public Layer Layer { get; set; } = Layer.Default;
-
         public Linetype Linetype { get; set; } = Linetype.ByLayer;
 
         /// <summary>The DXF entity type name, e.g. LINE.</summary>
@@ -26,7 +25,7 @@ namespace netDxf.Entities
             writer.Write(5, writer.NewHandle());
             writer.Write(330, ownerHandle);
             writer.Write(100, "AcDbEntity");
-            writer.Write(8, Layer.Name);
+            writer.Write(8, "0");
             if (!Linetype.IsByLayer)
                 writer.Write(6, Linetype.Name);
             WriteData(writer);

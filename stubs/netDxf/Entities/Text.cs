@@ -23,7 +23,7 @@ namespace netDxf.Entities
 
         public double Height { get; set; }
 
-        public double WidthFactor { get; set; } = 1;
+        public double WidthFactor { get; } = 1;
 
         /// <summary>Rotation in degrees.</summary>
         public double Rotation { get; set; }

@@ -8,6 +8,6 @@ namespace netDxf.Header
         /// <summary>
         /// $INSUNITS: the units the drawing's coordinates are in, used when it is inserted into another drawing.
         /// </summary>
-        public DrawingUnits InsUnits { get; set; } = DrawingUnits.Unitless;
+        public DrawingUnits InsUnits { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace netDxf.Tables
     public sealed class TextStyle
     {
         /// <summary>
-        /// A text style named after the font family, using that TrueType font in the given style.
+        /// A text style named after the font family, using that TrueType font (the font style is not written).
         /// </summary>
         public TextStyle(string fontFamily, FontStyle fontStyle)
         {
@@ -14,14 +14,11 @@ namespace netDxf.Tables
                 throw new ArgumentNullException(nameof(fontFamily));
             Name = fontFamily;
             FontFamilyName = fontFamily;
-            FontStyle = fontStyle;
         }
 
         public string Name { get; }
 
         public string FontFamilyName { get; }
-
-        public FontStyle FontStyle { get; }
 
         /// <summary>The font file a reader looks for, e.g. "arial.ttf" for the family Arial.</summary>
         public string FontFile => FontFamilyName.Replace(" ", string.Empty).ToLowerInvariant() + ".ttf";

@@ -3,7 +3,6 @@ namespace netDxf.Units
 {
     public enum DrawingUnits
     {
-        Unitless = 0,
         Millimeters = 4,
     }
 }

@@ -8,32 +8,12 @@ namespace DevExpress.Xpf.Bars
 {
     public class BarItem : Button
     {
-        public static readonly DependencyProperty GlyphProperty = DependencyProperty.Register(nameof(Glyph), typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null, OnGlyphChanged));
-        public static readonly DependencyProperty MediumGlyphProperty = DependencyProperty.Register(nameof(MediumGlyph), typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null, OnGlyphChanged));
-        public static readonly DependencyProperty LargeGlyphProperty = DependencyProperty.Register(nameof(LargeGlyph), typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null, OnGlyphChanged));
+        public static readonly DependencyProperty GlyphProperty = DependencyProperty.Register("Glyph", typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null, OnGlyphChanged));
+        public static readonly DependencyProperty MediumGlyphProperty = DependencyProperty.Register("MediumGlyph", typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null, OnGlyphChanged));
+        public static readonly DependencyProperty LargeGlyphProperty = DependencyProperty.Register("LargeGlyph", typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null, OnGlyphChanged));
 
-        private static readonly DependencyPropertyKey ShownGlyphPropertyKey = DependencyProperty.RegisterReadOnly(nameof(ShownGlyph), typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null));
-        public static readonly DependencyProperty ShownGlyphProperty = ShownGlyphPropertyKey.DependencyProperty;
-
-        public ImageSource Glyph
-        {
-            get => (ImageSource)GetValue(GlyphProperty);
-            set => SetValue(GlyphProperty, value);
-        }
-
-        public ImageSource MediumGlyph
-        {
-            get => (ImageSource)GetValue(MediumGlyphProperty);
-            set => SetValue(MediumGlyphProperty, value);
-        }
-
-        public ImageSource LargeGlyph
-        {
-            get => (ImageSource)GetValue(LargeGlyphProperty);
-            set => SetValue(LargeGlyphProperty, value);
-        }
-
-        public ImageSource ShownGlyph => (ImageSource)GetValue(ShownGlyphProperty);
+        private static readonly DependencyPropertyKey ShownGlyphPropertyKey = DependencyProperty.RegisterReadOnly("ShownGlyph", typeof(ImageSource), typeof(BarItem), new PropertyMetadata(null));
+        private static readonly DependencyProperty ShownGlyphProperty = ShownGlyphPropertyKey.DependencyProperty;
 
         public BarItem()
         {
@@ -42,8 +22,7 @@ namespace DevExpress.Xpf.Bars
 
         private static void OnGlyphChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var item = (BarItem)d;
-            item.SetValue(ShownGlyphPropertyKey, item.LargeGlyph ?? item.MediumGlyph ?? item.Glyph);
+            d.SetValue(ShownGlyphPropertyKey, d.GetValue(LargeGlyphProperty) ?? d.GetValue(MediumGlyphProperty) ?? d.GetValue(GlyphProperty));
         }
     }
 }

@@ -9,25 +9,11 @@ namespace DevExpress.Xpf.Bars
 {
     public class GalleryItem : ListBoxItem
     {
-        public static readonly DependencyProperty GlyphProperty = DependencyProperty.Register(nameof(Glyph), typeof(ImageSource), typeof(GalleryItem), new PropertyMetadata(null, OnGlyphChanged));
-        public static readonly DependencyProperty HoverGlyphProperty = DependencyProperty.Register(nameof(HoverGlyph), typeof(ImageSource), typeof(GalleryItem), new PropertyMetadata(null, OnGlyphChanged));
+        public static readonly DependencyProperty GlyphProperty = DependencyProperty.Register("Glyph", typeof(ImageSource), typeof(GalleryItem), new PropertyMetadata(null, OnGlyphChanged));
+        public static readonly DependencyProperty HoverGlyphProperty = DependencyProperty.Register("HoverGlyph", typeof(ImageSource), typeof(GalleryItem), new PropertyMetadata(null, OnGlyphChanged));
 
-        private static readonly DependencyPropertyKey ShownGlyphPropertyKey = DependencyProperty.RegisterReadOnly(nameof(ShownGlyph), typeof(ImageSource), typeof(GalleryItem), new PropertyMetadata(null));
-        public static readonly DependencyProperty ShownGlyphProperty = ShownGlyphPropertyKey.DependencyProperty;
-
-        public ImageSource Glyph
-        {
-            get => (ImageSource)GetValue(GlyphProperty);
-            set => SetValue(GlyphProperty, value);
-        }
-
-        public ImageSource HoverGlyph
-        {
-            get => (ImageSource)GetValue(HoverGlyphProperty);
-            set => SetValue(HoverGlyphProperty, value);
-        }
-
-        public ImageSource ShownGlyph => (ImageSource)GetValue(ShownGlyphProperty);
+        private static readonly DependencyPropertyKey ShownGlyphPropertyKey = DependencyProperty.RegisterReadOnly("ShownGlyph", typeof(ImageSource), typeof(GalleryItem), new PropertyMetadata(null));
+        private static readonly DependencyProperty ShownGlyphProperty = ShownGlyphPropertyKey.DependencyProperty;
 
         public GalleryItem()
         {
@@ -54,7 +40,8 @@ namespace DevExpress.Xpf.Bars
 
         private void UpdateShownGlyph(bool hovered)
         {
-            SetValue(ShownGlyphPropertyKey, hovered && HoverGlyph != null ? HoverGlyph : Glyph);
+            object hoverGlyph = GetValue(HoverGlyphProperty);
+            SetValue(ShownGlyphPropertyKey, hovered && hoverGlyph != null ? hoverGlyph : GetValue(GlyphProperty));
         }
     }
 }

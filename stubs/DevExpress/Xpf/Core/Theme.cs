@@ -1,12 +1,10 @@
-// Stand-in for DevExpress WPF (not the real library): a named application theme. Only the Windows 11 themes the
-// product selects (012 App, 023 ThemeAssignment) are known.
+// Stand-in for DevExpress WPF (not the real library): a named application theme. Only the theme 012 App selects
+// through it is given; 023 ThemeAssignment names the Windows 11 themes by their text.
 namespace DevExpress.Xpf.Core
 {
     public sealed class Theme
     {
         public static readonly Theme Win11Light = new Theme("Win11Light");
-        public static readonly Theme Win11Dark = new Theme("Win11Dark");
-        public static readonly Theme Win11System = new Theme("Win11System");
 
         private Theme(string name)
         {
@@ -14,7 +12,5 @@ namespace DevExpress.Xpf.Core
         }
 
         public string Name { get; }
-
-        public override string ToString() => Name;
     }
 }

@@ -18,11 +18,6 @@ namespace DevExpress.Xpf.Editors
             IsDropDownOpen = true;
         }
 
-        public void ClosePopup()
-        {
-            IsDropDownOpen = false;
-        }
-
         public void SelectAll()
         {
             (GetTemplateChild("PART_EditableTextBox") as TextBox)?.SelectAll();

@@ -1,6 +1,6 @@
 // Stand-in for DevExpress XtraReports (not the real library): the bands of a report. Page header and footer bands
-// stand on every page; the report header, the detail and the report footer bands flow down the pages in this
-// order, each control below the one before.
+// stand on every page; the report header and the detail bands flow down the pages in this order, each control
+// below the one before.
 using System.Collections.Generic;
 
 namespace DevExpress.XtraReports.UI
@@ -8,8 +8,6 @@ namespace DevExpress.XtraReports.UI
     public abstract class Band
     {
         public XRControlCollection Controls { get; } = new XRControlCollection();
-
-        public bool Visible { get; set; } = true;
     }
 
     public class ReportHeaderBand : Band
@@ -25,10 +23,6 @@ namespace DevExpress.XtraReports.UI
     }
 
     public class PageFooterBand : Band
-    {
-    }
-
-    public class ReportFooterBand : Band
     {
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for DevExpress XtraReports (not the real library): lays out a report's bands page by page and writes
-// them as PDF through PDFsharp. Page header and footer bands stand on every page; the report header, detail and
-// report footer bands flow below each other, text wrapped to the page width, a picture or table row that does
-// not fit moved to the next page.
+// them as PDF through PDFsharp (portrait, 1 inch margins). Page header and footer bands stand on every page; the
+// report header and detail bands flow below each other, text wrapped to the page width, a picture or table row
+// that does not fit moved to the next page.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
@@ -70,7 +70,7 @@ namespace DevExpress.XtraReports.UI
                     {
                         foreach (Band band in FlowBands())
                         {
-                            foreach (XRControl control in band.Controls.Where(control => control.Visible))
+                            foreach (XRControl control in band.Controls)
                             {
                                 Place(control);
                             }
@@ -89,10 +89,7 @@ namespace DevExpress.XtraReports.UI
 
         private IEnumerable<Band> FlowBands()
         {
-            return _report.Bands.OfType<ReportHeaderBand>()
-                .Concat<Band>(_report.Bands.OfType<DetailBand>())
-                .Concat(_report.Bands.OfType<ReportFooterBand>())
-                .Where(band => band.Visible);
+            return _report.Bands.OfType<ReportHeaderBand>().Concat<Band>(_report.Bands.OfType<DetailBand>());
         }
 
         private void NewPage()
@@ -107,16 +104,12 @@ namespace DevExpress.XtraReports.UI
             PdfPage page = _document.AddPage();
             double width = size.Width * PointsPerReportUnit;
             double height = size.Height * PointsPerReportUnit;
-            page.Width = XUnit.FromPoint(_report.Landscape ? height : width);
-            page.Height = XUnit.FromPoint(_report.Landscape ? width : height);
+            page.Width = XUnit.FromPoint(width);
+            page.Height = XUnit.FromPoint(height);
             _graphics = XGraphics.FromPdfPage(page);
 
-            Margins margins = _report.Margins ?? new Margins(0, 0, 0, 0);
-            _content = new XRect(
-                margins.Left * PointsPerReportUnit,
-                margins.Top * PointsPerReportUnit,
-                page.Width.Point - (margins.Left + margins.Right) * PointsPerReportUnit,
-                page.Height.Point - (margins.Top + margins.Bottom) * PointsPerReportUnit);
+            double margin = 100 * PointsPerReportUnit;
+            _content = new XRect(margin, margin, width - 2 * margin, height - 2 * margin);
 
             if (!_printBands)
             {
@@ -125,7 +118,7 @@ namespace DevExpress.XtraReports.UI
 
             // The page footer is placed at the page's bottom; the flow stops above it.
             _fixedBand = true;
-            Band footer = _report.Bands.OfType<PageFooterBand>().FirstOrDefault(band => band.Visible);
+            Band footer = _report.Bands.OfType<PageFooterBand>().FirstOrDefault();
             double footerHeight = footer == null ? 0 : MeasureFixedBand(footer);
             _y = _content.Bottom - footerHeight;
             _bottom = _content.Bottom;
@@ -133,7 +126,7 @@ namespace DevExpress.XtraReports.UI
 
             _y = _content.Top;
             _bottom = _content.Bottom - footerHeight;
-            PlaceAll(_report.Bands.OfType<PageHeaderBand>().FirstOrDefault(band => band.Visible));
+            PlaceAll(_report.Bands.OfType<PageHeaderBand>().FirstOrDefault());
             _fixedBand = false;
         }
 
@@ -144,7 +137,7 @@ namespace DevExpress.XtraReports.UI
                 return;
             }
 
-            foreach (XRControl control in band.Controls.Where(control => control.Visible))
+            foreach (XRControl control in band.Controls)
             {
                 Place(control);
             }
@@ -152,7 +145,7 @@ namespace DevExpress.XtraReports.UI
 
         private double MeasureFixedBand(Band band)
         {
-            return band.Controls.Where(control => control.Visible).Sum(control => control switch
+            return band.Controls.Sum(control => control switch
             {
                 XRTable table => table.Rows.Sum(row => RowHeight(row, CellWidths(row))) + Spacing,
                 XRLabel label => WrapLines(label, _content.Width).Count * LineHeight(label) + Spacing,
@@ -191,12 +184,11 @@ namespace DevExpress.XtraReports.UI
         {
             XFont font = ToXFont(label);
             double lineHeight = LineHeight(label);
-            var brush = new XSolidBrush(XColor.FromArgb(label.ForeColor.ToArgb()));
 
             foreach (string line in WrapLines(label, _content.Width))
             {
                 MakeRoom(lineHeight);
-                _graphics.DrawString(line, font, brush, new XRect(_content.Left, _y, _content.Width, lineHeight), ToFormat(label.TextAlignment));
+                _graphics.DrawString(line, font, XBrushes.Black, new XRect(_content.Left, _y, _content.Width, lineHeight), ToFormat(label.TextAlignment));
                 _y += lineHeight;
             }
 
@@ -263,17 +255,13 @@ namespace DevExpress.XtraReports.UI
                     var cellRect = new XRect(x, _y, widths[i], height);
                     DrawBorders(table.Borders, cellRect);
 
-                    if (cell.Visible)
+                    XFont font = ToXFont(cell);
+                    double lineHeight = LineHeight(cell);
+                    double lineY = _y + CellPadding;
+                    foreach (string line in WrapLines(cell, widths[i] - 2 * CellPadding))
                     {
-                        XFont font = ToXFont(cell);
-                        double lineHeight = LineHeight(cell);
-                        var brush = new XSolidBrush(XColor.FromArgb(cell.ForeColor.ToArgb()));
-                        double lineY = _y + CellPadding;
-                        foreach (string line in WrapLines(cell, widths[i] - 2 * CellPadding))
-                        {
-                            _graphics.DrawString(line, font, brush, new XRect(x + CellPadding, lineY, widths[i] - 2 * CellPadding, lineHeight), ToFormat(cell.TextAlignment));
-                            lineY += lineHeight;
-                        }
+                        _graphics.DrawString(line, font, XBrushes.Black, new XRect(x + CellPadding, lineY, widths[i] - 2 * CellPadding, lineHeight), ToFormat(cell.TextAlignment));
+                        lineY += lineHeight;
                     }
 
                     x += widths[i];
@@ -298,7 +286,7 @@ namespace DevExpress.XtraReports.UI
             for (int i = 0; i < row.Cells.Count; i++)
             {
                 XRTableCell cell = row.Cells[i];
-                double cellHeight = cell.Visible ? WrapLines(cell, widths[i] - 2 * CellPadding).Count * LineHeight(cell) : 0;
+                double cellHeight = WrapLines(cell, widths[i] - 2 * CellPadding).Count * LineHeight(cell);
                 height = Math.Max(height, cellHeight);
             }
 
@@ -328,7 +316,7 @@ namespace DevExpress.XtraReports.UI
 
         private double HeaderHeight()
         {
-            Band header = _report.Bands.OfType<PageHeaderBand>().FirstOrDefault(band => band.Visible);
+            Band header = _report.Bands.OfType<PageHeaderBand>().FirstOrDefault();
             return header == null ? 0 : MeasureFixedBand(header);
         }
 
@@ -383,12 +371,8 @@ namespace DevExpress.XtraReports.UI
             switch (alignment)
             {
                 case TextAlignment.TopCenter:
-                case TextAlignment.MiddleCenter:
-                case TextAlignment.BottomCenter:
                     return XStringFormats.TopCenter;
                 case TextAlignment.TopRight:
-                case TextAlignment.MiddleRight:
-                case TextAlignment.BottomRight:
                     return new XStringFormat { Alignment = XStringAlignment.Far, LineAlignment = XLineAlignment.Near };
                 default:
                     return XStringFormats.TopLeft;

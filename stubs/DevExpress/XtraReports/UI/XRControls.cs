@@ -9,9 +9,6 @@ namespace DevExpress.XtraReports.UI
 {
     public abstract class XRControl
     {
-        public bool Visible { get; set; } = true;
-
-        public string Name { get; set; }
     }
 
     /// <summary>
@@ -25,8 +22,6 @@ namespace DevExpress.XtraReports.UI
         /// Null gives Arial 10 pt.
         /// </summary>
         public Font Font { get; set; }
-
-        public Color ForeColor { get; set; } = Color.Black;
 
         public TextAlignment TextAlignment { get; set; } = TextAlignment.TopLeft;
     }

@@ -14,21 +14,9 @@ namespace DevExpress.XtraReports.UI
 
         public PaperKind PaperKind { get; set; } = PaperKind.Letter;
 
-        public bool Landscape { get; set; }
-
-        /// <summary>
-        /// In hundredths of an inch.
-        /// </summary>
-        public Margins Margins { get; set; } = new Margins(100, 100, 100, 100);
-
         public BandCollection Bands { get; } = new BandCollection();
 
         public event CancelEventHandler BeforePrint;
-
-        protected virtual void OnBeforePrint(CancelEventArgs e)
-        {
-            BeforePrint?.Invoke(this, e);
-        }
 
         /// <summary>
         /// Writes the report to the file (replacing it). A BeforePrint handler that cancels leaves the report's
@@ -53,7 +41,7 @@ namespace DevExpress.XtraReports.UI
             }
 
             var arguments = new CancelEventArgs();
-            OnBeforePrint(arguments);
+            BeforePrint?.Invoke(this, arguments);
 
             new PdfReportWriter(this, printBands: !arguments.Cancel).Write(stream);
         }

@@ -15,8 +15,6 @@ namespace DevExpress.Xpf.Utils.Themes
 
         public override Assembly Assembly => typeof(PaletteBrushThemeKeyExtension).Assembly;
 
-        public override object ProvideValue(IServiceProvider serviceProvider) => this;
-
         public override bool Equals(object obj)
         {
             return obj is PaletteBrushThemeKeyExtension other
@@ -28,7 +26,5 @@ namespace DevExpress.Xpf.Utils.Themes
         {
             return ((ResourceKey?.GetHashCode() ?? 0) * 397) ^ (ThemeName?.GetHashCode() ?? 0);
         }
-
-        public override string ToString() => $"{ThemeName}/{ResourceKey}";
     }
 }
