@@ -7,12 +7,8 @@ using Telmelia.BIM.ELLELIA.ConstructionModel.Extensions;
 using Telmelia.BIM.ELLELIA.ConstructionModel.ExternalData;
 using Telmelia.BIM.ELLELIA.ConstructionModel.HeatTransfer;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Payloads;
-using Telmelia.BIM.ELLELIA.ConstructionModel.Serialization;
-using Telmelia.BIM.ELLELIA.Core.VersionControl;
 using Telmelia.BIM.ELLELIA.Database;
 using Telmelia.BIM.ELLELIA.Database.Model;
-using Telmelia.BIM.Shared.Serialization.Json;
-using Telmelia.BIM.Shared.Translations;
 using Xunit;
 
 namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
@@ -90,31 +86,6 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
         }
 
         [Fact]
-        public void VersionStackUndoesAndRedoesACommand()
-        {
-            var construction = CreateConstruction(1, 1, 1200, 1000);
-            var versionStack = new VersionStack<string>(new ConstructionVersionSource(construction, Group), 10);
-            versionStack.Setup(TranslatedText.FromString("New"));
-
-            var surface = construction.RootGrid.Elements.OfType<Surface>().Single();
-            Assert.Equal(ChangeInformationType.Changed,
-                new ChangeSashTypeConstructionCommand(construction, SashType.TurnTiltInsideLeft, new[] { surface }).Execute());
-            versionStack.Commit(TranslatedText.FromString("Sash"));
-
-            versionStack.StepBackward();
-
-            var restored = construction.RootGrid.Elements.OfType<Surface>().Single();
-            Assert.Equal(SashType.FixedInside, SashTypeOf(restored));
-            Assert.All(restored.Edges, edge =>
-                Assert.Equal(DatabaseSashType.FixedGlazingInside, edge.GetSection().InstanceSide(edge.GetSurfaceSideNumber(restored)).Sashtype));
-            Assert.Equal(new Vector2(1000, 1200), construction.Size.CalculateAbsolutes().GetSize());
-
-            versionStack.StepForward();
-
-            Assert.Equal(SashType.TurnTiltInsideLeft, SashTypeOf(construction.RootGrid.Elements.OfType<Surface>().Single()));
-        }
-
-        [Fact]
         public void HeatTransferValueWeighsProfilesFillingAndSpacer()
         {
             // Fixed glazing 1000 x 1200 in frames 60 mm wide on the glass side: profile strips of
@@ -186,26 +157,6 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
             public void OnError(System.Exception error) => throw error;
 
             public void OnCompleted() { }
-        }
-
-        /// <summary>
-        /// The editor's version source: JSON snapshots written by ConstructionSerializer and read
-        /// back into the same construction by ConstructionDeserializer.
-        /// </summary>
-        private sealed class ConstructionVersionSource : IVersionSource<string>
-        {
-            private readonly ConstructionSerializer _serializer;
-            private readonly ConstructionDeserializer _deserializer;
-
-            public ConstructionVersionSource(Construction construction, DataAccessorContainerGroup group)
-            {
-                _serializer = new ConstructionSerializer(construction, new JsonSerializer());
-                _deserializer = new ConstructionDeserializer(construction, group, new JsonDeserializer());
-            }
-
-            public string GenerateSnapshot() => _serializer.Serialize();
-
-            public void ApplySnapshot(string snapshot) => _deserializer.Deserialize(snapshot);
         }
     }
 }

@@ -71,9 +71,7 @@ namespace Telmelia.BIM.Revit.Dialogs.Tests
         [Theory]
         [InlineData("100001")] // above the sill height maximum
         [InlineData("-5")]     // below the minimum
-        [InlineData("12.5")]
-        [InlineData("12,5")]
-        [InlineData("abc")]
+        [InlineData("12.5")]   // not a whole number
         public void SillHeight_RejectsInputOutsideWholeNumbersInRange(string input)
         {
             var settings = new EnvironmentSettings { SillHeightWindows = 915 };

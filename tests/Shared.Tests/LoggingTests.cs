@@ -24,7 +24,6 @@ public sealed class LoggingTests : IDisposable
         // export the logger to the ErrorOut file.
         var exception = Record(() => throw new InvalidOperationException("outer", new IOException("inner")));
         LogEntry entry = LoggerSingleton.Instance.AddException(exception);
-        Assert.Same(LoggerSingleton.Instance, LoggerSingleton.Instance);
 
         string errorOut = Path.Combine(_directory, "error.xml");
         File.WriteAllText(errorOut, new string('x', 100000));
