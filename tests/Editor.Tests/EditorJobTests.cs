@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Numerics;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Telmelia.BIM.ELLELIA.ConstructionModel;
 using Telmelia.BIM.ELLELIA.ConstructionModel.Commands;
@@ -27,6 +29,7 @@ using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.BackstageMenu;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Enums;
 using Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels.Ribbon;
+using Telmelia.BIM.ELLELIA.WPF.SystemSelector;
 using Telmelia.BIM.Shared.Translations;
 using Xunit;
 
@@ -249,6 +252,22 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
 
             Assert.Contains(blocks, block => mullionBlocks.Contains(block.Id) && block.Elements.CalculateBoundings() is var bounds
                 && bounds.P0.X < 1200 && bounds.P1.X > 1200);
+        }
+
+        [Fact]
+        public void SystemSelectionOffersTheProtectedSuiteLockedToALoginWithoutLicence()
+        {
+            // The sample's "AL75 Door" is demo-only (protected), "AL70 Window" public.
+            var unlicensed = new StartupInformations(LaunchMode.StandAlone, Group, new LoginData(UserData.CreateEmpty(), LicensingType.NoLicense, false),
+                Root, new CustomizationModel(), Path.Combine(Root, "Settings"), Startup.UserSettings);
+            // The suite lists SystemSelection hands its dialog (a WPF window, where its public calls end under Mono).
+            var lists = (IReadOnlyList<SuiteDefinitionSelectionItem>)typeof(SystemSelection)
+                .GetMethod("CreateSuiteDefinitionSelectionModels", BindingFlags.NonPublic | BindingFlags.Instance)!
+                .Invoke(new SystemSelection(unlicensed), null);
+            var suites = lists.SelectMany(list => list.SuiteDefinitionSelectionModels).ToList();
+
+            Assert.Equal(new[] { "AL75 Door" }, suites.Where(suite => suite.LockedByLicense).Select(suite => suite.SuiteDefinition.Item.Name).Distinct());
+            Assert.Contains(suites, suite => suite.SuiteDefinition.Item.Name == "AL70 Window");
         }
 
         [Theory]
