@@ -8,14 +8,20 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Example;
 /// <summary>
 /// Plays the shell for the L2B preview handler: hands it the selected file and shows the preview
 /// control it returns in a form.
-/// Usage: L2BPreviewExample.exe [file.L2B]; without a path a sample L2B file is written to the temp folder.
+/// Usage: L2BPreviewExample.exe file.L2B
 /// </summary>
 internal static class Program
 {
     [STAThread]
     private static int Main(string[] args)
     {
-        var filePath = args.Length > 0 ? args[0] : SampleL2BWriter.Write(Path.Combine(Path.GetTempPath(), "Sample.L2B"));
+        if (args.Length == 0)
+        {
+            Console.Error.WriteLine("Usage: L2BPreviewExample.exe file.L2B");
+            return 1;
+        }
+
+        var filePath = args[0];
         if (!File.Exists(filePath))
         {
             Console.Error.WriteLine($"File not found: {filePath}");
