@@ -137,10 +137,20 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
         public void ImportElevations_ExportsTheChosenElevation_AndStopsAtTheImportDialog()
         {
             var projectGuid = LogInWithASelectedProject();
-            Service.CreateElevation(projectGuid);
+            var chosen = Service.CreateElevation(projectGuid).ElevationData.Single();
+            var before = Directory.GetFiles(Path.GetTempPath(), "*.L2B");
 
             Assert.Equal(Result.Failed, _session.Press("Import elevations", out var stop));
             PluginSession.AssertStoppedAtWpf(stop, "ApiImportElevationCommand");
+
+            // The job stopped with the L2B it had LogiKal export (V2: into the temp folder) read and not yet removed.
+            var export = Directory.GetFiles(Path.GetTempPath(), "*.L2B").Except(before).Single();
+            using (var scope = new L2BProjectImporter().ReadFromFile(export))
+            {
+                Assert.Equal(chosen.ElevationGuid, ((LogiKalElementOrigin)scope.Content.Single().ElementOrigin).Guid);
+            }
+
+            File.Delete(export);
         }
 
         [Fact]
