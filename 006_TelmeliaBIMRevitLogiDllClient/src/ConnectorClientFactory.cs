@@ -49,8 +49,10 @@ public sealed class ConnectorClientFactory
             channel.ServiceChannel.Ping();
             return true;
         }
-        // Mono reports a refused connection as the plain SocketException.
-        catch (Exception exception) when (exception is EndpointNotFoundException || exception is System.Net.Sockets.SocketException)
+        // Mono reports a refused connection as the plain SocketException, and a connection the starting service
+        // drops as an IOException.
+        catch (Exception exception) when (exception is EndpointNotFoundException || exception is System.Net.Sockets.SocketException
+            || exception is System.IO.IOException)
         {
             LoggerSingleton.Instance.AddMessage($"Unable to ping service at '{channel.ServiceAddress.AddressWithEndpoint}'. Tried {tries} times out of {maxTries}.", LoggerPriority.Error);
             return false;
