@@ -139,12 +139,8 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
             }
 
             var type = element as ElementType ?? element.GetElementType();
-            width = parameters.TryGetParameter(UnlinkedParameterDefinitionType.DesignWidthIdentifier, out _)
-                ? ReadLength(parameters, UnlinkedParameterDefinitionType.DesignWidthIdentifier)
-                : UnitConverter.FeetToMillimeter(type?.get_Parameter(BuiltInParameter.FAMILY_WIDTH_PARAM)?.AsDouble() ?? 0);
-            height = parameters.TryGetParameter(UnlinkedParameterDefinitionType.DesignHeightIdentifier, out _)
-                ? ReadLength(parameters, UnlinkedParameterDefinitionType.DesignHeightIdentifier)
-                : UnitConverter.FeetToMillimeter(type?.get_Parameter(BuiltInParameter.FAMILY_HEIGHT_PARAM)?.AsDouble() ?? 0);
+            width = ReadLength(parameters, UnlinkedParameterDefinitionType.DesignWidthIdentifier, type, BuiltInParameter.FAMILY_WIDTH_PARAM);
+            height = ReadLength(parameters, UnlinkedParameterDefinitionType.DesignHeightIdentifier, type, BuiltInParameter.FAMILY_HEIGHT_PARAM);
         }
 
         private static IElementOrigin ReadOrigin(ElementParameterController parameters)
@@ -177,8 +173,11 @@ namespace Telmelia.BIM.Revit.FamilyGeneration
         private static Guid ReadGuid(ElementParameterController parameters, UnlinkedParameterDefinitionType type) =>
             Guid.TryParse(ReadString(parameters, type), out var guid) ? guid : Guid.Empty;
 
-        private static double ReadLength(ElementParameterController parameters, UnlinkedParameterDefinitionType type) =>
-            parameters.TryGetParameter(type, out var parameter) && parameter.HasValue ? UnitConverter.FeetToMillimeter(parameter.Double) : 0d;
+        /// <summary>The plug-in's length parameter in millimetres; where the family has none, the type's own built-in one.</summary>
+        private static double ReadLength(ElementParameterController parameters, UnlinkedParameterDefinitionType type, Element elementType, BuiltInParameter typeLength) =>
+            parameters.TryGetParameter(type, out var parameter)
+                ? parameter.HasValue ? UnitConverter.FeetToMillimeter(parameter.Double) : 0d
+                : UnitConverter.FeetToMillimeter(elementType?.get_Parameter(typeLength)?.AsDouble() ?? 0);
 
         /// <summary>The document as the exchange formats describe it: its project data and levels (heights in millimetres).</summary>
         private static ElementDocument CreateElementDocument(Document document)
