@@ -23,7 +23,7 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
             }
             // With exactly two vertices the result holds one element; if the second vertex is an
             // arc it becomes a PolygonArc and is rejected.
-            PolygonLine polygonElement = BuildPrimitiveElements(color, false, vertices)[0] as PolygonLine;
+            PolygonLine polygonElement = BuildPrimitiveElements(color, vertices)[0] as PolygonLine;
             if (polygonElement != null)
             {
                 return new GlassSeparator(polygonElement.StartPoint, polygonElement.EndPoint, color);
@@ -57,12 +57,12 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
 
             if (IsPolygon(vertices))
             {
-                IReadOnlyList<PrimitiveElement> elements = BuildPrimitiveElements(color, true, vertices);
+                IReadOnlyList<PrimitiveElement> elements = BuildPrimitiveElements(color, vertices);
                 yield return new Polygon(elements);
             }
             else
             {
-                IReadOnlyList<PrimitiveElement> elements = BuildPrimitiveElements(color, false, vertices);
+                IReadOnlyList<PrimitiveElement> elements = BuildPrimitiveElements(color, vertices);
                 foreach (PrimitiveElement element in elements)
                 {
                     yield return element;
@@ -85,7 +85,7 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
             return startPoint.AlmostEqual(endPoint.Vertex, 1e-05f);
         }
 
-        private static IReadOnlyList<PrimitiveElement> BuildPrimitiveElements(Color color, bool polygon, params Vertex[] vertices)
+        private static IReadOnlyList<PrimitiveElement> BuildPrimitiveElements(Color color, params Vertex[] vertices)
         {
             List<PrimitiveElement> elements = new List<PrimitiveElement>();
             if (vertices.Length == 0)
@@ -93,11 +93,11 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
                 return elements;
             }
 
+            // In a closed polygon the last vertex repeats the first within 1e-05, so the edge (or
+            // arc) to it closes the outline.
             Vertex currentPoint = null;
             for (int i = 0; i < vertices.Length; i++)
             {
-                // In a closed polygon the last vertex repeats the first within 1e-05, so the edge (or
-                // arc) to it closes the outline.
                 Vertex vertex = vertices[i];
                 if (currentPoint == null)
                 {
