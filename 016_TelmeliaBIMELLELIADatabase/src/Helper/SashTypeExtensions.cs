@@ -15,8 +15,6 @@ namespace Telmelia.BIM.ELLELIA.Database.Helper
             return sashType switch
             {
                 SashType.Unknown => DatabaseSashType.Unknown,
-                // Gallery names without a code in the catalogue: no stored category either.
-                SashType.Fixed or SashType.Tilt or SashType.Oneleaved or SashType.Leaf => DatabaseSashType.Unknown,
                 SashType.FixedOutside => DatabaseSashType.FixedGlazingOutside,
                 SashType.FixedInside => DatabaseSashType.FixedGlazingInside,
                 /*Inside*/

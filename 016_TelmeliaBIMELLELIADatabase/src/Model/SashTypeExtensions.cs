@@ -12,7 +12,12 @@ public static class SashTypeExtensions {
     public static DatabaseSashType AsDataBaseType(this SashType sashType) {
 
         switch (sashType) {
-            case SashType.Unknown: {
+            case SashType.Unknown:
+            // Gallery names without a code in the catalogue: no stored category either.
+            case SashType.Fixed:
+            case SashType.Tilt:
+            case SashType.Oneleaved:
+            case SashType.Leaf: {
                 return DatabaseSashType.Unknown;
             }
             case SashType.FixedOutside: {
