@@ -102,6 +102,15 @@ public sealed class TranslationCoreTests : IDisposable
             languages.Select(language => language.IsoCode + ":" + language.Name).OrderBy(x => x));
     }
 
+    [Fact]
+    public void GZippedDatCatalogueIsRead()
+    {
+        File.WriteAllBytes(Path.Combine(_directory, "lang3.dat"), TranslationSources.GZipped(TranslationSources.Dat(
+            (1000, 525, null, "Sélection"))));
+
+        Assert.Equal("Sélection", new TranslationFactory(_directory).CreateTranslationsAccessor("fr").Tx("Selektion", 1000, 525));
+    }
+
     [Theory]
     [InlineData("#1 und #2", "a und b")]
     [InlineData("#2#1", "ba")]

@@ -72,4 +72,15 @@ internal static class TranslationSources
         }
         return zip.ToArray();
     }
+
+    /// <summary>The catalogue compressed with GZip.</summary>
+    public static byte[] GZipped(byte[] content)
+    {
+        var gzip = new MemoryStream();
+        using (var stream = new GZipStream(gzip, CompressionMode.Compress, true))
+        {
+            stream.Write(content, 0, content.Length);
+        }
+        return gzip.ToArray();
+    }
 }

@@ -23,6 +23,18 @@ namespace Telmelia.Framework.Translation.Core.Impl
             {
                 if (IsZipFile(inputStream))
                 {
+                    byte[] header = new byte[4];
+                    inputStream.Read(header, 0, 4);
+                    inputStream.Position = 0;
+                    if (IsFileGZip(header))
+                    {
+                        using (var gzipStream = new GZipStream(inputStream, CompressionMode.Decompress))
+                        {
+                            gzipStream.CopyTo(unzippedStream);
+                        }
+                        unzippedStream.Position = 0;
+                        return CreateTranslationDictonary(unzippedStream);
+                    }
                     // The ZipArchive owns the input stream and disposes it when this block ends.
                     using (var archive = new ZipArchive(inputStream, ZipArchiveMode.Read))
                     {
@@ -180,7 +192,7 @@ namespace Telmelia.Framework.Translation.Core.Impl
         /// <returns>The bool</returns>
         internal static bool IsFileGZip(byte[] data)
         {
-            // A GZip stream is also reported as a zip, but ZipArchive cannot open it.
+            // A GZip stream is also reported as compressed and is opened with GZipStream.
             return BitConverter.ToUInt16(data, 0) == 0x8B1F;
         }
 
