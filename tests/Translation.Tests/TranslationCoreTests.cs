@@ -103,6 +103,15 @@ public sealed class TranslationCoreTests : IDisposable
     }
 
     [Fact]
+    public void LprojEntriesAfterABlankLineAreRead()
+    {
+        File.WriteAllText(Path.Combine(_directory, "en.lproj", "Localizable.strings"),
+            TranslationSources.Strings(("1000.408", "A serious error occurred!")) + "\n" + TranslationSources.Strings(("1000.525", "Selection")));
+
+        Assert.Equal("Selection", new TranslationFactory(_directory).CreateTranslationsAccessor("en").Tx("Selektion", 1000, 525));
+    }
+
+    [Fact]
     public void GZippedDatCatalogueIsRead()
     {
         File.WriteAllBytes(Path.Combine(_directory, "lang3.dat"), TranslationSources.GZipped(TranslationSources.Dat(

@@ -24,10 +24,12 @@ namespace Telmelia.Framework.Translation.Core.Impl
             Dictionary<string, string> pairs = new Dictionary<string, string>();
 
             int i = 0;
-            // Reading stops at the first empty line, so any lines after a blank line are ignored.
-            while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+            // Reading stops at the end of the stream; empty lines are skipped.
+            while ((line = reader.ReadLine()) != null)
             {
                 i++;
+                if (line.Length == 0)
+                    continue;
                 // Splitting at the first '=' keeps any '=' inside the value.
                 string[] keyValueParts = line.Split(new[] { '=' }, 2);
 
