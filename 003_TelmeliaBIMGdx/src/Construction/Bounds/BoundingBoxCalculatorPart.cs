@@ -10,7 +10,7 @@ namespace Telmelia.BIM.Gdx.Construction.Bounds
     public abstract class BoundingBoxCalculatorPart<T> : IBoundingBoxCalculatorPart
     {
         /// <summary>
-        /// This predicate is the only filter, so one part may claim any payload type.
+        /// This predicate filters payloads that are already of type <typeparamref name="T"/>.
         /// </summary>
         private readonly Func<NodePayload, LogiKalSimplificationLevel, bool> _supports;
 
@@ -27,9 +27,9 @@ namespace Telmelia.BIM.Gdx.Construction.Bounds
         /// <returns></returns>
         public bool Supports(NodePayload node, LogiKalSimplificationLevel lod)
         {
-            // This only checks the predicate and does not cast. Calculate in the derived class
+            // This checks the payload type and the predicate and does not cast. Calculate in the derived class
             // still receives T.
-            return _supports(node, lod);
+            return node is T && _supports(node, lod);
         }
       
         /// <summary>
