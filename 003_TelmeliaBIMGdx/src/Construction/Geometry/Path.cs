@@ -91,6 +91,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
 
             foreach (Segment segment in _segments)
                 segment.Transform(matrix);
+            _points.Set();
 
             Changed?.Invoke(this);
         }
@@ -109,7 +110,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
         }
 
         /// <summary>
-        /// Unlike Line and Arc, this raises Changed but does not mark the cached points dirty.
+        /// Like Line and Arc, this marks the cached points dirty and raises Changed.
         /// </summary>
         public Path Append(Segment segment)
         {
@@ -117,6 +118,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
                 throw new ArgumentNullException(nameof(segment));
 
             _segments.Add(segment);
+            _points.Set();
 
             Changed?.Invoke(this);
             return this;
@@ -198,6 +200,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
         public void Remove(int segmentIdx)
         {
             _segments.RemoveAt(segmentIdx);
+            _points.Set();
             Changed?.Invoke(this);
         }
         #endregion 
