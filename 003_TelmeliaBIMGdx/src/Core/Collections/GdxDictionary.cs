@@ -76,9 +76,12 @@ namespace Telmelia.BIM.Gdx.Core.Collections
             // being enumerated. The method returns the number of keys removed.
             var filtered = _data.Keys.Where(match.Invoke).ToArray();
 
-            foreach (var key in filtered)
+            using (AcquireOperationScope(OperationBehavior.Manual))
             {
-                _data.Remove(key);
+                foreach (var key in filtered)
+                {
+                    Remove(key);
+                }
             }
 
             return filtered.Length;
