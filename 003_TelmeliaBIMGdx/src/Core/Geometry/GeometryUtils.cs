@@ -104,7 +104,7 @@ namespace Telmelia.BIM.Gdx.Core.Geometry
                 throw new InvalidOperationException("Length should not be 0");
             }
 
-            var arcCosine = Math.Acos(dotProduct / len);
+            var arcCosine = Math.Acos(Math.Max(-1.0, Math.Min(1.0, dotProduct / len)));
 
             double perpDotProduct = vector1.GetPerpDotProduct(vector2);
 
