@@ -47,12 +47,13 @@ namespace Telmelia.BIM.Gdx.Diagnostics.Logging
         }
 
         /// <summary>
-        /// Unlike the other levels, this one does not check the message for null and does not pass
-        /// the exception on.
+        /// Unlike the other levels, this one does not check the message for null. The message is
+        /// written before the exception.
         /// </summary>
         public override void Fatal(string message, Exception exception)
         {
             _logger.AddMessage("GDX/Fatal: " + message);
+            _logger.AddException(exception);
         }
     }
 }
