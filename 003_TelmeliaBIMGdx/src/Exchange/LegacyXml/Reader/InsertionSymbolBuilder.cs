@@ -91,12 +91,12 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
             // Y is swapped for X when the normal is close to ±Y.
             if (Math.Abs(normal.Y) < 0.9)
             {
-                vector1 = Vector3D.UnitVectorY.GetCrossProduct(normal);
+                vector1 = Vector3D.UnitVectorY.GetCrossProduct(normal).Normalized;
                 vector2 = normal.GetCrossProduct(vector1);
             }
             else
             {
-                vector2 = normal.GetCrossProduct(Vector3D.UnitVectorX);
+                vector2 = normal.GetCrossProduct(Vector3D.UnitVectorX).Normalized;
                 vector1 = vector2.GetCrossProduct(normal);
             }
 
