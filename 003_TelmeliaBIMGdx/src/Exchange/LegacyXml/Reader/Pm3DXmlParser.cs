@@ -800,7 +800,7 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
                     // The distance between the origins of the two polygon paths is taken as the
                     // layer's thickness.
                     var paneLayerThickness = (backSide.System.Zero - frontSide.System.Zero).Length;
-                    while (paneLayerIndex * 2 <= polygonPaths.Count + 2)
+                    while (paneLayerIndex * 2 <= polygonPaths.Count + 2 && paneLayerIndex < paneLayerThicknesses.Length)
                     {
                         var isPane = paneLayerIndex % 2 == 0;
                         var paneLayerCandidateThickness = paneLayerThicknesses[paneLayerIndex];
