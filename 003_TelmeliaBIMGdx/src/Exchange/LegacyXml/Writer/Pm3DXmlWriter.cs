@@ -443,11 +443,11 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Writer
 
             writer.WriteStartElement("CUT");
             var angleIndex = 0;
-            // The first cut writes LEFT1ANGLE and every later cut writes LEFT2ANGLE. With more
-            // than two cuts, each later write targets LEFT2ANGLE again. The angle is pi/2 minus
+            // The first cut writes LEFT1ANGLE and the second cut writes LEFT2ANGLE. Cuts after
+            // the second write no angle. The angle is pi/2 minus
             // atan2 of the normal's Y and X components, in degrees. Example: a normal along the
             // tangent gives 90.
-            foreach (var cut in cuts)
+            foreach (var cut in cuts.Take(2))
             {
                 writer.WriteAttributeDouble(++angleIndex == 1 ? "LEFT1ANGLE" : "LEFT2ANGLE",
                     determineAngle(profilePart.NormedAxis.System.Pivot.X, profilePart.NormedAxis.System.Pivot.Y, cut.NormedPlane.Normal)
