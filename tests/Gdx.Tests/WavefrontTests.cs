@@ -61,5 +61,21 @@ namespace Telmelia.BIM.Gdx.Tests
             Assert.Equal(new Point3D(1100, 600, 380), mesh.Vertices.Aggregate(Point3D.Max));
             Assert.Contains(element.GroupNames, name => name.StartsWith("Line_"));
         }
+
+        [Fact]
+        public void ObjectsSharingVerticesGetTheirOwnAndEarlierResultsStay()
+        {
+            var reader = new WavefrontObjReader();
+            var read = reader.Read(Obj("v 0 0 0", "v 1 0 0", "v 0 1 0", "v 1 1 0", "o a", "f 1 2 3", "o b", "f 2 4 3"));
+            reader.Read(Obj("v 0 0 0", "v 1 0 0", "v 0 1 0", "f 1 2 3"));
+
+            Assert.Equal(new[] { "a", "b" }, read.Select(element => element.ObjectName));
+            var mesh = read[1].Geometry;
+            var triangle = Assert.Single(mesh.Triangles);
+            Assert.Equal(new[] { new Point3D(1, 0, 0), new Point3D(1, 1, 0), new Point3D(0, 1, 0) },
+                new[] { mesh.Vertices[triangle.A], mesh.Vertices[triangle.B], mesh.Vertices[triangle.C] });
+        }
+
+        private static Stream Obj(params string[] lines) => new MemoryStream(Encoding.UTF8.GetBytes(string.Join("\n", lines)));
     }
 }

@@ -102,7 +102,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Reader
                     Flush();
                 }
                 
-                return _elements;
+                return _elements.ToArray();
             }
             catch (InvalidDataException ex)
             {
@@ -305,6 +305,7 @@ namespace Telmelia.BIM.Gdx.Exchange.WaveFront.Reader
             }
 
             _builder.Reset();
+            _builderIndexLookup.Clear();
             _currentElement = new ObjElement();
         }
 
