@@ -244,9 +244,8 @@ public sealed class ModelProvider : GraphObserver, IGdxObservable<ProviderEventB
         {
             case Construction.Marker.ITriangulateable:
             {
-                // The first LoD is tessellated into the current batch. Every further LoD gets its
-                // own new level and step, appended to the same chunk, so coarse geometry is
-                // published before finer detail.
+                // The first LoD is tessellated into the current batch. Every further LoD follows it
+                // in the same group, so coarse geometry precedes finer detail.
                 LogiKalSimplificationLevel[] supportedLoDs = _tesselationStrategy.GetLods(payload).ToArray();
 
                 // No supported LoD means no geometry event at all for this payload.
@@ -259,8 +258,7 @@ public sealed class ModelProvider : GraphObserver, IGdxObservable<ProviderEventB
                 Tesselate(payload, firstLod, eventGroup);
 
                 foreach(LogiKalSimplificationLevel detailingLod in supportedLoDs.Skip(1))
-                    step.Owner.Owner.Add().Add().Enqueue(batch =>
-                        Tesselate(payload, detailingLod, batch.GetOrAddGroup(payload.Owner)));
+                    Tesselate(payload, detailingLod, eventGroup);
                 break;
             }
             case Construction.InsertionSymbol insertionSymbol:
