@@ -85,7 +85,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation.Merge
     {
       // Holds the pivot for every node. Entries are offset by the current depth so that each
       // subtree's pivot slot stays unique.
-      int[] forest = new int[last - first + 1];
+      int[] forest = new int[last + 1];
       Stack<int> ends = new Stack<int>();
       KdTree<T> tree = new KdTree<T>(xs, first, last, forest, lts);
       int lev = 0;
