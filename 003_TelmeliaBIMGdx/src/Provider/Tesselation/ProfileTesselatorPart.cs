@@ -208,6 +208,8 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
 
             public LogiKalSimplificationLevel LevelOfDetail;
 
+            public bool ConsiderCuts;
+
             public ProfilePart Profile;
 
             /// <summary>
@@ -224,9 +226,8 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
             ProfileTesselationSettings profileTesselationSettings)
         {
             var result = _cachedCheckPayloadResult.Value;
-            // The cache key is payload reference and level only; a later call with different
-            // settings for the same pair reuses the earlier result.
-            if (result != null && result.LevelOfDetail == lod && ReferenceEquals(result.Profile, payload))
+            // The cache key is payload reference, level and whether cuts are considered.
+            if (result != null && result.LevelOfDetail == lod && result.ConsiderCuts == profileTesselationSettings.ConsiderCuts && ReferenceEquals(result.Profile, payload))
             {
                 return result;
             }
@@ -240,7 +241,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
             ProfileTesselationSettings profileTesselationSettings)
         {
             // Returned unsupported unless every check below passes.
-            var result = new CheckedPayload { LevelOfDetail = lod };
+            var result = new CheckedPayload { LevelOfDetail = lod, ConsiderCuts = profileTesselationSettings.ConsiderCuts };
 
             // check basic compatibility for cast
             if (!(payload is ProfilePart profile))
