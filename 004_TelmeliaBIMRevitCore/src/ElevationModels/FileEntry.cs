@@ -51,7 +51,7 @@ public sealed class FileEntry
         if (!FileExists())
             throw new FileNotFoundException(nameof(FileName), FileName);
 
-        using var stream = CreateFileStream();
+        using var stream = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
         if (stream is not null)
         {
             using var ms = new MemoryStream();
