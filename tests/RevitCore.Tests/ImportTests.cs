@@ -146,6 +146,25 @@ namespace Telmelia.BIM.Revit.Core.Tests
             }
         }
 
+        [Fact]
+        public void L2BArchive_WithFolderEntries_IsImported()
+        {
+            // Many archiving tools store each folder as an entry of its own (a name ending in '/').
+            var file = WriteArchive(".L2B", ("Projects/", string.Empty), ("LogiKalExport.xml", "<ProjectRegistry><Projects /></ProjectRegistry>"));
+            try
+            {
+                using (var scope = new L2BProjectImporter().ReadFromFile(file))
+                {
+                    Assert.True(Directory.Exists(Path.Combine(scope.DirectoryLocation, "Projects")));
+                    Assert.Empty(scope.Content);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         private static XElement Files(params string[] names) =>
             new XElement("Files", names.Select(name => new XElement("File", new XAttribute("Type", "svg"), name)));
 

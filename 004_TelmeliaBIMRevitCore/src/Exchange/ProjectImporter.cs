@@ -61,6 +61,12 @@ public abstract class ProjectImporter
                     Directory.CreateDirectory(destinationDirectory);
                 }
 
+                // Folder entries carry no file name; their folder has been created above.
+                if (string.IsNullOrEmpty(entry.Name))
+                {
+                    continue;
+                }
+
                 // ExtractToFile does not overwrite, so two entries mapping to the same path make
                 // the import throw.
                 entry.ExtractToFile(destinationPath);
