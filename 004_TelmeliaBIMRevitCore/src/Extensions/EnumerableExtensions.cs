@@ -46,10 +46,21 @@ namespace Telmelia.BIM.Revit.Core.Extensions
                 throw new ArgumentNullException(nameof(equalityComparer));
             }
             
-            var hashSet = new HashSet<T>(equalityComparer);
             // Lazy. Every repeat after the first occurrence is yielded, so [a, a, a] yields a
             // twice.
-            return source.Where(item => !hashSet.Add(item));
+            return GetDuplicatesIterator(source, equalityComparer);
+        }
+
+        private static IEnumerable<T> GetDuplicatesIterator<T>(IEnumerable<T> source, IEqualityComparer<T> equalityComparer)
+        {
+            var hashSet = new HashSet<T>(equalityComparer);
+            foreach (var item in source)
+            {
+                if (!hashSet.Add(item))
+                {
+                    yield return item;
+                }
+            }
         }
 
         public static IEnumerable<T> GetDuplicates<T>(this IEnumerable<T> source)
