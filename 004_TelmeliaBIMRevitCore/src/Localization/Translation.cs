@@ -19,6 +19,8 @@ namespace Telmelia.BIM.Revit.Core.Localization
 
         private ITranslationAccessor _translationAccessor;
 
+        private readonly List<ITranslationObserver> _observers = new List<ITranslationObserver>();
+
         /// <summary>
         /// The accessor starts on the default language until ApplyLanguage is called.
         /// </summary>
@@ -45,6 +47,7 @@ namespace Telmelia.BIM.Revit.Core.Localization
             }
 
             _translationAccessor.Attach(observer);
+            _observers.Add(observer);
         }
 
         void ITranslationAccessor.Detach(ITranslationObserver observer)
@@ -55,6 +58,7 @@ namespace Telmelia.BIM.Revit.Core.Localization
             }
 
             _translationAccessor.Detach(observer);
+            _observers.Remove(observer);
         }
 
         string ITranslationAccessor.GetTranslationByIdentifiers(int productId, int translationIndex)
@@ -125,7 +129,14 @@ namespace Telmelia.BIM.Revit.Core.Localization
                 return;
             }
 
+            var previousAccessor = _translationAccessor;
             _translationAccessor = _translationFactory.CreateTranslationsAccessor(isoCode, fallbackisoCodes);
+
+            foreach (var observer in _observers)
+            {
+                previousAccessor.Detach(observer);
+                _translationAccessor.Attach(observer);
+            }
         }
 
         private static bool ValidateCultureInfo(
@@ -137,7 +148,8 @@ namespace Telmelia.BIM.Revit.Core.Localization
             
             // A neutral culture has no more specific parent to try, so an unsupported one ends the
             // search.
-            if (cultureInfo.IsNeutralCulture && !supportedLanguages.Contains(cultureInfo))
+            if ((cultureInfo.IsNeutralCulture || cultureInfo.Equals(cultureInfo.Parent)) &&
+                !supportedLanguages.Contains(cultureInfo))
             {
                 return false;
             }
