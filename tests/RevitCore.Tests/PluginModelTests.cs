@@ -94,6 +94,27 @@ namespace Telmelia.BIM.Revit.Core.Tests
             }
         }
 
+        [Fact]
+        public void Definition_WithoutWhitespaceBetweenElements_KeepsEveryElement()
+        {
+            var model = new PluginModelXmlFileReader().ReadFromFile(ShippedDefinition);
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            try
+            {
+                System.Xml.Linq.XDocument.Load(ShippedDefinition).Save(file, System.Xml.Linq.SaveOptions.DisableFormatting);
+                var compact = new PluginModelXmlFileReader().ReadFromFile(file);
+
+                Assert.Equal(model.UpgradeCode, compact.UpgradeCode);
+                Assert.Equal(model.BrandingModel.DistributionVersion, compact.BrandingModel.DistributionVersion);
+                Assert.Equal(AllButtons(model).Select(b => b.Caption.DefaultTranslation), AllButtons(compact).Select(b => b.Caption.DefaultTranslation));
+                Assert.Equal(model.Commands.Keys, compact.Commands.Keys);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Theory]
         [InlineData("<Definition><Version>2.2</Version></Definition>")]
         [InlineData("<Definition><Plugin><Commands><Command><Guid>{5E002B9D-BC10-4A2B-A42A-5D701A5A504C}</Guid><StaticCommand><Mode Key=\"x\" /></StaticCommand></Command></Commands></Plugin></Definition>")]

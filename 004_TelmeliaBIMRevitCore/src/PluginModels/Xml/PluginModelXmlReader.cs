@@ -21,9 +21,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
             // Each pass stops on a start element; the Skip at the end of the loop moves past the
             // whole element, so children are never visited twice and unknown elements are ignored
             // with their content.
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 var name = reader.Name;
                 switch (name)
                 {
@@ -67,9 +67,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("AssemblyCommand");
             var assemblyCommandModel = new AssemblyCommandModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 switch (reader.Name)
                 {
                     case "AssemblyLocation":
@@ -87,9 +87,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("StaticCommand");
             var staticCommandModel = new StaticCommandModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 switch (reader.Name)
                 {
                     case "Mode":
@@ -118,9 +118,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         void ReadBrandingModel(BrandingModel brandingModel, XmlReader reader)
         {
             reader.ValidateStartElement("Branding");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 switch (reader.Name)
                 {
                     case "DistributionVersion":
@@ -148,9 +148,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         void ReadUserInterfaceModel(UserInterfaceModel userInterfaceModel, XmlReader reader)
         {
             reader.ValidateStartElement("UserInterface");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (reader.Name == "Tabs") using (var subReader = reader.ReadSubtreeToDescendant("Tabs")) ReadTabModels(userInterfaceModel.Tabs, subReader);
                 reader.Skip();
             }
@@ -158,9 +158,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         void ReadTranslationModel(TranslationModel translationModel, XmlReader reader)
         {
             reader.ValidateStartElement("Globalization");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 var name = reader.Name;
                 switch (name)
                 {
@@ -178,9 +178,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("Tab");
             var tab = new TabModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 var name = reader.Name;
                 switch (name)
                 {
@@ -199,9 +199,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("Panel");
             var panel = new PanelModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 var name = reader.Name;
                 switch (name)
                 {
@@ -283,9 +283,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("Button");
             var buttonModel = new PushButtonModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (!ReadPanelItemModelData(buttonModel, reader))
                 {
                     ReadButtonModelData(buttonModel, reader);
@@ -298,9 +298,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("SplitButton");
             var splitButtonModel = new SplitButtonModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 // Short-circuit order matters: shared data is tried first, then button data, and
                 // only an unclaimed "Buttons" element is read as the child list.
                 if (!ReadPanelItemModelData(splitButtonModel, reader) &&
@@ -318,9 +318,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("StackedButtons");
             var stackedButtonsModel = new StackedButtonsModel();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 // Stacked buttons carry no button data of their own, only the splitter flag and
                 // their child buttons.
                 if (!ReadPanelItemModelData(stackedButtonsModel, reader) && reader.Name == "Buttons")
@@ -340,9 +340,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         IEnumerable<PushButtonModel> ReadPushButtonModels(XmlReader reader)
         {
             reader.ValidateStartElement("Buttons");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 switch (reader.Name)
                 {
                     case "Button":
@@ -361,9 +361,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         IEnumerable<ButtonModel> ReadButtonModels(XmlReader reader)
         {
             reader.ValidateStartElement("Buttons");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 switch (reader.Name)
                 {
                     case "Button":
@@ -383,9 +383,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         IEnumerable<PanelItemModel> ReadPanelItemModels(XmlReader reader)
         {
             reader.ValidateStartElement("PanelItems");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 switch (reader.Name)
                 {
                     case "Button":
@@ -404,9 +404,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         void ReadPanelModels(List<PanelModel> panelModels, XmlReader reader)
         {
             reader.ValidateStartElement("Panels");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (reader.Name == "Panel") using (var subReader = reader.ReadSubtreeToDescendant("Panel")) panelModels.Add(ReadPanelModel(subReader));
                 reader.Skip();
             }
@@ -414,9 +414,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         void ReadTabModels(List<TabModel> tabModels, XmlReader reader)
         {
             reader.ValidateStartElement("Tabs");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (reader.Name == "Tab") using (var subReader = reader.ReadSubtreeToDescendant("Tab")) tabModels.Add(ReadTabModel(subReader));
                 reader.Skip();
             }
@@ -424,9 +424,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         void ReadCommandModels(Dictionary<Guid, CommandModel> commandModels, XmlReader reader)
         {
             reader.ValidateStartElement("Commands");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (reader.Name == "Command")
                 {
                     // Guid and body may appear in either order inside Command, so both are
@@ -435,9 +435,9 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
                     CommandModel commandModel = null;
                     using (var subReader = reader.ReadSubtreeToDescendant("Command"))
                     {
-                        while (subReader.Read())
+                        for (subReader.Read(); !subReader.EOF;)
                         {
-                            if (subReader.NodeType != XmlNodeType.Element || !subReader.IsStartElement()) continue;
+                            if (subReader.NodeType != XmlNodeType.Element || !subReader.IsStartElement()) { subReader.Read(); continue; }
                             switch (subReader.Name)
                             {
                                 case "Guid":
@@ -469,18 +469,18 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
             // only the last one's entries.
             translationModel.Translation.Clear();
             reader.ValidateStartElement("Translations");
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (reader.Name == "Translation")
                 {
                     using (var subReader = reader.ReadSubtreeToDescendant("Translation"))
                     {
                         string language = null;
                         string text = null;
-                        while (subReader.Read())
+                        for (subReader.Read(); !subReader.EOF;)
                         {
-                            if (subReader.NodeType != XmlNodeType.Element || !subReader.IsStartElement()) continue;
+                            if (subReader.NodeType != XmlNodeType.Element || !subReader.IsStartElement()) { subReader.Read(); continue; }
                             switch (subReader.Name)
                             {
                                 case "Language":
@@ -506,18 +506,18 @@ namespace Telmelia.BIM.Revit.Core.PluginModels.Xml
         {
             reader.ValidateStartElement("Arguments");
             var commandArguments = new Dictionary<string, string>();
-            while (reader.Read())
+            for (reader.Read(); !reader.EOF;)
             {
-                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) continue;
+                if (reader.NodeType != XmlNodeType.Element || !reader.IsStartElement()) { reader.Read(); continue; }
                 if (reader.Name == "Argument")
                 {
                     using (var subReader = reader.ReadSubtreeToDescendant("Argument"))
                     {
                         string key = null;
                         string value = null;
-                        while (subReader.Read())
+                        for (subReader.Read(); !subReader.EOF;)
                         {
-                            if (subReader.NodeType != XmlNodeType.Element || !subReader.IsStartElement()) continue;
+                            if (subReader.NodeType != XmlNodeType.Element || !subReader.IsStartElement()) { subReader.Read(); continue; }
                             switch (subReader.Name)
                             {
                                 case "Key":
