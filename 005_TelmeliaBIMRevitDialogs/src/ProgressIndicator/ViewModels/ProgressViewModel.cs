@@ -137,7 +137,7 @@ public sealed class ProgressViewModel : NotifyingObject
         else
         {
             double Step = MaximumStep - MinimumStep;
-            Percentage = (int)Math.Round(CurrentStep / Step * 100);
+            Percentage = Step == 0 ? 0 : (int)Math.Round((CurrentStep - MinimumStep) / Step * 100);
         }
         PercentageText = $"{Percentage}%";
     }
