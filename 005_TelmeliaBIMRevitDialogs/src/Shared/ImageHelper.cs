@@ -2,6 +2,7 @@
 
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -53,9 +54,22 @@ public static class ImageHelper
 	/// </summary>
 	private static ImageSource AsImageSource(this Bitmap bitmap)
 	{
-		return Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(),
-			IntPtr.Zero,
-			Int32Rect.Empty,
-			BitmapSizeOptions.FromEmptyOptions());
+		var hBitmap = bitmap.GetHbitmap();
+		try
+		{
+			return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+				IntPtr.Zero,
+				Int32Rect.Empty,
+				BitmapSizeOptions.FromEmptyOptions());
+		}
+		finally
+		{
+			DeleteObject(hBitmap);
+			bitmap.Dispose();
+		}
 	}
+
+	[DllImport("gdi32.dll")]
+	[return: MarshalAs(UnmanagedType.Bool)]
+	private static extern bool DeleteObject(IntPtr hObject);
 }
