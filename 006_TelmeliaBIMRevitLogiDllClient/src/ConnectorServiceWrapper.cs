@@ -55,7 +55,12 @@ namespace Telmelia.BIM.Revit.LogiDll.Client
 
             var serviceAddress = new ServiceAddressFactory().CreateServiceAddress(ServiceType, guid);
             if (!new ConnectorClientFactory().TryCreateServiceProxy(serviceAddress, out _client))
+            {
+                _launcher.Shutdown();
+                _launcher.Dispose();
+                _launcher = null;
                 throw new ServiceInitException("Unable to create client to Api connector service.");
+            }
 
             return _serviceChannel = _client.ServiceChannel;
         }
