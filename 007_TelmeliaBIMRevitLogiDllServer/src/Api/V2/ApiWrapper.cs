@@ -52,12 +52,12 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
 
         /// <summary>
         /// Buffer for one GUID in braces format ("B"): "{" + 32 hex digits + 4 hyphens + "}" is 38
-        /// UTF-16 characters, so 38 * 2 + 1 = 77 bytes. The API writes into it, and ExecuteIoE
-        /// releases it.
+        /// UTF-16 characters plus a UTF-16 terminator, so (38 + 1) * 2 = 78 bytes. The API writes
+        /// into it, and ExecuteIoE releases it.
         /// </summary>
         private static IntPtr AllocateGuidMemory()
         {
-            return Marshal.AllocCoTaskMem(38 * sizeof(char) + 1);
+            return Marshal.AllocCoTaskMem((38 + 1) * sizeof(char));
         }
 
         public Version GetProgramVersion()
