@@ -394,9 +394,9 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
 
             using (var elevationResult = _loginScope.SelectElevation())
             {
-                // Only an explicit Fail is rejected. Any other non-success result goes on, so its
-                // CoreObject must be present.
-                if (elevationResult.OperationCode == OperationCode.Fail)
+                // Anything but Success, including cancel, gives false, so the CoreObject is present
+                // when the code goes on.
+                if (elevationResult.OperationCode != OperationCode.Success)
                 {
                     return false;
                 }
@@ -600,7 +600,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
                 return false;
             }
 
-            if (!ShowElevationUiModal(elevationUi, _targetFormHandle))
+            if (!ShowElevationUiModal(elevationUi, _targetFormHandle, false))
                 return false;
 
             return TryCreateElevationData(project, elevation.Info, elevation, out elevationData);
@@ -856,20 +856,20 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
             var currentElevationData = default(ElevationData);
             if (!ForwardElevationInfoByGuid(originProject, elevationGuid, elevationInfo =>
                 {
-                    // The clone is copied through the phase that holds the source elevation. If
-                    // that phase cannot be loaded, a new phase is created in the origin project
-                    // and used instead.
-                    using (var phaseResult = originProject.GetChild(elevationInfo.ParentInfo))
+                    // The clone is copied through the phase that holds the source elevation when
+                    // the target is the origin project. Otherwise, or if that phase cannot be
+                    // loaded, a new phase is created in the target project and used instead.
+                    using (var phaseResult = targetProject == originProject ? originProject.GetChild(elevationInfo.ParentInfo) : null)
                     {
-                        var existingPhase = phaseResult.CoreObject;
+                        var existingPhase = phaseResult?.CoreObject;
                         if (existingPhase != null)
                         {
                             return CloneElevationFromPhase(targetProject, existingPhase, elevationInfo, elevationInstancesToAdd, out currentElevationData);
                         }
 
-                        using (var phaseInfoResult = originProject.CreateChild())
+                        using (var phaseInfoResult = targetProject.CreateChild())
                         {
-                            using (var createdPhaseResult = originProject.GetChild(phaseInfoResult.CoreInfo))
+                            using (var createdPhaseResult = targetProject.GetChild(phaseInfoResult.CoreInfo))
                             {
                                 return CloneElevationFromPhase(targetProject, createdPhaseResult.CoreObject, elevationInfo, elevationInstancesToAdd, out currentElevationData);
                             }
@@ -930,8 +930,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
                             editElevationInfo =>
                             {
                                 // Data for the copy is built against the target project. The copy
-                                // itself is made in the phase of the origin project, or in a phase
-                                // newly created there.
+                                // itself is made in a phase of the target project.
                                 return TryCreateElevationData(targetProject, editElevationInfo, elevation, out currentElevationData);
                             });
 
@@ -1095,6 +1094,11 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
 
         private static bool ShowElevationUiModal(IElevationUi elevationUi, IntPtr targetFormHandle)
         {
+            return ShowElevationUiModal(elevationUi, targetFormHandle, true);
+        }
+
+        private static bool ShowElevationUiModal(IElevationUi elevationUi, IntPtr targetFormHandle, bool deleteOnFail)
+        {
             using (var operationInfo = elevationUi.CanShow())
             {
                 if (!operationInfo.CanExecute)
@@ -1112,10 +1116,10 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
                 {
                     // A failed dialog force-deletes the elevation from its parent. When this runs
                     // right after a new elevation was created, the half-made elevation is removed.
-                    // The same path is used for editing an existing elevation, so a failed edit
-                    // dialog also deletes that elevation. A cancel that reports something other
+                    // When editing an existing elevation, deleteOnFail is false and a failed edit
+                    // dialog keeps that elevation. A cancel that reports something other
                     // than Fail only returns false.
-                    if (showResult.OperationCode == OperationCode.Fail)
+                    if (deleteOnFail && showResult.OperationCode == OperationCode.Fail)
                     {
                         elevationUi.Parent.ForceDeleteChild(elevationUi.Info);
                     }
@@ -1237,12 +1241,16 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
             using (var operationResult = projectCenterUi.CanExportChild(projectInfo, elevations, parameters))
             {
                 var messages = operationResult.Restrictions.Select(restriction => restriction.Reason).ToList();
-                // When messages are returned, no file is written. An empty list is returned when
-                // the only problem is that CanExecute is false, so the caller then reports a file
-                // that does not exist.
+                // When messages are returned, no file is written. When the only problem is that
+                // CanExecute is false, a general message is returned so the caller does not
+                // report a file that does not exist.
                 if (messages.Count != 0 || !operationResult.CanExecute)
                 {
                     LoggerSingleton.Instance.AddMessage($"Can't export elevations to {project.Id}.");
+                    if (messages.Count == 0)
+                    {
+                        messages.Add($"Can't export elevations to {project.Id}.");
+                    }
                     return messages;
                 }
 
