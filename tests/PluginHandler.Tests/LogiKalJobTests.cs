@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -114,6 +115,19 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
             Assert.Equal(Result.Succeeded, _session.Press("Log out", out _));
             Assert.True(_session.IsAvailable("Log in"));
             Assert.False(_session.IsAvailable("Create project"));
+        }
+
+        [Fact]
+        public void WithoutLoginButtons_AJobIsOffered_AndLogsInForItself()
+        {
+            // A plug-in XML without Log in / Log out has no permanent login: each job opens and closes its own session.
+            var parameter = new ForwardedCommandParameter(_session.ConfigurationKey, _session.UiApplication, new EnvironmentInformation(null, "Telmelia BIM", "", "", ""),
+                _session.Settings, new EnvironmentConfiguration(true, false, true), new Dictionary<string, string>());
+            var job = new ApiCreateProjectCommand();
+
+            Assert.True(job.IsCommandAvailable(parameter));
+            Assert.Equal(ResponseResult.Succeeded, job.Execute(parameter).ResponseResult);
+            Assert.False(ApiServiceBridgeRepositorySingleton.Instance.IsLoggedIn(_session.ConfigurationKey));
         }
 
         [Fact]

@@ -56,9 +56,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll {
 			if(parameter.UiApplication?.ActiveUIDocument?.Document == null) {
 				return false;
 			}
-			// Without auto login, the command is shown only while a login for this configuration
-			// key exists and a document is open.
+			// When no session is opened per command, the command is shown only while a login for
+			// this configuration key exists and a document is open.
 			return (parameter.EnvironmentSettings.AutomaticApiLogin ||
+				!parameter.EnvironmentConfiguration.ApiPermanentLoginAvailable ||
 				ApiServiceBridgeRepositorySingleton.Instance.IsLoggedIn(parameter.ConfigurationKey)) &&
 				IsApiAccessingCommandAvailable(parameter);
 		}
