@@ -150,7 +150,9 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll {
 				return new ForwardedCommandResult(ResponseResult.Error);
 			}
 
-			Guid[] instancesToDelete = elevationInstanceDataToSplit.Select(elevationInstance => elevationInstance.InstanceGuid).ToArray();
+			Guid[] instancesToDelete = elevationInstanceDataToSplit.Count == projectElevationGuids.Count
+				? Array.Empty<Guid>()
+				: elevationInstanceDataToSplit.Select(elevationInstance => elevationInstance.InstanceGuid).ToArray();
 			// This runs only after the clone succeeds, so the original is never reduced without a
 			// copy existing. If this step fails, the clone already exists remotely and is not
 			// removed here.
