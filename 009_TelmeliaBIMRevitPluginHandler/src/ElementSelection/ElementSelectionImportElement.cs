@@ -181,10 +181,23 @@ public sealed class ElementSelectionImportElement : ElementSelectionData
 
         systemDrawingBitmap ??= new System.Drawing.Bitmap(1, 1);
 
-        // GetHbitmap creates a GDI bitmap that this code never deletes, and the System.Drawing
-        // bitmap is never disposed.
-        return global::System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(systemDrawingBitmap.GetHbitmap(), global::System.IntPtr.Zero, global::System.Windows.Int32Rect.Empty, global::System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+        // GetHbitmap creates a GDI bitmap that is deleted once the pixels are copied, and the
+        // System.Drawing bitmap is disposed afterwards.
+        var hBitmap = systemDrawingBitmap.GetHbitmap();
+        try
+        {
+            return global::System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, global::System.IntPtr.Zero, global::System.Windows.Int32Rect.Empty, global::System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+        }
+        finally
+        {
+            DeleteObject(hBitmap);
+            systemDrawingBitmap.Dispose();
+        }
     }
+
+    [global::System.Runtime.InteropServices.DllImport("gdi32.dll")]
+    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Bool)]
+    private static extern bool DeleteObject(global::System.IntPtr hObject);
 
     public string ImageDescription
     {
