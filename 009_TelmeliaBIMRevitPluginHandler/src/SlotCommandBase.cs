@@ -15,6 +15,7 @@ namespace Telmelia.BIM.Revit.PluginHandler
     public abstract class SlotCommandBase : IExternalCommand, IExternalCommandAvailability
     {
         private CommandVariationBase _commandVariation;
+        private static bool _availabilityFaultReported;
 
         /// <summary>
         /// This method is called by the host Revit application once it has resolved the Add-In.
@@ -79,12 +80,16 @@ namespace Telmelia.BIM.Revit.PluginHandler
             catch (Exception ex)
             {
                 // The host calls this check often to set the button's enabled state, so a
-                // persistent fault will log and report on each call.
+                // persistent fault is logged on each call but reported only once.
                 if (System.Diagnostics.Debugger.IsAttached)
                     System.Diagnostics.Debugger.Break();
                 LoggerSingleton.Instance.AddException(ex);
 
-                PluginHandlerCrashReporter.CreateCrashReport(true);
+                if (!_availabilityFaultReported)
+                {
+                    _availabilityFaultReported = true;
+                    PluginHandlerCrashReporter.CreateCrashReport(true);
+                }
 
                 // A failed check leaves the command disabled instead of breaking the toolbar.
                 return false;

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Microsoft.Win32;
+using Telmelia.BIM.Revit.Core.Environment;
 using Telmelia.BIM.Revit.Core.PluginModels;
 using Telmelia.BIM.Revit.FamilyGeneration.Extensions;
 using Xunit;
@@ -87,6 +90,22 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
             Assert.Equal(Result.Cancelled, _session.Press("Create callouts", out var stop));
             Assert.Null(stop);
             Assert.Single(_session.UiDocument.Selection.Prompts);
+        }
+
+        [Fact]
+        public void FailingAvailabilityCheck_IsReportedOnce_NotOnEveryPoll()
+        {
+            // A slot no button uses resolves to no job, so its check fails each time Revit polls it.
+            var reports = EnvironmentPathManager.GetPluginCrashReportsDirectory(true);
+            var before = Directory.GetFiles(reports).Length;
+            var slot = new SlotCommandDefinitions.SlotCommand1000();
+            for (var poll = 0; poll < 3; poll++)
+            {
+                Assert.False(slot.IsCommandAvailable(_session.UiApplication, null));
+                Thread.Sleep(10);
+            }
+
+            Assert.True(Directory.GetFiles(reports).Length - before <= 1);
         }
 
         [Fact]
