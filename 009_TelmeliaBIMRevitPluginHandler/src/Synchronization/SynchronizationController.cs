@@ -175,6 +175,11 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 					ElevationGuid = elevation
 				})).ToArray();
 				var elevations = _connectorService.GetElevation(projects);
+				if (elevations?.ElevationData == null)
+				{
+					return new SynchronizationControllerResult(ResponseResult.ErrorNoResult);
+				}
+
 				foreach (var elevation in elevations.ElevationData)
 				{
 					_synchronizationControllerItems[elevation.ElevationGuid].ApiElevationData = elevation;
