@@ -8,8 +8,10 @@ using Telmelia.BIM.Revit.Core.ElevationModels;
 using Telmelia.BIM.Revit.Core.ElevationModels.Origin;
 using Telmelia.BIM.Revit.Core.Environment;
 using Telmelia.BIM.Revit.Core.Exchange.L2B;
+using Telmelia.BIM.Revit.Core.Worker;
 using Telmelia.BIM.Revit.FamilyGeneration;
 using Telmelia.BIM.Revit.FamilyGeneration.Extensions;
+using Telmelia.BIM.Revit.FamilyGeneration.Placement;
 using Telmelia.BIM.Revit.FamilyGeneration.WorkLoads;
 using Telmelia.BIM.Revit.PluginHandler.WorkProvider;
 using Xunit;
@@ -33,6 +35,15 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
         {
             Directory.Delete(_directory, true);
         }
+
+        /// <summary>The import's work provider for the dialog's choices; <paramref name="replace"/> is the element the elevation replaces.</summary>
+        private EditElevationWorkProvider Provider(ElevationModel elevation, long? replace, ElementClassification classification, FamilyHostingBehavior hosting) =>
+            new EditElevationWorkProvider(elevation, new ElevationWorkSettings(elevation.ElevationShape, elevation.ElevationWorkPlane), replace, classification, hosting,
+                _session.Settings.SillHeightWindows, _session.UiDocument, false, false, false);
+
+        private ResponseResult Generate(EditElevationWorkProvider provider) =>
+            new ElevationFamilyGenerator(_session.Document, IntPtr.Zero, _session.ConfigurationKey, _session.Settings, new EnvironmentInformation(null, "Telmelia BIM", "", "", ""))
+                .Generate(new IElevationWorkProvider[] { provider });
 
         [Fact]
         public void ImportFile_GeneratesAndPlacesAFamilyForEachChosenElevationOfTheL2B()
@@ -67,6 +78,24 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
             var placed = FenestrationElementCollector.Collect(document).ToList();
             Assert.Equal(new[] { first, second }.OrderBy(guid => guid), placed.Select(element => ((LogiKalElementOrigin)element.ElementOrigin).Guid).OrderBy(guid => guid));
             Assert.All(placed, element => Assert.Equal(_session.ConfigurationKey, element.ElementCreatorPlugin));
+        }
+
+        [Fact]
+        public void ImportFile_ReplacingAnElementHostedOtherwiseThanChosen_ReplacesItByTheTypeOfItsHosting()
+        {
+            var wall = _session.AddWall();
+            using (var scope = new L2BProjectImporter().ReadFromFile(L2BArchive.Write(_directory, (Guid.NewGuid(), "Pos 1", 1230))))
+            {
+                var elevation = scope.Content.Single();
+                _session.UiDocument.EnqueueInstancePlacement(wall, new XYZ(5, 0, 3));
+                Assert.Equal(ResponseResult.Succeeded, Generate(Provider(elevation, null, ElementClassification.Window, FamilyHostingBehavior.Wall)));
+                var placed = _session.Document.CollectElements<FamilyInstance>().Single();
+
+                // The import replacing it was given another hosting in the (WPF) dialog: the type of the element's own
+                // hosting, which the provider has generated for it, replaces it.
+                var provider = Provider(elevation, placed.Id.Value, ElementClassification.Window, FamilyHostingBehavior.Floor);
+                Assert.IsType<ReplacePlacementAction>(Assert.Single(provider.GetPlacementActions(placed.Symbol, new WorkUnitMessenger())));
+            }
         }
     }
 }

@@ -139,9 +139,9 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
             var familySymbolHostingBehavior = familySymbol.GetHostingBehavior();
             var targetReplaceEntityType = GetTargetReplaceEntityType();
 
-            // With no replace target, or a symbol whose hosting differs from the selection, new
+            // With no replace target, or a symbol whose hosting differs from the replaced type, new
             // instances are placed instead of replacing existing ones.
-            if (targetReplaceEntityType is null || familySymbolHostingBehavior != _familyHostingBehaviorSelected)
+            if (targetReplaceEntityType is null || familySymbolHostingBehavior != targetReplaceEntityType.GetHostingBehavior())
             {
                 if (_useMatchPlacement)
                     yield return new MatchPlacementAction(_uiDocument, familySymbol,
