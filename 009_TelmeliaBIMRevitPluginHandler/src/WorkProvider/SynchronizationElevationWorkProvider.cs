@@ -87,8 +87,8 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
 
                 // An assigned classification the elevation cannot take is swapped for the
                 // elevation's base compatible classification. The requirement then asks for a
-                // template that fits the elevation, while placement still matches on the element's
-                // own classification.
+                // template that fits the elevation, and placement matches on this same
+                // classification.
                 if (!compatibleClassifications.Contains(fallbackElementClassification)) {
                     fallbackElementClassification = baseClassification;
                 }
@@ -140,7 +140,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
                 // A generated symbol only replaces assigned elements of its own classification and
                 // hosting behavior, so each element is matched by the symbol built for its
                 // requirement.
-                if (fenestrationElement.Classification != assignment.Key.Classification) {
+                var elementClassification = Elevation.ElementClassification.GetCompatibles().Contains(assignment.Key.Classification)
+                    ? assignment.Key.Classification
+                    : Elevation.ElementClassification.GetCompatible();
+                if (fenestrationElement.Classification != elementClassification) {
                     continue;
                 }
 
