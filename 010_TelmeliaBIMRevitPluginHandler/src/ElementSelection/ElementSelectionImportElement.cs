@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -143,14 +144,27 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
 			}
 
 			var svgDocument = SvgDocument.FromSvg<SvgDocument>(svgDrawing);
-			var bitmap = svgDocument.Draw();
+			using (var bitmap = svgDocument.Draw())
+			{
+				var rect = new global::System.Windows.Int32Rect(0, 0, bitmap.Width, bitmap.Height);
+				var sizeOptions = BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height);
 
-			var rect = new global::System.Windows.Int32Rect(0, 0, bitmap.Width, bitmap.Height);
-			var sizeOptions = BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height);
-
-			// The GDI bitmap handle is copied into a WPF BitmapSource at the rendered pixel size.
-			return Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, rect, sizeOptions);
+				// The GDI bitmap handle is copied into a WPF BitmapSource at the rendered pixel size.
+				var hBitmap = bitmap.GetHbitmap();
+				try
+				{
+					return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, rect, sizeOptions);
+				}
+				finally
+				{
+					DeleteObject(hBitmap);
+				}
+			}
 		}
+
+		[DllImport("gdi32.dll")]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		private static extern bool DeleteObject(IntPtr hObject);
 
 		public string ImageDescription
 		{
