@@ -5,6 +5,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Telmelia.BIM.Revit.Core;
+using Telmelia.BIM.Revit.Core.ElevationModels;
 using Telmelia.BIM.Revit.Core.ElevationModels.Origin;
 using Telmelia.BIM.Revit.Core.Environment;
 using Telmelia.BIM.Revit.Core.Exchange.L2B;
@@ -197,6 +198,42 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
             Assert.Equal(edited.ElevationGuid, ElevationOf(replaced));
             Assert.NotEqual(oldType, replaced.GetTypeId());
             Assert.Null(_session.Document.GetElement(oldType));
+        }
+
+        [Fact]
+        public void ElevationImportedAsADoor_ReplacesTheWindow_FacingAsItDid()
+        {
+            // A window in a wall along Y, turned by the user to face the other side.
+            var wall = _session.AddWall(new XYZ(0, 20, 0));
+            var environmentInformation = new EnvironmentInformation(null, "Telmelia BIM", "", "", "");
+            using (var scope = new L2BProjectImporter().ReadFromFile(L2BArchive.Write(_apiPath, (Guid.NewGuid(), "Pos 1", 1230))))
+            {
+                var model = scope.Content.Single();
+                EditElevationWorkProvider Provider(long? replace, ElementClassification classification) =>
+                    new EditElevationWorkProvider(model, new ElevationWorkSettings(model.ElevationShape, model.ElevationWorkPlane), replace, classification,
+                        FamilyHostingBehavior.Wall, _session.Settings.SillHeightWindows, _session.UiDocument, false, false, false);
+
+                _session.UiDocument.EnqueueInstancePlacement(wall, new XYZ(0, 5, 3));
+                Assert.Equal(ResponseResult.Succeeded, new ElevationFamilyGenerator(_session.Document, IntPtr.Zero, _session.ConfigurationKey, _session.Settings, environmentInformation)
+                    .Generate(new IElevationWorkProvider[] { Provider(null, ElementClassification.Window) }));
+                var window = _session.Document.CollectElements<FamilyInstance>().Single();
+                using (var transaction = new Transaction(_session.Document, "flip"))
+                {
+                    transaction.Start();
+                    window.flipFacing();
+                    transaction.Commit();
+                }
+
+                var facing = window.FacingOrientation;
+
+                // Imported again (Import / Export elevation) and made a door in the (WPF) import dialog, the elevation replaces
+                // the window by a new instance.
+                Assert.Equal(ResponseResult.Succeeded, new ElevationFamilyGenerator(_session.Document, IntPtr.Zero, _session.ConfigurationKey, _session.Settings, environmentInformation)
+                    .Generate(new IElevationWorkProvider[] { Provider(window.Id.Value, ElementClassification.Door) }));
+                var door = _session.Document.CollectElements<FamilyInstance>().Single();
+                Assert.Equal(BuiltInCategory.OST_Doors, door.Category.BuiltInCategory);
+                Assert.True(door.FacingOrientation.IsAlmostEqualTo(facing), $"{door.FacingOrientation.X}, {door.FacingOrientation.Y} instead of {facing.X}, {facing.Y}");
+            }
         }
     }
 }

@@ -86,13 +86,13 @@ namespace Telmelia.BIM.Revit.PluginHandler.Tests
 
         public UIApplication UiApplication { get; }
 
-        /// <summary>A wall in the active document, where the user clicks to place windows.</summary>
-        public Wall AddWall()
+        /// <summary>A wall in the active document, where the user clicks to place windows (from the origin along X unless <paramref name="end"/> is given).</summary>
+        public Wall AddWall(XYZ end = null)
         {
             using (var transaction = new Transaction(Document, "wall"))
             {
                 transaction.Start();
-                var wall = Wall.Create(Document, Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0)), Document.CollectElements<WallType>().First(type => type.Kind == WallKind.Basic).Id,
+                var wall = Wall.Create(Document, Line.CreateBound(XYZ.Zero, end ?? new XYZ(20, 0, 0)), Document.CollectElements<WallType>().First(type => type.Kind == WallKind.Basic).Id,
                     Document.CollectElements<Level>().Single().Id, 10, 0, false, false);
                 transaction.Commit();
                 return wall;

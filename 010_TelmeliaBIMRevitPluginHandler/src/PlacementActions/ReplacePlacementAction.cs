@@ -158,9 +158,9 @@ namespace Telmelia.BIM.Revit.FamilyGeneration.Placement
 			Document.Delete(familyInstance.Id);
 			var newFamilyInstance = Document.Create.NewFamilyInstance(point, FamilySymbol, host, level, structuralType);
 
-			// Only the Y part of the facing orientation is compared, within 1E-5. A flip is done
+			// The whole facing orientation is compared, within 1E-5. A flip is done
 			// only when it differs from the original.
-			if (!newFamilyInstance.FacingOrientation.Y.AlmostEqual(facingOrientation.Y, 1E-5))
+			if (!newFamilyInstance.FacingOrientation.IsAlmostEqualTo(facingOrientation, 1E-5))
 			{
 				newFamilyInstance.flipFacing();
 			}

@@ -33,7 +33,7 @@ namespace Autodesk.Revit.DB
 
         internal double DistanceTo(XYZ other) => (this - other).GetLength();
 
-        internal bool IsAlmostEqualTo(XYZ other) => DistanceTo(other) < 1e-9;
+        public bool IsAlmostEqualTo(XYZ other, double tolerance = 1e-9) => DistanceTo(other) < tolerance;
 
         public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
