@@ -124,10 +124,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
 
             // Get Element type to replace
             var targetReplaceEntityType = GetTargetReplaceEntityType();
-            // A symbol whose hosting behaviour differs from the selected one is placed normally
-            // even when a target exists. Only the symbol built for the selected behaviour replaces
+            // A symbol whose hosting behaviour differs from the target's is placed normally
+            // even when a target exists. Only the symbol built for the target's behaviour replaces
             // instances.
-            if (targetReplaceEntityType is null || familySymbolHostingBehavior != _familyHostingBehaviorSelected)
+            if (targetReplaceEntityType is null || familySymbolHostingBehavior != targetReplaceEntityType.GetHostingBehavior())
             {
                 // No replacement. Just do normal placement.
                 if (_useMatchPlacement)
