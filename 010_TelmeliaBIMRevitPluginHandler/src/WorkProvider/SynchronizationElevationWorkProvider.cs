@@ -113,10 +113,16 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
             var familySymbolHostingBehavior = familySymbol.GetHostingBehavior();
             foreach (var kv in _elementInstanceAssignment)
             {
-                // Compares the element's original classification, not the fallback used in
-                // GetRequiredFamilyTypes. An element remapped to the default therefore never
+                // Compares the classification after the same fallback used in
+                // GetRequiredFamilyTypes, so an element remapped to the default
                 // matches the symbol generated for it.
-                if (collected.Classification == kv.Key.Classification)
+                var elementClassification = kv.Key.Classification;
+                if (!Elevation.ValidElementClassifications.Contains(elementClassification))
+                {
+                    elementClassification = Elevation.DefaultElementClassification;
+                }
+
+                if (collected.Classification == elementClassification)
                 {
                     var sourceElement = kv.Key.Source;
                     if (sourceElement.GetHostingBehavior() == familySymbolHostingBehavior)
