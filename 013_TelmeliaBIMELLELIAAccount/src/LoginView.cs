@@ -85,11 +85,19 @@ namespace Telmelia.BIM.ELLELIA.Account
 
                 signinWindow.Show();
 
+                if (options.DisplayMode == DisplayMode.Hidden)
+                {
+                    signinWindow.Hide();
+                }
+
                 try
                 {
                     // Blocks this thread pumping messages until InvokeShutdown in the Closing
                     // handler.
-                    Dispatcher.Run();
+                    using (cancellationToken.Register(() => signinWindow.Dispatcher.BeginInvoke(new Action(signinWindow.Close))))
+                    {
+                        Dispatcher.Run();
+                    }
                 }
                 catch (Exception exception)
                 {
@@ -103,8 +111,8 @@ namespace Telmelia.BIM.ELLELIA.Account
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
 
-            // If the token is cancelled this throws before Join, leaving the window thread
-            // running.
+            // If the token is cancelled this throws before Join; the window thread then closes its
+            // window and ends on its own.
             await loginCompletedSemaphore.WaitAsync(cancellationToken);
             thread.Join();
 
