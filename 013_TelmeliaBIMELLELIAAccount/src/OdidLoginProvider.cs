@@ -217,10 +217,10 @@ namespace Telmelia.BIM.ELLELIA.Account
                 return null;
             }
 
-            // ToDictionary throws if a claim type occurs twice, so multi-valued claims end the
-            // call with an exception.
+            // A claim type that occurs more than once keeps only its first value.
             var userInformation = userInfoResult.Claims
-                .ToDictionary(claim => claim.Type, claim => claim.Value);
+                .GroupBy(claim => claim.Type)
+                .ToDictionary(group => group.Key, group => group.First().Value);
 
             // Missing "sub" or identity claims throw rather than return null, because both are
             // later parsed as Guids for the status query.
@@ -235,16 +235,16 @@ namespace Telmelia.BIM.ELLELIA.Account
                 throw new ArgumentNullException(nameof(identityGuid));
             }
 
-            // The group fields are added only when the member-relation call answers 200; otherwise
-            // UserData gets empty strings for them.
-            if (TryGetMemberRelation(accessToken, identityGuid, out var memberRelation))
-            {
-                userInformation.Add("GroupName", memberRelation!.Group.GroupName);
-                userInformation.Add("RelationTypeName", memberRelation.RelationType.Name);
-            }
-
             try
             {
+                // The group fields are added only when the member-relation call answers 200; otherwise
+                // UserData gets empty strings for them.
+                if (TryGetMemberRelation(accessToken, identityGuid, out var memberRelation))
+                {
+                    userInformation.Add("GroupName", memberRelation!.Group.GroupName);
+                    userInformation.Add("RelationTypeName", memberRelation.RelationType.Name);
+                }
+
                 // LoginUser must run before GetUserStatus, because the server defines the login
                 // and licence status that the status call then reads.
                 await LoginUser(refreshToken, userInformation);
