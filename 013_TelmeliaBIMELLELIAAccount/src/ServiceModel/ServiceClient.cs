@@ -6,8 +6,8 @@ using System.ServiceModel.Description;
 namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
 {
     /// <summary>
-    /// Wraps a WCF channel to the update service; the channel and factory are rebuilt on every
-    /// ServiceChannel access.
+    /// Wraps a WCF channel to the update service; the channel and factory are built on the first
+    /// ServiceChannel access and reused afterwards.
     /// </summary>
     public sealed class ServiceClient : IDisposable
     {
@@ -21,8 +21,7 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
         private bool _disposed;
 
         /// <summary>
-        /// Each get calls Init, which creates a new factory and channel and replaces the old ones
-        /// without closing them.
+        /// Each get calls Init, which creates the factory and channel only when none exists yet.
         /// </summary>
         public BimUpdateService.IBimUpdateService ServiceChannel
         {
@@ -56,6 +55,11 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
         {
             lock (_syncLockObject)
             {
+                if (_serviceChannel != null)
+                {
+                    return;
+                }
+
                 var contract = ContractDescription.GetContract(typeof(BimUpdateService.IBimUpdateService));
 
                 // Transport security with message credentials needs an https endpoint. Streamed
@@ -128,11 +132,15 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
         /// </summary>
         private void CloseChannel()
         {
-            // ServiceChannel runs Init again, so the channel closed here is a freshly created one,
-            // not the one used earlier.
-            var channelState = ServiceChannel as ICommunicationObject;
+            // The channel used earlier is closed here; nothing is done if none was created.
+            var channelState = _serviceChannel as ICommunicationObject;
 
-            if (channelState!.State == CommunicationState.Faulted)
+            if (channelState == null)
+            {
+                return;
+            }
+
+            if (channelState.State == CommunicationState.Faulted)
             {
                 channelState.Abort();
             }
