@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.ServiceModel;
 using System.Threading.Tasks;
 using IdentityModel.OidcClient;
 using Telmelia.BIM.ELLELIA.Account.Login;
@@ -82,6 +84,15 @@ namespace Telmelia.BIM.ELLELIA.Account.Tests
             errorHandler.SetError(ServiceConnectionErrorType.UnexpectedError, true);
             Assert.False(errorHandler.HasNoConnectionErrors());
             Assert.Equal(string.Empty, errorHandler.CreatePrioritizedErrorText());
+        }
+
+        [Fact]
+        public void ConnectionResetDuringAServiceCallGetsTheGenericMessage()
+        {
+            var exception = new CommunicationException("reset", new IOException("Connection reset by peer"));
+
+            Assert.True(ServiceErrorMessageFactory.TryResolve(exception, out string message));
+            Assert.Equal(ServiceErrorMessageFactory.CreateCommunicationErrorMessage(), message);
         }
     }
 }

@@ -123,6 +123,7 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
             // stopped by the null case below.
             var iterations = new HashSet<Exception>();
             var actualException = exception;
+            string fallbackMessage = null;
             while (!iterations.Contains(actualException))
             {
                 iterations.Add(actualException);
@@ -197,6 +198,7 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
                                 return true;
                             }
 
+                            fallbackMessage = fallbackMessage ?? CreateCommunicationErrorMessage();
                             break;
                         }
 
@@ -212,12 +214,12 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
                             return true;
                         }
 
-                    // Reached when the inner-exception chain runs out; no message could be
-                    // produced.
+                    // Reached when the inner-exception chain runs out; only a remembered generic
+                    // message can be produced.
                     case null:
                         {
-                            message = null;
-                            return false;
+                            message = fallbackMessage;
+                            return message != null;
                         }
 
                     default: break;
@@ -226,8 +228,8 @@ namespace Telmelia.BIM.ELLELIA.Account.ServiceModel
                 actualException = actualException.InnerException;
             }
 
-            message = null;
-            return false;
+            message = fallbackMessage;
+            return message != null;
         }
     }
 }
