@@ -109,7 +109,7 @@ public sealed class ConstructionSizeAxis : IEnumerable<Field>
                 // Grid line n is the start of field n and the end of field n-1, so a node on line
                 // n is affected when field n-1 or n changes. Example: a change to field 3 hits
                 // nodes on lines 3 and 4.
-                if (fields.Any(@field => @field == location || @field == location + 1))
+                if (fields.Any(@field => @field == location || @field == location - 1))
                 {
                     gridElements.Add(gridElement);
                     // One matching node is enough; the break keeps an element from being added

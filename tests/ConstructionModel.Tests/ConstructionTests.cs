@@ -113,14 +113,19 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
             // dimension change must report neither.
             var construction = CreateConstruction(1, 2, 1200, 700);
             var notifications = new Recorder();
+            ConstructionResizeResult result;
             using (construction.TransactionHandler.Subscribe(notifications))
             using (construction.TransactionHandler.CreateScoped("UpdateMeasure"))
             {
-                construction.Size[Fields.FieldDirection.AxisX].UpdateFields((_, _) => 800, 0);
+                result = construction.Size[Fields.FieldDirection.AxisX].UpdateFields((_, _) => 800, 0);
                 construction.TransactionHandler.Commit();
             }
 
             Assert.Contains(ConstructionNotification.ChangedDistance, notifications.Values);
+            // The left field lies between grid lines 0 and 1: the mullion on line 1 is affected, the right frame bar not.
+            var edges = construction.RootGrid.Elements.OfType<Edge>().ToList();
+            Assert.Contains(edges.Single(edge => edge.StartNode.X == 1 && edge.EndNode.X == 1), result.AffectedElements);
+            Assert.DoesNotContain(edges.Single(edge => edge.StartNode.X == 2 && edge.EndNode.X == 2), result.AffectedElements);
             Assert.DoesNotContain(ConstructionNotification.TransactionCommit, notifications.Values);
             Assert.DoesNotContain(ConstructionNotification.TransactionRollback, notifications.Values);
         }
