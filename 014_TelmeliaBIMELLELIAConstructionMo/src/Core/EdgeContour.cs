@@ -116,10 +116,24 @@ public sealed class EdgeContour : IReadOnlyList<Edge>
             return false;
         }
 
-        // Only checks that the first and last edges touch. For three or more edges this closes the
-        // loop, and no shared start or end node is required.
+        // Checks that the first and last edges touch and that the walk ends at the node where it
+        // began, which closes the loop.
         var sharingNode = GetSharingNode(validPath[0], validPath[^1]);
         if (!sharingNode.HasValue)
+        {
+            return false;
+        }
+
+        var startJoint = GetSharingNode(validPath[0], validPath[1]);
+        var endJoint = GetSharingNode(validPath[^1], validPath[^2]);
+        if (!startJoint.HasValue || !endJoint.HasValue)
+        {
+            return false;
+        }
+
+        var pathStart = validPath[0].StartNode == startJoint.Value ? validPath[0].EndNode : validPath[0].StartNode;
+        var pathEnd = validPath[^1].StartNode == endJoint.Value ? validPath[^1].EndNode : validPath[^1].StartNode;
+        if (pathStart != pathEnd)
         {
             return false;
         }
@@ -153,9 +167,14 @@ public sealed class EdgeContour : IReadOnlyList<Edge>
         }
 
         var validEdges = new List<Edge>();
-        // The walk begins at the start node of the first edge. If the edges form an open path that
-        // begins at that edge's end node, the walk can stop early and the set is reported invalid.
-        var nextNode = remainingEdges[0].StartNode;
+        // The walk begins at a node touched by only one edge, the end of an open path, or else at
+        // the start node of the first edge.
+        var nextNode = remainingEdges
+            .SelectMany(e => new[] { e.StartNode, e.EndNode })
+            .GroupBy(n => n)
+            .Where(g => g.Count() == 1)
+            .Select(g => (Point?)g.Key)
+            .FirstOrDefault() ?? remainingEdges[0].StartNode;
 
         int remainingCount;
         
