@@ -88,7 +88,7 @@ public sealed class EdgeLookup : IReadOnlyCollection<Edge>
     }
     
     /// <inheritdoc />
-    public int Count => _lookup.Count;
+    public int Count => _lookup.Values.Distinct().Count();
 
     private static string GetKey(Point nodeA, Point nodeB)
     {
@@ -100,8 +100,8 @@ public sealed class EdgeLookup : IReadOnlyCollection<Edge>
     /// <inheritdoc />
     public IEnumerator<Edge> GetEnumerator()
     {
-        // With reverse lookup each edge is enumerated twice, once per key.
-        return _lookup.Values.GetEnumerator();
+        // With reverse lookup each edge is stored under two keys but enumerated once.
+        return _lookup.Values.Distinct().GetEnumerator();
     }
 
     /// <inheritdoc />
