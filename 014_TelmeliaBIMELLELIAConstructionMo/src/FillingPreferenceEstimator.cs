@@ -67,10 +67,12 @@ public sealed class FillingPreferenceEstimator {
 
         // We have some filling in the compare, use them to find a better match
         if(fillingAssignmentCompare.TryGetFilling(fillingType, out var fillingCompare)) {
-            // Scores each candidate against the compared filling and keeps the highest; favourites
-            // and thermal values play no part here, and ties go to the earliest candidate.
+            // Scores each candidate against the compared filling and keeps the highest; ties are
+            // settled by the same ordering as GetPreferred, then by the earliest candidate.
             return byFilling
-                   .MaxBy(item => RateFillingRelations(item.Filling, fillingCompare))
+                   .OrderByDescending(item => RateFillingRelations(item.Filling, fillingCompare))
+                   .ThenBy(item => item.Filling, Comparer<Filling>.Create(SortFillings))
+                   .First()
                    .FillingAssignment;
         }
 
