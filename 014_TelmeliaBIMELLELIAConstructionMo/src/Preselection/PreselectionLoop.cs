@@ -208,13 +208,20 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 						if (!DoSectionLoopFor(currentPreselectionItem, itemSectionInstance))
 						{
 							// Undo every neighbour change of the failed attempt. Each
-							// SetSectionOfItem enqueued one history entry, and dequeuing restores
-							// the section held before it.
+							// SetSectionOfItem enqueued one history entry, and taking the newest
+							// entry restores the section held before it.
 							foreach (PreselectionWorkload item in _currentLoopList)
 							{
 								item.IndexOfSectionAdjustment = -1;
 								item.AlreadyChecked = false;
-								SectionInstance section = item.SectionHistory.Dequeue();
+								var history = item.SectionHistory.ToList();
+								SectionInstance section = history[history.Count - 1];
+								item.SectionHistory.Clear();
+								foreach (SectionInstance entry in history.Take(history.Count - 1))
+								{
+									item.SectionHistory.Enqueue(entry);
+								}
+
 								item.CurrentSection = section;
 							}
 
