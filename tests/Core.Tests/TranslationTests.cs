@@ -59,4 +59,20 @@ public class TranslationTests
             GlobalTranslation.ChangedTranslation -= handler;
         }
     }
+
+    [Fact]
+    public void LanguageSetterFallsBackToTheDefaultLanguageUnderTheInvariantCulture()
+    {
+        // No language given and the invariant UI culture, as under Mono with LANG=C.
+        CultureInfo previous = CultureInfo.CurrentUICulture;
+        CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+        try
+        {
+            Assert.Equal("de", LanguageSetter.ApplyLanguage(null).Name);
+        }
+        finally
+        {
+            CultureInfo.CurrentUICulture = previous;
+        }
+    }
 }

@@ -56,7 +56,7 @@ namespace Telmelia.BIM.ELLELIA.Core.Translations
         {
             appliedCultureInfo = null;
 
-            if (cultureInfo.IsNeutralCulture && !supportedLanguages.Contains(cultureInfo))
+            if ((cultureInfo.IsNeutralCulture || cultureInfo.Equals(cultureInfo.Parent)) && !supportedLanguages.Contains(cultureInfo))
             {
                 return false;
             }
