@@ -122,7 +122,7 @@ public sealed class ProfileDistanceElementFactory : FenestrationElementFactory<I
 
             edgesViewDistance.Add(viewDistance);
             edgesBackDistance.Add(backDistance);
-            sectionWidths.Add(backDistance - viewDistance);
+            sectionWidths.Add(viewDistance - backDistance);
         }
 
         float viewDistanceMin = edgesViewDistance.Min();
