@@ -72,7 +72,7 @@ public sealed class BaseProfileConnectionFactory : ProfileConnectionFactory<Edge
         // not count.
         var hasSameSize = neighboursDifferentAlignment.Any(neighbourEdge => neighbourEdge.GetSection().Section.Profile == section.Section.Profile);
 
-        var hasDoorSash = neighboursDifferentAlignment.Any(neighbourEdge => neighbourEdge.GetSashTypeSide1() == SashType.GreaterType || neighbourEdge.GetSashTypeSide2() == SashType.GreaterType);
+        var hasDoorSash = neighboursDifferentAlignment.Any(neighbourEdge => neighbourEdge.GetSashTypeSide1().IsDoor() || neighbourEdge.GetSashTypeSide2().IsDoor());
         var hasBottomProfiles = neighbours.Any(neighbourEdge => neighbourEdge.GetSection().Section.GetTypeOfProfile() == TypeOfProfile.BTProfile &&
                                                                 (neighbourEdge.GetSashTypeSide1().IsDoor() || neighbourEdge.GetSashTypeSide2().IsDoor()));
         var hasDoubleCasementProfiles = neighboursDifferentAlignment.Any(neighbourEdge => neighbourEdge.GetSection().Section.DoubleCasement != 0);
