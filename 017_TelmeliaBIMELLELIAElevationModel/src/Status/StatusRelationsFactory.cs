@@ -54,9 +54,12 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.Status
                 Guid statusId = GetUsedStatusId(statusRelations, relatedElementIds) ?? Guid.NewGuid();
                 foreach (Guid elementId in relatedElementIds)
                 {
-                    // Add throws when an element id ends up in two groups. This requires that
-                    // groups reached from different start elements never overlap.
-                    elementIds.Add(elementId, statusId);
+                    // An element id that ends up in two groups keeps the status id of the
+                    // group that reached it first.
+                    if (!elementIds.ContainsKey(elementId))
+                    {
+                        elementIds.Add(elementId, statusId);
+                    }
                 }
 
                 // An empty group, such as a surface that has a non-frame edge, still gets a status
