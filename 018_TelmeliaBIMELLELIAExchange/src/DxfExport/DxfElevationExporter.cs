@@ -88,9 +88,11 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
             }
 
             // Measured before dimensions, texts and section lines are added, so this box covers
-            // only contours and symbols. Aggregate throws on an empty sequence, so if both
-            // elevation flags are off while render elements exist, this call fails.
-            elevationEntityBounding = entityObjectList.Select(DxfEntityBoundingBoxCalculater.CreateEntityBoundingBox).Aggregate(Rectangle2.Union);
+            // only contours and symbols. If both elevation flags are off while render elements
+            // exist, the box is empty.
+            elevationEntityBounding = entityObjectList.Count == 0
+                ? Rectangle2.Empty
+                : entityObjectList.Select(DxfEntityBoundingBoxCalculater.CreateEntityBoundingBox).Aggregate(Rectangle2.Union);
 
             if (ExportMeasurements)
             {
