@@ -45,10 +45,10 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
                     // than the curve itself.
                     return Rectangle2.Create(spline.ControlPoints.Select(ToVector2).ToList());
                 case Text text:
-                    // The width is estimated as character count times width factor, with no font
-                    // measurement. A 10-character text with factor 1 is counted as 10 units wide,
-                    // which is far narrower than text of height 50.
-                    return new Rectangle2(new Vector2((float)text.Position.X, (float)text.Position.Y), new Vector2((float)(text.Position.X + text.Value.Length * text.WidthFactor), (float)(text.Position.Y + text.Height)));
+                    // The width is estimated as character count times width factor times text
+                    // height, with no font measurement. A 10-character text with factor 1 and
+                    // height 50 is counted as 500 units wide.
+                    return new Rectangle2(new Vector2((float)text.Position.X, (float)text.Position.Y), new Vector2((float)(text.Position.X + text.Value.Length * text.WidthFactor * text.Height), (float)(text.Position.Y + text.Height)));
                 case Line line:
                     return Rectangle2.Create(new[] { ToVector2(line.StartPoint), ToVector2(line.EndPoint) });
                 case LinearDimension linearDimension:
