@@ -74,6 +74,24 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Tests
             Assert.Contains("Arial", file.Tables["STYLE"]);
         }
 
+        [Theory]
+        [InlineData(SectionPerspective.Exterior)]
+        [InlineData(SectionPerspective.Interior)]
+        public void VerticalSectionOfTheGeneralViewStands75BesideTheElevation(SectionPerspective perspective)
+        {
+            var construction = CreateWindow();
+            var lines = CrossSectionLines();
+            var vertical = lines.Items.Where(line => line.Alignment == Alignment.Vertical).Select(line => CutBlocks(construction, line, perspective)).ToList();
+            var elevation = new DxfElevationExporter(construction, lines) { SectionPerspective = perspective, SymbolView = SymbolView.HandleBasedEurope }
+                .ExportEntities(out _, out _, out var completeBounds);
+
+            var document = new DxfGeneralViewExporter(construction, lines).Export("Test", perspective, SymbolView.HandleBasedEurope, new List<IReadOnlyList<Block>>(), vertical);
+
+            // The section's entities follow the elevation's; the gap between them is 75, not 75 plus the section's width.
+            var section = document.Entities.Skip(elevation.Count).Select(DxfEntityBoundingBoxCalculater.CreateEntityBoundingBox).Aggregate(Core.Math.Rectangle2.Union);
+            Assert.Equal(completeBounds.P1.X + 75, section.P0.X, 1);
+        }
+
         [Fact]
         public void ElevationEntitiesFollowTheExportFlags()
         {

@@ -79,14 +79,14 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
                 }
             }
             // Vertical sections start at the right edge of the complete bounds. Each one advances
-            // by 75 plus its own width before placement, so the first is placed one full width
-            // plus 75 beyond that edge.
+            // by 75 plus its own width and is placed at the left end of that advance, so the first
+            // is placed 75 beyond that edge.
             var currentXride = -origin.X + completeBoundingBox.Width;
             foreach (var drawingBlocks in verticalBlockDrawings)
             {
                 var boundings = drawingBlocks.CalculateBoundings();
                 currentXride += 75 + boundings.Width;
-                var offsetVectorVertical = new Vector2(currentXride, 0);
+                var offsetVectorVertical = new Vector2(currentXride - boundings.P1.X, 0);
                 var offsetBlocks = drawingBlocks.Select(block => block.CloneTransformed(Matrix3x2.CreateTranslation(offsetVectorVertical))).ToList();
                 foreach (var entity in _dxfSectionExporter.ExportEntities(offsetBlocks))
                 {
