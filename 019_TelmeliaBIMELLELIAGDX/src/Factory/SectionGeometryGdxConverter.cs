@@ -11,13 +11,13 @@ namespace Telmelia.BIM.ELLELIA.GDX.Factory;
 
 /// <summary>
 /// Converts section geometry into exchange sections and caches one SectionContainer per
-/// GeometryKey, holding a Section for every simplification level.
+/// GeometryKey and material, holding a Section for every simplification level.
 /// </summary>
 public sealed class SectionGeometryGdxConverter
 {
     public FenestrationGdxConfiguration Configuration { get; }
 
-    private readonly Dictionary<string, SectionContainer> _cachedSectionContainers = new Dictionary<string, SectionContainer>();
+    private readonly Dictionary<(string GeometryKey, Material Material), SectionContainer> _cachedSectionContainers = new Dictionary<(string GeometryKey, Material Material), SectionContainer>();
 
     public SectionGeometryGdxConverter(FenestrationGdxConfiguration configuration)
     {
@@ -32,9 +32,8 @@ public sealed class SectionGeometryGdxConverter
             throw new ArgumentNullException(nameof(sectionGeometry));
         }
 
-        // The cache is keyed only by GeometryKey, so a later call with a different material gets
-        // the container built with the first call's material.
-        if (_cachedSectionContainers.TryGetValue(sectionGeometry.GeometryKey, out var sectionContainer))
+        // The cache is keyed by GeometryKey and material, so each material gets its own container.
+        if (_cachedSectionContainers.TryGetValue((sectionGeometry.GeometryKey, material), out var sectionContainer))
         {
             return sectionContainer;
         }
@@ -53,7 +52,7 @@ public sealed class SectionGeometryGdxConverter
 
         // The container is cached only after all levels are converted. If a conversion throws,
         // nothing is stored and the next call starts again.
-        _cachedSectionContainers[sectionGeometry.GeometryKey] = sectionContainer;
+        _cachedSectionContainers[(sectionGeometry.GeometryKey, material)] = sectionContainer;
 
         return sectionContainer;
     }
