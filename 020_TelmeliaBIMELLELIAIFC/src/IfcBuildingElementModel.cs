@@ -205,12 +205,13 @@ namespace Telmelia.BIM.ELLELIA.IFC
                 ifcMaterialLayerSetUsage.OffsetFromReferenceLine = 0;
                 var ifcMaterial = Model.Instances.New<IfcMaterial>();
                 ifcMaterial.Name = ExportModel.Elevation.Material;
+                ifcMaterialLayer.Material = ifcMaterial;
                 var ifcRelAssociatesMaterial = Model.Instances.New<IfcRelAssociatesMaterial>();
                 ifcRelAssociatesMaterial.RelatingMaterial = ifcMaterial;
                 ifcRelAssociatesMaterial.RelatedObjects.Add(buildingElement);
                 // This second assignment replaces the plain IfcMaterial set above, so the
-                // relationship ends up pointing at the layer set usage. The named material is left
-                // unreferenced by this relationship.
+                // relationship ends up pointing at the layer set usage. The named material is
+                // reached through the layer of that set.
                 ifcRelAssociatesMaterial.RelatingMaterial = ifcMaterialLayerSetUsage;
 
                 transaction.Commit();

@@ -104,6 +104,21 @@ namespace Telmelia.BIM.ELLELIA.Gdx3DExport.Tests
         }
 
         [Fact]
+        public void TheElementsMaterialLayerNamesTheMaterial()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1000, SashType.FixedInside);
+
+            var file = StepFile.Read(Export(construction, IfcElevationType.Window, true, out _, out _));
+
+            // The window's material is a layer set usage; its one layer refers to the named material.
+            var element = Assert.Single(file.OfType("IFCWINDOW"));
+            var usage = file[Assert.Single(file.ReferencingAt("IFCRELASSOCIATESMATERIAL", 4, element))[5]];
+            var layer = Assert.Single(Refs(file, file[usage[0]][0]));
+            var material = file[Assert.IsType<StepFile.Ref>(layer[0])];
+            Assert.Equal(("IFCMATERIAL", "Aluminium"), (material.Type, material[0]));
+        }
+
+        [Fact]
         public void WithoutACalculatedUValueOnlyTheGlazingFractionAndQuantitiesAreWritten()
         {
             var construction = CreateElevation("AL70 Window", 1200, 1000, SashType.FixedInside);

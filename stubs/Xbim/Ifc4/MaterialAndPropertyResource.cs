@@ -26,6 +26,8 @@ namespace Xbim.Ifc4.MaterialResource
     [ExpressAttributes("Material", "LayerThickness", "IsVentilated", "Name", "Description", "Category", "Priority")]
     public sealed class IfcMaterialLayer : IfcMaterialDefinition
     {
+        public IfcMaterial Material { get => GetValue<IfcMaterial>(); set => SetValue(value); }
+
         public double LayerThickness { get => GetValue<double>(); set => SetValue(value); }
     }
 
