@@ -85,7 +85,7 @@ namespace Telmelia.BIM.ELLELIA.IFC
 
                     // Groups whose material id is unknown or null stay unstyled but are still
                     // added.
-                    if (surfaceStyles.TryGetValue(objGroup.MaterialId, out var style))
+                    if (objGroup.MaterialId != null && surfaceStyles.TryGetValue(objGroup.MaterialId, out var style))
                     {
                         var styleItem = model.Instances.New<Xbim.Ifc4.PresentationAppearanceResource.IfcStyledItem>();
                         styleItem.Styles.Add(style);
