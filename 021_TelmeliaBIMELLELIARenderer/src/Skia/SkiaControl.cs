@@ -140,7 +140,7 @@ public sealed class SkiaControl : FrameworkElement {
         _renderTarget.Unlock();
 
         using DrawingContext drawingContext = _backingStore.Open();
-        drawingContext.DrawImage(_renderTarget, new Rect(0, 0, sizeI.Width, sizeI.Height));
+        drawingContext.DrawImage(_renderTarget, new Rect(0, 0, _renderTarget.Width, _renderTarget.Height));
     }
 
     /// <summary>
