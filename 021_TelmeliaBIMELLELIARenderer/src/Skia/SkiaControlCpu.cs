@@ -143,9 +143,9 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia
                 _renderTarget.AddDirtyRect(new Int32Rect(0, 0, sizeI.Width, sizeI.Height));
                 _renderTarget.Unlock();
 
-                // The image is drawn at pixel size in device-independent units; the bitmap's DPI,
+                // The image is drawn at its size in device-independent units; the bitmap's DPI,
                 // set from the scaling, decides its on-screen size.
-                drawingContext.DrawImage(_renderTarget, new Rect(0, 0, sizeI.Width, sizeI.Height));
+                drawingContext.DrawImage(_renderTarget, new Rect(0, 0, _renderTarget.Width, _renderTarget.Height));
                 drawingContext.Close();
             }
         }
