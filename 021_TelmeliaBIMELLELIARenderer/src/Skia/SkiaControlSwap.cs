@@ -21,7 +21,9 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia
         {
             // A child control exists from construction onward, so _skiaControl is never null when
             // RenderCanvas or TransferValues runs.
-            SetSkiaControl(useGpuRendering);
+            SetCurrentValue(UseGpuRenderingProperty, useGpuRendering);
+            if (_skiaControl == null)
+                SetSkiaControl(useGpuRendering);
         }
 
         #endregion
