@@ -404,6 +404,7 @@ public sealed class SkiaRenderCanvas : IRenderCanvas
     using var image = _surface.Snapshot();
     using var data = image.Encode(SKEncodedImageFormat.Png, 100);
     using var stream = data.AsStream();
-    return new Bitmap(stream);
+    using var streamBitmap = new Bitmap(stream);
+    return new Bitmap(streamBitmap);
   }
 }
