@@ -31,13 +31,13 @@ public sealed class SectionElementSynchronizedContainer
       return _minimalMaxZ.Value;
     }
 
-    // This takes the largest MaxZ among the valid profiles. If none is valid, the result stays
+    // This takes the smallest MaxZ among the valid profiles. If none is valid, the result stays
     // float.MinValue.
     var minimalMax = float.MinValue;
-    minimalMax = Left.IsValid() && Left.MaxZ > minimalMax ? Left.MaxZ : minimalMax;
-    minimalMax = Top.IsValid() && Top.MaxZ > minimalMax ? Top.MaxZ : minimalMax;
-    minimalMax = Right.IsValid() && Right.MaxZ > minimalMax ? Right.MaxZ : minimalMax;
-    minimalMax = Bottom.IsValid() && Bottom.MaxZ > minimalMax ? Bottom.MaxZ : minimalMax;
+    minimalMax = Left.IsValid() && (minimalMax == float.MinValue || Left.MaxZ < minimalMax) ? Left.MaxZ : minimalMax;
+    minimalMax = Top.IsValid() && (minimalMax == float.MinValue || Top.MaxZ < minimalMax) ? Top.MaxZ : minimalMax;
+    minimalMax = Right.IsValid() && (minimalMax == float.MinValue || Right.MaxZ < minimalMax) ? Right.MaxZ : minimalMax;
+    minimalMax = Bottom.IsValid() && (minimalMax == float.MinValue || Bottom.MaxZ < minimalMax) ? Bottom.MaxZ : minimalMax;
     _minimalMaxZ = minimalMax;
     return _minimalMaxZ.Value;
   }
