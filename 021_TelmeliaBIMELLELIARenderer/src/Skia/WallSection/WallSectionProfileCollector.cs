@@ -74,11 +74,11 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
 
             // The left section always gets a zero offset, so it stays at its own depth.
             var leftSection = CreateWallSection(verticalEdges.Item1, 0f, Alignment.START, Alignment.END);
-            // The top section draws from the last-row edge but takes the first-row offset, while
-            // the bottom does the reverse; keep these pairings together when changing either.
-            var topSection = CreateWallSection(orientations.Item2, topDepthOffset, Alignment.END, Alignment.START);
+            // The top section draws from the last-row edge and the bottom from the first-row edge;
+            // each takes the offset computed from the edge it draws.
+            var topSection = CreateWallSection(orientations.Item2, bottomDepthOffset, Alignment.END, Alignment.START);
             var rightSection = CreateWallSection(verticalEdges.Item2, rightDepthOffset, Alignment.START, Alignment.END);
-            var bottomSection = CreateWallSection(orientations.Item1, bottomDepthOffset, Alignment.END, Alignment.START);
+            var bottomSection = CreateWallSection(orientations.Item1, topDepthOffset, Alignment.END, Alignment.START);
 
             return new SectionElementSynchronizedContainer(leftSection, topSection, rightSection, bottomSection);
         }
