@@ -90,9 +90,9 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer
 
 			string? selectedDataAccessorContainerIdParameter = _argumentReader.GetStringParameter("SelectedDataAccessorContainerId");
 			// A missing or unparsable id gives null, which leaves the selection to the view model.
-			Guid? selectedDataAccessorContainerId = selectedDataAccessorContainerIdParameter is not null && Guid.TryParse(selectedDataAccessorContainerIdParameter, out Guid guid) ? guid : default;
+			Guid? selectedDataAccessorContainerId = selectedDataAccessorContainerIdParameter is not null && Guid.TryParse(selectedDataAccessorContainerIdParameter, out Guid guid) ? (Guid?)guid : null;
 			string? selectedSuiteIdParameter = _argumentReader.GetStringParameter("SelectedSuiteId");
-			int? selectedSuiteId = selectedSuiteIdParameter is not null && int.TryParse(selectedSuiteIdParameter, out int id) ? id : default;
+			int? selectedSuiteId = selectedSuiteIdParameter is not null && int.TryParse(selectedSuiteIdParameter, out int id) ? (int?)id : null;
 
 			DataAccessorContainerGroupFactory databaseSetFactory = new DataAccessorContainerGroupFactory(logDatabaseQueries);
 
@@ -152,7 +152,7 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer
 		{
 			ProcessStartInfo processInfo = new ProcessStartInfo("notepad", filename)
 			{
-				WindowStyle = ProcessWindowStyle.Hidden,
+				WindowStyle = ProcessWindowStyle.Normal,
 				CreateNoWindow = true,
 				UseShellExecute = true
 			};
