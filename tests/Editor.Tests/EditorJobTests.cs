@@ -239,6 +239,24 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
         }
 
         [Fact]
+        public void TwoMullionsDraggedTogetherMoveTheFieldBetweenThem()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 3);
+            var bridge = new ElevationBridge(construction);
+            bridge.UpdateElevation(ConstructionEvaluation.UpdateEverything);
+            var mullions = bridge.FenestrationElements.OfType<ProfileElement>().Where(profile => profile.StartConnection.Location.Origin.X is 1 or 2
+                && profile.StartConnection.Location.Origin.X == profile.EndConnection.Location.Origin.X).ToList();
+            using (construction.TransactionHandler.CreateScoped("UpdateMeasure"))
+            {
+                Assert.True(new ElevationResizeController(construction).TryResize(mullions, new System.Drawing.Point(50, 0),
+                    ElevationResizeType.CreateWithAdaption, out _));
+                construction.TransactionHandler.Commit();
+            }
+
+            Assert.Equal(new[] { 1250, 1200, 1150 }, Enumerable.Range(0, 3).Select(index => construction.Size[FieldDirection.Width][index].Distance));
+        }
+
+        [Fact]
         public void HorizontalSectionThroughAMullionShowsTheMullionAtItsPlace()
         {
             var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 2);

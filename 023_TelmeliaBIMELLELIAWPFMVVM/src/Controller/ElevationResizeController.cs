@@ -88,16 +88,16 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
 						// other loses and the total length stays fixed.
 						if (previousField != null && nextField != null)
 						{
-							updateDistances.Add(location - 1, distance);
-							updateDistances.Add(location, -distance);
+							ElevationResizeController.AddDistance(updateDistances, location - 1, distance);
+							ElevationResizeController.AddDistance(updateDistances, location, -distance);
 						}
 						else if (nextField != null)
 						{
-							updateDistances.Add(location, -distance);
+							ElevationResizeController.AddDistance(updateDistances, location, -distance);
 						}
 						else if (previousField != null)
 						{
-							updateDistances.Add(location - 1, distance);
+							ElevationResizeController.AddDistance(updateDistances, location - 1, distance);
 						}
 					}
 					break;
@@ -163,6 +163,11 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
 				}
 			}
 			return dictionary;
+		}
+		private static void AddDistance(Dictionary<int, int> updateDistances, int index, int distance)
+		{
+			updateDistances.TryGetValue(index, out int current);
+			updateDistances[index] = current + distance;
 		}
 		private readonly Construction _construction;
 	}
