@@ -36,7 +36,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
 
             File.WriteAllText(filename, fileContent);
 
-            Process process = new Process {StartInfo = new ProcessStartInfo("code", filename) {
+            Process process = new Process {StartInfo = new ProcessStartInfo("code", "\"" + filename + "\"") {
                 WindowStyle = ProcessWindowStyle.Hidden,
                 CreateNoWindow = true,
                 UseShellExecute = true
