@@ -262,6 +262,10 @@ public sealed class LoginViewModel : NotifyingObject, IDisposable
     {
         var noConnectionErrors = _serviceConnectionErrorHandler.HasNoConnectionErrors();
         ErrorText = _serviceConnectionErrorHandler.CreatePrioritizedErrorText();
+        if (string.IsNullOrEmpty(_loginInformation.ApplicationInfo.DomainId))
+        {
+            ShowDomainError();
+        }
 
         // The log button and the service elements are exact opposites: log shown whenever sign-in
         // is unavailable.
