@@ -123,7 +123,7 @@ public sealed class UpdateViewModel : NotifyingObject
     {
       using (ServiceClient serviceClient = this.UpdateServiceBridge.CreateServiceClient())
       {
-        DownloadUpdateResponse result = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, new Action<double>(this.OnDownloadProgressNotify)).ConfigureAwait(false);
+        DownloadUpdateResponse result = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, new Action<double>(this.OnDownloadProgressNotify));
         this._downloadUpdateResponse = result;
         this.IsInstallable.Value = this._downloadUpdateResponse.Stream != (Stream) null;
         if (this.IsInstallable.Value)
