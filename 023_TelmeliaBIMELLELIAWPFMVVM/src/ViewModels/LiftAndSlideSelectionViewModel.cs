@@ -108,10 +108,9 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
                 var isShownInSelectionViewItemName = !string.IsNullOrEmpty(item.Name) && (string.IsNullOrEmpty(filter) || item.Name.ToUpperInvariant().Contains(filter.ToUpperInvariant()));
                 var isShownInSelectionViewItemToolTip = !string.IsNullOrEmpty(item.ToolTip) && (string.IsNullOrEmpty(filter) || item.ToolTip.ToUpperInvariant().Contains(filter.ToUpperInvariant()));
 
-                // True when every checked kind equals this item's kind, which includes the case of
-                // no checked kinds (All on an empty set). With both kinds checked, no item can
-                // equal both, so every item is hidden.
-                var areAllParameterValuesUnchecked = filteredSlidingTypes.All(currentSlidingType => currentSlidingType == slidingType);
+                // True when no kind is checked, or when this item's kind is among the checked
+                // kinds.
+                var areAllParameterValuesUnchecked = filteredSlidingTypes.Count == 0 || filteredSlidingTypes.Contains(slidingType);
 
                 // Visibility needs the kind check plus a text match on any of enum name, name or
                 // tooltip.
