@@ -96,8 +96,9 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
 
             IReadOnlyList<LiftAndSlideVariantViewModel> liftAndSlideVariantElements = GetSelectionElements(dataAccessor, liftAndSlideVariantGroups);
 
-            // Variants is only added to, so each call to Update appends another full set of
-            // variants next to any earlier ones.
+            // Variants is cleared first, so each call to Update replaces any earlier variants
+            // with the new set.
+            Variants.Clear();
             Variants.AddRange(liftAndSlideVariantElements);
             // First throws if no group has the same UniqueIdentifier as the current one, so the
             // current group must be among the passed groups. Setting Value runs OnSelected, which
