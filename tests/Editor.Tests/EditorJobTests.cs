@@ -140,6 +140,18 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.True(PageCount(withCuts) > 2);
         }
 
+        [Fact]
+        public void PdfReportIsWrittenWhenTheStoredPaperFormatIsNotOffered()
+        {
+            var informations = ExportInformations(CreateElevation("AL70 Window", 1200, 1500));
+            informations.UserSettings.ExportSettings.PdfFormat = (int)System.Drawing.Printing.PaperKind.A3;
+            string file = Path.Combine(Root, "A3.pdf");
+
+            new PdfExportSettingsViewModel(informations).Export(file);
+
+            Assert.StartsWith("%PDF-", File.ReadAllText(file));
+        }
+
         private static int PageCount(string pdf) => Regex.Matches(File.ReadAllText(pdf), @"/Type\s*/Page(?!s)").Count;
 
         [Fact]

@@ -68,9 +68,9 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
             PaperKindSource.Items.Add(new PaperKindItem(PaperKind.A4));
             PaperKindSource.Items.Add(new PaperKindItem(PaperKind.Letter));
 
-            // When the stored format is neither of these, nothing is selected, and Export then
-            // fails on the null SelectedItem until the user picks a size.
-            PaperKindSource.SelectedItem = PaperKindSource.Items.FirstOrDefault(paperKindItem => (int)paperKindItem.PaperKind == _exportInformationsModel.UserSettings.ExportSettings.PdfFormat);
+            // When the stored format is neither of these, the first offered size is selected.
+            PaperKindSource.SelectedItem = PaperKindSource.Items.FirstOrDefault(paperKindItem => (int)paperKindItem.PaperKind == _exportInformationsModel.UserSettings.ExportSettings.PdfFormat)
+                ?? PaperKindSource.Items.First();
             // Subscribed after the initial selection, so restoring the saved value does not write
             // it back.
             PaperKindSource.OnSelectedItemChanged += OnPaperKindChanged;
