@@ -570,9 +570,9 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
             var zoom = 1.0f;
             float translationX = 0;
             float translationY = 0;
-            // Equal ratios return early, which leaves the current view unchanged.
+            // Equal ratios fit both axes at once, so no centring offset is needed.
             if (zoomX.AlmostEqual(zoomY))
-                return;
+                zoom = zoomX;
 
             // The smaller ratio is used so both axes fit. Example: width 1030, box 500 gives zoomX
             // 2, height 630, box 400 gives zoomY 1.5. Zoom is 1.5 and translationX is (1030 - 750)
