@@ -39,6 +39,8 @@ namespace Telmelia.BIM.Shared.Collections
                 Items.Add(item);
             }
 
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             var notification = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             OnCollectionChanged(notification);
         }
@@ -55,6 +57,8 @@ namespace Telmelia.BIM.Shared.Collections
                 Items.Remove(item);
             }
 
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             var notification = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             OnCollectionChanged(notification);
         }
