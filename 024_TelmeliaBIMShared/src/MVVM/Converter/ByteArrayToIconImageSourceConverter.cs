@@ -26,10 +26,15 @@ namespace Telmelia.BIM.Shared.MVVM.Converter
             // A numeric parameter resizes to a square of that many pixels, so 16 gives 16x16
             // regardless of the aspect ratio.
             if (parameter != null && int.TryParse(parameter.ToString(), out var resizeRate)) {
-                bitmapImage = new Bitmap(bitmapImage, resizeRate, resizeRate);
+                var resizedImage = new Bitmap(bitmapImage, resizeRate, resizeRate);
+                bitmapImage.Dispose();
+                bitmapImage = resizedImage;
             }
 
-            var handle = bitmapImage.GetHbitmap();
+            IntPtr handle;
+            using (bitmapImage) {
+                handle = bitmapImage.GetHbitmap();
+            }
             try {
                 return Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty,
                     BitmapSizeOptions.FromEmptyOptions());
