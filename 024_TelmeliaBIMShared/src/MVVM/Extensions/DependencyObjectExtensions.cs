@@ -41,7 +41,7 @@ namespace Telmelia.BIM.Shared.MVVM.Extensions
                 throw new ArgumentNullException(nameof(property));
             }
 
-            if (targetObject.ReadLocalValue(property) == value) {
+            if (object.Equals(targetObject.ReadLocalValue(property), value)) {
                 return false;
             }
 
