@@ -10,18 +10,28 @@ namespace Telmelia.BIM.Shared.Translations
     {
         private string _text;
 
+        private readonly Func<string> _textFactory;
+
         private static Action _updateNotification;
 
         public TranslatedText(Func<string> textFactory)
         {
             if (textFactory == null) throw new ArgumentNullException(nameof(textFactory));
 
-            // This is a static delegate that keeps every instance ever created, along with its
-            // factory, alive. Nothing ever removes an instance from it.
-            _updateNotification += () =>
+            _textFactory = textFactory;
+
+            // The static delegate only holds a weak reference to each instance, and a handler
+            // removes itself once its instance has been collected.
+            var weakSelf = new WeakReference<TranslatedText>(this);
+            Action update = null;
+            update = () =>
             {
-                Text = textFactory.Invoke();
+                if (weakSelf.TryGetTarget(out var self))
+                    self.Text = self._textFactory.Invoke();
+                else
+                    _updateNotification -= update;
             };
+            _updateNotification += update;
 
             Text = textFactory.Invoke();
         }
