@@ -69,6 +69,23 @@ public sealed class LoggingTests : IDisposable
     }
 
     [Fact]
+    public void ObserverLeavingWhenNotifiedDoesNotStopTheOthers()
+    {
+        var logger = new Logger("test");
+        var leaving = new LeavingObserver();
+        leaving.Subscription = logger.Subscribe(leaving);
+        var observer = new Observer();
+        using (logger.Subscribe(observer))
+        {
+            logger.AddMessage("first");
+            logger.AddMessage("second");
+        }
+
+        Assert.Equal(1, leaving.Added);
+        Assert.Equal(new[] { "Subscribed:", "Added:first", "Added:second" }, observer.Events);
+    }
+
+    [Fact]
     public void CallerIsLoggedWithItsMode()
     {
         var logger = new Logger("test");
@@ -105,6 +122,25 @@ public sealed class LoggingTests : IDisposable
             RemovedLogArgument removed => "Removed:" + removed.RemovedLogEntry.Message,
             _ => "?"
         });
+
+        public void OnError(Exception error) { }
+
+        public void OnCompleted() { }
+    }
+
+    private sealed class LeavingObserver : IObserver<LogArgument>
+    {
+        public IDisposable? Subscription { get; set; }
+
+        public int Added { get; private set; }
+
+        public void OnNext(LogArgument value)
+        {
+            if (value is not AddedLogArgument) return;
+
+            Added++;
+            Subscription!.Dispose();
+        }
 
         public void OnError(Exception error) { }
 

@@ -13,7 +13,7 @@ namespace Telmelia.BIM.Shared.Observable
 
         public void OnNext(TObservable notification)
         {
-            foreach (var logObserver in _observers)
+            foreach (var logObserver in new List<IObserver<TObservable>>(_observers))
             {
                 logObserver.OnNext(notification);
             }
@@ -21,7 +21,7 @@ namespace Telmelia.BIM.Shared.Observable
 
         public void OnCompleted()
         {
-            foreach (var logObserver in _observers)
+            foreach (var logObserver in new List<IObserver<TObservable>>(_observers))
             {
                 logObserver.OnCompleted();
             }
@@ -29,7 +29,7 @@ namespace Telmelia.BIM.Shared.Observable
 
         public void OnError(Exception error)
         {
-            foreach (var logObserver in _observers)
+            foreach (var logObserver in new List<IObserver<TObservable>>(_observers))
             {
                 logObserver.OnError(error);
             }
