@@ -33,9 +33,9 @@ namespace Telmelia.BIM.Shared.Process
             if (executable == null) throw new ArgumentNullException(nameof(executable));
             if (!File.Exists(executable)) throw new FileNotFoundException(nameof(executable), executable);
 
-            // A second call reuses the existing process and its original start info, so the new
-            // executable and arguments are not applied.
-            if (_process != null) return _process.Start();
+            // A second call shuts down the existing process first, so the new executable and
+            // arguments are applied.
+            if (_process != null) Shutdown();
 
             _process = new System.Diagnostics.Process
             {
