@@ -163,8 +163,9 @@ namespace Telmelia.BIM.Shared.Reflection
                         out object result,
                         params object[] invokeParameters)
         {
-            return this.TryInvokeMethod<TTarget>(
-                default(TTarget),
+            return this.TryInvokeMethod(
+                typeof(TTarget),
+                /* reflectionTarget = */null,
                 methodName,
                 out result,
                 invokeParameters);
@@ -181,8 +182,9 @@ namespace Telmelia.BIM.Shared.Reflection
                         string methodName,
                         params object[] invokeParameters)
         {
-            return this.TryInvokeMethod<TTarget>(
-                default(TTarget),
+            return this.TryInvokeMethod(
+                typeof(TTarget),
+                /* reflectionTarget = */null,
                 methodName,
                 out var result,
                 invokeParameters);
@@ -321,13 +323,14 @@ namespace Telmelia.BIM.Shared.Reflection
                         for (var i = 0; i < methodParameters.Length; ++i)
                         {
                             var methodParameterType = methodParameters[i].ParameterType;
-                            // A null argument throws NullReferenceException here, so null cannot
-                            // be passed as a method argument.
-                            var invocationParameterType = invokeParameters[i].GetType();
+                            // A null argument matches any parameter type that can hold null.
+                            var invocationParameterType = invokeParameters[i]?.GetType();
 
                             // Only reference and identity assignability is checked, so an int
                             // argument does not match a long parameter.
-                            if (!methodParameterType.GetTypeInfo().IsAssignableFrom(invocationParameterType.GetTypeInfo()))
+                            if (invocationParameterType == null
+                                    ? methodParameterType.GetTypeInfo().IsValueType && Nullable.GetUnderlyingType(methodParameterType) == null
+                                    : !methodParameterType.GetTypeInfo().IsAssignableFrom(invocationParameterType.GetTypeInfo()))
                             {
                                 parametersMatches = false;
                                 break;
@@ -655,12 +658,13 @@ namespace Telmelia.BIM.Shared.Reflection
                     return false;
                 }
 
-                // A null value throws NullReferenceException here, so null cannot be set through
-                // this method.
-                var valueType = value.GetType();
+                // A null value can be set on any property type that can hold null.
+                var valueType = value?.GetType();
 
                 // Boxed value types must match exactly, so an int does not set a double property.
-                if (!propertyInfo.PropertyType.GetTypeInfo().IsAssignableFrom(valueType.GetTypeInfo()))
+                if (valueType == null
+                        ? propertyInfo.PropertyType.GetTypeInfo().IsValueType && Nullable.GetUnderlyingType(propertyInfo.PropertyType) == null
+                        : !propertyInfo.PropertyType.GetTypeInfo().IsAssignableFrom(valueType.GetTypeInfo()))
                 {
                     return false;
                 }
@@ -673,9 +677,11 @@ namespace Telmelia.BIM.Shared.Reflection
 
             if (this.GetField(targetType, memberName, out var fieldInfo))
             {
-                var valueType = value.GetType();
+                var valueType = value?.GetType();
 
-                if (!fieldInfo.FieldType.GetTypeInfo().IsAssignableFrom(valueType.GetTypeInfo()))
+                if (valueType == null
+                        ? fieldInfo.FieldType.GetTypeInfo().IsValueType && Nullable.GetUnderlyingType(fieldInfo.FieldType) == null
+                        : !fieldInfo.FieldType.GetTypeInfo().IsAssignableFrom(valueType.GetTypeInfo()))
                 {
                     return false;
                 }
