@@ -37,9 +37,9 @@ namespace Telmelia.BIM.Shared.Windows.MVVM.Converter
             }
 
             // Concatenate each non-empty string value.
-            return values.Select ( item => item?.ToString ( ) )
-                         .Where ( item => !String.IsNullOrEmpty ( item ) )
-                         .Aggregate ( String.Empty , ( current , stringValue ) => current + stringValue + separator );
+            return String.Join ( separator ,
+                                 values.Select ( item => item?.ToString ( ) )
+                                       .Where ( item => !String.IsNullOrEmpty ( item ) ) );
         }
 
         /// <summary>
