@@ -7,8 +7,8 @@ namespace Telmelia.Framework.Translation
     public class StreamSourceReader
     {
         /// <summary>
-        /// Expects lines of the form "a.b"="text"; reading stops at the first empty line or end of
-        /// stream.
+        /// Expects lines of the form "a.b"="text"; blank lines between entries are skipped, and
+        /// reading stops at a blank first line or the end of the stream.
         /// </summary>
         public IDictionary<string, string> LoadFromStream(Stream stream)
         {
@@ -18,9 +18,14 @@ namespace Telmelia.Framework.Translation
                 var translationSource = new Dictionary<string, string>();
                 int counter = 0;
 
-                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                while ((line = reader.ReadLine()) != null)
                 {
                     counter++;
+                    if (line.Length == 0)
+                    {
+                        if (translationSource.Count == 0) break;
+                        continue;
+                    }
                     // Splits at the first '=' only, so the text part may itself contain '='.
                     string[] splitLine = line.Split(new[] { '=' }, 2);
                     if (splitLine.Length != 2)

@@ -56,6 +56,15 @@ public class TranslationTests
     }
 
     [Fact]
+    public void EntriesAfterABlankLineAreRead()
+    {
+        var source = new StreamLanguageSource(TranslationSources.Stream(
+            TranslationSources.Strings(("900.642", "Profiles")) + "\n" + TranslationSources.Strings(("900.641", "Glasses"))));
+
+        Assert.Equal("Glasses", new Translation(source).Tx("Gläser", 900, 641));
+    }
+
+    [Fact]
     public void DatCatalogueIsReadFromItsZip()
     {
         byte[] dat = TranslationSources.Dat(
