@@ -20,6 +20,7 @@ namespace Telmelia.BIM.Revit.PluginHandler
         /// Resolved on first use and then cached for the life of this instance.
         /// </summary>
         private CommandVariationBase _commandVariation;
+        private static bool _availabilityFaultReported;
 
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
@@ -41,7 +42,8 @@ namespace Telmelia.BIM.Revit.PluginHandler
             {
                 if (Debugger.IsAttached) { Debugger.Break(); }
                 LoggerSingleton.Instance.AddException(ex);
-                PluginHandlerCrashReporter.TryCreateCrashReport(true);
+                // The host polls this check often, so a persistent fault is reported only once.
+                if (!_availabilityFaultReported) { _availabilityFaultReported = true; PluginHandlerCrashReporter.TryCreateCrashReport(true); }
                 // A failure hides the command instead of letting the exception reach the host.
                 return false;
             }
