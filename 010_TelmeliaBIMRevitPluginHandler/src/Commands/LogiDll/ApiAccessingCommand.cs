@@ -67,12 +67,13 @@ public abstract class ApiAccessingCommand : IForwardedCommand
             return false;
         }
 
-        // Without automatic login the command is offered only while a login for this configuration
-        // key already exists.
+        // When no session is opened per command, the command is offered only while a login for this
+        // configuration key already exists.
         var canLoginOrIsLoggedIn = parameter
             .EnvironmentSettings
             .ApiSettings
-            .AutomaticApiLogin || ApiServiceBridgeRepositorySingleton.Instance.IsLoggedIn(parameter.ConfigurationKey);
+            .AutomaticApiLogin || !parameter.EnvironmentConfiguration.ApiPermanentLoginAvailable ||
+            ApiServiceBridgeRepositorySingleton.Instance.IsLoggedIn(parameter.ConfigurationKey);
 
         return canLoginOrIsLoggedIn && IsApiAccessingCommandAvailable(parameter);
     }
