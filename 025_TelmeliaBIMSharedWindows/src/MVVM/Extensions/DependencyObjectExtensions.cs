@@ -49,9 +49,8 @@ namespace Telmelia.BIM.Shared.Windows.MVVM.Extensions
                 throw new ArgumentNullException(nameof(property));
             }
 
-            // == on object compares references, so two separately boxed equal values count as
-            // different and the write still happens.
-            if (targetObject.ReadLocalValue(property) == value)
+            // Equals compares boxed values by value, so an equal value is not written again.
+            if (object.Equals(targetObject.ReadLocalValue(property), value))
             {
                 return false;
             }
