@@ -27,11 +27,9 @@ namespace Telmelia.BIM.Shared.MVVM.Converter
                 separator = parameter.ToString();
             }
 
-            string returnValue = string.Empty;
-
-            // Null and empty items are skipped, and the separator follows every kept item
-            // including the last, e.g. "a","","b" with "," gives "a,b,".
-            return values.Select(item => item?.ToString()).Where(item => !string.IsNullOrEmpty(item)).Aggregate(returnValue, (current, stringValue) => current + stringValue + separator);
+            // Null and empty items are skipped, and the separator stands only between kept items,
+            // e.g. "a","","b" with "," gives "a,b".
+            return string.Join(separator, values.Select(item => item?.ToString()).Where(item => !string.IsNullOrEmpty(item)));
         }
         
         /// <see cref="IMultiValueConverter.ConvertBack"/>
