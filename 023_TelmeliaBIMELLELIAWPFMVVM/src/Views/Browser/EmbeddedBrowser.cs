@@ -98,11 +98,19 @@ public sealed class EmbeddedBrowser : IBrowser
                     
                     signinWindow.Show();
 
+                    if (options.DisplayMode == DisplayMode.Hidden)
+                    {
+                        signinWindow.Hide();
+                    }
+
                     try
                     {
                         // Blocks until InvokeShutdown; exceptions from handlers surface here and
                         // are reported as UnknownError.
-                        Dispatcher.Run();
+                        using (cancellationToken.Register(() => signinWindow.Dispatcher.BeginInvoke(new Action(signinWindow.Close))))
+                        {
+                            Dispatcher.Run();
+                        }
                     }
                     catch (Exception exception)
                     {
