@@ -31,12 +31,11 @@ namespace Telmelia.BIM.ELLELIA.Renderer
 
         /// <summary>
         /// Returns the unsigned angle in radians, 0 to pi, so direction is lost. A zero-length
-        /// input divides by zero and yields NaN; rounding can push the cosine past ±1, also giving
-        /// NaN.
+        /// input divides by zero and yields NaN; a cosine pushed past ±1 by rounding is clamped.
         /// </summary>
         public static float CalculateAngleBetweenTwoVectors(Vector2 vectorA, Vector2 vectorB)
         {
-            return (float)Math.Acos((vectorA.X * vectorB.X + vectorA.Y * vectorB.Y) / (vectorA.Length() * vectorB.Length()));
+            return (float)Math.Acos(Math.Max(-1.0, Math.Min(1.0, (vectorA.X * vectorB.X + vectorA.Y * vectorB.Y) / (vectorA.Length() * vectorB.Length()))));
         }
     }
 
