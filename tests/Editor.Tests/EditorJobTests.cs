@@ -140,6 +140,18 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
             Assert.True(PageCount(withCuts) > 2);
         }
 
+        [Fact]
+        public void PdfReportIsWrittenWhenTheStoredPaperFormatIsNotOffered()
+        {
+            var informations = ExportInformations(CreateElevation("AL70 Window", 1200, 1500));
+            informations.UserSettings.ExportSettings.PdfFormat = (int)System.Drawing.Printing.PaperKind.A3;
+            string file = Path.Combine(Root, "A3.pdf");
+
+            new PdfExportSettingsViewModel(informations).Export(file);
+
+            Assert.StartsWith("%PDF-", File.ReadAllText(file));
+        }
+
         private static int PageCount(string pdf) => Regex.Matches(File.ReadAllText(pdf), @"/Type\s*/Page(?!s)").Count;
 
         [Fact]
@@ -236,6 +248,24 @@ namespace Telmelia.BIM.ELLELIA.Editor.Tests
 
             Assert.Equal(1250, construction.Size[FieldDirection.Width][0].Distance);
             Assert.Equal(new Vector2(2400, 1500), construction.Size.CalculateAbsolutes().GetSize());
+        }
+
+        [Fact]
+        public void TwoMullionsDraggedTogetherMoveTheFieldBetweenThem()
+        {
+            var construction = CreateElevation("AL70 Window", 1200, 1500, columns: 3);
+            var bridge = new ElevationBridge(construction);
+            bridge.UpdateElevation(ConstructionEvaluation.UpdateEverything);
+            var mullions = bridge.FenestrationElements.OfType<ProfileElement>().Where(profile => profile.StartConnection.Location.Origin.X is 1 or 2
+                && profile.StartConnection.Location.Origin.X == profile.EndConnection.Location.Origin.X).ToList();
+            using (construction.TransactionHandler.CreateScoped("UpdateMeasure"))
+            {
+                Assert.True(new ElevationResizeController(construction).TryResize(mullions, new System.Drawing.Point(50, 0),
+                    ElevationResizeType.CreateWithAdaption, out _));
+                construction.TransactionHandler.Commit();
+            }
+
+            Assert.Equal(new[] { 1250, 1200, 1150 }, Enumerable.Range(0, 3).Select(index => construction.Size[FieldDirection.Width][index].Distance));
         }
 
         [Fact]
