@@ -69,14 +69,14 @@ namespace Telmelia.Framework.Translation.Core.Impl
 
             // Directories are added first and .dat files second, so a .dat file for the same
             // language overwrites the .lproj entry through the indexer.
-            foreach (var fileInfo in allDirectories)
+            foreach (var directory in allDirectories)
             {
-                AddIfLProjDirectory(result, fileInfo);
+                AddIfLProjDirectory(result, directory);
             }
 
-            foreach (var directory in allFiles)
+            foreach (var file in allFiles)
             {
-                AddIfDatFile(result, directory);
+                AddIfDatFile(result, file);
             }
 
             return result;
