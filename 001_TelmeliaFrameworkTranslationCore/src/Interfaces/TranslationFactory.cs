@@ -92,8 +92,7 @@ namespace Telmelia.Framework.Translation.Core.Interfaces
                 fallbacks[i++] = languageProvider.GetByIsoCode(fallbackIsoCode);
             }
             var targetLanguage = languageProvider.GetByIsoCode(isoCode);
-            var impl = translationProvider.GetTranslationAccessor(targetLanguage, fallbacks);
-            return impl;
+            return translationProvider.GetTranslationAccessor(targetLanguage, fallbacks);
         }
     }
 }
