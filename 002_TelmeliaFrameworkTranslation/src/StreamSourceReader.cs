@@ -51,8 +51,7 @@ namespace Telmelia.Framework.Translation
 
                     foreach (var splitpartFirst in splitLineFirst)
                     {
-                        int tmp;
-                        if (!int.TryParse(splitpartFirst, out tmp))
+                        if (!int.TryParse(splitpartFirst, out _))
                         {
                             throw new TranslationException("The content of the given Stream is invalid",
                             new TranslationException($"Incorrect Index at line {counter}: {line}"));
