@@ -79,10 +79,10 @@ namespace Telmelia.Framework.Translation
             string text = inputText;
             foreach (ILanguageSource languageSource in LanguageSources)
             {
-                var tmpText = languageSource.GetTranslationByKey(key);
-                if (!string.IsNullOrEmpty(tmpText))
+                var translatedText = languageSource.GetTranslationByKey(key);
+                if (!string.IsNullOrEmpty(translatedText))
                 {
-                    text = tmpText;
+                    text = translatedText;
                     break;
                 }
             }
