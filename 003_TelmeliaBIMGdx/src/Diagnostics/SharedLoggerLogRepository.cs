@@ -22,7 +22,7 @@ namespace Telmelia.BIM.Gdx.Diagnostics
             if (message == null)
                 throw new ArgumentNullException(nameof(message));
 
-            _logger.AddMessage("GDX/Debug: " + message, default(LoggerPriority));
+            _logger.AddMessage("GDX/Debug: " + message, LoggerPriority.Normal);
         }
 
         public override void Info(string message)
@@ -30,7 +30,7 @@ namespace Telmelia.BIM.Gdx.Diagnostics
             if (message == null)
                 throw new ArgumentNullException(nameof(message));
 
-            _logger.AddMessage("GDX/Info: " + message, default(LoggerPriority));
+            _logger.AddMessage("GDX/Info: " + message, LoggerPriority.Normal);
         }
 
         public override void Warning(string message)
@@ -38,7 +38,7 @@ namespace Telmelia.BIM.Gdx.Diagnostics
             if (message == null)
                 throw new ArgumentNullException(nameof(message));
 
-            _logger.AddMessage("GDX/Warning: " + message, default(LoggerPriority));
+            _logger.AddMessage("GDX/Warning: " + message, LoggerPriority.Normal);
         }
 
         public override void Error(string message, Exception exception)
@@ -46,7 +46,7 @@ namespace Telmelia.BIM.Gdx.Diagnostics
             if (message == null)
                 throw new ArgumentNullException(nameof(message));
 
-            _logger.AddMessage("GDX/Error: " + message, default(LoggerPriority));
+            _logger.AddMessage("GDX/Error: " + message, LoggerPriority.Normal);
             // The exception is forwarded as given and is not null-checked, unlike in Fatal.
             _logger.AddException(exception);
         }
@@ -59,7 +59,7 @@ namespace Telmelia.BIM.Gdx.Diagnostics
             if (exception == null)
                 throw new ArgumentNullException(nameof(exception));
 
-            _logger.AddMessage("GDX/Fatal: " + message, default(LoggerPriority));
+            _logger.AddMessage("GDX/Fatal: " + message, LoggerPriority.Normal);
             _logger.AddException(exception);
         }
     }
