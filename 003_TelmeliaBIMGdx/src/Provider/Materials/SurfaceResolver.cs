@@ -58,7 +58,7 @@ namespace Telmelia.BIM.Gdx.Provider.Materials
         {
             // A section counts as flat only when the default simplification level holds exactly
             // one polygon. In that case every polygon at every level gets the inside coating.
-            bool isFlat = profilePart.SectionRepository.TryGetValue(default(LogiKalSimplificationLevel), out var section)
+            bool isFlat = profilePart.SectionRepository.TryGetValue(LogiKalSimplificationLevel.Original, out var section)
                           && section.Polygons.Count == 1;
             var pivot = new PivotNormal();
 
