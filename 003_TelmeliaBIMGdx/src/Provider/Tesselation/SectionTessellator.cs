@@ -7,10 +7,6 @@ using Telmelia.BIM.Gdx.Core.Geometry;
 using Telmelia.BIM.Gdx.Diagnostics;
 using Telmelia.BIM.Gdx.LibTessDotNet;
 using Telmelia.BIM.Gdx.Spatial;
-using SyContourVertex = Telmelia.BIM.Gdx.LibTessDotNet.ContourVertex;
-using SyContourOrientation = Telmelia.BIM.Gdx.LibTessDotNet.ContourOrientation;
-using SyElementType = Telmelia.BIM.Gdx.LibTessDotNet.ElementType;
-using SyWindingRule = Telmelia.BIM.Gdx.LibTessDotNet.WindingRule;
 
 namespace Telmelia.BIM.Gdx.Provider.Tesselation
 {
@@ -102,7 +98,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
       }
       // The polygon size of 3 yields triangles. The elements array then holds consecutive index
       // triples.
-      _tess.Tessellate(SyWindingRule.EvenOdd, SyElementType.Polygons, 3);
+      _tess.Tessellate(WindingRule.EvenOdd, ElementType.Polygons, 3);
       {
         var selfIntersecting = false;
         int[] tessElements = _tess.Elements;
@@ -247,12 +243,12 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
 
       #region Tessellator
 
-      SyContourVertex[] verticesToAdd = new SyContourVertex[contourEndVertexIndex - contourStartVertexIndex + 1];
+      ContourVertex[] verticesToAdd = new ContourVertex[contourEndVertexIndex - contourStartVertexIndex + 1];
       for (int i = contourStartVertexIndex; i <= contourEndVertexIndex; ++i)
         verticesToAdd[i - contourStartVertexIndex] = CreateTessVertex(builder.Vertices[i], i);
       // Data holds the builder index, which later maps tessellator output back onto builder
       // vertices.
-      _tess.AddContour(verticesToAdd, SyContourOrientation.Original);
+      _tess.AddContour(verticesToAdd, ContourOrientation.Original);
 
       #endregion
     }
@@ -267,9 +263,9 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
       return DotNetMath.Sign(ab) * ab * ab > aa * bb * _signedCosSquaredMaxCreaseAngle;
     }
 
-    static SyContourVertex CreateTessVertex(Point3D position, object data)
+    static ContourVertex CreateTessVertex(Point3D position, object data)
     {
-      SyContourVertex rv = default(SyContourVertex);
+      ContourVertex rv = default(ContourVertex);
       rv.Position.X = (float)position.X;
       rv.Position.Y = (float)position.Y;
       rv.Data = data;
