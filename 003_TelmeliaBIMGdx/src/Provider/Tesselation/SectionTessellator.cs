@@ -142,8 +142,7 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
       using (IEnumerator<Vertex> vse = vertices.GetEnumerator())
       {
         vse.MoveNext();
-        Vertex s0 = vse.Current;
-        Point3D p = s0.Point;
+        Point3D p = vse.Current.Point;
         // V accumulates arc length along the contour, so textures run continuously around it.
         Uv uv = new Uv(0, 0);
         
