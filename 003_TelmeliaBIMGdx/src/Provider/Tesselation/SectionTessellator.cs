@@ -74,26 +74,26 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
       #region Tessellate
 
       {
-        var vs = new List<Vertex>();
-        vs.AddRange(polygon.OuterContour);
+        var contour = new List<Vertex>();
+        contour.AddRange(polygon.OuterContour);
         // Outer contours are forced counter-clockwise and inner ones clockwise. Together with the
         // even-odd rule, the inner contours become holes.
-        if (!SectionSanitizer.TrySanitizeContour(vs, SectionSanitizerContourOrientation.CounterClockwise))
+        if (!SectionSanitizer.TrySanitizeContour(contour, SectionSanitizerContourOrientation.CounterClockwise))
         {
           NodeLog.Instance.Warning($"Degenerate section outer contour. Skipping.");
           return;
         }
-        AppendContour(vs, geometry);
+        AppendContour(contour, geometry);
         foreach (IReadOnlyList<Vertex> innerContour in polygon.InnerContours)
         {
-          vs.Clear();
-          vs.AddRange(innerContour);
-          if (!SectionSanitizer.TrySanitizeContour(vs, SectionSanitizerContourOrientation.Clockwise))
+          contour.Clear();
+          contour.AddRange(innerContour);
+          if (!SectionSanitizer.TrySanitizeContour(contour, SectionSanitizerContourOrientation.Clockwise))
           {
             NodeLog.Instance.Warning("Degenerate section inner contour. Skipping.");
             continue;
           }
-          AppendContour(vs, geometry);
+          AppendContour(contour, geometry);
         }
       }
       // The polygon size of 3 yields triangles. The elements array then holds consecutive index
@@ -139,25 +139,25 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
 
       _segmentTangents.Clear();
 
-      using (IEnumerator<Vertex> vse = vertices.GetEnumerator())
+      using (IEnumerator<Vertex> vertexEnumerator = vertices.GetEnumerator())
       {
-        vse.MoveNext();
-        Point3D p = vse.Current.Point;
+        vertexEnumerator.MoveNext();
+        Point3D p = vertexEnumerator.Current.Point;
         // V accumulates arc length along the contour, so textures run continuously around it.
         Uv uv = new Uv(0, 0);
         
         builder.Vertices.Add(p);
         builder.Uvs.Add(uv);
 
-        while (vse.MoveNext())
+        while (vertexEnumerator.MoveNext())
         {
           Point3D prevP = p;
-          Vertex s1 = vse.Current;
+          Vertex vertex = vertexEnumerator.Current;
           int segmentStartVertexIndex = builder.Vertices.Count - 1;
           SegmentTangents tangents = new SegmentTangents() { StartVertexIndex = segmentStartVertexIndex };
-          if (s1.IsLine)
+          if (vertex.IsLine)
           {
-            p = s1.Point;
+            p = vertex.Point;
             float length;
             Vector3D segment;
             segment = p - prevP;
@@ -172,10 +172,10 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
           }
           else
           {
-            Point3D c = s1.Point;
+            Point3D c = vertex.Point;
             // The sign of the sweep is reversed here, and the tangent direction below follows this
             // sign.
-            double dw = -s1.Dw;
+            double dw = -vertex.Dw;
             int dwSign = DotNetMath.Sign(dw);
             Vector3D segment;
             segment = p - c;
@@ -222,12 +222,12 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
       _segmentTangents.Add(_segmentTangents[0]);
       for (int i = 0; i < numSegments; ++i)
       {
-        SegmentTangents r0 = _segmentTangents[i];
-        SegmentTangents r1 = _segmentTangents[i + 1];
+        SegmentTangents tangents = _segmentTangents[i];
+        SegmentTangents nextTangents = _segmentTangents[i + 1];
         // The end tangent is negated so both vectors point away from the shared corner. The angle
         // between them is then the interior angle.
-        if (MoreAcuteThanMaxCreaseAngle(r0.EndTangent.Negated, r1.StartTangent))
-          builder.Lines.Add(new LineLookup(r1.StartVertexIndex, r1.StartVertexIndex));
+        if (MoreAcuteThanMaxCreaseAngle(tangents.EndTangent.Negated, nextTangents.StartTangent))
+          builder.Lines.Add(new LineLookup(nextTangents.StartVertexIndex, nextTangents.StartVertexIndex));
       }
       _segmentTangents.RemoveAt(numSegments);
 
@@ -254,21 +254,21 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
 
     bool MoreAcuteThanMaxCreaseAngle(Vector3D u, Vector3D v)
     {
-      double ab = u.GetScalarProduct(v);
-      double aa = u.GetScalarProduct(u);
-      double bb = v.GetScalarProduct(v);
+      double uv = u.GetScalarProduct(v);
+      double uu = u.GetScalarProduct(u);
+      double vv = v.GetScalarProduct(v);
       // Equivalent to cos(angle) > cos(max) without square roots, compared via the signed squares
       // of both sides. This requires nonzero tangents.
-      return DotNetMath.Sign(ab) * ab * ab > aa * bb * _signedCosSquaredMaxCreaseAngle;
+      return DotNetMath.Sign(uv) * uv * uv > uu * vv * _signedCosSquaredMaxCreaseAngle;
     }
 
     static ContourVertex CreateTessVertex(Point3D position, object data)
     {
-      ContourVertex rv = default(ContourVertex);
-      rv.Position.X = (float)position.X;
-      rv.Position.Y = (float)position.Y;
-      rv.Data = data;
-      return rv;
+      ContourVertex vertex = default(ContourVertex);
+      vertex.Position.X = (float)position.X;
+      vertex.Position.Y = (float)position.Y;
+      vertex.Data = data;
+      return vertex;
     }
 
     struct SegmentTangents
