@@ -44,25 +44,25 @@ namespace Telmelia.BIM.Gdx.Provider.Tesselation
             var triangulator = new FrameworkTesselatorHelper();
             // Triangulates only the first n vertices, all from contour A, before the offset copies
             // are appended.
-            IReadOnlyList<TriangleLookup> triangles1 = triangulator.TriangulatePolygon(builder.Vertices);
+            IReadOnlyList<TriangleLookup> triangles = triangulator.TriangulatePolygon(builder.Vertices);
             // The second face is contour A shifted by the difference between the two contour
             // origins.
-            Vector3D offSet0 = data.NormedContourB.System.Zero - data.NormedContourA.System.Zero;
+            Vector3D offset = data.NormedContourB.System.Zero - data.NormedContourA.System.Zero;
             // last starts at n - 1 so the first side quad closes the ring between the final and
             // first corner.
             for (int i = 0, last = lastPointIndex - 1; i < lastPointIndex; last= i++)
             {
                 // Vertex i + n is the offset twin of vertex i, which the quad and back-face
                 // indices rely on.
-                builder.Vertices.Add(builder.Vertices[i] + offSet0);
+                builder.Vertices.Add(builder.Vertices[i] + offset);
                 builder.Quad(i, last, last + lastPointIndex, i + lastPointIndex);
             }
 
-            foreach (var previousCloudInGoodOrder in triangles1)
+            foreach (var triangle in triangles)
             {
-                builder.Triangles.Add(previousCloudInGoodOrder);
+                builder.Triangles.Add(triangle);
                 // Reversed winding so the back face points away from the front face.
-                builder.Triangles.Add(new TriangleLookup(previousCloudInGoodOrder.C + lastPointIndex, previousCloudInGoodOrder.B + lastPointIndex, previousCloudInGoodOrder.A + lastPointIndex));
+                builder.Triangles.Add(new TriangleLookup(triangle.C + lastPointIndex, triangle.B + lastPointIndex, triangle.A + lastPointIndex));
             }
         }
     }
