@@ -91,7 +91,7 @@ namespace Telmelia.BIM.Gdx.Core.Collections
         {
             using (var scope = AcquireOperationScope(OperationBehavior.Manual))
             {
-                var val = _data.TryGetValue(key, out var value);
+                var found = _data.TryGetValue(key, out var value);
 
                 // OnRemoving fires even for a missing key, with the default value.
                 OnRemoving?.Invoke(this, key, value);
@@ -99,7 +99,7 @@ namespace Telmelia.BIM.Gdx.Core.Collections
                 _data.Remove(key);
 
                 // Only an actual removal sets the scope and raises OnRemoved.
-                if (!val)
+                if (!found)
                 {
                     return false;
                 }
