@@ -38,7 +38,7 @@ namespace Telmelia.BIM.Gdx.Construction {
             }
             // Null means either no entry for the payload or no entry for the part; the two cases
             // are not distinguished.
-            return Items.TryGetValue(nodePayload, out var surfaceablePartMap) && surfaceablePartMap.TryGetValue(surfaceablePart, out var outVal) ? outVal : null;
+            return Items.TryGetValue(nodePayload, out var surfaceablePartMap) && surfaceablePartMap.TryGetValue(surfaceablePart, out var surfaceResolved) ? surfaceResolved : null;
         }
     }
 }
