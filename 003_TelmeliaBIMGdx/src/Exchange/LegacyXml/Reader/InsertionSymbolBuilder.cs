@@ -113,14 +113,14 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
 
             // initialize transformation matrix
 
-            var vectorc = center.AsPositionVector();
+            var centerVector = center.AsPositionVector();
             // The placement matrix maps symbol space back to the world, with its origin at the box
             // centre.
-            matrix.Translation = vectorc;
+            matrix.Translation = centerVector;
 
             // The transposed rotation inverts the orthonormal basis; translating by minus the
             // rotated centre makes the centre the local origin.
-            pivot.Translation = pivot * vectorc.Negated;
+            pivot.Translation = pivot * centerVector.Negated;
 
             var paths = new List<InsertionSymbolPath>();
             foreach (var pathStub in _pathStubs)
@@ -140,10 +140,10 @@ namespace Telmelia.BIM.Gdx.Exchange.LegacyXml.Reader
 
                 for (var p = 2; p < pathStub.Points.Count; ++p)
                 {
-                    var s = end;
+                    var segmentStart = end;
                     end = pivot * pathStub.Points[p];
 
-                    vector = end - s;
+                    vector = end - segmentStart;
 
                     // Later segments reuse the first segment's Z so the whole path stays in one
                     // plane frame.
