@@ -39,9 +39,9 @@ namespace Telmelia.BIM.Gdx.Tesselation {
       if (wavefrontElements == null)
         throw new ArgumentNullException(nameof(wavefrontElements));
       return new CompoundTesselator(new ITesselator[3] {
-        (ITesselator) new ProfileTesselatorPart(),
-        (ITesselator) new GlassPaneTesselatorPart(),
-        (ITesselator) new HardwareTesselatorPart(wavefrontElements)
+        new ProfileTesselatorPart(),
+        new GlassPaneTesselatorPart(),
+        new HardwareTesselatorPart(wavefrontElements)
       });
     }
   }
