@@ -23,8 +23,8 @@ namespace Telmelia.BIM.Gdx.Tesselation {
     /// Returns null, not an empty tessellation, when no inner tesselator supports the node.
     /// </summary>
     public PayloadTessellation Tesselate(NodePayload node, LogiKalSimplificationLevel level) {
-      var firstOrDefault = _tesselators.FirstOrDefault(part => part.Supports(node));
-      return firstOrDefault == null ? null : firstOrDefault.Tesselate(node, level);
+      var tesselator = _tesselators.FirstOrDefault(part => part.Supports(node));
+      return tesselator == null ? null : tesselator.Tesselate(node, level);
     }
 
     public IEnumerator<ITesselator> GetEnumerator() => _tesselators.GetEnumerator();
