@@ -14,11 +14,11 @@ namespace Telmelia.BIM.Gdx.Tesselation {
       if (points == null)
         throw new ArgumentNullException(nameof(points));
       var tess = new Tess();
-      var destArray = new ContourVertex[points.Count];
-      var num = 0;
+      var contour = new ContourVertex[points.Count];
+      var vertexIndex = 0;
       foreach (var point in points)
-        destArray[num] = GenerateContourVertex(point, num++);
-      tess.AddContour(destArray);
+        contour[vertexIndex] = GenerateContourVertex(point, vertexIndex++);
+      tess.AddContour(contour);
       // Polygons with a maximum of 3 vertices makes every output element a triangle, which the
       // loop below reads in threes.
       tess.Tessellate(WindingRule.EvenOdd, ElementType.Polygons, 3);
