@@ -27,8 +27,7 @@ namespace Telmelia.BIM.Gdx.Tesselation {
         if (_wavefrontElements.TryGetValue(geometryReference.Reference, out var geometryLookups)) {
           foreach (var geometryLookup1 in geometryLookups.Where(geometryLookup => geometryLookup != null)) {
             // Each use gets its own GeometryLookup copy built from the shared prepared mesh.
-            var geometryLookup2 = new GeometryLookup(geometryLookup1);
-            payloadTessellationPartList.Add(new PayloadTessellationPart(geometryReference, geometryLookup2));
+            payloadTessellationPartList.Add(new PayloadTessellationPart(geometryReference, new GeometryLookup(geometryLookup1)));
           }
         }
       return new PayloadTessellation(data, payloadTessellationPartList);
