@@ -25,9 +25,9 @@ namespace Telmelia.BIM.Gdx.Tesselation {
       var payloadTessellationPartList = new List<PayloadTessellationPart>();
       foreach (var geometryReference in hardwarePart.GeometryReferences)
         if (_wavefrontElements.TryGetValue(geometryReference.Reference, out var geometryLookups)) {
-          foreach (var geometryLookup1 in geometryLookups.Where(geometryLookup => geometryLookup != null)) {
+          foreach (var preparedGeometry in geometryLookups.Where(geometryLookup => geometryLookup != null)) {
             // Each use gets its own GeometryLookup copy built from the shared prepared mesh.
-            payloadTessellationPartList.Add(new PayloadTessellationPart(geometryReference, new GeometryLookup(geometryLookup1)));
+            payloadTessellationPartList.Add(new PayloadTessellationPart(geometryReference, new GeometryLookup(preparedGeometry)));
           }
         }
       return new PayloadTessellation(data, payloadTessellationPartList);
