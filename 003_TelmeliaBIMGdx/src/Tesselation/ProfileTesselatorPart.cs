@@ -15,11 +15,11 @@ namespace Telmelia.BIM.Gdx.Tesselation {
     public PayloadTessellation Tesselate(NodePayload data, LogiKalSimplificationLevel simplificationLevel) {
       if (!(data is ProfilePart profile))
         throw new ArgumentException("Invalid type of data.");
-      if (!PrepareData(profile, simplificationLevel, out var section, out var numArray))
+      if (!PrepareData(profile, simplificationLevel, out var section, out var caps))
         return new PayloadTessellation(data, Array.Empty<PayloadTessellationPart>());
-      var array = numArray.Select(TransformCap).ToArray();
-      var list = section.Polygons.Select(polygon => TessellatePolygon(polygon, array)).ToList();
-      return new PayloadTessellation(data, list);
+      var capTransforms = caps.Select(TransformCap).ToArray();
+      var parts = section.Polygons.Select(polygon => TessellatePolygon(polygon, capTransforms)).ToList();
+      return new PayloadTessellation(data, parts);
     }
 
     /// <summary>
@@ -27,32 +27,32 @@ namespace Telmelia.BIM.Gdx.Tesselation {
     /// section (u, v) to 3D per unit of Y and Z, so the cut plane's slope carries over into X.
     /// </summary>
     private static Matrix3D TransformCap(Point3D[] cap) {
-      var vector3D1 = (cap[1] - cap[0]) / (cap[1].Y - cap[0].Y);
-      var vector3D2 = (cap[3] - cap[0]) / (cap[3].Z - cap[0].Z);
+      var yAxis = (cap[1] - cap[0]) / (cap[1].Y - cap[0].Y);
+      var zAxis = (cap[3] - cap[0]) / (cap[3].Z - cap[0].Z);
       // Third column is zero because section geometry is planar; only the translation places it
       // along the axis.
-      return new Matrix3D(vector3D1.X, vector3D2.X, 0.0, vector3D1.Y, vector3D2.Y, 0.0, vector3D1.Z, vector3D2.Z, 0.0) {
+      return new Matrix3D(yAxis.X, zAxis.X, 0.0, yAxis.Y, zAxis.Y, 0.0, yAxis.Z, zAxis.Z, 0.0) {
         Translation = cap[4].AsPositionVector()
       };
     }
 
     private static PayloadTessellationPart TessellatePolygon(Polygon polygon, Matrix3D[] capTransforms) {
-      var geometryBuilder1 = new GeometryBuilder();
-      new SectionTessellator().AppendPolygonTessellation(polygon, geometryBuilder1);
-      var cap = geometryBuilder1.Build();
-      geometryBuilder1.Reset();
-      AppendBaseExtrusion(cap, capTransforms, geometryBuilder1);
-      var geometry = geometryBuilder1.Build();
+      var geometryBuilder = new GeometryBuilder();
+      new SectionTessellator().AppendPolygonTessellation(polygon, geometryBuilder);
+      var cap = geometryBuilder.Build();
+      geometryBuilder.Reset();
+      AppendBaseExtrusion(cap, capTransforms, geometryBuilder);
+      var geometry = geometryBuilder.Build();
       return new PayloadTessellationPart(polygon, geometry);
     }
 
     private static void AppendBaseExtrusion(GeometryLookup cap, Matrix3D[] capTransforms, GeometryBuilder extrusion) {
-      // Vertices for cap 0 occupy 0..length1-1 and cap 1 follows, so adding length1 gives the
+      // Vertices for cap 0 occupy 0..capVertexCount-1 and cap 1 follows, so adding capVertexCount gives the
       // matching vertex on the far end.
-      var length1 = cap.Vertices.Length;
-      var length2 = cap.Lines.Length;
+      var capVertexCount = cap.Vertices.Length;
+      var capLineCount = cap.Lines.Length;
       foreach (var matrix3D in capTransforms) {
-        for (var index = 0; index < length1; ++index) {
+        for (var index = 0; index < capVertexCount; ++index) {
           var point3D = matrix3D * cap.Vertices[index];
           // U comes from the axial X position after transform, so textures run along the bar
           // length.
@@ -62,21 +62,21 @@ namespace Telmelia.BIM.Gdx.Tesselation {
         }
       }
       foreach (var triangle in cap.Triangles) {
-        var a1 = triangle.A;
-        var b1 = triangle.B;
-        var c1 = triangle.C;
-        var a2 = a1 + length1;
-        var b2 = b1 + length1;
-        var c2 = c1 + length1;
+        var a = triangle.A;
+        var b = triangle.B;
+        var c = triangle.C;
+        var aExtruded = a + capVertexCount;
+        var bExtruded = b + capVertexCount;
+        var cExtruded = c + capVertexCount;
         // The near cap is reversed so the two end faces point opposite ways.
-        extrusion.Triangles.Add(new TriangleLookup(c1, b1, a1));
-        extrusion.Triangles.Add(new TriangleLookup(a2, b2, c2));
+        extrusion.Triangles.Add(new TriangleLookup(c, b, a));
+        extrusion.Triangles.Add(new TriangleLookup(aExtruded, bExtruded, cExtruded));
       }
-      for (var index = 0; index < length2; ++index) {
+      for (var index = 0; index < capLineCount; ++index) {
         var a = cap.Lines[index].A;
-        var aExtruded = a + length1;
+        var aExtruded = a + capVertexCount;
         var b = cap.Lines[index].B;
-        var bExtruded = b + length1;
+        var bExtruded = b + capVertexCount;
         // A degenerate line with equal ends marks a single point, kept only as a longitudinal
         // edge.
         if (a == b) {
@@ -105,11 +105,11 @@ namespace Telmelia.BIM.Gdx.Tesselation {
         return false;
       if (!profile.SectionRepository.Sections.TryGetValue(simplificationLevel, out section))
         return false;
-      var list1 = profile.GetCuts().Select(cut => cut.NormedPlane).ToList();
+      var planes = profile.GetCuts().Select(cut => cut.NormedPlane).ToList();
       Plane plane0 = null, plane1 = null;
       // Cuts whose normal points along the axis belong to the far end, all others to the near end;
       // with several cuts per side the last one wins.
-      var list2 = list1.Select(plane => {
+      var distances = planes.Select(plane => {
         var scalarProduct = plane.Normal.GetScalarProduct(line.Direction);
         if (scalarProduct > 0.0) {
           plane1 = plane;
@@ -119,15 +119,15 @@ namespace Telmelia.BIM.Gdx.Tesselation {
         return scalarProduct;
       }).ToList();
       // Two cuts on the same side, or with a zero product, cannot close both ends.
-      if (list1.Count == 2 && list2[0] * list2[1] >= 0.0)
+      if (planes.Count == 2 && distances[0] * distances[1] >= 0.0)
         return false;
       // Bounds come from the simplified section when it exists, so both levels share one cap
       // rectangle.
       if (simplificationLevel == LogiKalSimplificationLevel.Simplified ||
-          !profile.SectionRepository.Sections.TryGetValue(LogiKalSimplificationLevel.Simplified, out var section1))
-        section1 = section;
-      var uvRectangle = section1.Bounds(new Pivot());
-      var num1 = 0.0;
+          !profile.SectionRepository.Sections.TryGetValue(LogiKalSimplificationLevel.Simplified, out var simplifiedSection))
+        simplifiedSection = section;
+      var uvRectangle = simplifiedSection.Bounds(new Pivot());
+      var startX = 0.0;
       // Direction.X serves as the far end's X coordinate, the bar's axial extent in the normed
       // frame.
       var x = line.Direction.X;
@@ -135,17 +135,17 @@ namespace Telmelia.BIM.Gdx.Tesselation {
       var x1 = uvRectangle.P1.X;
       var y0 = uvRectangle.P0.Y;
       var y1 = uvRectangle.P1.Y;
-      var numArray1 = new[] {
-        new Point3D(num1, x0, y0),
-        new Point3D(num1, x1, y0),
-        new Point3D(num1, x1, y1),
-        new Point3D(num1, x0, y1),
-        new Point3D(num1, 0.0, 0.0)
+      var cap0 = new[] {
+        new Point3D(startX, x0, y0),
+        new Point3D(startX, x1, y0),
+        new Point3D(startX, x1, y1),
+        new Point3D(startX, x0, y1),
+        new Point3D(startX, 0.0, 0.0)
       };
       // Without a cut the end stays square at X = 0 or X = length.
       if (plane0 != null)
-        ProjectAlongX(numArray1, plane0);
-      var numArray2 = new[] {
+        ProjectAlongX(cap0, plane0);
+      var cap1 = new[] {
         new Point3D(x, x0, y0),
         new Point3D(x, x1, y0),
         new Point3D(x, x1, y1),
@@ -153,10 +153,10 @@ namespace Telmelia.BIM.Gdx.Tesselation {
         new Point3D(x, 0.0, 0.0)
       };
       if (plane1 != null)
-        ProjectAlongX(numArray2, plane1);
+        ProjectAlongX(cap1, plane1);
       caps = new[] {
-        numArray1,
-        numArray2
+        cap0,
+        cap1
       };
       return true;
     }
@@ -170,10 +170,10 @@ namespace Telmelia.BIM.Gdx.Tesselation {
       var x = normal.X;
       var y = normal.Y;
       var z = normal.Z;
-      var num1 = plane.DistanceToOrigin;
-      var num2 = 1.0 / x;
+      var distanceToOrigin = plane.DistanceToOrigin;
+      var inverseX = 1.0 / x;
       for (var index = 0; index < points.Length; ++index)
-        points[index].X = (num1 - y * points[index].Y - z * points[index].Z) * num2;
+        points[index].X = (distanceToOrigin - y * points[index].Y - z * points[index].Z) * inverseX;
     }
   }
 }
