@@ -32,7 +32,7 @@ namespace Telmelia.BIM.Gdx.Tesselation
             set
             {
                 if (value < 1)
-                    throw new ArgumentOutOfRangeException("CircleSegmentCount", (object) value, "Must be at least 1.");
+                    throw new ArgumentOutOfRangeException("CircleSegmentCount", value, "Must be at least 1.");
                 _circleSegmentCount = value;
             }
         }
