@@ -124,8 +124,7 @@ namespace Telmelia.BIM.Gdx.Tesselation
                 Point3D startPoint;
                 float length = 0;
                 {
-                    Point3D p = verticesEnumerator.Current.Point;
-                    Point3D point = p;
+                    Point3D point = verticesEnumerator.Current.Point;
                     builder.Vertices.Add(point);
                     // V is the running arc length along the contour, starting at 0; U stays 0.
                     builder.Uvs.Add(new Uv(0, length));
@@ -144,11 +143,9 @@ namespace Telmelia.BIM.Gdx.Tesselation
                     {
                         var endPoint = vertex.Point;
                         {
-                            var p = endPoint;
-                            var tangent = p - previousPoint;
+                            var tangent = endPoint - previousPoint;
                             // Length is summed in float, so on long contours V loses precision.
-                            float len = (float) tangent.Length;
-                            length += len;
+                            length += (float) tangent.Length;
 
                             builder.Vertices.Add(endPoint);
                             builder.Uvs.Add(new Uv(0, length));
@@ -184,9 +181,8 @@ namespace Telmelia.BIM.Gdx.Tesselation
                             // The radius is rotated before the point is added, so the arc start is
                             // not added again; the last point lands on the arc end.
                             rotation.ApplyXy(ref currentRadius);
-                            var p = center + currentRadius;
                             {
-                                var point = p;
+                                var point = center + currentRadius;
                                 length += segmentLength;
 
                                 builder.Vertices.Add(point);
