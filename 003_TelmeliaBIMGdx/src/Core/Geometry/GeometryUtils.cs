@@ -99,7 +99,7 @@ namespace Telmelia.BIM.Gdx.Core.Geometry
         {
             double dotProduct = vector1.GetScalarProduct(vector2);
             var len = vector1.Length * vector2.Length;
-            if (len.AlmostEqual(0.0, 1e-7))
+            if (len.AlmostEqual(0.0, DoubleEps.Sp7))
             {
                 throw new InvalidOperationException("Length should not be 0");
             }
