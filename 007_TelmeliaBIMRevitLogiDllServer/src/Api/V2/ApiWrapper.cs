@@ -148,19 +148,19 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                 importMessages = new[]{ msg };
                             }
                             List<ElevationData> elevationDatas = new List<ElevationData>();
-                            int num = b2LImporter.GetElevationDataListCount();
-                            for (int i = 0; i < num; i++)
+                            int elevationDataCount = b2LImporter.GetElevationDataListCount();
+                            for (int i = 0; i < elevationDataCount; i++)
                             {
                                 // Items the importer cannot provide, or that fail to convert, are
                                 // skipped and do not abort the import.
                                 if (b2LImporter.GetElevationData(i, ref item))
                                 {
-                                    using (Orgadata.LogiDll.API.V2.Api.Wrapper.ElevationData elevationData = new Orgadata.LogiDll.API.V2.Api.Wrapper.ElevationData(item, _apiProxy))
+                                    using (Orgadata.LogiDll.API.V2.Api.Wrapper.ElevationData elevationDataApi = new Orgadata.LogiDll.API.V2.Api.Wrapper.ElevationData(item, _apiProxy))
                                     {
-                                        if (TryCreateElevationData(projectDataApi, elevationData,
-                                            out ElevationData elevationData2))
+                                        if (TryCreateElevationData(projectDataApi, elevationDataApi,
+                                            out ElevationData elevationData))
                                         {
-                                            elevationDatas.Add(elevationData2);
+                                            elevationDatas.Add(elevationData);
                                         }
                                     }
                                 }
@@ -461,8 +461,8 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                 {
                     return false;
                 }
-                List<Guid> list;
-                List<Guid> list2;
+                List<Guid> addedInstanceGuids;
+                List<Guid> removedInstanceGuids;
                 using (ApiElevationData elevationDataApi =
                     projectApi.GetCurrentElevationData(projectElevation.ElevationGuid.ToString("B")))
                 {
@@ -491,13 +491,13 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                         // ToList forces every AddInstance call now, before Execute. A deferred
                         // query would add nothing, or would add instances after the update had
                         // already run.
-                        list = (from _ in Enumerable.Range(0, elevationInstancesToAdd)
+                        addedInstanceGuids = (from _ in Enumerable.Range(0, elevationInstancesToAdd)
                             select
                                 Guid.Parse(GetStringFromPtr(inputOfElementsApi
                                     .AddInstance()))).ToList<Guid>();
                         // Only GUIDs whose DeleteInstance call returned true are reported as
                         // removed. ToList again makes the deletes run before Execute.
-                        list2 = elevationInstancesToDelete.Where(delegate (Guid elevationInstanceGuid)
+                        removedInstanceGuids = elevationInstancesToDelete.Where(delegate (Guid elevationInstanceGuid)
                         {
                             return inputOfElementsApi.DeleteInstance(elevationInstanceGuid.ToString("B"));
                         }).ToList<Guid>();
@@ -511,21 +511,21 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                 }
                 // The elevation is fetched again after the update, so the returned data shows the
                 // new instance list.
-                using (ApiElevationData elevationDataApi2 =
+                using (ApiElevationData updatedElevationDataApi =
                     projectApi.GetCurrentElevationData(projectElevation.ElevationGuid.ToString("B")))
                 {
-                    if (elevationDataApi2 is null)
+                    if (updatedElevationDataApi is null)
                     {
                         return false;
                     }
                     using (ApiProjectData projectDataApi = projectApi.GetProjectData())
                     {
-                        if (!TryCreateElevationData(projectDataApi, elevationDataApi2, out elevationData))
+                        if (!TryCreateElevationData(projectDataApi, updatedElevationDataApi, out elevationData))
                         {
                             return false;
                         }
-                        addedElevationInstanceGuids = list.ToArray();
-                        removedElevationInstanceGuids = list2.ToArray();
+                        addedElevationInstanceGuids = addedInstanceGuids.ToArray();
+                        removedElevationInstanceGuids = removedInstanceGuids.ToArray();
                         return true;
                     }
                 }
@@ -732,8 +732,8 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                     }
                 }
             }
-            string text = null;
-            string text2 = null;
+            string exportFilename = null;
+            string exportMessage = null;
             foreach (KeyValuePair<Guid, List<Guid>> keyValuePair in elevationsGuidsPerProjectGuid)
             {
                 // The project is reopened by GUID for the export phase. If it can no longer be
@@ -765,10 +765,10 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                 }
                             }
                             int numAddedTargetLvs = 0;
-                            foreach (Guid elevationGuid2 in keyValuePair.Value)
+                            foreach (Guid elevationGuid in keyValuePair.Value)
                             {
                                 using (ApiElevationData elevationDataApi =
-                                    projectApi.GetCurrentElevationData(elevationGuid2.ToString("B")))
+                                    projectApi.GetCurrentElevationData(elevationGuid.ToString("B")))
                                 {
                                     // Unfinished is checked before locked, so an elevation that is
                                     // both is reported as unfinished. Only elevations that pass
@@ -777,7 +777,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                     {
                                         failureDataList.Add(new ElevationExportFailureData
                                         {
-                                            ElevationGuid = elevationGuid2,
+                                            ElevationGuid = elevationGuid,
                                             Message = TranslationSingleton.Instance.Tx(
                                                 "Die unfertige Position #1 kann nicht importiert werden.",
                                                 1000, 60, new[]
@@ -790,7 +790,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                     {
                                         failureDataList.Add(new ElevationExportFailureData
                                         {
-                                            ElevationGuid = elevationGuid2,
+                                            ElevationGuid = elevationGuid,
                                             Message = TranslationSingleton.Instance.Tx(
                                                 "Die gesperrte Position #1 kann nicht importiert werden.",
                                                 1000, 61, new[]
@@ -799,7 +799,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                                 })
                                         });
                                     }
-                                    else if (logiDllL2BExporterApi.AddElevation(elevationGuid2))
+                                    else if (logiDllL2BExporterApi.AddElevation(elevationGuid))
                                     {
                                         numAddedTargetLvs++;
                                     }
@@ -807,7 +807,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                     {
                                         failureDataList.Add(new ElevationExportFailureData
                                         {
-                                            ElevationGuid = elevationGuid2,
+                                            ElevationGuid = elevationGuid,
                                             Message = TranslationSingleton.Instance.Tx(
                                                 "Die Position #1 kann nicht importiert werden.", 1000, 175,
                                                 new[]
@@ -826,13 +826,13 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                             }
                             // The file name is kept only when GetExport succeeds. The message is
                             // checked on its own, so a failed export can still report text.
-                            if (logiDllL2BExporterApi.GetExport(ref text, ref text2))
+                            if (logiDllL2BExporterApi.GetExport(ref exportFilename, ref exportMessage))
                             {
-                                allElevationFilenames.Add(text);
+                                allElevationFilenames.Add(exportFilename);
                             }
-                            if (!string.IsNullOrEmpty(text2))
+                            if (!string.IsNullOrEmpty(exportMessage))
                             {
-                                allExportMessages.Add(text2);
+                                allExportMessages.Add(exportMessage);
                             }
                         }
                     }
@@ -885,7 +885,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
             bool isFinished = elevationDataApi.IsFinished();
             bool isLocked = elevationDataApi.IsLocked();
             bool isDeleted = elevationDataApi.Deleted();
-            List<ElevationInstanceData> list = new List<ElevationInstanceData>();
+            List<ElevationInstanceData> instanceDataList = new List<ElevationInstanceData>();
             int instanceGuidListCount = elevationDataApi.GetInstanceGuidListCount();
             for (int i = 0; i < instanceGuidListCount; i++)
             {
@@ -893,12 +893,12 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                 // the source list and InstanceCount the full count, so indexes can have gaps.
                 // Example: if 3 are listed and the middle one is unreadable, the result has
                 // indexes 0 and 2, each with count 3.
-                string guid2 = GetStringFromPtr(elevationDataApi.GetInstanceGuid(i));
-                if (guid2 != null)
+                string instanceGuid = GetStringFromPtr(elevationDataApi.GetInstanceGuid(i));
+                if (instanceGuid != null)
                 {
-                    list.Add(new ElevationInstanceData
+                    instanceDataList.Add(new ElevationInstanceData
                     {
-                        InstanceGuid = Guid.Parse(guid2),
+                        InstanceGuid = Guid.Parse(instanceGuid),
                         InstanceIndex = i,
                         InstanceCount = instanceGuidListCount,
                         InstanceDescription = null
@@ -910,11 +910,11 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
             // null, and the elevation is still returned.
             using (ElevationDataDrawing elevationDataDrawing = elevationDataApi.GetElevationDataDrawing())
             {
-                ImageData imageData2;
+                ImageData previewImageData;
                 if (elevationDataDrawing != null && TryCreateImageData(elevationDataDrawing,
-                        Orgadata.LogiDll.API.V2.Api.ElevationDataDrawingFormat.PlainMetaFile, true, out imageData2))
+                        Orgadata.LogiDll.API.V2.Api.ElevationDataDrawingFormat.PlainMetaFile, true, out previewImageData))
                 {
-                    imageData = imageData2;
+                    imageData = previewImageData;
                 }
             }
             elevationData = new ElevationData
@@ -935,7 +935,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                 IsLocked = isLocked,
                 IsDeleted = isDeleted,
                 PreviewImage = imageData,
-                ElevationInstanceData = list.ToArray()
+                ElevationInstanceData = instanceDataList.ToArray()
             };
             return true;
         }
