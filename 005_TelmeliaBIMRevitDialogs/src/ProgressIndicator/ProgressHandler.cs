@@ -233,27 +233,27 @@ public sealed class ProgressHandler
         DialogResetEventHandler dialogResetEventHandler = new DialogResetEventHandler();
         // Only a button that is both enabled and visible counts as clickable. A disabled or hidden
         // button is never waited on.
-        bool flag = ApplyEnabled && ApplyVisible;
-        bool flag2 = CancelEnabled && CancelVisible;
+        bool isApplyClickable = ApplyEnabled && ApplyVisible;
+        bool isCancelClickable = CancelEnabled && CancelVisible;
         // With no clickable button nothing could end the wait, so this returns null at once.
-        if (!flag && !flag2)
+        if (!isApplyClickable && !isCancelClickable)
         {
             return null;
         }
 
-        if (flag)
+        if (isApplyClickable)
         {
             OnPressedApply += dialogResetEventHandler.OnApplyCallback;
         }
 
-        if (flag2)
+        if (isCancelClickable)
         {
             OnPressedCancel += dialogResetEventHandler.OnCancelCallback;
         }
 
         // Set when the window's thread is gone, so the result is null rather than whatever the
         // handler holds.
-        bool flag3 = false;
+        bool isDispatcherGone = false;
 
         // The wait runs in one-second slices so that a shut-down dispatcher is noticed. Without
         // this the caller could block forever once the window thread has ended.
@@ -261,25 +261,25 @@ public sealed class ProgressHandler
         {
             if (!_dispatcherInvoker.TryGetDispatcher(out System.Windows.Threading.Dispatcher? dispatcher))
             {
-                flag3 = true;
+                isDispatcherGone = true;
                 break;
             }
         }
 
         // Removed again after the wait so that a later click does not reach this single-use
         // handler.
-        if (flag)
+        if (isApplyClickable)
         {
             OnPressedApply -= dialogResetEventHandler.OnApplyCallback;
         }
 
-        if (flag2)
+        if (isCancelClickable)
         {
             OnPressedCancel -= dialogResetEventHandler.OnCancelCallback;
         }
 
         // A normal end returns the handler's result; an ended dispatcher always yields null.
-        if (!flag3)
+        if (!isDispatcherGone)
         {
             return dialogResetEventHandler.DialogResult;
         }
