@@ -27,8 +27,7 @@ namespace Telmelia.BIM.Revit.Core.ElevationModels
 
         public string CreateTitle()
         {
-            var title = Description + " (" + RgbHex + ")";
-            return title;
+            return Description + " (" + RgbHex + ")";
         }
 
         public override string ToString()

@@ -600,8 +600,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.L2B
             var outer = ParseElevationSubBounds(rootXml.GetElementOrThrow("Outer"));
             var inner = ParseElevationSubBounds(rootXml.GetElementOrThrow("Inner"));
             var total = ParseElevationSubBounds(rootXml.GetElementOrThrow("Total"));
-            var elevationBounds = new ElevationBounds(outer, inner, total);
-            return elevationBounds;
+            return new ElevationBounds(outer, inner, total);
         }
 
         /// <summary>
@@ -614,8 +613,7 @@ namespace Telmelia.BIM.Revit.Core.Exchange.L2B
             var height = double.Parse(rootXml.GetAttribute("Height"), CultureInfo.InvariantCulture);
             var maximum = ImportPoint(rootXml.GetElementOrThrow("Maximum").GetElementOrThrow("Point"));
             var minimum = ImportPoint(rootXml.GetElementOrThrow("Minimum").GetElementOrThrow("Point"));
-            var elevationSubBounds = new ElevationSubBounds(width, height, minimum, maximum);
-            return elevationSubBounds;
+            return new ElevationSubBounds(width, height, minimum, maximum);
         }
 
         /// <summary>
