@@ -57,7 +57,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server
             _connectorService = new ConnectorServiceFactory().CreateFromApiVersion(apiPath, MainForm.Handle, apiVersion, false);
             // The subscription is made before the host opens, so Entering and Leaving from the
             // first calls are not missed.
-            _connectorServiceSubscription = ((IObservable<ConnectorServiceArgument>)_connectorService).Subscribe(this);
+            _connectorServiceSubscription = _connectorService.Subscribe(this);
             _serviceHost = new ConnectorServiceHost<IConnectorService>(ServiceAddress, _connectorService, apiPath);
             LoggerSingleton.Instance.AddMessage("Opening connector service with address '" + ServiceAddress.AddressWithEndpoint + "'.");
             _serviceHost.Open();
