@@ -764,7 +764,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                     continue;
                                 }
                             }
-                            int numAddedTargetLvs = 0;
+                            int addedElevationCount = 0;
                             foreach (Guid elevationGuid in keyValuePair.Value)
                             {
                                 using (ApiElevationData elevationDataApi =
@@ -801,7 +801,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                                     }
                                     else if (logiDllL2BExporterApi.AddElevation(elevationGuid))
                                     {
-                                        numAddedTargetLvs++;
+                                        addedElevationCount++;
                                     }
                                     else
                                     {
@@ -820,7 +820,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V2
                             }
                             // A project where nothing was added asks for no export and adds no
                             // file name.
-                            if (numAddedTargetLvs == 0)
+                            if (addedElevationCount == 0)
                             {
                                 continue;
                             }
