@@ -41,7 +41,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
         private readonly ImageSource _removeFamilyInstanceActionImage = ImageHelper.RemoveFamilyInstanceImage();
         private readonly ImageSource _addElevationInstanceActionImage = ImageHelper.CreateElevationImage();
         private readonly ImageSource _setElevationInstanceActionImage = ImageHelper.AssignElevationImage();
-        private readonly ImageSource _unsetElevationInstanceAction = ImageHelper.DisconnectElevationImage();
+        private readonly ImageSource _unsetElevationInstanceActionImage = ImageHelper.DisconnectElevationImage();
         private bool _reopeningRequired;
 
         public SynchronizationUserInterfaceController( 
@@ -462,7 +462,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
             var enabled = synchronizationControllerSubItem.ElevationInstance.Task != ElevationInstanceTask.UnsetInstance;
             var result = CreateButtonViewModel(
                 TranslationSingleton.Instance.Tx("Positionselement trennen"),
-                _unsetElevationInstanceAction,
+                _unsetElevationInstanceActionImage,
                 enabled);
 
             result.Clicked.OnExecute += delegate
@@ -480,7 +480,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
         }
 
         /// <summary>
-        /// Despite its name, the query keeps view models whose Tag is still in the controller.
+        /// The query keeps view models whose Tag is still in the controller.
         /// AddRange with true is assumed to replace the collection, which drops rows for controller
         /// items that are gone. The same is then done for merge entries of each kept item.
         /// </summary>
@@ -488,28 +488,28 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
             SynchronizationWindowViewModel synchronizationViewModel,
             SynchronizationController synchronizationController)
         {
-            var lostSynchronizationItemViewModels = synchronizationViewModel.SynchronizationViewData.SynchronizationItems
+            var keptSynchronizationItemViewModels = synchronizationViewModel.SynchronizationViewData.SynchronizationItems
                 .Where(attachedItem => attachedItem.Tag is SynchronizationControllerItem)
                 .Where(attachedItem => synchronizationController.Contains(attachedItem.Tag))
                 .ToList();
 
-            synchronizationViewModel.SynchronizationViewData.SynchronizationItems.AddRange(lostSynchronizationItemViewModels, true);
+            synchronizationViewModel.SynchronizationViewData.SynchronizationItems.AddRange(keptSynchronizationItemViewModels, true);
 
-            foreach (var synchronizationItemViewModel in lostSynchronizationItemViewModels)
+            foreach (var synchronizationItemViewModel in keptSynchronizationItemViewModels)
             {
                 var synchronizationControllerItem = synchronizationItemViewModel.Tag as SynchronizationControllerItem;
                 if (synchronizationControllerItem == null) continue;
 
-                var lostEntryViewModels = synchronizationItemViewModel.MergeProcess.Entries
+                var keptEntryViewModels = synchronizationItemViewModel.MergeProcess.Entries
                     .Where(attachedItem => attachedItem.Tag is SynchronizationControllerSubItem)
                     .Where(attachedItem => synchronizationControllerItem.SubItems.Contains(attachedItem.Tag))
                     .ToList();
 
                 // If no entry was dropped, the collection is left unchanged to avoid a needless
                 // reset.
-                if (lostEntryViewModels.SequenceEqual(synchronizationItemViewModel.MergeProcess.Entries)) continue;
+                if (keptEntryViewModels.SequenceEqual(synchronizationItemViewModel.MergeProcess.Entries)) continue;
 
-                synchronizationItemViewModel.MergeProcess.Entries.AddRange(lostEntryViewModels, true);
+                synchronizationItemViewModel.MergeProcess.Entries.AddRange(keptEntryViewModels, true);
             }
         }
 
