@@ -119,7 +119,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 			// Every elevation is refetched from the service when this is the first update (no
 			// items yet) or when the caller does not ask to skip. Otherwise only newly found
 			// elevations are fetched.
-			bool otherElevationsAsicsDirty = _synchronizationControllerItems.Count == 0 || !trySkipUpdateApiElevations;
+			bool otherElevationsDirty = _synchronizationControllerItems.Count == 0 || !trySkipUpdateApiElevations;
 
 			List<Guid> revitElevationKeys = revitElevationEntries.Keys.ToList();
 			List<Guid> synchronizationControllerItemKeys = _synchronizationControllerItems.Keys.ToList();
@@ -159,7 +159,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 				}
 			}
 
-			if (otherElevationsAsicsDirty)
+			if (otherElevationsDirty)
 			{
 				foreach (var elevation in _synchronizationControllerItems.Keys)
 				{
@@ -372,14 +372,14 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 				}
 				else
 				{
-					var toggledAlternativeElevation = _connectorService.DeleteElevation(changeTargetElevation);
-					if ((toggledAlternativeElevation.ElevationData?.Length ?? 0) == 0)
+					var deletedElevation = _connectorService.DeleteElevation(changeTargetElevation);
+					if ((deletedElevation.ElevationData?.Length ?? 0) == 0)
 					{
 						LoggerSingleton.Instance.AddMessage($"Unable to delete elevation {itemToSynchronize.ElevationGuid:B}");
 						return new SynchronizeInstancesResult(itemToSynchronize.ElevationGuid, false);
 					}
 
-					apiElevationData = toggledAlternativeElevation.ElevationData.Single();
+					apiElevationData = deletedElevation.ElevationData.Single();
 				}
 			}
 
