@@ -103,24 +103,24 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 var column = new CheckBoxColumnTemplate(nameof(ElementSelectionImportElement.Checked), null);
                 // Sorting by the negated flag lists ticked elements first when ascending, because
                 // false orders before true.
-                column.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => !exportElement.Checked, args);
+                column.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => !importElement.Checked, args);
                 yield return column;
             }
 
             var nameColumn = new TextColumnTemplate(nameof(ElementSelectionImportElement.Name));
             nameColumn.Header = TranslationSingleton.Instance.Tx("Name", 1000, 15);
             nameColumn.DefaultColumn = true;
-            nameColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.Name, args);
+            nameColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.Name, args);
             yield return nameColumn;
 
             var supplierColumn = new TextColumnTemplate(nameof(ElementSelectionImportElement.Supplier));
             supplierColumn.Header = TranslationSingleton.Instance.Tx("Systemgeber", 1000, 85);
-            supplierColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.Supplier, args);
+            supplierColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.Supplier, args);
             yield return supplierColumn;
 
             var systemColumn = new TextColumnTemplate(nameof(ElementSelectionImportElement.System));
             systemColumn.Header = TranslationSingleton.Instance.Tx("System", 1000, 86);
-            systemColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.System, args);
+            systemColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.System, args);
             yield return systemColumn;
 
             var categoryColumn = new ComboBoxColumnTemplate(
@@ -130,7 +130,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
             categoryColumn.Width = 150;
             // Sorting dereferences the selected item, so every element must have a category
             // selected when the user sorts.
-            categoryColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.ElementCategory.SelectedItem.Classification, args);
+            categoryColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.ElementCategory.SelectedItem.Classification, args);
             yield return categoryColumn;
 
             var hostingColumn = new ComboBoxColumnTemplate(
@@ -138,7 +138,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementHosting), nameof(ComboItemSource<ElementSelectionImportElementCategory>.SelectedItem)), nameof(ElementSelectionImportElementCategory.DisplayText));
             hostingColumn.Header = TranslationSingleton.Instance.Tx("Familientyp", 1000, 518);
             hostingColumn.Width = 150;
-            hostingColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.ElementHosting.SelectedItem.Tag, args);
+            hostingColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.ElementHosting.SelectedItem.Tag, args);
             yield return hostingColumn;
 
             var shapeColumn = new ComboBoxColumnTemplate(
@@ -146,18 +146,18 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 ColumnTemplate.BuildBinding(nameof(ElementSelectionImportElement.ElementShape), nameof(ComboItemSource<ElementSelectionImportElementCategory>.SelectedItem)), nameof(ElementSelectionImportElementCategory.DisplayText));
             shapeColumn.Header = TranslationSingleton.Instance.Tx("Familienform", 1000, 539);
             shapeColumn.Width = 150;
-            shapeColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.ElementShape.SelectedItem.Tag, args);
+            shapeColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.ElementShape.SelectedItem.Tag, args);
             yield return shapeColumn;
 
             // Width and height bind by the elevation's property names directly on the row element.
             var widthColumn = new TextColumnTemplate(nameof(ElevationModel.Width));
             widthColumn.Header = TranslationSingleton.Instance.Tx("Breite", 1000, 16);
-            widthColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.Elevation.Width, args);
+            widthColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.Elevation.Width, args);
             yield return widthColumn;
 
             var heightColumn = new TextColumnTemplate(nameof(ElevationModel.Height));
             heightColumn.Header = TranslationSingleton.Instance.Tx("Höhe", 1000, 17);
-            heightColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.Elevation.Height, args);
+            heightColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.Elevation.Height, args);
             yield return heightColumn;
 
             // The sill height cell binds through the selected category, so editing it changes the
@@ -170,13 +170,13 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
             sillheightColumn.Width = 125;
             // Sorts by the sill height value, so every selected category must hold a sill height
             // when this column is sorted.
-            sillheightColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.ElementCategory.SelectedItem.SillHeight.Value, args);
+            sillheightColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.ElementCategory.SelectedItem.SillHeight.Value, args);
             yield return sillheightColumn;
 
             var imageColumn = new ImageColumnTemplate(nameof(ElementSelectionImportElement.Image), nameof(ElementSelectionImportElement.ImageDescription));
             imageColumn.Header = TranslationSingleton.Instance.Tx("Info", 1000, 441);
             // The image column sorts by the elevation shape, which is what the image depicts.
-            imageColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(exportElement => exportElement.Elevation.ElevationShape, args);
+            imageColumn.OnColumnSortAction = (ListSortDirection args) => SortElementsBy(importElement => importElement.Elevation.ElevationShape, args);
             yield return imageColumn;
         }
 

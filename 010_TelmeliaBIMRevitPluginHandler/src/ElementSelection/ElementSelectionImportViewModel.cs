@@ -105,7 +105,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                                          {
                                              // The key is negated, so an ascending sort puts
                                              // checked rows (false) before unchecked rows (true).
-                                             SortElementsBy(exportElement => !exportElement.Checked, args.SortDirection);
+                                             SortElementsBy(importElement => !importElement.Checked, args.SortDirection);
                                          },
                 };
             }
@@ -115,7 +115,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 Header = GlobalTranslation.Instance.Tx("Name", 1000, 15),
                 OnColumnSortAction = args =>
                                      {
-                                         SortElementsBy(exportElement => exportElement.Name, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.Name, args.SortDirection);
                                      },
             };
 
@@ -124,7 +124,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 Header = GlobalTranslation.Instance.Tx("Systemgeber", 1000, 85),
                 OnColumnSortAction = args =>
                                      {
-                                         SortElementsBy(exportElement => exportElement.Supplier, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.Supplier, args.SortDirection);
                                      },
             };
 
@@ -133,7 +133,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 Header = GlobalTranslation.Instance.Tx("System", 1000, 86),
                 OnColumnSortAction = args =>
                                      {
-                                         SortElementsBy(exportElement => exportElement.System, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.System, args.SortDirection);
                                      },
             };
 
@@ -148,7 +148,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                                          // Sorts by the selected category's classification rather
                                          // than its display text. This needs SelectedItem to be
                                          // non-null on every row.
-                                         SortElementsBy(exportElement => exportElement.ElementCategory.SelectedItem.Classification, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.ElementCategory.SelectedItem.Classification, args.SortDirection);
                                      },
             };
 
@@ -162,7 +162,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                                      {
                                          // Sorts by the enum value of the hosting behavior, not by
                                          // the translated text.
-                                         SortElementsBy(exportElement => exportElement.ElementHosting.SelectedItem.HostingBehavior, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.ElementHosting.SelectedItem.HostingBehavior, args.SortDirection);
                                      },
             };
 
@@ -173,7 +173,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 Header = GlobalTranslation.Instance.Tx("Breite", 1000, 16),
                 OnColumnSortAction = args =>
                                      {
-                                         SortElementsBy(exportElement => exportElement.Elevation.Width, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.Elevation.Width, args.SortDirection);
                                      },
             };
 
@@ -182,7 +182,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 Header = GlobalTranslation.Instance.Tx("Höhe", 1000, 17),
                 OnColumnSortAction = args =>
                                      {
-                                         SortElementsBy(exportElement => exportElement.Elevation.Height, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.Elevation.Height, args.SortDirection);
                                      },
             };
 
@@ -197,7 +197,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                                      {
                                          // Sorts by the stored sill height value, not by the text
                                          // being typed in the cell.
-                                         SortElementsBy(exportElement => exportElement.ElementCategory.SelectedItem.SillHeight.Value, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.ElementCategory.SelectedItem.SillHeight.Value, args.SortDirection);
                                      },
             };
 
@@ -207,7 +207,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
                 OnColumnSortAction = args =>
                                      {
                                          // Sorts the info image column by the elevation's shape.
-                                         SortElementsBy(exportElement => exportElement.Elevation.ElevationShape, args.SortDirection);
+                                         SortElementsBy(importElement => importElement.Elevation.ElevationShape, args.SortDirection);
                                      },
             };
         }
