@@ -230,12 +230,10 @@ namespace Telmelia.BIM.Revit.PluginHandler
 
             // The button launches the slot type in this assembly, which also answers availability,
             // and that type later looks up its CommandData.
-            var data = new PushButtonData(name, buttonText, type.Assembly.Location, type.FullName)
+            return new PushButtonData(name, buttonText, type.Assembly.Location, type.FullName)
             {
                 AvailabilityClassName = type.FullName
             };
-
-            return data;
         }
 
         /// <summary>

@@ -276,8 +276,7 @@ public sealed class ElementSelectionImportElement : ElementSelectionData
 
     private bool IsDefaultShape()
     {
-        var elevationShape = Elevation.ElevationShape;
-        return elevationShape == ElevationShape.Rectangular && Elevation.ElevationWorkPlane == ElevationWorkPlane.Wall;
+        return Elevation.ElevationShape == ElevationShape.Rectangular && Elevation.ElevationWorkPlane == ElevationWorkPlane.Wall;
     }
 
     #endregion

@@ -76,12 +76,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             var filter = FilterFactory.CreateElevationFilter(
                 false);
 
-            var isAvailable = parameter.UiApplication.ActiveUIDocument.Document
+            return parameter.UiApplication.ActiveUIDocument.Document
                 .CollectElements(filter)
                 .Any(element =>
                  ElementClassification.Unknown != FenestrationElementCollector.Classify(element));
-
-            return isAvailable;
         }
 
         /// <summary>
