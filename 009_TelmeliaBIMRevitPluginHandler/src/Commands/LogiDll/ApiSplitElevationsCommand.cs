@@ -174,7 +174,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll {
 
 			string importedFilename = exportResponse.Filenames.Single();
 
-			using (TempDirectoryScope<IReadOnlyList<ElevationModel>> elevationModelImporter = ((ProjectImporter) new L2BProjectImporter()).ReadFromFile(importedFilename)) {
+			using (TempDirectoryScope<IReadOnlyList<ElevationModel>> elevationModelImporter = new L2BProjectImporter().ReadFromFile(importedFilename)) {
 				ElevationModel importedElevationModel = elevationModelImporter.Content.Single();
 
 				bool pinElements = parameter.EnvironmentSettings.PinElements;
