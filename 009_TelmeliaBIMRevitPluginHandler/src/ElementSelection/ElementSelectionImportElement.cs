@@ -66,23 +66,23 @@ public sealed class ElementSelectionImportElement : ElementSelectionData
         // warning refresh. The constructor computes the warning once at its end instead.
         ElementCategory.OnSelectedItemChanged += OnCreateWarning;
 
-        var optHosting1 = new ComboItem<Autodesk.Revit.DB.FamilyHostingBehavior>(EnumTranslation.Get(Autodesk.Revit.DB.FamilyHostingBehavior.Wall), Autodesk.Revit.DB.FamilyHostingBehavior.Wall);
-        var optHosting2 = new ComboItem<Autodesk.Revit.DB.FamilyHostingBehavior>(EnumTranslation.Get(Autodesk.Revit.DB.FamilyHostingBehavior.None), Autodesk.Revit.DB.FamilyHostingBehavior.None);
-        ElementHosting.Items.Add(optHosting1);
-        ElementHosting.Items.Add(optHosting2);
+        var wallHosting = new ComboItem<Autodesk.Revit.DB.FamilyHostingBehavior>(EnumTranslation.Get(Autodesk.Revit.DB.FamilyHostingBehavior.Wall), Autodesk.Revit.DB.FamilyHostingBehavior.Wall);
+        var noHosting = new ComboItem<Autodesk.Revit.DB.FamilyHostingBehavior>(EnumTranslation.Get(Autodesk.Revit.DB.FamilyHostingBehavior.None), Autodesk.Revit.DB.FamilyHostingBehavior.None);
+        ElementHosting.Items.Add(wallHosting);
+        ElementHosting.Items.Add(noHosting);
         // The hosting default follows the work plane: a wall work plane gives Wall hosting, and
         // anything else gives None.
-        ElementHosting.SelectedItem = Elevation.ElevationWorkPlane == ElevationWorkPlane.Wall ? optHosting1 : optHosting2;
+        ElementHosting.SelectedItem = Elevation.ElevationWorkPlane == ElevationWorkPlane.Wall ? wallHosting : noHosting;
         ElementHosting.OnSelectedItemChanged += OnCreateWarning;
 
-        var optShape1 = new ComboItem<ElevationShape>(EnumTranslation.Get(ElevationShape.NotRectangular), ElevationShape.NotRectangular);
-        var optShape2 = new ComboItem<ElevationShape>(EnumTranslation.Get(ElevationShape.Rectangular), ElevationShape.Rectangular);
-        ElementShape.Items.Add(optShape1);
-        ElementShape.Items.Add(optShape2);
+        var notRectangularShape = new ComboItem<ElevationShape>(EnumTranslation.Get(ElevationShape.NotRectangular), ElevationShape.NotRectangular);
+        var rectangularShape = new ComboItem<ElevationShape>(EnumTranslation.Get(ElevationShape.Rectangular), ElevationShape.Rectangular);
+        ElementShape.Items.Add(notRectangularShape);
+        ElementShape.Items.Add(rectangularShape);
         // Rectangular is preselected only for the default case, a rectangular element on a wall.
         // Every other element starts as NotRectangular, so by default no shape mismatch is
         // reported.
-        ElementShape.SelectedItem = IsDefaultShape() ? optShape2 : optShape1;
+        ElementShape.SelectedItem = IsDefaultShape() ? rectangularShape : notRectangularShape;
         ElementShape.OnSelectedItemChanged += OnCreateWarning;
 
         // GetWarningMessage and GetWarningImage read ElementShape.SelectedItem, so they must run
@@ -146,16 +146,16 @@ public sealed class ElementSelectionImportElement : ElementSelectionData
 
     private System.Windows.Media.ImageSource CreatePreviewImage()
     {
-        var svgTextContent = Elevation.ElevationOutsideDrawings.PreviewSvg;
+        var previewSvgFile = Elevation.ElevationOutsideDrawings.PreviewSvg;
 
-        if (svgTextContent == null)
+        if (previewSvgFile == null)
         {
             return null;
         }
 
         // The file is read as UTF-16 (Encoding.Unicode). Files in another encoding will not read
         // correctly.
-        var svgDrawing = global::System.IO.File.ReadAllText(svgTextContent.FileName, global::System.Text.Encoding.Unicode);
+        var svgDrawing = global::System.IO.File.ReadAllText(previewSvgFile.FileName, global::System.Text.Encoding.Unicode);
         return ConvertSvgToBitmap(svgDrawing);
     }
 
