@@ -120,27 +120,27 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 
 				// First pass counts assignments per guid so the second pass can flag duplicates;
 				// guids not in the position are ignored here.
-				foreach (var elevationInstanceData in
+				foreach (var instanceAssignment in
 				         synchronizationItem.SubItems
 				                            .Select(synchronizationSubItem => synchronizationSubItem.ElevationInstance)
 				                            .Where(instanceAssignment =>
 					                                   instanceAssignment.Task == ElevationInstanceTask.SetInstance))
 				{
-					if (elevationInstanceAssignmentCounter.TryGetValue(elevationInstanceData.Guid, out var value))
+					if (elevationInstanceAssignmentCounter.TryGetValue(instanceAssignment.Guid, out var value))
 					{
-						elevationInstanceAssignmentCounter[elevationInstanceData.Guid] = value + 1;
-						unusedElevationInstances.Remove(elevationInstanceData.Guid);
+						elevationInstanceAssignmentCounter[instanceAssignment.Guid] = value + 1;
+						unusedElevationInstances.Remove(instanceAssignment.Guid);
 					}
 				}
 
 				foreach (var synchronizationSubItem in synchronizationItem.SubItems)
 				{
-					var elevationInstanceData = synchronizationSubItem.ElevationInstance;
+					var instanceAssignment = synchronizationSubItem.ElevationInstance;
 
-					switch (elevationInstanceData.Task)
+					switch (instanceAssignment.Task)
 					{
 						case ElevationInstanceTask.SetInstance:
-							if (elevationInstanceAssignmentCounter.TryGetValue(elevationInstanceData.Guid,
+							if (elevationInstanceAssignmentCounter.TryGetValue(instanceAssignment.Guid,
 							                                                   out var numberOfAssignments))
 							{
 								// A count of 2 or more means several family instances point at the
@@ -179,7 +179,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 							break;
 						default:
 							throw new ArgumentOutOfRangeException(nameof(ElevationInstaceAssignment.Task),
-							                                      elevationInstanceData.Task, null);
+							                                      instanceAssignment.Task, null);
 					}
 				}
 
