@@ -98,17 +98,17 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization {
 
             // OfType drops any valid source that is not a FamilyInstance, so the list can be empty
             // even when the valid elements are not.
-            var symbols = filterdItems.Select(information => information.Source).OfType<FamilyInstance>().ToList();
+            var familyInstances = filterdItems.Select(information => information.Source).OfType<FamilyInstance>().ToList();
 
             // No valid Family Symbol to find.
-            if (symbols.Count == 0) {
+            if (familyInstances.Count == 0) {
                 // Reached when all sources are invalid or none is a FamilyInstance; the previous
                 // symbol is kept.
                 return false;
             }
 
             // Set the most recent symbol
-            this.MostRecentFamilySymbol = symbols[0].Symbol;
+            this.MostRecentFamilySymbol = familyInstances[0].Symbol;
 
             // Only a successful call changes the symbol, so HasFamilySymbol can stay true after
             // later calls fail.

@@ -80,7 +80,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
 
         public IEnumerable<ElevationWorkRequirement> GetRequirements()
         {
-            var replaceElementType = _replaceElement.GetHostingBehavior();
+            var replaceHostingBehavior = _replaceElement.GetHostingBehavior();
             var classification = FenestrationElementCollector.Classify(_replaceElement);
 
             // The stored height is read in feet and turned into millimeters, for example 3.5 ft
@@ -90,7 +90,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
                 ? UnitConverter.FeetToMillimeter(parameter.Double)
                 : 0d;
 
-            var requiredTemplateType = ElevationWorkSettings.GetRequiredTemplateType(replaceElementType);
+            var requiredTemplateType = ElevationWorkSettings.GetRequiredTemplateType(replaceHostingBehavior);
 
             // No requirement comes back when the settings give no template for this hosting
             // behavior, so the element is then not regenerated.
