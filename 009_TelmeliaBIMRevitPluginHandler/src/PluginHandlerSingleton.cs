@@ -10,14 +10,14 @@ namespace Telmelia.BIM.Revit.PluginHandler
     {
         private static PluginHandler _instance;
 
-        public static void SetUp(PluginHandler revitPluginInBuilder)
+        public static void SetUp(PluginHandler pluginHandler)
         {
             if (HasInstance)
             {
                 throw new InvalidOperationException($@"{nameof(PluginHandler)} is already set up.");
             }
 
-            _instance = revitPluginInBuilder ?? throw new ArgumentNullException(nameof(revitPluginInBuilder));
+            _instance = pluginHandler ?? throw new ArgumentNullException(nameof(pluginHandler));
         }
 
         public static void TearDown()
