@@ -61,14 +61,14 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       // selection.
       if (!ApiSplitElevationsCommand.IsSingleElevationSelected(uiDocument, out elevationGuid, out projectElementDataGuid, out projectGuid))
         throw new InvalidOperationException("Selection is invalid.");
-      ProjectElevation projectElevation1 = new ProjectElevation()
+      ProjectElevation requestedElevation = new ProjectElevation()
       {
         ProjectGuid = projectGuid,
         ElevationGuid = elevationGuid
       };
       ElevationResponse elevation = connectorService.GetElevation(new ProjectElevation[1]
       {
-        projectElevation1
+        requestedElevation
       });
       // A null or empty ElevationData both mean the service does not know the position.
       if ((elevation.ElevationData?.Length ?? 0) == 0)
@@ -76,32 +76,32 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
         ApiSplitElevationsCommand.ShowNotFoundMessage();
         return new ForwardedCommandResult(Result.Failed);
       }
-      List<FenestrationElement<Element>> list = ApiSplitElevationsCommand.GetFenestrationElements(uiDocument.Document, elevationGuid).ToList<FenestrationElement<Element>>();
-      List<Guid> source1 = list.Select<FenestrationElement<Element>, IElementOrigin>((Func<FenestrationElement<Element>, IElementOrigin>) (item => item.ElementOrigin)).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>((Func<LogiKalElementOrigin, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+      List<FenestrationElement<Element>> elevationElements = ApiSplitElevationsCommand.GetFenestrationElements(uiDocument.Document, elevationGuid).ToList<FenestrationElement<Element>>();
+      List<Guid> elevationElementInstanceGuids = elevationElements.Select<FenestrationElement<Element>, IElementOrigin>((Func<FenestrationElement<Element>, IElementOrigin>) (item => item.ElementOrigin)).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>((Func<LogiKalElementOrigin, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
       // Every element must carry a distinct, non-empty instance guid before the instance lists can
       // be compared with the service. A duplicate or empty guid means the model is out of sync.
-      if (source1.HasDuplicates<Guid>() || source1.Contains(Guid.Empty))
+      if (elevationElementInstanceGuids.HasDuplicates<Guid>() || elevationElementInstanceGuids.Contains(Guid.Empty))
       {
         ApiSplitElevationsCommand.ShowRequireSynchronizationMessage();
         return new ForwardedCommandResult(Result.Failed);
       }
       ElevationData elevationData = elevation.ElevationData.Single<ElevationData>();
-      List<Guid> list1 = elevationData.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+      List<Guid> projectElevationGuids = elevationData.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
       // The model and the service must hold exactly the same instances. Together, the equal count
       // and the containment check reject any missing or extra instance on either side.
-      if (list1.All<Guid>(new Func<Guid, bool>(source1.Contains)) && (list1.Count == source1.Count))
+      if (projectElevationGuids.All<Guid>(new Func<Guid, bool>(elevationElementInstanceGuids.Contains)) && (projectElevationGuids.Count == elevationElementInstanceGuids.Count))
       {
-        List<Reference> list2 = ApiSplitElevationsCommand.FenestrationElementSelectionPrompt(uiDocument, elevationGuid).ToList<Reference>();
-        if (list2.Count == 0)
+        List<Reference> selectedElementReferences = ApiSplitElevationsCommand.FenestrationElementSelectionPrompt(uiDocument, elevationGuid).ToList<Reference>();
+        if (selectedElementReferences.Count == 0)
           return new ForwardedCommandResult(Result.Cancelled);
-        ProjectElevation projectElevation2 = new ProjectElevation()
+        ProjectElevation selectedElevation = new ProjectElevation()
         {
           ElevationGuid = elevationData.ElevationGuid,
           ProjectGuid = elevationData.ProjectData.ProjectGuid
         };
         // The service is asked for one cloned instance per picked element. The clone is then
         // paired one to one with those elements in CreateElevationElementInstanceAssignment.
-        ElevationResponse elevationResponse = connectorService.CloneElevation(projectElevation2, list2.Count);
+        ElevationResponse elevationResponse = connectorService.CloneElevation(selectedElevation, selectedElementReferences.Count);
         if ((elevationResponse.ElevationData?.Length ?? 0) == 0)
         {
           ApiSplitElevationsCommand.ShowSplitErrorMessage();
@@ -109,21 +109,21 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
         }
         // The original position is shrunk, marked as an alternative, or deleted only after the
         // clone exists. If the clone request fails, the original stays untouched.
-        if (!ApiSplitElevationsCommand.TrySynchronizeExistingElevation(parameter.EnvironmentSettings, connectorService, projectElevation2, (IReadOnlyCollection<FenestrationElement<Element>>) list, (IReadOnlyList<Reference>) list2))
+        if (!ApiSplitElevationsCommand.TrySynchronizeExistingElevation(parameter.EnvironmentSettings, connectorService, selectedElevation, (IReadOnlyCollection<FenestrationElement<Element>>) elevationElements, (IReadOnlyList<Reference>) selectedElementReferences))
         {
           ApiSplitElevationsCommand.ShowSplitErrorMessage();
           return new ForwardedCommandResult(Result.Failed);
         }
-        ElevationData elevationData1 = elevationResponse.ElevationData.Single<ElevationData>();
-        List<Guid> list3 = elevationData1.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
-        ProjectElevation projectElevation3 = new ProjectElevation()
+        ElevationData newElevation = elevationResponse.ElevationData.Single<ElevationData>();
+        List<Guid> newElevationInstanceGuids = newElevation.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+        ProjectElevation newProjectElevation = new ProjectElevation()
         {
-          ProjectGuid = elevationData1.ProjectData.ProjectGuid,
-          ElevationGuid = elevationData1.ElevationGuid
+          ProjectGuid = newElevation.ProjectData.ProjectGuid,
+          ElevationGuid = newElevation.ElevationGuid
         };
         ElevationExportResponse elevationExportResponse = connectorService.ExportL2B(new ProjectElevation[1]
         {
-          projectElevation3
+          newProjectElevation
         });
         // A non-empty failure list aborts the command without any message. The exported file is
         // expected to hold exactly one elevation model.
@@ -135,9 +135,9 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
           ElevationModel single = directoryScope.Content.Single<ElevationModel>();
           bool isPinned = parameter.EnvironmentSettings.PinElementSettings.IsPinned;
           ElevationFamilyGenerator familyGenerator = new ElevationFamilyGenerator(uiDocument.Document, parameter.UiApplication.MainWindowHandle, parameter.ConfigurationKey, parameter.EnvironmentSettings, parameter.EnvironmentInformation);
-          Dictionary<FenestrationElement<Element>, Guid?> assignment = ApiSplitElevationsCommand.CreateElevationElementInstanceAssignment(uiDocument.Document, (IReadOnlyList<Reference>) list2, (IReadOnlyList<Guid>) list3);
+          Dictionary<FenestrationElement<Element>, Guid?> assignment = ApiSplitElevationsCommand.CreateElevationElementInstanceAssignment(uiDocument.Document, (IReadOnlyList<Reference>) selectedElementReferences, (IReadOnlyList<Guid>) newElevationInstanceGuids);
           SynchronizationElevationWorkProvider elevationWorkProvider = new SynchronizationElevationWorkProvider(single, uiDocument.Document, isPinned, assignment);
-          bool flag = familyGenerator.Generate(new IElevationWorkProvider[1]
+          bool generated = familyGenerator.Generate(new IElevationWorkProvider[1]
           {
             (IElevationWorkProvider) elevationWorkProvider
           });
@@ -145,7 +145,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
           // point leaves the file in place.
           if (File.Exists(path))
             File.Delete(path);
-          return new ForwardedCommandResult(flag ? Result.Succeeded : Result.Failed);
+          return new ForwardedCommandResult(generated ? Result.Succeeded : Result.Failed);
         }
       }
       ApiSplitElevationsCommand.ShowRequireSynchronizationMessage();
@@ -163,22 +163,22 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       IReadOnlyList<Reference> elementReferences,
       IReadOnlyList<Guid> instanceGuids)
     {
-      Queue<Guid> source = new Queue<Guid>((IEnumerable<Guid>) instanceGuids);
+      Queue<Guid> instanceGuidQueue = new Queue<Guid>((IEnumerable<Guid>) instanceGuids);
       // The comparer defines which picks count as the same element. Adding an equal element twice
       // throws.
-      Dictionary<FenestrationElement<Element>, Guid?> dictionary = new Dictionary<FenestrationElement<Element>, Guid?>((IEqualityComparer<FenestrationElement<Element>>) new FenestrationElementComparer<Element>());
+      Dictionary<FenestrationElement<Element>, Guid?> elementInstanceAssignment = new Dictionary<FenestrationElement<Element>, Guid?>((IEqualityComparer<FenestrationElement<Element>>) new FenestrationElementComparer<Element>());
       foreach (Reference elementReference in (IEnumerable<Reference>) elementReferences)
       {
         FenestrationElement<Element> element;
         if (FenestrationElementCollector.TryCollect(document.GetElement(elementReference.ElementId), out element))
         {
-          Guid? nullable = new Guid?();
-          if (source.Count > 0)
-            nullable = new Guid?(source.Dequeue());
-          dictionary.Add(element, nullable);
+          Guid? instanceGuid = new Guid?();
+          if (instanceGuidQueue.Count > 0)
+            instanceGuid = new Guid?(instanceGuidQueue.Dequeue());
+          elementInstanceAssignment.Add(element, instanceGuid);
         }
       }
-      return dictionary;
+      return elementInstanceAssignment;
     }
 
     /// <summary>
@@ -254,10 +254,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       Document document,
       Guid elevationGuid)
     {
-      foreach (FenestrationElement<Element> collect in FenestrationElementCollector.Collect(document))
+      foreach (FenestrationElement<Element> fenestrationElement in FenestrationElementCollector.Collect(document))
       {
-        if (collect.ElementOrigin is LogiKalElementOrigin elementOrigin && elevationGuid.Equals(elementOrigin.Guid))
-          yield return collect;
+        if (fenestrationElement.ElementOrigin is LogiKalElementOrigin elementOrigin && elevationGuid.Equals(elementOrigin.Guid))
+          yield return fenestrationElement;
       }
     }
 
@@ -275,25 +275,25 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       elevationGuid = Guid.Empty;
       elementCreatorPlugin = Guid.Empty;
       elevationProjectGuid = Guid.Empty;
-      Guid? nullable1 = new Guid?();
-      foreach (Element element1 in uiDocument.Selection.GetElementIds().Select<ElementId, Element>((Func<ElementId, Element>) (elementId => uiDocument.Document.GetElement(elementId))))
+      Guid? uniqueElevationGuid = new Guid?();
+      foreach (Element selectedElement in uiDocument.Selection.GetElementIds().Select<ElementId, Element>((Func<ElementId, Element>) (elementId => uiDocument.Document.GetElement(elementId))))
       {
-        FenestrationElement<Element> element;
-        if (!FenestrationElementCollector.TryCollect(element1, out element))
+        FenestrationElement<Element> fenestrationElement;
+        if (!FenestrationElementCollector.TryCollect(selectedElement, out fenestrationElement))
           return false;
-        if (!(element.ElementOrigin is LogiKalElementOrigin elementOrigin))
+        if (!(fenestrationElement.ElementOrigin is LogiKalElementOrigin elementOrigin))
           return false;
-        elevationProjectGuid = element.ProjectGuid;
-        elementCreatorPlugin = element.ElementCreatorPlugin;
-        if (!nullable1.HasValue)
-          nullable1 = new Guid?(elementOrigin.Guid);
-        else if (!nullable1.Value.Equals(elementOrigin.Guid))
+        elevationProjectGuid = fenestrationElement.ProjectGuid;
+        elementCreatorPlugin = fenestrationElement.ElementCreatorPlugin;
+        if (!uniqueElevationGuid.HasValue)
+          uniqueElevationGuid = new Guid?(elementOrigin.Guid);
+        else if (!uniqueElevationGuid.Value.Equals(elementOrigin.Guid))
           return false;
       }
       // With an empty selection nothing is visited, so the result is false and elevationGuid stays
       // Guid.Empty.
-      elevationGuid = nullable1.GetValueOrDefault();
-      return nullable1.HasValue;
+      elevationGuid = uniqueElevationGuid.GetValueOrDefault();
+      return uniqueElevationGuid.HasValue;
     }
 
     protected override bool IsApiAccessingCommandAvailable(ForwardedCommandParameter parameter)
