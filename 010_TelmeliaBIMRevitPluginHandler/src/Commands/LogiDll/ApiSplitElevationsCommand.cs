@@ -77,7 +77,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
         return new ForwardedCommandResult(Result.Failed);
       }
       List<FenestrationElement<Element>> elevationElements = ApiSplitElevationsCommand.GetFenestrationElements(uiDocument.Document, elevationGuid).ToList<FenestrationElement<Element>>();
-      List<Guid> elevationElementInstanceGuids = elevationElements.Select<FenestrationElement<Element>, IElementOrigin>((Func<FenestrationElement<Element>, IElementOrigin>) (item => item.ElementOrigin)).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>((Func<LogiKalElementOrigin, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+      List<Guid> elevationElementInstanceGuids = elevationElements.Select<FenestrationElement<Element>, IElementOrigin>(item => item.ElementOrigin).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>(item => item.InstanceGuid).ToList<Guid>();
       // Every element must carry a distinct, non-empty instance guid before the instance lists can
       // be compared with the service. A duplicate or empty guid means the model is out of sync.
       if (elevationElementInstanceGuids.HasDuplicates<Guid>() || elevationElementInstanceGuids.Contains(Guid.Empty))
@@ -86,10 +86,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
         return new ForwardedCommandResult(Result.Failed);
       }
       ElevationData elevationData = elevation.ElevationData.Single<ElevationData>();
-      List<Guid> projectElevationGuids = elevationData.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+      List<Guid> projectElevationGuids = elevationData.ElevationInstanceData.Select<ElevationInstanceData, Guid>(item => item.InstanceGuid).ToList<Guid>();
       // The model and the service must hold exactly the same instances. Together, the equal count
       // and the containment check reject any missing or extra instance on either side.
-      if (projectElevationGuids.All<Guid>(new Func<Guid, bool>(elevationElementInstanceGuids.Contains)) && (projectElevationGuids.Count == elevationElementInstanceGuids.Count))
+      if (projectElevationGuids.All<Guid>(elevationElementInstanceGuids.Contains) && (projectElevationGuids.Count == elevationElementInstanceGuids.Count))
       {
         List<Reference> selectedElementReferences = ApiSplitElevationsCommand.FenestrationElementSelectionPrompt(uiDocument, elevationGuid).ToList<Reference>();
         if (selectedElementReferences.Count == 0)
@@ -109,13 +109,13 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
         }
         // The original position is shrunk, marked as an alternative, or deleted only after the
         // clone exists. If the clone request fails, the original stays untouched.
-        if (!ApiSplitElevationsCommand.TrySynchronizeExistingElevation(parameter.EnvironmentSettings, connectorService, selectedElevation, (IReadOnlyCollection<FenestrationElement<Element>>) elevationElements, (IReadOnlyList<Reference>) selectedElementReferences))
+        if (!ApiSplitElevationsCommand.TrySynchronizeExistingElevation(parameter.EnvironmentSettings, connectorService, selectedElevation, elevationElements, selectedElementReferences))
         {
           ApiSplitElevationsCommand.ShowSplitErrorMessage();
           return new ForwardedCommandResult(Result.Failed);
         }
         ElevationData newElevation = elevationResponse.ElevationData.Single<ElevationData>();
-        List<Guid> newElevationInstanceGuids = newElevation.ElevationInstanceData.Select<ElevationInstanceData, Guid>((Func<ElevationInstanceData, Guid>) (item => item.InstanceGuid)).ToList<Guid>();
+        List<Guid> newElevationInstanceGuids = newElevation.ElevationInstanceData.Select<ElevationInstanceData, Guid>(item => item.InstanceGuid).ToList<Guid>();
         ProjectElevation newProjectElevation = new ProjectElevation()
         {
           ProjectGuid = newElevation.ProjectData.ProjectGuid,
@@ -135,11 +135,11 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
           ElevationModel single = directoryScope.Content.Single<ElevationModel>();
           bool isPinned = parameter.EnvironmentSettings.PinElementSettings.IsPinned;
           ElevationFamilyGenerator familyGenerator = new ElevationFamilyGenerator(uiDocument.Document, parameter.UiApplication.MainWindowHandle, parameter.ConfigurationKey, parameter.EnvironmentSettings, parameter.EnvironmentInformation);
-          Dictionary<FenestrationElement<Element>, Guid?> assignment = ApiSplitElevationsCommand.CreateElevationElementInstanceAssignment(uiDocument.Document, (IReadOnlyList<Reference>) selectedElementReferences, (IReadOnlyList<Guid>) newElevationInstanceGuids);
+          Dictionary<FenestrationElement<Element>, Guid?> assignment = ApiSplitElevationsCommand.CreateElevationElementInstanceAssignment(uiDocument.Document, selectedElementReferences, newElevationInstanceGuids);
           SynchronizationElevationWorkProvider elevationWorkProvider = new SynchronizationElevationWorkProvider(single, uiDocument.Document, isPinned, assignment);
           bool generated = familyGenerator.Generate(new IElevationWorkProvider[1]
           {
-            (IElevationWorkProvider) elevationWorkProvider
+            elevationWorkProvider
           });
           // The exported file is deleted only after generation returns. An exception before this
           // point leaves the file in place.
@@ -163,11 +163,11 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       IReadOnlyList<Reference> elementReferences,
       IReadOnlyList<Guid> instanceGuids)
     {
-      Queue<Guid> instanceGuidQueue = new Queue<Guid>((IEnumerable<Guid>) instanceGuids);
+      Queue<Guid> instanceGuidQueue = new Queue<Guid>(instanceGuids);
       // The comparer defines which picks count as the same element. Adding an equal element twice
       // throws.
-      Dictionary<FenestrationElement<Element>, Guid?> elementInstanceAssignment = new Dictionary<FenestrationElement<Element>, Guid?>((IEqualityComparer<FenestrationElement<Element>>) new FenestrationElementComparer<Element>());
-      foreach (Reference elementReference in (IEnumerable<Reference>) elementReferences)
+      Dictionary<FenestrationElement<Element>, Guid?> elementInstanceAssignment = new Dictionary<FenestrationElement<Element>, Guid?>(new FenestrationElementComparer<Element>());
+      foreach (Reference elementReference in elementReferences)
       {
         FenestrationElement<Element> element;
         if (FenestrationElementCollector.TryCollect(document.GetElement(elementReference.ElementId), out element))
@@ -196,19 +196,16 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       // exactly one element by id, or Single throws.
       if (elevationInformations.Count > elementReferencesToSplit.Count)
       {
-        Guid[] cloneInstanceGuids = elementReferencesToSplit.Select<Reference, FenestrationElement<Element>>((Func<Reference, FenestrationElement<Element>>) (elementReference => elevationInformations.Single<FenestrationElement<Element>>((Func<FenestrationElement<Element>, bool>) (elevationInformation => elevationInformation.ElementId.Id == elementReference.ElementId.IntegerValue)))).Select<FenestrationElement<Element>, IElementOrigin>((Func<FenestrationElement<Element>, IElementOrigin>) (elevationInformation => elevationInformation.ElementOrigin)).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>((Func<LogiKalElementOrigin, Guid>) (elementOrigin => elementOrigin.InstanceGuid)).ToArray<Guid>();
-        ElevationResponse elevationResponse = connectorService.ChangeElevationInstances(projectElevation, 0, cloneInstanceGuids);
-        return elevationResponse.ElevationData != null;
+        Guid[] cloneInstanceGuids = elementReferencesToSplit.Select<Reference, FenestrationElement<Element>>(elementReference => elevationInformations.Single<FenestrationElement<Element>>(elevationInformation => elevationInformation.ElementId.Id == elementReference.ElementId.IntegerValue)).Select<FenestrationElement<Element>, IElementOrigin>(elevationInformation => elevationInformation.ElementOrigin).Cast<LogiKalElementOrigin>().Select<LogiKalElementOrigin, Guid>(elementOrigin => elementOrigin.InstanceGuid).ToArray<Guid>();
+        return connectorService.ChangeElevationInstances(projectElevation, 0, cloneInstanceGuids).ElevationData != null;
       }
       // All instances were picked, so nothing stays in the original position. The settings decide
       // whether it becomes an alternative or is deleted.
       if (settings.SynchronizationSettings.ZeroInstanceElementsToAlternative)
       {
-        ElevationResponse elevationResponse = connectorService.SetElevationAlternative(projectElevation, true);
-        return (elevationResponse.ElevationData?.Length ?? 0) != 0;
+        return (connectorService.SetElevationAlternative(projectElevation, true).ElevationData?.Length ?? 0) != 0;
       }
-      ElevationResponse elevationResponse1 = connectorService.DeleteElevation(projectElevation);
-      return (elevationResponse1.ElevationData?.Length ?? 0) != 0;
+      return (connectorService.DeleteElevation(projectElevation).ElevationData?.Length ?? 0) != 0;
     }
 
     private static void ShowRequireSynchronizationMessage() => EnhancedMessageBoxViewFactory.ShowDialog(GlobalTranslation.Instance.Tx("Die Position ist nicht vollständig synchronisiert. Sie müssen die Position synchronisieren um die Position aufteilen zu können.", 1000, 427, Array.Empty<string>()), string.Empty, false);
@@ -225,10 +222,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       ElevationGuidSelectionFilter elementSelectionFilter = new ElevationGuidSelectionFilter(elevationGuid);
       // Elements that are already selected and belong to the position are passed in as the
       // preselection.
-      IList<Reference> selectedElements = (IList<Reference>) uiDocument.Selection.GetElementIds().Select<ElementId, Element>((Func<ElementId, Element>) (elementId => uiDocument.Document.GetElement(elementId))).Where<Element>(new Func<Element, bool>(((ISelectionFilter) elementSelectionFilter).AllowElement)).Select<Element, Reference>((Func<Element, Reference>) (element => new Reference(element))).ToList<Reference>();
+      IList<Reference> selectedElements = uiDocument.Selection.GetElementIds().Select<ElementId, Element>(elementId => uiDocument.Document.GetElement(elementId)).Where<Element>(elementSelectionFilter.AllowElement).Select<Element, Reference>(element => new Reference(element)).ToList<Reference>();
       try
       {
-        return uiDocument.Selection.PickObjects(ObjectType.Element, (ISelectionFilter) elementSelectionFilter, text, selectedElements);
+        return uiDocument.Selection.PickObjects(ObjectType.Element, elementSelectionFilter, text, selectedElements);
       }
       catch (Exception ex)
       {
@@ -247,7 +244,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
             throw;
         }
       }
-      return (IList<Reference>) Array.Empty<Reference>();
+      return Array.Empty<Reference>();
     }
 
     private static IEnumerable<FenestrationElement<Element>> GetFenestrationElements(
@@ -276,7 +273,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
       elementCreatorPlugin = Guid.Empty;
       elevationProjectGuid = Guid.Empty;
       Guid? uniqueElevationGuid = new Guid?();
-      foreach (Element selectedElement in uiDocument.Selection.GetElementIds().Select<ElementId, Element>((Func<ElementId, Element>) (elementId => uiDocument.Document.GetElement(elementId))))
+      foreach (Element selectedElement in uiDocument.Selection.GetElementIds().Select<ElementId, Element>(elementId => uiDocument.Document.GetElement(elementId)))
       {
         FenestrationElement<Element> fenestrationElement;
         if (!FenestrationElementCollector.TryCollect(selectedElement, out fenestrationElement))
