@@ -34,27 +34,27 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             {
                 throw new ArgumentNullException("parameter");
             }
-            string text = FileFormat.CreateFilter(GlobalTranslation.Instance.Tx("Unterstützte Formate", 1000, 352, Array.Empty<string>()), new FileFormat[]
+            string fileDialogFilter = FileFormat.CreateFilter(GlobalTranslation.Instance.Tx("Unterstützte Formate", 1000, 352, Array.Empty<string>()), new FileFormat[]
             {
                 FileFormat.L2B,
                 FileFormat.ElleLia
             });
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Filter = text,
-                DefaultExt = text,
+                Filter = fileDialogFilter,
+                DefaultExt = fileDialogFilter,
                 Title = GlobalTranslation.Instance.Tx("Dateiimport", 1000, 353, Array.Empty<string>()),
                 Multiselect = true,
                 CheckFileExists = true
             };
-            bool? flag = openFileDialog.ShowDialog();
-            if (!flag.GetValueOrDefault())
+            bool? succeeded = openFileDialog.ShowDialog();
+            if (!succeeded.GetValueOrDefault())
             {
                 return new ForwardedCommandResult(Result.Cancelled);
             }
             // Each scope owns a temporary directory holding the unpacked content; every scope must
             // be disposed on all exit paths after this point.
-            List<TempDirectoryScope<IReadOnlyList<ElevationModel>>> list = new List<TempDirectoryScope<IReadOnlyList<ElevationModel>>>();
+            List<TempDirectoryScope<IReadOnlyList<ElevationModel>>> elevationSets = new List<TempDirectoryScope<IReadOnlyList<ElevationModel>>>();
             foreach (string fileName in openFileDialog.FileNames)
             {
                 ProjectImporter importer;
@@ -79,10 +79,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
                 {
                     ShowDeprecatedMessage(parameter.ConfigurationKey, Path.GetExtension(fileName).ToLower());
                 }
-                list.Add(tempDirectoryScope);
+                elevationSets.Add(tempDirectoryScope);
             }
             // Zero only when no chosen file matched a supported format.
-            if (list.Count == 0)
+            if (elevationSets.Count == 0)
             {
                 return new ForwardedCommandResult(Result.Cancelled);
             }
@@ -90,40 +90,40 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             ParameterDescriptionGroupFactory groupFactory = new ParameterDescriptionGroupFactory(uiDocument.Document.DisplayUnitSystem);
             ElementSelectionImportViewModel importViewModel = new ElementSelectionImportViewModel(true, groupFactory, parameter.EnvironmentSettings);
             List<ElementSelectionImportElement> viewElements = new List<ElementSelectionImportElement>();
-            foreach (TempDirectoryScope<IReadOnlyList<ElevationModel>> item in list)
+            foreach (TempDirectoryScope<IReadOnlyList<ElevationModel>> elevationSet in elevationSets)
             {
-                viewElements.AddRange(from elevation in item.Content
+                viewElements.AddRange(from elevation in elevationSet.Content
                                       select importViewModel.CreateElement(elevation));
             }
             importViewModel.ApplyFrom(viewElements);
             if (!ViewFactory.Create<ElementSelectionView>(importViewModel).ShowDialog(parameter.UiApplication.MainWindowHandle))
             {
                 // Releases the temporary directories when the selection dialog is cancelled.
-                list.DisposeAll<TempDirectoryScope<IReadOnlyList<ElevationModel>>>();
+                elevationSets.DisposeAll<TempDirectoryScope<IReadOnlyList<ElevationModel>>>();
                 return new ForwardedCommandResult(Result.Cancelled);
             }
             IElevationWorkProvider[] workProviders = (from element in importViewModel.Elements
                                                       where element.Checked
                                                       select element).Select((ElementSelectionImportElement element) => CreateWorkProvider(element, parameter)).ToArray<IElevationWorkProvider>();
             // Generate returns a nullable bool; anything but true maps to Failed.
-            flag = new ElevationFamilyGenerator(parameter.UiApplication.ActiveUIDocument.Document, parameter.UiApplication.MainWindowHandle, parameter.ConfigurationKey, parameter.EnvironmentSettings, parameter.EnvironmentInformation).Generate(workProviders);
+            succeeded = new ElevationFamilyGenerator(parameter.UiApplication.ActiveUIDocument.Document, parameter.UiApplication.MainWindowHandle, parameter.ConfigurationKey, parameter.EnvironmentSettings, parameter.EnvironmentInformation).Generate(workProviders);
             // Disposed only after generation, since the work providers read the elevation models
             // held in the temporary directories.
-            list.DisposeAll<TempDirectoryScope<IReadOnlyList<ElevationModel>>>();
-            return new ForwardedCommandResult(flag.GetValueOrDefault() ? Result.Succeeded : Result.Failed);
+            elevationSets.DisposeAll<TempDirectoryScope<IReadOnlyList<ElevationModel>>>();
+            return new ForwardedCommandResult(succeeded.GetValueOrDefault() ? Result.Succeeded : Result.Failed);
         }
 
         private static void ShowDeprecatedMessage(Guid configurationKey, string fileExtension)
         {
-            string text = GlobalTranslation.Instance.Tx("Es wird versucht eine veraltete #1 zu importieren. Unter Umständen stehen nicht alle Funktionen des Plugins für diesen Import zur Verfügung. Der Import kann dennoch ausgeführt werden.", 1000, 496, new string[]
+            string message = GlobalTranslation.Instance.Tx("Es wird versucht eine veraltete #1 zu importieren. Unter Umständen stehen nicht alle Funktionen des Plugins für diesen Import zur Verfügung. Der Import kann dennoch ausgeführt werden.", 1000, 496, new string[]
             {
                 fileExtension
             });
             // Key is built per extension, such as "DeprecatedFileImport" plus ".l2b", so each
             // format gets its own message setting under the configuration key.
-            string text2 = "DeprecatedFileImport" + fileExtension;
+            string messageKey = "DeprecatedFileImport" + fileExtension;
             string caption = GlobalTranslation.Instance.Tx("Wichtiger Hinweis!", 999, 2, Array.Empty<string>());
-            EnhancedMessageBoxViewFactory.ShowDialog(configurationKey, text2, text, caption, false);
+            EnhancedMessageBoxViewFactory.ShowDialog(configurationKey, messageKey, message, caption, false);
         }
 
         /// <summary>
@@ -140,11 +140,11 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             ElementClassification classification = importElement.ElementCategory.SelectedItem.Classification;
             // Reading Value assumes the chosen category carries a sill height; a null one throws
             // here.
-            int value = importElement.ElementCategory.SelectedItem.SillHeight.Value;
+            int sillHeight = importElement.ElementCategory.SelectedItem.SillHeight.Value;
             ElevationModel elevationModel = elevation;
             // Passes the RevitId carried by the imported model to the provider; it may be null.
             int? revitId = elevation.RevitId;
-            return new EditElevationWorkProvider(elevationModel, revitId, classification, hostingBehavior, value, activeUIDocument, isPinned, useMatchPlacement);
+            return new EditElevationWorkProvider(elevationModel, revitId, classification, hostingBehavior, sillHeight, activeUIDocument, isPinned, useMatchPlacement);
         }
 
         /// <summary>
