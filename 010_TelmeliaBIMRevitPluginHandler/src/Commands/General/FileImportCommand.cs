@@ -141,10 +141,9 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             // Reading Value assumes the chosen category carries a sill height; a null one throws
             // here.
             int sillHeight = importElement.ElementCategory.SelectedItem.SillHeight.Value;
-            ElevationModel elevationModel = elevation;
             // Passes the RevitId carried by the imported model to the provider; it may be null.
             int? revitId = elevation.RevitId;
-            return new EditElevationWorkProvider(elevationModel, revitId, classification, hostingBehavior, sillHeight, activeUIDocument, isPinned, useMatchPlacement);
+            return new EditElevationWorkProvider(elevation, revitId, classification, hostingBehavior, sillHeight, activeUIDocument, isPinned, useMatchPlacement);
         }
 
         /// <summary>
