@@ -42,19 +42,19 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             {
                 // Cancellation (for example Escape) is an expected outcome, so it is logged at low
                 // priority instead of being treated as an error.
-                Autodesk.Revit.Exceptions.OperationCanceledException ex2 = ex as Autodesk.Revit.Exceptions.OperationCanceledException;
-                if (ex2 == null)
+                Autodesk.Revit.Exceptions.OperationCanceledException operationCanceledException = ex as Autodesk.Revit.Exceptions.OperationCanceledException;
+                if (operationCanceledException == null)
                 {
-                    Autodesk.Revit.Exceptions.InvalidOperationException ex3 = ex as Autodesk.Revit.Exceptions.InvalidOperationException;
-                    if (ex3 == null)
+                    Autodesk.Revit.Exceptions.InvalidOperationException invalidOperationException = ex as Autodesk.Revit.Exceptions.InvalidOperationException;
+                    if (invalidOperationException == null)
                     {
                         LoggerSingleton.Instance.AddException(ex);
                         throw;
                     }
-                    LoggerSingleton.Instance.AddMessage(ex3.Message, LoggerPriority.Low);
+                    LoggerSingleton.Instance.AddMessage(invalidOperationException.Message, LoggerPriority.Low);
                     return false;
                 }
-                LoggerSingleton.Instance.AddMessage(ex2.Message, LoggerPriority.Low);
+                LoggerSingleton.Instance.AddMessage(operationCanceledException.Message, LoggerPriority.Low);
                 return false;
             }
         }
@@ -92,8 +92,8 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             // it are dropped before any callout is made.
             FilteredElementCollector filteredElementCollector = new FilteredElementCollector(activeUIDocument.Document, activeView.Id);
             ICollection<ElementId> elementsOnView = filteredElementCollector.ToElementIds();
-            List<Element> list = selectedElements.Where((Element selectedElement) => elementsOnView.Contains(selectedElement.Id)).ToList();
-            if (list.Count == 0)
+            List<Element> elementsVisibleOnView = selectedElements.Where((Element selectedElement) => elementsOnView.Contains(selectedElement.Id)).ToList();
+            if (elementsVisibleOnView.Count == 0)
             {
                 EnhancedMessageBoxViewFactory.ShowDialog(GlobalTranslation.Instance.Tx("Keines der gewählten Fensterbauelemente befindet sich in der aktuellen Ansicht.", 1000, 67, Array.Empty<string>()), caption, false);
                 return new ForwardedCommandResult(Result.Cancelled);
@@ -101,7 +101,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
             DraftingViewController draftingViewController = new DraftingViewController(activeUIDocument.Document);
             // A set, so a type and element pair that repeats is listed only once in the report.
             HashSet<string> missingDraftingViews = new HashSet<string>();
-            foreach (FenestrationElement<Element> fenestrationElement in FenestrationElementCollector.Collect(list))
+            foreach (FenestrationElement<Element> fenestrationElement in FenestrationElementCollector.Collect(elementsVisibleOnView))
             {
                 ViewDrafting viewDrafting;
                 if (draftingViewController.TryGetDraftingView(fenestrationElement.DraftingViewIdentifier, out viewDrafting))
