@@ -32,7 +32,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
                 DraftingViewSelectionFilter selectionFilter = new DraftingViewSelectionFilter();
                 // Keeps only current selection entries the filter accepts, so PickObjects opens
                 // with a preselection it would also allow the user to pick.
-                List<Reference> preSelection = uiDocument.Selection.GetElementIds().Select((ElementId elementId) => uiDocument.Document.GetElement(elementId)).Where(new Func<Element, bool>(selectionFilter.AllowElement)).Select((Element element) => new Reference(element)).ToList();
+                List<Reference> preSelection = uiDocument.Selection.GetElementIds().Select((ElementId elementId) => uiDocument.Document.GetElement(elementId)).Where(selectionFilter.AllowElement).Select((Element element) => new Reference(element)).ToList();
                 string prompt = GlobalTranslation.Instance.Tx("Wählen Sie ein verknüpftes Fensterbauelement in der aktuellen Ansicht.", 1000, 150, Array.Empty<string>());
                 IList<Reference> selectedReferences = uiDocument.Selection.PickObjects(ObjectType.Element, selectionFilter, prompt, preSelection);
                 selectedElementIds = selectedReferences.Select((Reference elementReference) => elementReference.ElementId).ToList();
