@@ -86,29 +86,29 @@ namespace Telmelia.BIM.Revit.PluginHandler
                     switch (panelItem)
                     {
                         case PushButtonModel pushButtonModel:
-                            PushButtonData pushButtonData1 = CreateButtonFromButtonModel(pluginRegistration, pushButtonModel, languageModelReader);
-                            PushButton pushButton = ribbonPanel.AddItem(pushButtonData1) as PushButton ?? throw new InvalidCastException("New panel item is no PushButton");
+                            PushButtonData pushButtonData = CreateButtonFromButtonModel(pluginRegistration, pushButtonModel, languageModelReader);
+                            PushButton pushButton = ribbonPanel.AddItem(pushButtonData) as PushButton ?? throw new InvalidCastException("New panel item is no PushButton");
                             FillButtonFromButtonModel(pluginRegistration, pushButtonModel, pushButton, languageModelReader);
                             break;
 
                         case SplitButtonModel splitButtonModel:
-                            PushButtonData pushButtonData2 = CreateButtonFromButtonModel(pluginRegistration, splitButtonModel, languageModelReader);
+                            PushButtonData masterPushButtonData = CreateButtonFromButtonModel(pluginRegistration, splitButtonModel, languageModelReader);
                             // The split button's own text is taken from the first button's data;
                             // the first button then becomes its current item.
-                            SplitButtonData splitButtonData = new SplitButtonData(Guid.NewGuid().ToString("N"), pushButtonData2.Text);
+                            SplitButtonData splitButtonData = new SplitButtonData(Guid.NewGuid().ToString("N"), masterPushButtonData.Text);
                             SplitButton splitButton = ribbonPanel.AddItem(splitButtonData) as SplitButton ?? throw new InvalidCastException("New panel item is no SplitButton");
                             SetContextualHelp(splitButton, splitButtonModel);
-                            PushButton pushButton2 = splitButton.AddPushButton(pushButtonData2) ?? throw new InvalidCastException("New panel item is no PushButton");
-                            splitButton.CurrentButton = pushButton2;
+                            PushButton masterPushButton = splitButton.AddPushButton(masterPushButtonData) ?? throw new InvalidCastException("New panel item is no PushButton");
+                            splitButton.CurrentButton = masterPushButton;
                             // Keeps the first button shown on the split button instead of
                             // switching to the last one clicked.
                             splitButton.IsSynchronizedWithCurrentItem = false;
-                            FillButtonFromButtonModel(pluginRegistration, splitButtonModel, pushButton2, languageModelReader);
+                            FillButtonFromButtonModel(pluginRegistration, splitButtonModel, masterPushButton, languageModelReader);
                             foreach (PushButtonModel buttonModel in splitButtonModel.PushButtons)
                             {
-                                PushButtonData pushButtonData = CreateButtonFromButtonModel(pluginRegistration, buttonModel, languageModelReader);
-                                PushButton pushButton1 = splitButton.AddPushButton(pushButtonData) ?? throw new InvalidCastException("New panel item is no PushButton");
-                                FillButtonFromButtonModel(pluginRegistration, buttonModel, pushButton1, languageModelReader);
+                                PushButtonData childPushButtonData = CreateButtonFromButtonModel(pluginRegistration, buttonModel, languageModelReader);
+                                PushButton childPushButton = splitButton.AddPushButton(childPushButtonData) ?? throw new InvalidCastException("New panel item is no PushButton");
+                                FillButtonFromButtonModel(pluginRegistration, buttonModel, childPushButton, languageModelReader);
                                 if (buttonModel.IsFollowedBySplitter) { splitButton.AddSeparator(); }
                             }
                             break;
