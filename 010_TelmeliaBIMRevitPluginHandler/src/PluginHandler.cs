@@ -199,8 +199,7 @@ namespace Telmelia.BIM.Revit.PluginHandler
             if (!languageModelReader.TryGetTranslation(buttonModel.Caption, out string buttonText)) { buttonText = buttonName; }
             // The slot type also acts as its own availability class, since SlotCommandBase
             // implements IExternalCommandAvailability.
-            PushButtonData pushButtonData = new PushButtonData(buttonName, buttonText, commandType.Assembly.Location, commandType.FullName) { AvailabilityClassName = commandType.FullName };
-            return pushButtonData;
+            return new PushButtonData(buttonName, buttonText, commandType.Assembly.Location, commandType.FullName) { AvailabilityClassName = commandType.FullName };
         }
 
         private void FillButtonFromButtonModel(PluginRegistration pluginRegistration, ButtonModel buttonModel, RibbonButton ribbonButton, TranslationModelReader languageModelReader)

@@ -18,7 +18,6 @@ public sealed class ApiDeselectProjectCommand : ApiAccessingCommand
     protected override bool IsApiAccessingCommandAvailable(ForwardedCommandParameter parameter)
     {
         // Offered only when a project is remembered for this configuration key.
-        var result = ApiProjectSelectionRepositorySingleton.Instance.HasProject(parameter.ConfigurationKey);
-        return result;
+        return ApiProjectSelectionRepositorySingleton.Instance.HasProject(parameter.ConfigurationKey);
     }
 }
