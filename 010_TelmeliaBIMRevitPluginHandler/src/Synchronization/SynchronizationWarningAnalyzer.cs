@@ -34,18 +34,18 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 
 		private IEnumerable<SynchronizationWarning> AnalyzeProblems(SynchronizationController synchronizationController)
 		{
-			var enumerable = synchronizationController.ToList();
+			var synchronizationItems = synchronizationController.ToList();
 
 			// With no items at all there is nothing to check per item, so a single critical
 			// general warning is the whole result.
-			if (enumerable.Count == 0)
+			if (synchronizationItems.Count == 0)
 			{
 				var error = new SynchronizationGeneralWarning(GlobalTranslation.Instance.Tx("Es konnten keine Fensterbauelemente gefunden werden."), true);
 				yield return error;
 				yield break;
 			}
 
-			foreach (var synchronizationItem in enumerable)
+			foreach (var synchronizationItem in synchronizationItems)
 			{
 				// A missing linked elevation does not stop the loop. Later checks still run, and
 				// every SetInstance sub-item then reports a missing element because the counter
