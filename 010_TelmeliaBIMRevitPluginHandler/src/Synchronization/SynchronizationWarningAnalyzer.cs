@@ -40,8 +40,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 			// general warning is the whole result.
 			if (synchronizationItems.Count == 0)
 			{
-				var error = new SynchronizationGeneralWarning(GlobalTranslation.Instance.Tx("Es konnten keine Fensterbauelemente gefunden werden."), true);
-				yield return error;
+				yield return new SynchronizationGeneralWarning(GlobalTranslation.Instance.Tx("Es konnten keine Fensterbauelemente gefunden werden."), true);
 				yield break;
 			}
 
@@ -53,8 +52,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 				if (synchronizationItem.ApiElevationData == null)
 				{
 					var tx = GlobalTranslation.Instance.Tx("Die verknüpfte Position konnte nicht gefunden werden.");
-					var warning = new SynchronizationItemWarning(synchronizationItem, tx, true);
-					yield return warning;
+					yield return new SynchronizationItemWarning(synchronizationItem, tx, true);
 				}
 
 				var hasSynchronizationItemFamilyInstances = synchronizationItem.SubItems.Count > 0;
@@ -63,8 +61,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 					var tx = GlobalTranslation.Instance.Tx("Es wurden keine Familieninstanzen platziert.") + " ";
 					tx += _environmentSettings.SynchronizationSettings.ZeroInstanceElementsToAlternative ? GlobalTranslation.Instance.Tx("Die Position wird beim Synchronisieren zur alternativen Position.") : GlobalTranslation.Instance.Tx("Die Position wird beim Synchronisieren in den Papierkorb verschoben.");
 
-					var warning = new SynchronizationItemWarning(synchronizationItem, tx, false);
-					yield return warning;
+					yield return new SynchronizationItemWarning(synchronizationItem, tx, false);
 				}
 
 				// Every instance of the linked elevation starts at zero assignments and counts as
@@ -76,15 +73,13 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 					if (synchronizationItem.ApiElevationData.IsDeleted && hasSynchronizationItemFamilyInstances)
 					{
 						var tx = GlobalTranslation.Instance.Tx("Die verknüpfte Position befindet sich im Papierkorb und wird beim Synchronisieren gegebenenfalls wiederhergestellt.");
-						var warning = new SynchronizationItemWarning(synchronizationItem, tx, false);
-						yield return warning;
+						yield return new SynchronizationItemWarning(synchronizationItem, tx, false);
 					}
 
 					if (synchronizationItem.ApiElevationData.IsAlternative && hasSynchronizationItemFamilyInstances)
 					{
 						var tx = GlobalTranslation.Instance.Tx("Die verknüpfte Position ist alternativ und wird beim Synchronisieren gegebenenfalls zur regulären Position.");
-						var warning = new SynchronizationItemWarning(synchronizationItem, tx, false);
-						yield return warning;
+						yield return new SynchronizationItemWarning(synchronizationItem, tx, false);
 					}
 
 					foreach (var elevationInstanceData in synchronizationItem.ApiElevationData.ElevationInstanceData)
@@ -124,22 +119,19 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 								if (instanceAssignmentCount >= 2)
 								{
 									var txSetInstance = GlobalTranslation.Instance.Tx("Das gewählte Positionselement wurde mehrfach (#1x) zugewiesen.", instanceAssignmentCount.ToString());
-									var warningSetInstance = new SynchronizationSubItemWarning(synchronizationItem, synchronizationSubItem, SynchronizationSubItemWarningTarget.ApiInstance, txSetInstance, true);
-									yield return warningSetInstance;
+									yield return new SynchronizationSubItemWarning(synchronizationItem, synchronizationSubItem, SynchronizationSubItemWarningTarget.ApiInstance, txSetInstance, true);
 								}
 							}
 							else
 							{
 								var txSetInstance = GlobalTranslation.Instance.Tx("Das gewählte Positionselement existiert nicht.");
-								var warningSetInstance = new SynchronizationSubItemWarning(synchronizationItem, synchronizationSubItem, SynchronizationSubItemWarningTarget.ApiInstance, txSetInstance, true);
-								yield return warningSetInstance;
+								yield return new SynchronizationSubItemWarning(synchronizationItem, synchronizationSubItem, SynchronizationSubItemWarningTarget.ApiInstance, txSetInstance, true);
 							}
 							break;
 
 						case ElevationInstanceTask.UnsetInstance:
 							var tx = GlobalTranslation.Instance.Tx("Es wurde kein Positionselement zugewiesen.");
-							var warning = new SynchronizationSubItemWarning(synchronizationItem, synchronizationSubItem, SynchronizationSubItemWarningTarget.ApiInstance, tx, true);
-							yield return warning;
+							yield return new SynchronizationSubItemWarning(synchronizationItem, synchronizationSubItem, SynchronizationSubItemWarningTarget.ApiInstance, tx, true);
 							break;
 
 						// AddInstance needs no warning here.
@@ -157,8 +149,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.Synchronization
 				if (hasSynchronizationItemFamilyInstances && unusedElevationInstances.Count > 0)
 				{
 					var tx = GlobalTranslation.Instance.Tx("Es wurden Positionselemente (#1x) nicht zugewiesen. Beim Synchronisieren werden diese entfernt.", unusedElevationInstances.Count.ToString());
-					var warning = new SynchronizationItemWarning(synchronizationItem, tx, false);
-					yield return warning;
+					yield return new SynchronizationItemWarning(synchronizationItem, tx, false);
 				}
 			}
 		}
