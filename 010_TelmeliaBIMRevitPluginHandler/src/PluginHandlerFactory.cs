@@ -20,9 +20,9 @@ namespace Telmelia.BIM.Revit.PluginHandler
             if (configurations == null) { throw new ArgumentNullException(nameof(configurations)); }
             SlotCommandReflector slotCommandReflector = new SlotCommandReflector();
             Queue<Type> commandTypes = slotCommandReflector.ReflectTypes(typeof(PluginHandlerFactory).Assembly);
-            PluginHandler builder = new PluginHandler(application, commandTypes);
-            foreach (PluginRegistration pluginRegistration in GetPluginRegistrations(configurations)) { builder.Register(pluginRegistration); }
-            return builder;
+            PluginHandler pluginHandler = new PluginHandler(application, commandTypes);
+            foreach (PluginRegistration pluginRegistration in GetPluginRegistrations(configurations)) { pluginHandler.Register(pluginRegistration); }
+            return pluginHandler;
         }
 
         private static IEnumerable<PluginRegistration> GetPluginRegistrations(IDictionary<Guid, string> configurations)

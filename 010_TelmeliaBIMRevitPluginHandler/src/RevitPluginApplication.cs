@@ -60,8 +60,8 @@ namespace Telmelia.BIM.Revit.PluginHandler
                 foreach (var pluginRegistration in PluginHandlerSingleton.Instance) {pluginRegistration.EnvironmentSettings.Write(pluginRegistration.ConfigurationKey);}
                 PluginHandlerSingleton.TearDown();
                 // The session directory is removed only after the settings are written.
-                string useSessionDirectory = EnvironmentPathManager.GetCurrentPluginSessionDirectory(false);
-                if (Directory.Exists(useSessionDirectory)) { Directory.Delete(useSessionDirectory, true); }
+                string sessionDirectory = EnvironmentPathManager.GetCurrentPluginSessionDirectory(false);
+                if (Directory.Exists(sessionDirectory)) { Directory.Delete(sessionDirectory, true); }
                 return Result.Succeeded;
             }
             catch (Exception ex)

@@ -90,7 +90,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
 
             // Matching is by the replaced element's type and the symbol's hosting behaviour, so a
             // symbol hosted differently replaces nothing.
-            var filter = _document.CollectElements<FamilyInstance>()
+            var collectedInstances = _document.CollectElements<FamilyInstance>()
                 .Where(element =>
                 {
                     var elementType = element.GetElementType();
@@ -101,7 +101,7 @@ namespace Telmelia.BIM.Revit.PluginHandler.WorkProvider
                 })
                 .ToList();
 
-            foreach (var replaceInstance in FenestrationElementCollector.Collect(filter))
+            foreach (var replaceInstance in FenestrationElementCollector.Collect(collectedInstances))
             {
                 // Guid.Empty stands for an instance without LogiKal origin.
                 var instanceGuid = Guid.Empty;

@@ -57,14 +57,14 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.General
         /// </summary>
         private static Result TryExportB2L(IReadOnlyList<ElevationXmlElement<Element>> elevationXmlElements)
         {
-            string text = FileFormat.CreateFilter(GlobalTranslation.Instance.Tx("Unterstützte Formate", 1000, 352, Array.Empty<string>()), new FileFormat[]
+            string fileDialogFilter = FileFormat.CreateFilter(GlobalTranslation.Instance.Tx("Unterstützte Formate", 1000, 352, Array.Empty<string>()), new FileFormat[]
             {
                 FileFormat.B2L
             });
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
-                Filter = text,
-                DefaultExt = text,
+                Filter = fileDialogFilter,
+                DefaultExt = fileDialogFilter,
                 Title = GlobalTranslation.Instance.Tx("Dateiexport", 0, 0, Array.Empty<string>())
             };
             // ShowDialog returns a nullable bool; null counts as cancel, like false.

@@ -41,8 +41,8 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
             }
 
             // Create B2L file and exchange it with a LogiKal model
-            var elevationShapeBuilder = new ElevationXmlExporter<Element>(new IElevationShapeBuilder<Element>[] { new CurtainWallElevationShapeBuilder(), new GenericElevationShapeBuilder<Element>() });
-            var elevationB2LExporter = new ElevationZipExporter<Element>(elevationShapeBuilder);
+            var elevationXmlExporter = new ElevationXmlExporter<Element>(new IElevationShapeBuilder<Element>[] { new CurtainWallElevationShapeBuilder(), new GenericElevationShapeBuilder<Element>() });
+            var elevationB2LExporter = new ElevationZipExporter<Element>(elevationXmlExporter);
             var elevation = new ElevationXmlElement<Element>(fenestrationElement, true);
             ElevationResponse importResponse;
             // Default support takes the zip and project route; any other supported value sends
@@ -70,14 +70,14 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.LogiDll
 
                 // Edit item
                 var elevationData = exportResponse.ElevationData.Single();
-                var etr = new ProjectElevation { ElevationGuid = elevationData.ElevationGuid, ProjectGuid = project.ProjectGuid };
-                importResponse = connectorService.EditElevation(etr);
+                var projectElevation = new ProjectElevation { ElevationGuid = elevationData.ElevationGuid, ProjectGuid = project.ProjectGuid };
+                importResponse = connectorService.EditElevation(projectElevation);
             }
             else
             {
                 var revitElementId = elevation.FenestrationElement.ElementId.Id;
                 using var stream = new MemoryStream();
-                elevationShapeBuilder.WriteToStream(stream, new[] { elevation });
+                elevationXmlExporter.WriteToStream(stream, new[] { elevation });
                 stream.Position = 0L;
                 importResponse = connectorService.ImportElevationXml(revitElementId, stream.ToArray());
             }

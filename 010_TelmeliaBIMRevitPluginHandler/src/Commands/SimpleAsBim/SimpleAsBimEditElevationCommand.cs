@@ -74,10 +74,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.Commands.SimpleAsBim
           {
             // Elements from the detailed source origin are refused with a warning and the program
             // is never launched.
-            var optionResult = GlobalTranslation.Instance.Tx("Warnung", 1000, 254);
+            var dialogTitle = GlobalTranslation.Instance.Tx("Warnung", 1000, 254);
             var message = GlobalTranslation.Instance.Tx("Diese Position wurde bereits detailliert und kann nicht bearbeitet werden.", 1000, 428);
             var okMenuEntry = new MenuEntry<bool>(GlobalTranslation.Instance.Tx("Ok", 1000, 253), true, false, true, true, true);
-            var optionViewModel = new OptionsDialogViewModel<bool>(optionResult, message, new[] { okMenuEntry });
+            var optionViewModel = new OptionsDialogViewModel<bool>(dialogTitle, message, new[] { okMenuEntry });
             ViewFactory.Create<OptionsDialogView>(optionViewModel).ShowDialog(parameter.UiApplication.MainWindowHandle);
 
             return new ForwardedCommandResult(Result.Cancelled);
