@@ -370,52 +370,52 @@ namespace Telmelia.BIM.Revit.Core.Settings
         }
 
         /// <summary>
-        /// Despite the "fine" names, this reads whichever detail level the subkey name selects; it
+        /// Reads whichever detail level the subkey name selects; it
         /// returns without changes when that subkey is absent.
         /// </summary>
-        private static void ReadSubViewSettings(RegistryKey viewDetailSettings, SubDetailSettings detailSettingsFine, string detailLevelViewSettings)
+        private static void ReadSubViewSettings(RegistryKey viewDetailSettings, SubDetailSettings subDetailSettings, string subKeyName)
         {
-            using (var fineSettingsSubKey =
-                viewDetailSettings.OpenSubKey(detailLevelViewSettings))
+            using (var subDetailSettingsSubKey =
+                viewDetailSettings.OpenSubKey(subKeyName))
             {
-                if (fineSettingsSubKey == null)
+                if (subDetailSettingsSubKey == null)
                 {
                     return;
                 }
 
                 var detailSelectionIgnoreGlazingBeadValue =
-                    (string) fineSettingsSubKey.GetValue("IgnoreGlazingBead", string.Empty);
+                    (string) subDetailSettingsSubKey.GetValue("IgnoreGlazingBead", string.Empty);
                 if (bool.TryParse(detailSelectionIgnoreGlazingBeadValue,
                     out var detailSelectionIgnoreGlazingBead))
                 {
-                    detailSettingsFine.IgnoreGlazingBead =
+                    subDetailSettings.IgnoreGlazingBead =
                         detailSelectionIgnoreGlazingBead;
                 }
 
                 var detailSelectionIgnoreGasketValue =
-                    (string) fineSettingsSubKey.GetValue("IgnoreGasket", string.Empty);
+                    (string) subDetailSettingsSubKey.GetValue("IgnoreGasket", string.Empty);
                 if (bool.TryParse(detailSelectionIgnoreGasketValue,
                     out var detailSelectionIgnoreGasket))
                 {
-                    detailSettingsFine.IgnoreGasket
+                    subDetailSettings.IgnoreGasket
                         = detailSelectionIgnoreGasket;
                 }
 
                 var detailSelectionIgnoreLengthArticleValue =
-                    (string) fineSettingsSubKey.GetValue("IgnoreLengthArticle", string.Empty);
+                    (string) subDetailSettingsSubKey.GetValue("IgnoreLengthArticle", string.Empty);
                 if (bool.TryParse(detailSelectionIgnoreLengthArticleValue,
                     out var detailSelectionIgnoreLengthArticle))
                 {
-                    detailSettingsFine.IgnoreLengthArticle
+                    subDetailSettings.IgnoreLengthArticle
                         = detailSelectionIgnoreLengthArticle;
                 }
 
                 var detailSelectionIgnorePieceArticleValue =
-                    (string) fineSettingsSubKey.GetValue("IgnorePieceArticle", string.Empty);
+                    (string) subDetailSettingsSubKey.GetValue("IgnorePieceArticle", string.Empty);
                 if (bool.TryParse(detailSelectionIgnorePieceArticleValue,
                     out var detailSelectionIgnorePieceArticle))
                 {
-                    detailSettingsFine.IgnorePieceArticle
+                    subDetailSettings.IgnorePieceArticle
                         = detailSelectionIgnorePieceArticle;
                 }
             }
