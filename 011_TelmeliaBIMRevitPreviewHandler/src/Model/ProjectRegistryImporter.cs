@@ -63,7 +63,7 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Model
 						string id = xmlProject.Attributes["ID"].Value;
 						string location = xmlProject.Attributes["Location"].Value;
 						// Missing child elements leave these fields empty rather than null.
-						string name = string.Empty, quot = string.Empty, job = string.Empty, pic = string.Empty;
+						string name = string.Empty, quotationNumber = string.Empty, jobNumber = string.Empty, personInCharge = string.Empty;
 						foreach (XmlElement xmlKeyChild in xmlProject.ChildNodes)
 						{
 							switch (xmlKeyChild.Name)
@@ -72,13 +72,13 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Model
 									name = xmlKeyChild.InnerText;
 									break;
 								case "QuotationNumber":
-									quot = xmlKeyChild.InnerText;
+									quotationNumber = xmlKeyChild.InnerText;
 									break;
 								case "JobNumber":
-									job = xmlKeyChild.InnerText;
+									jobNumber = xmlKeyChild.InnerText;
 									break;
 								case "PersonInCharge":
-									pic = xmlKeyChild.InnerText;
+									personInCharge = xmlKeyChild.InnerText;
 									break;
 							}
 						}
@@ -87,7 +87,7 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Model
 						// silently instead of failing the import.
 						if (ImportElevations(zipStreams, location, name, out IReadOnlyList<ElevationModel> importedElevations))
 						{
-							projects.Add(new ProjectModel(id, name, quot, job, pic, importedElevations));
+							projects.Add(new ProjectModel(id, name, quotationNumber, jobNumber, personInCharge, importedElevations));
 						}
 					}
 				}
@@ -115,20 +115,20 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Model
 			}
 
 			// read xml document
-			XmlDocument regDoc = new XmlDocument();
-			regDoc.XmlResolver = null;
-			regDoc.Load(xmlStream);
-			if (regDoc.DocumentElement == null)
+			XmlDocument elevationListDocument = new XmlDocument();
+			elevationListDocument.XmlResolver = null;
+			elevationListDocument.Load(xmlStream);
+			if (elevationListDocument.DocumentElement == null)
 			{
 				return false;
 			}
 
-			if (regDoc.DocumentElement.Name != "Project")
+			if (elevationListDocument.DocumentElement.Name != "Project")
 			{
 				return false;
 			}
 
-			XmlElement elevationList = regDoc.DocumentElement["ElevationList"];
+			XmlElement elevationList = elevationListDocument.DocumentElement["ElevationList"];
 			if (elevationList == null)
 			{
 				return false;
@@ -140,7 +140,7 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Model
 				string name = null;
 				double? uValue = null; double? width = null; double? height = null; double? weight = null;
 				string supplier = null; string system = null;
-				Bitmap svg = null;
+				Bitmap positionDrawing = null;
 				foreach (XmlElement xmlElevationChild in xmlElevation.ChildNodes)
 				{
 					switch (xmlElevationChild.Name)
@@ -214,15 +214,15 @@ namespace Telmelia.BIM.Revit.PreviewHandler.Model
 										throw new System.Collections.Generic.KeyNotFoundException(nameof(positionDrawingPath));
 									}
 
-									SvgDocument scg = SvgDocument.Open<SvgDocument>(svgStream);
-									svg = scg.Draw();
+									SvgDocument svgDocument = SvgDocument.Open<SvgDocument>(svgStream);
+									positionDrawing = svgDocument.Draw();
 								}
 								break;
 							}
 					}
 				}
 
-				elevations.Add(new ElevationModel(projectName, name, uValue, width, height, weight, supplier, system, svg));
+				elevations.Add(new ElevationModel(projectName, name, uValue, width, height, weight, supplier, system, positionDrawing));
 			}
 
 			importedData = elevations;
