@@ -745,12 +745,12 @@ public sealed class DataAccessorSqlite : IDataAccessor
             
             // The layer widths are parsed from the construction text, and the display texts are
             // built from the U value together with those widths.
-            FillingFactory.ParseWidths(construction, out var rWidths, out var eWidths);
-            FillingFactory.CreateTexts(uValue, rWidths, eWidths, out var glassText, out var fillingText);
+            FillingFactory.ParseWidths(construction, out var paneWidths, out var gapWidths);
+            FillingFactory.CreateTexts(uValue, paneWidths, gapWidths, out var glassText, out var fillingText);
 
             // The fourth constructor argument is left at its default for every filling read here.
             yield return new(id, uValue, psiValue, default, sharedId, construction, fillingType, name, glassText, 
-                fillingText, rWidths, eWidths);
+                fillingText, paneWidths, gapWidths);
         }
     }
 
