@@ -590,11 +590,11 @@ public sealed class DataAccessorSqlite : IDataAccessor
             var zeroOffsetLeftI = reader.GetFloat(44);
             var zeroOffsetRightI = reader.GetFloat(45);
 
-            var glA = reader.GetFloat(46);
-            var grA = reader.GetFloat(47);
+            var glazingBeadLeftA = reader.GetFloat(46);
+            var glazingBeadRightA = reader.GetFloat(47);
 
-            var grI = reader.GetFloat(48);
-            var glI = reader.GetFloat(49);
+            var glazingBeadRightI = reader.GetFloat(48);
+            var glazingBeadLeftI = reader.GetFloat(49);
 
             // Relations come from TRelationLeftRight, where this section is Section1. Rows that
             // name this section only as Section2 are not read here.
@@ -629,8 +629,8 @@ public sealed class DataAccessorSqlite : IDataAccessor
             // instead of throwing.
             fillings.TryGetValue(fillingIdLeft, out var fillingLeft);
 
-            var sectionSideLeft = new SectionSide(1, new(zeroOffsetLeftA, bottomLeftA, extensionLeftA, lineLeftA, fixedLightLeftA, glA),
-                new(zeroOffsetLeftI, bottomLeftI, extensionLeftI, lineLeftI, fixedLightLeftI, glI), sashTypeLeft, leftSashBlockId, fillingLeft,
+            var sectionSideLeft = new SectionSide(1, new(zeroOffsetLeftA, bottomLeftA, extensionLeftA, lineLeftA, fixedLightLeftA, glazingBeadLeftA),
+                new(zeroOffsetLeftI, bottomLeftI, extensionLeftI, lineLeftI, fixedLightLeftI, glazingBeadLeftI), sashTypeLeft, leftSashBlockId, fillingLeft,
                 glassHeightLeft, fixedLightHeightMinLeft, fixedLightHeightMaxLeft, railHeightLeft, relationsLeft, restrictionSetsLeft);
 
             var rightSashBlockId = blockRefs.FirstOrDefault(blockRef => blockRef is 
@@ -640,8 +640,8 @@ public sealed class DataAccessorSqlite : IDataAccessor
 
             fillings.TryGetValue(fillingIdRight, out var fillingRight);
 
-            var sectionSideRight = new SectionSide(2, new(zeroOffsetRightA, bottomRightA, extensionRightA, lineRightA, fixedLightRightA, grA),
-                new(zeroOffsetRightI, bottomRightI, extensionRightI, lineRightI, fixedLightRightI, grI), sashTypeRight, rightSashBlockId, fillingRight,
+            var sectionSideRight = new SectionSide(2, new(zeroOffsetRightA, bottomRightA, extensionRightA, lineRightA, fixedLightRightA, glazingBeadRightA),
+                new(zeroOffsetRightI, bottomRightI, extensionRightI, lineRightI, fixedLightRightI, glazingBeadRightI), sashTypeRight, rightSashBlockId, fillingRight,
                 glassHeightRight, fixedLightHeightMinRight, fixedLightHeightMaxRight, railHeightRight, relationsRight, restrictionSetsRight);
 
             var databaseParameterLookup = GetSectionParameters(id).ToDictionary(item => item.ParameterType, item => item);
