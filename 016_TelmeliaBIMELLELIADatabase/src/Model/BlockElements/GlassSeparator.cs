@@ -43,9 +43,9 @@ public sealed class GlassSeparator : BlockElement
     public override BlockElement CloneTransformed(Matrix3x2 transformationMatrix)
     {
         // Both endpoints are transformed with the same matrix. The colour is kept unchanged.
-        var endPoint = Vector2.Transform(StartPoint, transformationMatrix);
-        var startPoint = Vector2.Transform(EndPoint, transformationMatrix);
-        return new GlassSeparator(endPoint, startPoint, Color);
+        var transformedStartPoint = Vector2.Transform(StartPoint, transformationMatrix);
+        var transformedEndPoint = Vector2.Transform(EndPoint, transformationMatrix);
+        return new GlassSeparator(transformedStartPoint, transformedEndPoint, Color);
     }
 
     /// <inheritdoc />
