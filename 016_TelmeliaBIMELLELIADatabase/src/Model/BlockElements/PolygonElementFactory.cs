@@ -123,19 +123,19 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
                 }
 
                 VertexEndpoint vertexEndPoint = vertex.Endpoint(currentPoint);
-                Vertex endPoint2 = vertexEndPoint.Vertex;
+                Vertex arcEndVertex = vertexEndPoint.Vertex;
                 double sweepAngle = vertexEndPoint.SweepAngle;
                 // Sweep angles are in degrees. A sweep of -270, for example, gives a large arc
                 // that is clockwise.
                 bool isLargeArc = Math.Abs(sweepAngle) > 180;
                 bool isClockWise = sweepAngle < 0;
-                Vector2 startPoint2 = new Vector2(currentPoint.X, currentPoint.Y);
-                Vector2 endPoint3 = new Vector2(endPoint2.X, endPoint2.Y);
+                Vector2 arcStartPoint = new Vector2(currentPoint.X, currentPoint.Y);
+                Vector2 arcEndPoint = new Vector2(arcEndVertex.X, arcEndVertex.Y);
                 Vector2 centerPoint = new Vector2(vertex.X, vertex.Y);
                 float centerX = centerPoint.X;
                 float centerY = centerPoint.Y;
-                float dx = startPoint2.X - centerX;
-                float dy = startPoint2.Y - centerY;
+                float dx = arcStartPoint.X - centerX;
+                float dy = arcStartPoint.Y - centerY;
                 // The radius is taken from the start point; the end point is assumed to lie on the
                 // same circle.
                 float radius = (float)Math.Sqrt(dx * dx + dy * dy);
@@ -146,10 +146,10 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
                     new Vector2(centerX, centerY + radius),
                     new Vector2(centerX, centerY - radius)
                 };
-                PolygonArc polygonArc = new PolygonArc(startPoint2, endPoint3, centerPoint, isLargeArc, isClockWise, extremePointsOfFullCircle, color);
+                PolygonArc polygonArc = new PolygonArc(arcStartPoint, arcEndPoint, centerPoint, isLargeArc, isClockWise, extremePointsOfFullCircle, color);
                 elements.Add(polygonArc);
                 // The next segment continues from the arc end point, not from the center vertex.
-                currentPoint = endPoint2;
+                currentPoint = arcEndVertex;
             }
             return elements;
         }
