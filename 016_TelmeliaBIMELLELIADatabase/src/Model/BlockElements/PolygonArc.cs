@@ -133,28 +133,28 @@ namespace Telmelia.BIM.ELLELIA.Database.Model.BlockElements
             }
 
 
-            double d1 = Math.Atan2(ptStart.Y, ptStart.X);
-            double d2 = Math.Atan2(ptEnd.Y, ptEnd.X);
-            double dPoint = Math.Atan2(ptPoint.Y, ptPoint.X);
+            double startAngle = Math.Atan2(ptStart.Y, ptStart.X);
+            double endAngle = Math.Atan2(ptEnd.Y, ptEnd.X);
+            double pointAngle = Math.Atan2(ptPoint.Y, ptPoint.X);
 
             if (IsClockWise)
             {
-                // For d1 > d2 the clockwise range runs down from d1 to d2 without crossing pi;
+                // For startAngle > endAngle the clockwise range runs down from startAngle to endAngle without crossing pi;
                 // otherwise it wraps and either side counts.
-                if (d1 > d2)
+                if (startAngle > endAngle)
                 {
-                    return d1 >= dPoint && dPoint >= d2;
+                    return startAngle >= pointAngle && pointAngle >= endAngle;
                 }
-                return d1 >= dPoint || dPoint >= d2;
+                return startAngle >= pointAngle || pointAngle >= endAngle;
             }
 
-            // Counter-clockwise: if d1 > d2 the range wraps across pi, otherwise it is the plain
-            // interval from d1 to d2.
-            if (d1 > d2)
+            // Counter-clockwise: if startAngle > endAngle the range wraps across pi, otherwise it is the plain
+            // interval from startAngle to endAngle.
+            if (startAngle > endAngle)
             {
-                return d1 <= dPoint || dPoint <= d2;
+                return startAngle <= pointAngle || pointAngle <= endAngle;
             }
-            return dPoint >= d1 && dPoint <= d2;
+            return pointAngle >= startAngle && pointAngle <= endAngle;
         }
 
         public override string ToString()
