@@ -106,13 +106,13 @@ namespace Telmelia.BIM.ELLELIA.Database.Helper
                 score += 61;
             }
 
-            TypeOfProfile type1 = _referenceSection.Section.GetTypeOfProfile();
-            TypeOfProfile type2 = compareSection.Section.GetTypeOfProfile();
+            TypeOfProfile referenceProfileType = _referenceSection.Section.GetTypeOfProfile();
+            TypeOfProfile compareProfileType = compareSection.Section.GetTypeOfProfile();
             // Matching the double-casement or bottom-profile value gives 251, which is more than
             // every other criterion combined: 4 + 14 + 42 + 122 = 182.
-            if (type1 == type2)
+            if (referenceProfileType == compareProfileType)
             {
-                switch (type2)
+                switch (compareProfileType)
                 {
                     case TypeOfProfile.DoubleCasementProfile:
                         if (_referenceSection.Section.DoubleCasement != compareSection.Section.DoubleCasement)
