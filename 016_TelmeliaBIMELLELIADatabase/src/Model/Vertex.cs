@@ -106,10 +106,10 @@ public sealed class Vertex : IDatabaseItem
         var vertex = new Vertex((float)xPoint, (float)yPoint, 0f);
         // The angles are computed in radians, but VertexEndpoint stores them in degrees.
         const double conversion = 180d / System.Math.PI;
-        var sa = conversion * angleStart;
-        var sw = conversion * Dw;
+        var startAngle = conversion * angleStart;
+        var sweepAngle = conversion * Dw;
 
-        return new VertexEndpoint(vertex, sa, sw);
+        return new VertexEndpoint(vertex, startAngle, sweepAngle);
     }
 
     /// <summary>
