@@ -22,8 +22,8 @@ public sealed class FillingAssignment : IEquatable<FillingAssignment>
     /// </summary>
     public int TryGetFillingId(FillingType fillingType)
     {
-        return TryGetFilling(fillingType, out Filling? fillingAssignment)
-            ? fillingAssignment!.Id
+        return TryGetFilling(fillingType, out Filling? filling)
+            ? filling!.Id
             : -1;
     }
 
