@@ -10,12 +10,12 @@ namespace Telmelia.BIM.ELLELIA.Database
         /// </summary>
         public static string GetNullableString(this IDataReader dataReader, int ordinal)
         {
-            string s = dataReader.IsDBNull(ordinal) ? null : dataReader.GetString(ordinal);
-            if (string.IsNullOrEmpty(s) || s.ToLowerInvariant() == "null")
+            string value = dataReader.IsDBNull(ordinal) ? null : dataReader.GetString(ordinal);
+            if (string.IsNullOrEmpty(value) || value.ToLowerInvariant() == "null")
             {
                 return string.Empty;
             }
-            return s;
+            return value;
         }
     }
 }
