@@ -31,10 +31,10 @@ namespace Telmelia.BIM.ELLELIA.Database
             if (exceptIdentifiers == null) { throw new ArgumentNullException(nameof(exceptIdentifiers)); }
             // A hash set keeps each membership test constant time however many identifiers are
             // passed.
-            var hashSet = new HashSet<Guid>(exceptIdentifiers);
+            var keptIdentifiers = new HashSet<Guid>(exceptIdentifiers);
             foreach (var dac in _dataAccessorContainers.Values)
             {
-                if (!hashSet.Contains(dac.UniqueIdentifier))
+                if (!keptIdentifiers.Contains(dac.UniqueIdentifier))
                 { 
                     dac.ClearCaches();
                 }

@@ -56,7 +56,7 @@ public sealed class DatabaseUtilitySqlite
 
         // The set holds every name still expected; names are matched case-sensitively and
         // duplicates count once. An empty column list returns true for any table that has columns.
-        HashSet<string> hashSet = new HashSet<string>(columnNames, StringComparer.InvariantCulture);
+        HashSet<string> missingColumnNames = new HashSet<string>(columnNames, StringComparer.InvariantCulture);
         using var command = connection.CreateCommand();
         command.CommandText = "SELECT * FROM pragma_table_info(@tableName)";
         command.Parameters.AddWithValue("@tableName", tableName);
@@ -68,9 +68,9 @@ public sealed class DatabaseUtilitySqlite
 
         while (reader.Read())
         {
-            hashSet.Remove(reader.GetString(1));
+            missingColumnNames.Remove(reader.GetString(1));
         }
 
-        return hashSet.Count == 0;
+        return missingColumnNames.Count == 0;
     }
 }
