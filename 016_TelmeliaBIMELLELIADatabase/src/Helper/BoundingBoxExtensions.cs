@@ -25,8 +25,7 @@ public static class BoundingBoxExtensions {
         List<Rectangle2> boundingBoxes = new();
         foreach (BlockElement blockElement in elements) {
             if (blockElement.TryGetExtremeValues(out var min, out var max)) {
-                Rectangle2 element = new(min, max);
-                boundingBoxes.Add(element);
+                boundingBoxes.Add(new(min, max));
             }
         }
         if (boundingBoxes.Count == 0) {

@@ -38,9 +38,8 @@ public sealed class FoilColor : ModelColor
     /// </summary>
     public override Texture? CreateTexture()
     {
-        string displayableName = DisplayableName;
         Guid globalUniqueIdentifier =
-            NameBasedGuidFactory.Create(NameBasedGuidFactory.UrlNamespace, displayableName);
+            NameBasedGuidFactory.Create(NameBasedGuidFactory.UrlNamespace, DisplayableName);
 
         if (Bitmap.Length == 0)
         {
