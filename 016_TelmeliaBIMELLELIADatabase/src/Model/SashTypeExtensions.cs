@@ -89,34 +89,30 @@ public static class SashTypeExtensions {
     /// These four kinds are exactly the ones stored as DoorInside or DoorOutside.
     /// </summary>
     public static bool IsDoor(this SashType sashType) {
-        bool isDoor = sashType is
+        return sashType is
             SashType.DoorInsideLeft or
             SashType.DoorInsideRight or
             SashType.DoorOutsideLeft or
             SashType.DoorOutsideRight;
-        return isDoor;
     }
 
     public static bool IsFixedGlazing(this SashType sashType) {
-        bool isFixedGlazing = sashType is
+        return sashType is
             SashType.FixedInside or
             SashType.FixedOutside;
-        return isFixedGlazing;
     }
 
     public static bool IsLiftAndSlide(this SashType sashType) {
-        bool isLiftAndSlide = sashType is
+        return sashType is
             SashType.FixedLiftAndSlide or
             SashType.OpenLeftLiftAndSlide or
             SashType.OpenRightLiftAndSlide;
-        return isLiftAndSlide;
     }
 
     public static bool IsSlide(this SashType sashType) {
-        bool isSlide = sashType is
+        return sashType is
             SashType.FixedSlide or
             SashType.OpenLeftSlide or
             SashType.OpenRightSlide;
-        return isSlide;
     }
 }
