@@ -98,10 +98,9 @@ public readonly struct Rectangle2 {
     public bool Contains(Vector2 point) {
         // Edges are inclusive, so a point exactly on the border counts as contained; a zero-size
         // rectangle contains its single point.
-        bool contains =
+        return
             point.X >= P0.X && point.X <= P1.X &&
             point.Y >= P0.Y && point.Y <= P1.Y;
-        return contains;
     }
 
     /// <summary>
@@ -112,11 +111,10 @@ public readonly struct Rectangle2 {
     public bool IntersectsWith(Rectangle2 other) {
         // Each test rules out one side on which the other rectangle lies wholly apart. Touching
         // edges count as overlap because the comparisons are strict.
-        bool intersectsWith =
+        return
             !(other.P0.X > P1.X) &&
             !(other.P1.X < P0.X) &&
             !(other.P0.Y > P1.Y) &&
             !(other.P1.Y < P0.Y);
-        return intersectsWith;
     }
 }
