@@ -149,10 +149,10 @@ namespace Telmelia.BIM.ELLELIA.Core.Math
         /// </summary>
         public static PointBounds Add(PointBounds bounds, Point location)
         {
-            var bMin = MinPoint(bounds.Min, location);
+            var min = MinPoint(bounds.Min, location);
             var max = MaxPoint(bounds.Max, location);
 
-            return new PointBounds(bMin, max);
+            return new PointBounds(min, max);
         }
 
         public static PointBounds operator +(PointBounds bounds, Point location)
