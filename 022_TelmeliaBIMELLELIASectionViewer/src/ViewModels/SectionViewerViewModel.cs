@@ -235,22 +235,22 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
             // Profile nodes appear in ascending profile id order.
             foreach (var keyValuePair in orderedSections.OrderBy(item => item.Key))
             {
-                ProfileSectionViewerItem profileWriteViewerItem;
+                ProfileSectionViewerItem profileSectionViewerItem;
                 // Only positive profile ids are looked up as blocks. Zero or negative ids get a
                 // profile node with no block.
                 if (keyValuePair.Key > 0)
-                    profileWriteViewerItem = new ProfileSectionViewerItem(suiteSectionViewerItem.DataAccessor.GetBlockBy(keyValuePair.Key));
+                    profileSectionViewerItem = new ProfileSectionViewerItem(suiteSectionViewerItem.DataAccessor.GetBlockBy(keyValuePair.Key));
                 else
-                    profileWriteViewerItem = new ProfileSectionViewerItem();
-                profileWriteViewerItem.Selected += SetSelectedItem;
+                    profileSectionViewerItem = new ProfileSectionViewerItem();
+                profileSectionViewerItem.Selected += SetSelectedItem;
                 foreach (var section in keyValuePair.Value)
                 {
                     var drawingSectionViewerItem = new DrawingSectionViewerItem(section, suite, suiteSectionViewerItem.DataAccessor);
                     drawingSectionViewerItem.Selected += SetSelectedItem;
-                    profileWriteViewerItem.Items.Add(drawingSectionViewerItem);
+                    profileSectionViewerItem.Items.Add(drawingSectionViewerItem);
                 }
-                suiteSectionViewerItem.Items.Add(profileWriteViewerItem);
-                createdTreeViewItems.Add(profileWriteViewerItem);
+                suiteSectionViewerItem.Items.Add(profileSectionViewerItem);
+                createdTreeViewItems.Add(profileSectionViewerItem);
             }
 
             // New profile nodes start collapsed, while the suite itself is expanded so they become
