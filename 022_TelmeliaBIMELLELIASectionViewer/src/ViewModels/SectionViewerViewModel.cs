@@ -23,7 +23,6 @@ using Telmelia.BIM.Shared.LogiKal;
 using Telmelia.BIM.Shared.MVVM;
 using Polygon = Telmelia.BIM.ELLELIA.Database.Model.BlockElements.Polygon;
 using Section = Telmelia.BIM.ELLELIA.Database.Model.Section;
-using BlockElementExtensions = Telmelia.BIM.ELLELIA.Database.Helper.BoundingBoxExtensions;
 
 namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
 {
@@ -439,7 +438,7 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
         private static IEnumerable<Polygon> CreateBoundingBoxPolylinesComplete(IReadOnlyList<BlockElement> elements)
         {
             // A single orange rectangle spans the bounds of all elements together.
-            var boundings = BlockElementExtensions.CalculateBoundings(elements);
+            var boundings = BoundingBoxExtensions.CalculateBoundings(elements);
             yield return SectionGeometryUtilities.CreateRectanglePolygon(Color.Orange, boundings.P0, boundings.P1);
         }
 
@@ -477,7 +476,7 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
         private static IEnumerable<BlockElement> CreateZeroLinePolypoints(IReadOnlyList<BlockElement> elements)
         {
             // With no computable bounds (for example no elements), no zero line is produced.
-            if (!BlockElementExtensions.TryCalculateBoundings(elements, out var boundings))
+            if (!BoundingBoxExtensions.TryCalculateBoundings(elements, out var boundings))
                 yield break;
                 
             // Each axis line runs 15 units past the bounds and always spans at least -15 to 15, so
