@@ -40,19 +40,19 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.Controller
                 throw new ArgumentNullException(nameof(treeViewItem.ContextMenu));
             }
 
-            var collapse = new MenuItem
+            var expand = new MenuItem
             {
                 Header = "Expand"
             };
 
             // Each item gets its own closure over its own node, so an entry acts only on that
             // node's subtree.
-            collapse.Click += (sender, e) =>
+            expand.Click += (sender, e) =>
             {
                 ExpandTreeViewItems(treeViewItem, true);
             };
 
-            treeViewItem.ContextMenu.Items.Add(collapse);
+            treeViewItem.ContextMenu.Items.Add(expand);
         }
 
         public static void AddCollapseContextMenu(TreeViewItem treeViewItem)
