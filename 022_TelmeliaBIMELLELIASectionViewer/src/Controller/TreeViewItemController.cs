@@ -122,16 +122,16 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.Controller
                 throw new ArgumentNullException(nameof(treeViewItem));
             }
 
-            if (treeViewItem is T tvItem)
+            if (treeViewItem is T typedItem)
             {
-                yield return tvItem;
+                yield return typedItem;
             }
             // Children that are not TreeViewItem are skipped, along with anything below them.
             foreach (var item in treeViewItem.Items.OfType<TreeViewItem>())
             {
-                foreach (var iItem in GetItemsRecursive<T>(item))
+                foreach (var descendant in GetItemsRecursive<T>(item))
                 {
-                    yield return iItem;
+                    yield return descendant;
                 }
             }
         }
