@@ -131,13 +131,13 @@ namespace Telmelia.BIM.ELLELIA.SectionViewer.ViewModels
 				return;
 			}
 
-			List<Block> blocksAlignment = BlockTransformer.GetBlocksTransformed(value.DataAccessor, value.Section.BlockRefs).Values.ToList();
+			List<Block> transformedBlocks = BlockTransformer.GetBlocksTransformed(value.DataAccessor, value.Section.BlockRefs).Values.ToList();
 
 			// When no bounds can be computed nothing is redrawn, and the previous drawing stays.
-			if (!blocksAlignment.TryCalculateBoundings(out Rectangle2 sizes))
+			if (!transformedBlocks.TryCalculateBoundings(out Rectangle2 boundings))
 				return;
 
-			List<BlockElement> blockElementsForBothSides = new List<BlockElement>(blocksAlignment.SelectMany((block) => block.Elements));
+			List<BlockElement> blockElementsForBothSides = new List<BlockElement>(transformedBlocks.SelectMany((block) => block.Elements));
 
 			// Rotating by -90 degrees lays sections flat for the horizontal overview.
 			Matrix3x2 rotateMatrix = Matrix3x2.CreateRotation(-(float)(Math.PI / 2.0f));
