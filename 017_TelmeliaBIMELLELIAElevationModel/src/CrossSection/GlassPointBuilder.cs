@@ -35,24 +35,24 @@ public sealed class GlassPointBuilder
 		}
 		// Side numbers flip with mirroring: unmirrored side 1 matches on side 2, and unmirrored
 		// side 2 matches on side 1.
-		int num = (mirrorGlassSide1 ? 1 : 2);
-		int num2 = (mirrorGlassSide2 ? 2 : 1);
-		List<BlockElement> list = new List<BlockElement>();
-		foreach (GlassPoint item in glassSide1)
+		int expectedSide1 = (mirrorGlassSide1 ? 1 : 2);
+		int expectedSide2 = (mirrorGlassSide2 ? 2 : 1);
+		List<BlockElement> lines = new List<BlockElement>();
+		foreach (GlassPoint side1Point in glassSide1)
 		{
-			foreach (GlassPoint item2 in glassSide2)
+			foreach (GlassPoint side2Point in glassSide2)
 			{
 				// A line joins only points with the same number on the expected sides; with no
 				// match, an empty block is still added.
-				if (item.GlassPointNr == item2.GlassPointNr && item.GlassPointSide == num && item2.GlassPointSide == num2)
+				if (side1Point.GlassPointNr == side2Point.GlassPointNr && side1Point.GlassPointSide == expectedSide1 && side2Point.GlassPointSide == expectedSide2)
 				{
-					Vector2 point = item.Point;
-					Vector2 point2 = item2.Point;
-					list.Add(new PolygonLine(point, point2, Color.Black));
+					Vector2 point = side1Point.Point;
+					Vector2 point2 = side2Point.Point;
+					lines.Add(new PolygonLine(point, point2, Color.Black));
 				}
 			}
 		}
-		_blocks.Add(new Block(Block.UnknownId, string.Empty, string.Empty, list));
+		_blocks.Add(new Block(Block.UnknownId, string.Empty, string.Empty, lines));
 	}
 
 	/// <summary>
@@ -69,27 +69,27 @@ public sealed class GlassPointBuilder
 		{
 			throw new ArgumentException("sectionDrawing is empty");
 		}
-		IReadOnlyList<GlassPoint> glassPoints = GetGlassPoints(sectionDrawing, mirrored ? 2 : 1);
-		IReadOnlyList<GlassPoint> glassPoints2 = GetGlassPoints(sectionDrawing, mirrored ? 1 : 2);
+		IReadOnlyList<GlassPoint> entryGlassPoints = GetGlassPoints(sectionDrawing, mirrored ? 2 : 1);
+		IReadOnlyList<GlassPoint> exitGlassPoints = GetGlassPoints(sectionDrawing, mirrored ? 1 : 2);
 		// Shifts so this drawing's lowest entry-side glass point lands on the running offset; with
 		// no such points the offset stays unchanged.
-		_lastPosition -= ((glassPoints.Count != 0) ? glassPoints.Min((GlassPoint glassPoint) => glassPoint.Point.Y) : 0f);
+		_lastPosition -= ((entryGlassPoints.Count != 0) ? entryGlassPoints.Min((GlassPoint glassPoint) => glassPoint.Point.Y) : 0f);
 		Matrix3x2 transformMatrix = Matrix3x2.CreateScale(mirrored ? (-1) : 1, 1f) * Matrix3x2.CreateTranslation(position, _lastPosition);
 		// Measured before the transform, in the drawing's own coordinates, so the next drawing
 		// starts at this one's exit-side minimum.
-		float num = ((glassPoints2.Count != 0) ? glassPoints2.Min((GlassPoint glassPoint) => glassPoint.Point.Y) : 0f);
-		List<GlassPoint> list = new List<GlassPoint>();
-		foreach (Block item in sectionDrawing)
+		float exitMinimum = ((exitGlassPoints.Count != 0) ? exitGlassPoints.Min((GlassPoint glassPoint) => glassPoint.Point.Y) : 0f);
+		List<GlassPoint> transformedGlassPoints = new List<GlassPoint>();
+		foreach (Block block in sectionDrawing)
 		{
 			// With completeGlazing set, glass separators are dropped so the glazing reads as one
 			// continuous pane.
-			List<BlockElement> list2 = (from polygonElement in item.Elements.Where((BlockElement polygonElement) => !(polygonElement is GlassSeparator && completeGlazing))
+			List<BlockElement> transformedElements = (from polygonElement in block.Elements.Where((BlockElement polygonElement) => !(polygonElement is GlassSeparator && completeGlazing))
 				select polygonElement.CloneTransformed(transformMatrix)).ToList();
-			list.AddRange(list2.OfType<GlassPoint>());
-			_blocks.Add(new Block(item.Id, item.Name, item.Description, list2));
+			transformedGlassPoints.AddRange(transformedElements.OfType<GlassPoint>());
+			_blocks.Add(new Block(block.Id, block.Name, block.Description, transformedElements));
 		}
-		_lastPosition += num;
-		return list;
+		_lastPosition += exitMinimum;
+		return transformedGlassPoints;
 	}
 
 	private static IReadOnlyList<GlassPoint> GetGlassPoints(IReadOnlyList<Block> sectionDrawing, int side)
