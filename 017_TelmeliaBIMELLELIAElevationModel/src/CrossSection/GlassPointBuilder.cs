@@ -46,9 +46,7 @@ public sealed class GlassPointBuilder
 				// match, an empty block is still added.
 				if (side1Point.GlassPointNr == side2Point.GlassPointNr && side1Point.GlassPointSide == expectedSide1 && side2Point.GlassPointSide == expectedSide2)
 				{
-					Vector2 point = side1Point.Point;
-					Vector2 point2 = side2Point.Point;
-					lines.Add(new PolygonLine(point, point2, Color.Black));
+					lines.Add(new PolygonLine(side1Point.Point, side2Point.Point, Color.Black));
 				}
 			}
 		}
