@@ -74,7 +74,7 @@ public sealed class SectionContourGenerator
         // MinZ + half, Top the lower half from MinZ. With MinZ 0 and MaxZ 80, Bottom spans 40 to
         // 80 and Top 0 to 40.
         var contourZ1 = (section.MaxZ - section.MinZ) / 2f;
-        var contourZ0 = section.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? (float)contourZ1 : 0f);
+        var contourZ0 = section.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? contourZ1 : 0f);
 
         // A hinged side 1 puts the left edge at side 2's zero offset instead of extending out by
         // side 1's base width.
@@ -106,7 +106,7 @@ public sealed class SectionContourGenerator
             if (profileUsageType == ProfileUsageType.InsertionProfile)
             {
                 var z1 = (section.MaxZ - section.MinZ) / 2f;
-                var z0 = section.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? (float)z1 : 0f);
+                var z0 = section.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? z1 : 0f);
 
                 return new SectionContour(sectionPerspective, start, start + sectionPerspectiveWidths.InsertionWidth, z0, z0 + z1);
             }
@@ -126,7 +126,7 @@ public sealed class SectionContourGenerator
             if (profileUsageType == ProfileUsageType.Profile_Sash)
             {
                 var z1 = (sectionSide.MaxZ - sectionSide.MinZ) / 2f;
-                var z0 = sectionSide.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? (float)z1 : 0f);
+                var z0 = sectionSide.MinZ + ((sectionPerspective == SectionPerspective.Bottom) ? z1 : 0f);
 
                 return new SectionContour(sectionPerspective, start, start + sectionPerspectiveWidths.SashWidth, z0, z0 + z1);
             }
