@@ -110,21 +110,21 @@ public sealed class ElevationBridge : IObservable<UpdateElement<FenestrationElem
             yield break;
         }
 
-        ElevationDepthMap elevationDepthMapFactory = this._elevationDepthMapFactory.CreateDepthMap();
+        ElevationDepthMap elevationDepthMap = this._elevationDepthMapFactory.CreateDepthMap();
         FieldAbsolutes fieldAbsolutes = this._construction.Size.CalculateAbsolutes();
 
         // The provider and status relations are set in UpdateElevation before this runs, so they
         // are not null here.
-        BaseProfileElementFactory baseProfileElementFactory = new BaseProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        ProfileDistanceElementFactory distanceElementFactory = new ProfileDistanceElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        InsertionProfileElementFactory insertionProfileElementFactory = new InsertionProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        SashProfileElementFactory sashProfileElementFactory = new SashProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        SashSizeViolationElementFactory sashSizeViolationElementFactory = new SashSizeViolationElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        GlazingBeadProfileElementFactory glazingBeadProfileElementFactory = new GlazingBeadProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        FillingElementFactory fillingElementFactory = new FillingElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        SymbolElementFactory symbolElementFactory = new SymbolElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        MeasureLineElementFactory measureLineElementFactory = new MeasureLineElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
-        SillElementFactory sillElementFactory = new SillElementFactory(this._construction, fieldAbsolutes, elevationDepthMapFactory, this._statusRelations!, this._sectionGeometryProvider!);
+        BaseProfileElementFactory baseProfileElementFactory = new BaseProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        ProfileDistanceElementFactory distanceElementFactory = new ProfileDistanceElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        InsertionProfileElementFactory insertionProfileElementFactory = new InsertionProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        SashProfileElementFactory sashProfileElementFactory = new SashProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        SashSizeViolationElementFactory sashSizeViolationElementFactory = new SashSizeViolationElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        GlazingBeadProfileElementFactory glazingBeadProfileElementFactory = new GlazingBeadProfileElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        FillingElementFactory fillingElementFactory = new FillingElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        SymbolElementFactory symbolElementFactory = new SymbolElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        MeasureLineElementFactory measureLineElementFactory = new MeasureLineElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
+        SillElementFactory sillElementFactory = new SillElementFactory(this._construction, fieldAbsolutes, elevationDepthMap, this._statusRelations!, this._sectionGeometryProvider!);
 
         // Tracks already-grouped edges and surfaces by identifier so each group is built once,
         // whichever member is met first.
