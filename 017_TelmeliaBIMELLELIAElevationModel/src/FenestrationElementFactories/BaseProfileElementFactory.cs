@@ -99,7 +99,7 @@ public sealed class BaseProfileElementFactory : FenestrationElementFactory<IRead
             var glassThickness = instance.InstanceSide(side).GlassZ - depthMapItem.GlassPosition;
 
             // This dictionary stays empty, so every element gets no layer depths.
-            var layersDepth = new Dictionary<SectionPerspective, float>();
+            var depthSpanOverride = new Dictionary<SectionPerspective, float>();
 
             var articleKey = ArticleKeyFactory.CreateArticleKey(suite, sectionGeometry.SectionBlocks);
 
@@ -143,7 +143,7 @@ public sealed class BaseProfileElementFactory : FenestrationElementFactory<IRead
             yield return new ProfileElement(
                 origin,
                 new MaterialData(suite.SuiteDefinition.Material, colorsFromDoubleCasement),
-                new LayerData(glassThickness, layersDepth),
+                new LayerData(glassThickness, depthSpanOverride),
                 ProfileUsageType.BaseProfile,
                 articleKey,
                 sectionGeometry,

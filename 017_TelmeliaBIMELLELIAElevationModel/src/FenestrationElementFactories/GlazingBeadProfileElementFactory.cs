@@ -89,7 +89,7 @@ public sealed class GlazingBeadProfileElementFactory : FenestrationElementFactor
       // The depth is taken relative to the surface's glass position. The layer positions map is
       // left empty.
       var zLateOffset = sectionSide.GlassZ - depthMapItem.GlassPosition;
-      var perspectives = new Dictionary<SectionPerspective, float>();
+      var depthSpanOverride = new Dictionary<SectionPerspective, float>();
       var modelColorPerspective = new Dictionary<SectionPerspective, ModelColor>();
       // The colour depends on the face being built, and one bead gets that same colour on both of
       // its sides. A null colour leaves the map empty.
@@ -107,7 +107,7 @@ public sealed class GlazingBeadProfileElementFactory : FenestrationElementFactor
         new SectionLocation(item.Parameter.Edge.GetSection(), item.Start, item.End)).ToList();
       yield return new ProfileElement(elementOrigin,
         new MaterialData(suite.SuiteDefinition.Material, modelColorPerspective),
-        new LayerData(zLateOffset, perspectives), ProfileUsageType.GlazingBead, articleKey,
+        new LayerData(zLateOffset, depthSpanOverride), ProfileUsageType.GlazingBead, articleKey,
         sectionGeometry, sectionLocations, profileConnectionMinimum, profileConnectionMaximum);
     }
   }

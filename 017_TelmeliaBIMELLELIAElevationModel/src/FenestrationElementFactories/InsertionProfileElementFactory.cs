@@ -85,7 +85,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElementFactories
                         // Depth is taken relative to the insertion's glass plane, for example
                         // GlassZ 40 and GlassPosition 25 give 15.
                         var layerPosition = relatedSectionSide.GlassZ - depthMapItem.GlassPosition;
-                        var layerSurroundings = new Dictionary<Database.Model.SectionPerspective, float>();
+                        var depthSpanOverride = new Dictionary<Database.Model.SectionPerspective, float>();
                         var articleKey = ArticleKeyFactory.CreateArticleKey(suite, sectionGeometry.SectionBlocks);
                         // Every element gets the id of the first surface, even when several
                         // insertions were passed in.
@@ -95,7 +95,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElementFactories
                         yield return new ProfileElement(
                             elementOrigin,
                             new MaterialData(suite.SuiteDefinition.Material, colorsInsertionProfile),
-                            new LayerData(layerPosition, layerSurroundings),
+                            new LayerData(layerPosition, depthSpanOverride),
                             Database.Model.ProfileUsageType.ReferenceConstruction, 
                             articleKey,
                             sectionGeometry,

@@ -109,7 +109,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElementFactories
 
                 // The depth is measured relative to the glass position of this insertion.
                 float depth = sectionSide.GlassZ - depthMapItem.GlassPosition;
-                var orientationCodes = new Dictionary<SectionPerspective, float>();
+                var depthSpanOverride = new Dictionary<SectionPerspective, float>();
                 var articleKey = ArticleKeyFactory.CreateArticleKey(suite, sectionGeometry.SectionBlocks);
                 var elementIdentifier = this.StatusRelations.ElementIds[elementData.UniqueIdentifier];
                 var origin = new FenestrationElementOrigin([elementData], elementIdentifier);
@@ -117,7 +117,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElementFactories
                     .Select(item => new SectionLocation(item.Parameter.Edge.GetSection(), item.Start, item.End))
                     .ToList();
 
-                yield return new ProfileElement(origin, new MaterialData(suite.SuiteDefinition.Material, colorsSashProfile), new LayerData(depth, orientationCodes), ProfileUsageType.BoundaryLayerInside, articleKey, sectionGeometry, sectionLocations, profileMinimum, profileMaximum);
+                yield return new ProfileElement(origin, new MaterialData(suite.SuiteDefinition.Material, colorsSashProfile), new LayerData(depth, depthSpanOverride), ProfileUsageType.BoundaryLayerInside, articleKey, sectionGeometry, sectionLocations, profileMinimum, profileMaximum);
             }
         }
     }

@@ -48,8 +48,8 @@ public sealed class SymbolElementFactory : FenestrationElementFactory<Surface>
         
         // The symbol is layered at the glass position of this surface's depth map item.
         float offset = DepthMap.GetDepthMapItemFromInsertion(elementData).GlassPosition;
-        Dictionary<SectionPerspective, float> dict = new();
-        LayerData layerData = new(offset, dict);
+        Dictionary<SectionPerspective, float> depthSpanOverride = new();
+        LayerData layerData = new(offset, depthSpanOverride);
         
         // This relies on the surface already having an id in StatusRelations.
         Guid id = StatusRelations.ElementIds[elementData.UniqueIdentifier];
