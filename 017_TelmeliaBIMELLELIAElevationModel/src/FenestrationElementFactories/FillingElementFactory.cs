@@ -43,12 +43,12 @@ public sealed class FillingElementFactory : FenestrationElementFactory<Surface>
     var isMainProfilesFixedGlazing = surfacePayload.SashType.IsFixedGlazing()
         || (surfacePayload.SashType == SashType.Sash);
     var profileDepthCenter= GetProfileDepthCenter(surfaceGlass, isMainProfilesFixedGlazing);
-    var depthMap = DepthMap.GetDepthMapItemFromInsertion(elementData);
+    var depthMapItem = DepthMap.GetDepthMapItemFromInsertion(elementData);
     var layerPositions = new Dictionary<SectionPerspective, float>{
       [SectionPerspective.Outside] = profileDepthCenter + halfThickness,
       [SectionPerspective.Inside] = profileDepthCenter - halfThickness,
     };
-    var layerData = new LayerData(depthMap.GlassPosition, layerPositions);
+    var layerData = new LayerData(depthMapItem.GlassPosition, layerPositions);
     var suite = Construction.ElevationGridPayload.SystemContainer.Suite.Item!;
     var elementId = StatusRelations.ElementIds[elementData.UniqueIdentifier];
     var elementOrigin = new FenestrationElementOrigin(new[]{elementData}, elementId);
@@ -89,10 +89,10 @@ public sealed class FillingElementFactory : FenestrationElementFactory<Surface>
     foreach (var surfaceItem in surfaceGlass)
     {
       var edgeSectionRelation = surfaceItem.Parameter;
-      var depthMap = DepthMap.GetDepthMapItemFromInsertion(edgeSectionRelation.Insertion);
+      var depthMapItem = DepthMap.GetDepthMapItemFromInsertion(edgeSectionRelation.Insertion);
       
       var glassZ = edgeSectionRelation.RelatedSectionSide.GlassZ;
-      var offsetZ = glassZ - depthMap.GlassPosition;
+      var offsetZ = glassZ - depthMapItem.GlassPosition;
       if (mainProfile)
       {
         var section = edgeSectionRelation.Edge.GetSection();

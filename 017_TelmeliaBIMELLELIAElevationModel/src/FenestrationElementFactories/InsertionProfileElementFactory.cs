@@ -89,8 +89,8 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElementFactories
                         var articleKey = ArticleKeyFactory.CreateArticleKey(suite, sectionGeometry.SectionBlocks);
                         // Every element gets the id of the first surface, even when several
                         // insertions were passed in.
-                        var iD = StatusRelations.ElementIds[elementData[0].UniqueIdentifier];
-                        var elementOrigin = new FenestrationElementOrigin(elementData, iD);
+                        var elementId = StatusRelations.ElementIds[elementData[0].UniqueIdentifier];
+                        var elementOrigin = new FenestrationElementOrigin(elementData, elementId);
                         var sectionGeometryLocations = profileSurfaces.Select(item => new SectionLocation(item.Parameter.Edge.GetSection(), item.Start, item.End)).ToList();
                         yield return new ProfileElement(
                             elementOrigin,
