@@ -178,7 +178,7 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.Status
                     foreach (Surface surface in surfaces.Where(item => item != null))
                     {
                         // Yield the non-frame edges
-                        foreach (Edge item in surface.Edges.Where(item2 => !IsProfileCategory(item2, TypeOfProfile.Frame)))
+                        foreach (Edge item in surface.Edges.Where(surfaceEdge => !IsProfileCategory(surfaceEdge, TypeOfProfile.Frame)))
                         {
                             yield return item.UniqueIdentifier;
                         }
@@ -195,8 +195,8 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.Status
         {
             // Despite the name, this is true only when every edge is a frame, so a surface is
             // grouped on its own only inside a pane with frames alone.
-            bool containsNonFrames = surface.Edges.All(edge => IsProfileCategory(edge, TypeOfProfile.Frame));
-            if (containsNonFrames)
+            bool containsOnlyFrames = surface.Edges.All(edge => IsProfileCategory(edge, TypeOfProfile.Frame));
+            if (containsOnlyFrames)
             {
                 yield return surface.UniqueIdentifier;
             }
