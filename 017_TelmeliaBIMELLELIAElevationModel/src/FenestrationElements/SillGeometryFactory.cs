@@ -42,7 +42,7 @@ public sealed class SillGeometryFactory
             -_sillInformation.OffsetDepth - _sillInformation.ProfileDepth / 2f,
             -_sillInformation.OffsetDepth - _sillInformation.ProfileDepth
         );
-        var exteriorContours = new Dictionary<SectionPerspective, SectionContour>
+        var contours = new Dictionary<SectionPerspective, SectionContour>
         {
             { exteriorContour.SectionPerspective, exteriorContour }
         };
@@ -66,7 +66,7 @@ public sealed class SillGeometryFactory
         );
         // Both contours go into one dictionary, keyed by perspective. A repeated perspective would
         // throw.
-        exteriorContours.Add(interiorContour.SectionPerspective, interiorContour);
+        contours.Add(interiorContour.SectionPerspective, interiorContour);
         var interiorElements = new List<BlockElement>();
         var interiorRectanglePolygon = interiorContour.CreateRectanglePolygon();
         interiorElements.Add(interiorRectanglePolygon);
@@ -110,7 +110,7 @@ public sealed class SillGeometryFactory
             elementDictionary.Add(simplificationLevel, interiorElementList);
         }
 
-        sectionGeometry = new SectionGeometry(geometryKey, exteriorElementList, interiorElementList, elementDictionary, exteriorContours);
+        sectionGeometry = new SectionGeometry(geometryKey, exteriorElementList, interiorElementList, elementDictionary, contours);
         return true;
     }
 

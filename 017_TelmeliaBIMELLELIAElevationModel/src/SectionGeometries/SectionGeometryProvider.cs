@@ -44,13 +44,13 @@ public sealed class SectionGeometryProvider : ISectionGeometryProvider, IUniqueI
         // than the original origin.
         var globalTransform = translate * mirror;
 
-        var block = ProvideSection(section, profileUsageType, sectionSide);
+        var blocks = ProvideSection(section, profileUsageType, sectionSide);
 
-        var blockFiltered = FilterBlocksBySectionPerspective(section, profileUsageType, sectionSide, block, sectionPerspectiveFilter);
+        var blocksFiltered = FilterBlocksBySectionPerspective(section, profileUsageType, sectionSide, blocks, sectionPerspectiveFilter);
 
         var geometryKey = SectionGeometryUtilities.GenerateGeometryKey(section, mirrored, profileUsageType, sectionSide, sectionPerspectiveFilter);
 
-        var sectionBlocks = blockFiltered
+        var sectionBlocks = blocksFiltered
             .Select(block => block.CloneTransformed(globalTransform))
             .ToList();
 
@@ -67,9 +67,9 @@ public sealed class SectionGeometryProvider : ISectionGeometryProvider, IUniqueI
             contoursTransformed.Add(contour.Key, contour.Value.CloneTransformed(globalTransform));
         }
 
-        var blockGenerated = ProvideSectionGenerated(geometryKey, contours);
+        var blocksGenerated = ProvideSectionGenerated(geometryKey, contours);
 
-        var sectionBlocksGenerated = FilterBlocksBySectionPerspective(section, profileUsageType, sectionSide, blockGenerated, sectionPerspectiveFilter)
+        var sectionBlocksGenerated = FilterBlocksBySectionPerspective(section, profileUsageType, sectionSide, blocksGenerated, sectionPerspectiveFilter)
             .Select(block => block.CloneTransformed(globalTransform))
             .ToList();
 
