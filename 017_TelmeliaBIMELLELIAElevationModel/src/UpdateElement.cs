@@ -35,8 +35,8 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel
             // Uses the name of the enum member, so an unnamed numeric State value would give null
             // here.
             string stateName = Enum.GetName(State.GetType(), State)!;
-            string elementNr = Element.ToString()!;
-            return $"{stateName} {elementNr}";
+            string elementText = Element.ToString()!;
+            return $"{stateName} {elementText}";
         }
     }
 }

@@ -108,14 +108,14 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.ProfileConnectionFactories
 
             // The reference point is the component-wise minimum of all connection locations, so it
             // need not coincide with any single connection; e.g. (0,5) and (3,1) give (0,1).
-            var lowestLocationX = profileConnections.Select(assignment => assignment.Location.Absolute).Aggregate(Vector2.Min);
+            var lowestLocation = profileConnections.Select(assignment => assignment.Location.Absolute).Aggregate(Vector2.Min);
 
             var lastDistance = 0d;
             ProfileConnection? highestProfileConnection = null;
             foreach (var profileConnection in profileConnections)
             {
                 var profileConnectionLocation = profileConnection.Location.Absolute;
-                var absoluteLocationDistance = (lowestLocationX - profileConnectionLocation).Length();
+                var absoluteLocationDistance = (lowestLocation - profileConnectionLocation).Length();
                 // The null check makes the first connection the seed, so lastDistance starting at
                 // zero never decides the first pick.
                 if (highestProfileConnection is null || locationValidFilter(absoluteLocationDistance, lastDistance))
