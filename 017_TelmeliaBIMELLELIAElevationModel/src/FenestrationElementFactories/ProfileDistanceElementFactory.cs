@@ -95,9 +95,7 @@ public sealed class ProfileDistanceElementFactory : FenestrationElementFactory<I
         // The identifier comes from the first surface only, even when several surfaces make up the
         // element.
         var elementIdentifier = this.StatusRelations.ElementIds[elementData[0].UniqueIdentifier];
-        var element = new ProfileDistanceElement(new FenestrationElementOrigin(elementData, elementIdentifier), new MaterialData(suite.SuiteDefinition.Material, profileColors), new LayerData(positionDepthCenter, depthMap), fillContours);
-
-        yield return element;
+        yield return new ProfileDistanceElement(new FenestrationElementOrigin(elementData, elementIdentifier), new MaterialData(suite.SuiteDefinition.Material, profileColors), new LayerData(positionDepthCenter, depthMap), fillContours);
     }
 
     /// <summary>

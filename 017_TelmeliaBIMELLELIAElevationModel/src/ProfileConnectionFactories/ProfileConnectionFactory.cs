@@ -122,15 +122,13 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.ProfileConnectionFactories
             var profileBeadingEntries = GetProfile(sectionGeometryAxisGenerator, ProfileUsageType.GlazingBeadProfileInside, sectionPerspectiveTarget, relatedSectionSideInterior, relatedSectionSideExterior);
             var profileSashBeadingEntries = GetProfile(sectionGeometryAxisGenerator, ProfileUsageType.GlazingBeadProfile, sectionPerspectiveTarget, relatedSectionSideInterior, relatedSectionSideExterior);
 
-            var sideWidths = new Dictionary<ProfileUsageType, ProfileConnectioSideWidths>
+            return new Dictionary<ProfileUsageType, ProfileConnectioSideWidths>
             {
                 [ProfileUsageType.FrameProfile] = profileEntries,
                 [ProfileUsageType.SashProfile] = profileSashEntries,
                 [ProfileUsageType.GlazingBeadProfileInside] = profileBeadingEntries,
                 [ProfileUsageType.GlazingBeadProfile] = profileSashBeadingEntries,
             };
-
-            return sideWidths;
         }
 
         /// <summary>
