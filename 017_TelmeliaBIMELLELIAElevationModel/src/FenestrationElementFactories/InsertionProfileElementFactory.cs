@@ -45,10 +45,10 @@ namespace Telmelia.BIM.ELLELIA.ElevationModel.FenestrationElementFactories
             // Each surface item is shrunk by the vertical axis distance of its related section
             // side, so profile surfaces are sized on the reference-construction axis.
             var surfaceItemsProfiles = surfaceItemsInsertion.CloneShrinked(
-                new SurfaceItemContainer<EdgeSectionRelation>.ShrinkDistanceProvider(surfaceItem => {
+                surfaceItem => {
                     var sectionGeometryAxisGenerator = new SectionGeometryAxisGenerator(surfaceItem.Parameter.RelatedSectionSide);
                     return sectionGeometryAxisGenerator.AxisVertical(Database.Model.ProfileUsageType.ReferenceConstruction);
-                }));
+                });
             var profileConnectionFactoryCache = new ProfileConnectionFactoryCache<SurfaceItem<EdgeSectionRelation>>(
                 new InsertionProfileConnectionFactory(
                     Construction,
