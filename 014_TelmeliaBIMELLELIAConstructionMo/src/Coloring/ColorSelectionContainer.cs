@@ -173,8 +173,7 @@ public sealed class ColorSelectionContainer : IObservable<ObjectInterchangedArgu
         // Copies the dictionary so snapshots stay unchanged by later edits.
         var colors = _storedColors.ToDictionary((storedColor) => storedColor.Key, (storedColor) => storedColor.Value);
         var currentColorSelectionLock = _colorSelectionLock;
-        var state = new ColorSelection(colors, currentColorSelectionLock);
-        return state;
+        return new ColorSelection(colors, currentColorSelectionLock);
     }
 
     public IDisposable Subscribe(IObserver<ObjectInterchangedArguments<ColorSelection>> observer)

@@ -40,8 +40,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
             }
             var uniqueString = stringBuilder.ToString();
             // Name-based, so the same layout always produces the same identifier.
-            var guid = NameBasedGuidFactory.Create(NameBasedGuidFactory.UrlNamespace, uniqueString);
-            return guid;
+            return NameBasedGuidFactory.Create(NameBasedGuidFactory.UrlNamespace, uniqueString);
         }
 
         /// <summary>
@@ -76,8 +75,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
             }
             stringBuilder.Append(')');
             var uniqueString = stringBuilder.ToString();
-            var guid = NameBasedGuidFactory.Create(NameBasedGuidFactory.UrlNamespace, uniqueString);
-            return guid;
+            return NameBasedGuidFactory.Create(NameBasedGuidFactory.UrlNamespace, uniqueString);
         }
     }
 }

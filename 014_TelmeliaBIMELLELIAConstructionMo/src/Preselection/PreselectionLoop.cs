@@ -926,12 +926,10 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 
 			// Sections with the item's required profile come first, then higher relation rating,
 			// cut to the filtering depth.
-			List<SectionInstance> orderedSections = sectionInstances
+			return sectionInstances
 				.OrderBy(section => section.Section.Profile != preselectionItem.Profiles.Profile.Content)
 				.ThenByDescending(sectionInstanceRelationship.Rate)
 				.Take(_filteringDepth).ToList();
-
-			return orderedSections;
 		}
 
 		/// <summary>
@@ -949,10 +947,8 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 				sectionInstances, preselectionItem);
 
 			// Filter section instances to continuous direction
-			IReadOnlyList<SectionInstance> possibleSectionInstances = FilteredPossibleSectionsUsingContinuousRelations(
+			return FilteredPossibleSectionsUsingContinuousRelations(
 				filteredPossibleSectionInstances, preselectionItem);
-
-			return possibleSectionInstances;
 		}
 
 		/// <summary>

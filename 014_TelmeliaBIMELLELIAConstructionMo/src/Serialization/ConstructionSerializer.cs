@@ -202,7 +202,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Serialization
 
         private static ColorGroupModel GetColorSettings(ColorSelectionContainer colorSelectionContainer)
         {
-            ColorGroupModel colorGroupModel = new ColorGroupModel
+            return new ColorGroupModel
             {
                 ColorSelectionLock = (int)colorSelectionContainer.ColorSelectionLock,
                 BaseColorInside = GenerateColor(colorSelectionContainer.GetColor(ColorSelectionType.BaseColorInside, true)),
@@ -210,8 +210,6 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Serialization
                 InsertionColorInside = GenerateColor(colorSelectionContainer.GetColor(ColorSelectionType.InsertionColorInside, true)),
                 InsertionColorOutside = GenerateColor(colorSelectionContainer.GetColor(ColorSelectionType.InsertionColorOutside, true))
             };
-
-            return colorGroupModel;
         }
 
         /// <summary>

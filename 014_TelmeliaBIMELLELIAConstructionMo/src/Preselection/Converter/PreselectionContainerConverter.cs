@@ -96,7 +96,7 @@ public static class PreselectionContainerConverter
             throw new ArgumentNullException(nameof(preselectionWorkGrid));
         }
 
-        var configuration = preselectionWorkGrid.SelectContainer(
+        return preselectionWorkGrid.SelectContainer(
             (_, _, item) => {
                 if (item == null) {
                     return null;
@@ -112,8 +112,6 @@ public static class PreselectionContainerConverter
                                            );
             }
         );
-
-        return configuration;
     }
 
     /// <summary>
