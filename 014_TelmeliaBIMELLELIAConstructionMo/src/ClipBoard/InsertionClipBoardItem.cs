@@ -43,20 +43,20 @@ public sealed class InsertionClipBoardItem : ClipBoardItem
         if (elements == null)
             throw new ArgumentNullException(nameof(elements));
         // Materialised once so every sub-command works on the same set of surfaces.
-        var array = elements.OfType<Surface>().ToArray();
+        var surfaces = elements.OfType<Surface>().ToArray();
         // Colour, then filling, then sash type are applied as one group command.
-        var list = new List<IConstructionCommand>
+        var commands = new List<IConstructionCommand>
         {
-             new ChangeInsertionColorConstructionCommand(construction, ColorOverrides, array),
-             new ChangeFillingTypeConstructionCommand(construction, FillingType, array),
-             new ChangeSashTypeConstructionCommand(construction, SashType, array)
+             new ChangeInsertionColorConstructionCommand(construction, ColorOverrides, surfaces),
+             new ChangeFillingTypeConstructionCommand(construction, FillingType, surfaces),
+             new ChangeSashTypeConstructionCommand(construction, SashType, surfaces)
         };
         // A source without a sash profile leaves the targets' profiles unchanged.
         if (SashProfile.HasValue)
         {
             int valueOrDefault = SashProfile.GetValueOrDefault();
-            list.Add(new ChangeSashProfileConstructionCommand(construction, valueOrDefault, array));
+            commands.Add(new ChangeSashProfileConstructionCommand(construction, valueOrDefault, surfaces));
         }
-        return new GroupConstructionCommand(construction, list);
+        return new GroupConstructionCommand(construction, commands);
     }
 }

@@ -63,10 +63,10 @@ public sealed class ChangeSystemConstructionCommand : IConstructionCommand
             
             foreach (var surface in surfaces)
             {
-                var payload1 = surface.GetPayload<InsertionGridPayload>();
+                var surfacePayload = surface.GetPayload<InsertionGridPayload>();
                 // A surface whose filling type has no entry in the new assignment falls back to
                 // glass; only when glass is missing too does the whole change fail.
-                if (!_fillingAssignment.TryGetFilling(payload1.Filling.FillingType, out var filling)
+                if (!_fillingAssignment.TryGetFilling(surfacePayload.Filling.FillingType, out var filling)
                     && !_fillingAssignment.TryGetFilling(FillingType.Glass, out filling))
                 {
                     _construction.TransactionHandler.Discard();
@@ -78,7 +78,7 @@ public sealed class ChangeSystemConstructionCommand : IConstructionCommand
                     
                 // Overrides are cleared because the colour selection was just reset to the new
                 // suite's colours.
-                surface.UpdatePayload<InsertionGridPayload>(payload2 => payload2 with
+                surface.UpdatePayload<InsertionGridPayload>(insertionPayload => insertionPayload with
                 {
                     Filling = filling,
                     ColorOverrides = ColorOverrides.Default
@@ -110,10 +110,10 @@ public sealed class ChangeSystemConstructionCommand : IConstructionCommand
                 // Lift-and-slide suites skip the sash preselection.
                 if (!_systemContainer.Suite.Item.SuiteContent.ContainsLiftAndSlide)
                 {
-                    var payload1 = CreatePreselectionConfiguration();
+                    var preselectionConfiguration = CreatePreselectionConfiguration();
                     var dbSashTypeWindow = _systemContainer.Suite.Item.GetDefaultSashType(_fillingAssignment.Glass).AsDataBaseType();
                     var dbSashTypePanel = _systemContainer.Suite.Item.GetDefaultSashType(_fillingAssignment.Panel).AsDataBaseType();
-                    var configurations = new PreselectionConfigurations(payload1)
+                    var configurations = new PreselectionConfigurations(preselectionConfiguration)
                         .ChangeSystem(dbSashTypeWindow, dbSashTypePanel);
 
                     var isExecuted = new ConstructionCommandHelper(_construction)
@@ -171,9 +171,9 @@ public sealed class ChangeSystemConstructionCommand : IConstructionCommand
 
                 foreach (var edge in surface.Edges)
                 {
-                    var payload1 = edge.GetPayload<SectionGridPayload>();
-                    var section = payload1.IsProfileCategory(TypeOfProfile.Casement);
-                    if (section == false)
+                    var edgePayload = edge.GetPayload<SectionGridPayload>();
+                    var isCasement = edgePayload.IsProfileCategory(TypeOfProfile.Casement);
+                    if (isCasement == false)
                     {
                         continue;
                     }
