@@ -164,9 +164,9 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 					sectionInstances.AddRange(sectionsWithoutCurrentSection);
 					currentPreselectionItem.CurrentPossibleSectionInstances.Clear();
 
-					foreach (SectionInstance sectionInstance2 in sectionInstances)
+					foreach (SectionInstance orderedSectionInstance in sectionInstances)
 					{
-						currentPreselectionItem.CurrentPossibleSectionInstances.Enqueue(sectionInstance2);
+						currentPreselectionItem.CurrentPossibleSectionInstances.Enqueue(orderedSectionInstance);
 					}
 				}
 
@@ -742,8 +742,8 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 		private int? GetProfileOfProfileBar(PreselectionWorkload preselectionItem)
 		{
 			IReadOnlyList<PreselectionWorkload> profileBar = GetProfileBar(preselectionItem);
-			int? type = null;
-			HashSet<int> list = [];
+			int? profile = null;
+			HashSet<int> profiles = [];
 
 			foreach (PreselectionWorkload preselectionWorkload in profileBar)
 			{
@@ -751,16 +751,16 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 				// several give null.
 				if (preselectionWorkload is not null && preselectionWorkload.CurrentSection?.Section.GetTypeOfProfile() == TypeOfProfile.Normal)
 				{
-					list.Add(preselectionWorkload.CurrentSection.Section.Profile);
+					profiles.Add(preselectionWorkload.CurrentSection.Section.Profile);
 				}
 			}
 
-			if (list.Count == 1)
+			if (profiles.Count == 1)
 			{
-				type = list.First();
+				profile = profiles.First();
 			}
 
-			return type;
+			return profile;
 		}
 
 		/// <summary>
@@ -778,21 +778,21 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 			{
 				case Alignment.Vertical:
 					// Bars in odd rows or columns up to the second-to-last form the profile bar.
-					for (var item = 1; item < _workload.Rows - 1; item += 2)
+					for (var row = 1; row < _workload.Rows - 1; row += 2)
 					{
-						if (_workload[item, position.X] != null)
+						if (_workload[row, position.X] != null)
 						{
-							items.Add(_workload[item, position.X]);
+							items.Add(_workload[row, position.X]);
 						}
 					}
 
 					break;
 				case Alignment.Horizontal:
-					for (var item = 1; item < _workload.Columns - 1; item += 2)
+					for (var column = 1; column < _workload.Columns - 1; column += 2)
 					{
-						if (_workload[position.Y, item] != null)
+						if (_workload[position.Y, column] != null)
 						{
-							items.Add(_workload[position.Y, item]);
+							items.Add(_workload[position.Y, column]);
 						}
 					}
 
