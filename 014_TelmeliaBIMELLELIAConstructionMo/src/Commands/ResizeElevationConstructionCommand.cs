@@ -249,12 +249,12 @@ public sealed class ResizeElevationConstructionCommand : IConstructionCommand
     {
         var insertions = new Dictionary<int, Surface>();
 
-        var columnToRemove = existingRows - 1;
+        var rowToRemove = existingRows - 1;
         for (var column = 0; column < existingColumns; ++column)
         {
             for (var row = 0; row < existingRows; ++row)
             {
-                if (row == columnToRemove)
+                if (row == rowToRemove)
                     RemoveInsertionVertical(column, row, insertions);
             }
         }

@@ -59,10 +59,10 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
 
                     // Edges sit at odd indices between nodes at even ones; edge 2 along this axis
                     // maps to index 3.
-                    int x = verticalIndex + verticalIndex - 1;
-                    int y = 2 * horizontalIndex;
+                    int row = verticalIndex + verticalIndex - 1;
+                    int column = 2 * horizontalIndex;
 
-                    PreselectionItem preselectionItem = preselectionContainer[x, y] ?? throw new InvalidOperationException("Missing PreselectionItem");
+                    PreselectionItem preselectionItem = preselectionContainer[row, column] ?? throw new InvalidOperationException("Missing PreselectionItem");
 
                     ApplyPreselectionToEdge(elevationGridPayload, edge, preselectionItem);
                 }
@@ -86,10 +86,10 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
                         continue;
                     }
 
-                    int x = 2 * verticalIndex;
-                    int y = horizontalIndex + horizontalIndex - 1;
+                    int row = 2 * verticalIndex;
+                    int column = horizontalIndex + horizontalIndex - 1;
 
-                    PreselectionItem preselectionItem = preselectionContainer[x, y] ?? throw new InvalidOperationException("Missing PreselectionItem");
+                    PreselectionItem preselectionItem = preselectionContainer[row, column] ?? throw new InvalidOperationException("Missing PreselectionItem");
 
                     ApplyPreselectionToEdge(elevationGridPayload, edge, preselectionItem);
                 }
