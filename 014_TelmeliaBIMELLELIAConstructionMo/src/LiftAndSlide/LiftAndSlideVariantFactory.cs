@@ -380,11 +380,11 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.LiftAndSlide
                         // e.g. insertion 0 gives x 2 and horizontals at column 1, rows 0 and 2.
                         // The start vertical sits at column 0.
                         int x = (currentInsertion + 1) * 2;
-                        var item1 = new PreselectionItem(Guid.NewGuid(), new Point(x - 1, 0), Alignment.Horizontal, new PreselectionSide(sashTypeSide1, FillingType.Infill, railSide1), new PreselectionSide(DatabaseSashType.Fixed, FillingType.Glass, 0), possibleVariantSideFillingGlassSection);
-                        var item2 = new PreselectionItem(Guid.NewGuid(), new Point(x - 1, 2), Alignment.Horizontal, new PreselectionSide(DatabaseSashType.Fixed, FillingType.Glass, 0), new PreselectionSide(sashTypeSide1, FillingType.Infill, railSide1), possibleVariantSideFillingInfillSection);
-                        var item3 = new PreselectionItem(Guid.NewGuid(), new Point(x, 1), Alignment.Vertical, new PreselectionSide(sashTypeSide1, fillingSide1, railSide1), new PreselectionSide(sashTypeSide2, fillingSide2, railSide2), sideSection);
+                        var horizontalSide1Item = new PreselectionItem(Guid.NewGuid(), new Point(x - 1, 0), Alignment.Horizontal, new PreselectionSide(sashTypeSide1, FillingType.Infill, railSide1), new PreselectionSide(DatabaseSashType.Fixed, FillingType.Glass, 0), possibleVariantSideFillingGlassSection);
+                        var horizontalSide2Item = new PreselectionItem(Guid.NewGuid(), new Point(x - 1, 2), Alignment.Horizontal, new PreselectionSide(DatabaseSashType.Fixed, FillingType.Glass, 0), new PreselectionSide(sashTypeSide1, FillingType.Infill, railSide1), possibleVariantSideFillingInfillSection);
+                        var verticalItem = new PreselectionItem(Guid.NewGuid(), new Point(x, 1), Alignment.Vertical, new PreselectionSide(sashTypeSide1, fillingSide1, railSide1), new PreselectionSide(sashTypeSide2, fillingSide2, railSide2), sideSection);
 
-                        liftAndSlideSegments.Add(new LiftAndSlideSegment(item1, item2, item3));
+                        liftAndSlideSegments.Add(new LiftAndSlideSegment(horizontalSide1Item, horizontalSide2Item, verticalItem));
                     }
                 }
             }

@@ -27,13 +27,13 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Preselection
             // gives three dashes.
             string loopListCounterSeperator = new string('-', value.LoopListCounter + 1);
 
-            string element = " Section";
+            string sectionText = " Section";
 
             string basicValuesMessage = $" Id={value.SectionId} IsInstanceMirrored={value.IsInstanceMirrored} LoopListIndex={value.LoopListCounter}";
 
             string locationValues = $" Row={value.ArrayPosition.Y} Column={value.ArrayPosition.X} Success={value.Success}";
 
-            string logMessage = loopListCounterSeperator + element + basicValuesMessage + locationValues;
+            string logMessage = loopListCounterSeperator + sectionText + basicValuesMessage + locationValues;
 
             _logMessages.Add(logMessage);
         }

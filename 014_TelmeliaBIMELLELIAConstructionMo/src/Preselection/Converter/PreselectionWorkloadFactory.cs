@@ -308,16 +308,16 @@ public sealed class PreselectionWorkloadFactory
     /// </summary>
     private static IReadOnlyList<Guid> GenerateDefaultStartItems(Container2d<PreselectionWorkload> workload)
     {
-        var list = new List<Guid>();
+        var startItems = new List<Guid>();
         for (var c = 0; c < workload.Columns; c += 2) {
             // Stopping at Rows - 1 skips the last row, which in this layout is always a point row.
             for (var r = 1; r < workload.Rows - 1; r += 2) {
                 if (workload[r, c] != null) {
-                    list.Add(workload[r, c].Guid);
+                    startItems.Add(workload[r, c].Guid);
                 }
             }
         }
 
-        return list;
+        return startItems;
     }
 }
