@@ -86,43 +86,43 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Surfaces
 
                 // First throws if neither neighbour in list order touches this edge's start, so
                 // the edges must form a continuous loop in order.
-                SurfaceItem<T> item1 = items.First(surfaceItem => surfaceItem.Start.Absolute.AlmostEqual(currentItem.Start.Absolute) ||
+                SurfaceItem<T> startNeighbour = items.First(surfaceItem => surfaceItem.Start.Absolute.AlmostEqual(currentItem.Start.Absolute) ||
                                                     surfaceItem.End.Absolute.AlmostEqual(currentItem.Start.Absolute));
 
-                SurfaceItem<T> item2 = items.First(surfaceItem => surfaceItem.Start.Absolute.AlmostEqual(currentItem.End.Absolute) ||
+                SurfaceItem<T> endNeighbour = items.First(surfaceItem => surfaceItem.Start.Absolute.AlmostEqual(currentItem.End.Absolute) ||
                                                     surfaceItem.End.Absolute.AlmostEqual(currentItem.End.Absolute));
 
 
                 // The distance is multiplied by the unit normal, so e.g. a distance of 0.2 along
                 // normal (0,1) moves the edge up by 0.2; a negative distance moves it outward.
-                Vector2 item1Normal = Vector2.Normalize(currentItem.NormalToCenter) * distanceProvider(currentItem);
-                Vector2 currentItemShrinkedEnd = (currentItem.End.Absolute + item1Normal);
-                Vector2 currentItemShrinkedStart = (currentItem.Start.Absolute + item1Normal);
+                Vector2 currentItemOffset = Vector2.Normalize(currentItem.NormalToCenter) * distanceProvider(currentItem);
+                Vector2 currentItemShrinkedEnd = (currentItem.End.Absolute + currentItemOffset);
+                Vector2 currentItemShrinkedStart = (currentItem.Start.Absolute + currentItemOffset);
 
-                Vector2 item2Normal = Vector2.Normalize(item1.NormalToCenter) * distanceProvider(item1);
-                Vector2 item1ShrinkedEnd = (item1.End.Absolute + item2Normal);
-                Vector2 item1ShrinkedStart = (item1.Start.Absolute + item2Normal);
+                Vector2 startNeighbourOffset = Vector2.Normalize(startNeighbour.NormalToCenter) * distanceProvider(startNeighbour);
+                Vector2 startNeighbourShrinkedEnd = (startNeighbour.End.Absolute + startNeighbourOffset);
+                Vector2 startNeighbourShrinkedStart = (startNeighbour.Start.Absolute + startNeighbourOffset);
 
-                Vector2 item3Normal = Vector2.Normalize(item2.NormalToCenter) * distanceProvider(item2);
-                Vector2 item2ShrinkedEnd = (item2.End.Absolute + item3Normal);
-                Vector2 item2ShrinkedStart = (item2.Start.Absolute + item3Normal);
+                Vector2 endNeighbourOffset = Vector2.Normalize(endNeighbour.NormalToCenter) * distanceProvider(endNeighbour);
+                Vector2 endNeighbourShrinkedEnd = (endNeighbour.End.Absolute + endNeighbourOffset);
+                Vector2 endNeighbourShrinkedStart = (endNeighbour.Start.Absolute + endNeighbourOffset);
 
                 Vector2 startIntersection;
                 Vector2 endIntersection;
 
                 if (!LineUtils.TryGetIntersectionVector(
-                        currentItemShrinkedEnd, currentItemShrinkedStart, item1ShrinkedEnd, item1ShrinkedStart,
+                        currentItemShrinkedEnd, currentItemShrinkedStart, startNeighbourShrinkedEnd, startNeighbourShrinkedStart,
                         out startIntersection))
                 {
                     // When the lines are parallel or intersect nowhere, the corner falls back to
                     // the edge's own shifted endpoint.
-                    startIntersection = (currentItem.Start.Absolute + item1Normal);
+                    startIntersection = (currentItem.Start.Absolute + currentItemOffset);
                 }
 
                 if (!LineUtils.TryGetIntersectionVector(currentItemShrinkedEnd, currentItemShrinkedStart,
-                        item2ShrinkedEnd, item2ShrinkedStart, out endIntersection))
+                        endNeighbourShrinkedEnd, endNeighbourShrinkedStart, out endIntersection))
                 {
-                    endIntersection = (currentItem.End.Absolute + item1Normal);
+                    endIntersection = (currentItem.End.Absolute + currentItemOffset);
                 }
 
                 if (!vectorAssociation.TryGetValue(currentItem.Start.Absolute, out Vector2 currentItemStart))
