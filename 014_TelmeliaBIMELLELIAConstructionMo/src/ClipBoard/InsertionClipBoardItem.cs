@@ -54,8 +54,7 @@ public sealed class InsertionClipBoardItem : ClipBoardItem
         // A source without a sash profile leaves the targets' profiles unchanged.
         if (SashProfile.HasValue)
         {
-            int valueOrDefault = SashProfile.GetValueOrDefault();
-            commands.Add(new ChangeSashProfileConstructionCommand(construction, valueOrDefault, surfaces));
+            commands.Add(new ChangeSashProfileConstructionCommand(construction, SashProfile.GetValueOrDefault(), surfaces));
         }
         return new GroupConstructionCommand(construction, commands);
     }
