@@ -166,7 +166,7 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Commands
                 bool Predicate(SectionInstance section) => predicate(edge, section);
                 // Candidates come from every group returned for the edge's alignment; MaxBy yields
                 // null when none pass the predicate.
-                var compatible = suite.GetSections(edge.GetAlignment(), (Func<SectionInstance, bool>)Predicate).SelectMany(sections => sections.Value).MaxBy(helper.Rate);
+                var compatible = suite.GetSections(edge.GetAlignment(), Predicate).SelectMany(sections => sections.Value).MaxBy(helper.Rate);
 
                 if (compatible is null)
                 {

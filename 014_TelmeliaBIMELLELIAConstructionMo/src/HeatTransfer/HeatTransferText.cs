@@ -24,16 +24,16 @@ public static class HeatTransferText
     /// </summary>
     public static string CreateSpacerLengthText(float spacerLength)
     {
-        return $"{MathUtils.CeilingRound((double)spacerLength, 3)} m";
+        return $"{MathUtils.CeilingRound(spacerLength, 3)} m";
     }
 
     public static string CreatePsiValueText(float psiValue)
     {
-        return $"{MathUtils.CeilingRound((double)psiValue, 3)} W/(m K)";
+        return $"{MathUtils.CeilingRound(psiValue, 3)} W/(m K)";
     }
 
     public static string CreateAreaText(float area)
     {
-        return $"{MathUtils.CeilingRound((double)area, 3)} m²";
+        return $"{MathUtils.CeilingRound(area, 3)} m²";
     }
 }
