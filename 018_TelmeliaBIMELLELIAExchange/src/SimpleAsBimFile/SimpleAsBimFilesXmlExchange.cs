@@ -93,9 +93,9 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 
 				if (modelSection.PathWindowOpening != null && modelSection.WindowOpeningSymbols != null)
 				{
-					var doorOpeningIndicatorSymbolElement = CreateWindowOpeningSwingXElement(modelSection.PathWindowOpening, modelSection.CrossSectionLine, modelSection.Perspective, modelSection.WindowOpeningSymbols, modelSection.Bounding);
+					var windowOpeningIndicatorSymbolElement = CreateWindowOpeningSwingXElement(modelSection.PathWindowOpening, modelSection.CrossSectionLine, modelSection.Perspective, modelSection.WindowOpeningSymbols, modelSection.Bounding);
 
-					modelElementXElement.Add(doorOpeningIndicatorSymbolElement);
+					modelElementXElement.Add(windowOpeningIndicatorSymbolElement);
 				}
 				else
 				{
@@ -117,7 +117,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 
 		private XElement CreatePreViewDrawingsXElement(string colored2DFrontViewFilePath, string plain2DFrontViewFilePath, string colored2DBackViewFilePath, string plain2DBackViewFilePath)
 		{
-			var frontElement = new XElement("PreviewDrawings");
+			var previewDrawingsElement = new XElement("PreviewDrawings");
 
 			var frontPreviewDrawings = new XElement("PreviewDrawing");
 
@@ -129,7 +129,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 
 			frontPreviewDrawings.Add(CreateFilesXElement(frontExchangeFileEntries));
 
-			frontElement.Add(frontPreviewDrawings);
+			previewDrawingsElement.Add(frontPreviewDrawings);
 
 			var backPreviewDrawings = new XElement("PreviewDrawing");
 
@@ -139,9 +139,9 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 
 			backPreviewDrawings.Add(CreateFilesXElement(backExchangeFileEntries));
 
-			frontElement.Add(backPreviewDrawings);
+			previewDrawingsElement.Add(backPreviewDrawings);
 
-			return frontElement;
+			return previewDrawingsElement;
 		}
 
 		private XElement CreateConstructionXElement(string filePath)
@@ -157,16 +157,16 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 
 		private XElement CreateObjMtlXElement(string objFilePath, string mtlFilePath, Guid identifier)
 		{
-			var constructionXmlXElement = new XElement("Wavefront");
+			var wavefrontXElement = new XElement("Wavefront");
 
 			// The "B" format wraps the hyphenated Guid in curly braces.
-			constructionXmlXElement.Add(new XAttribute("Guid", identifier.ToString("B")));
+			wavefrontXElement.Add(new XAttribute("Guid", identifier.ToString("B")));
 
 			var exchangeFileEntries = new[] { new ExchangeFileEntry(Constant.ObjFileExtension.TrimStart('.'), "ObjView", objFilePath), new ExchangeFileEntry(Constant.MtlFileExtension.TrimStart('.'), "MtlView", mtlFilePath) , };
 
-			constructionXmlXElement.Add(CreateFilesXElement(exchangeFileEntries));
+			wavefrontXElement.Add(CreateFilesXElement(exchangeFileEntries));
 			
-			return constructionXmlXElement;
+			return wavefrontXElement;
 		}
 
 		private XElement CreateDetailViewsXElement(string elevation2DFrontDetailViewFilePath, Vector2 interiorOrigin, string elevation2DBackDetailViewFilePath, Vector2 exteriorOrigin)
@@ -272,27 +272,27 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
 		private XElement CreateOpeningSwingXElement(string elementName, IReadOnlyList<OpeningSymbol> openingSymbols, Rectangle2 boundingBox, ExchangeFileEntry fileEntry)
 		{
 
-			var doorOpeningIndicatorSymbolElement = new XElement(elementName);
+			var openingIndicatorSymbolElement = new XElement(elementName);
 
 			// Aggregate without a seed throws InvalidOperationException when openingSymbols is
 			// empty, so at least one symbol is required. The result is the union of all symbol
 			// bounds.
-			var totalBoundOfDoorOpeningSymbol = openingSymbols.Select(openingSymbol => openingSymbol.GetBounds()).Aggregate(Rectangle2.Union);
+			var totalBoundOfOpeningSymbols = openingSymbols.Select(openingSymbol => openingSymbol.GetBounds()).Aggregate(Rectangle2.Union);
 
 			// X adds the construction's max X to the symbols' min X, and Y subtracts the
 			// construction's min Y. For example, bounds P0=(0,100), P1=(2000,2400) and symbols
 			// P0=(50,300) give the origin (2050,200).
-			var openingOrigin = new Vector2(boundingBox.P1.X + totalBoundOfDoorOpeningSymbol.P0.X, totalBoundOfDoorOpeningSymbol.P0.Y-boundingBox.P0.Y);
+			var openingOrigin = new Vector2(boundingBox.P1.X + totalBoundOfOpeningSymbols.P0.X, totalBoundOfOpeningSymbols.P0.Y-boundingBox.P0.Y);
 
-			doorOpeningIndicatorSymbolElement.Add(CreateOriginElement(openingOrigin));
+			openingIndicatorSymbolElement.Add(CreateOriginElement(openingOrigin));
 			// Available is true only on this path. The empty variants set it to false.
-			doorOpeningIndicatorSymbolElement.SetAttributeValue("Available", true);
-			doorOpeningIndicatorSymbolElement.Add(CreateFilesXElement(new[] { fileEntry }));
+			openingIndicatorSymbolElement.SetAttributeValue("Available", true);
+			openingIndicatorSymbolElement.Add(CreateFilesXElement(new[] { fileEntry }));
 			// The CAD array reuses the combined bounds from above, so its Min/Max match the union
 			// used for the origin.
-			doorOpeningIndicatorSymbolElement.Add(CreateCadArrayContainerElement(openingSymbols, totalBoundOfDoorOpeningSymbol));
+			openingIndicatorSymbolElement.Add(CreateCadArrayContainerElement(openingSymbols, totalBoundOfOpeningSymbols));
 
-			return doorOpeningIndicatorSymbolElement;
+			return openingIndicatorSymbolElement;
 		}
 
 		private XElement CreateElevationViewXmlElement(string rootName, string childName, ExchangeFileEntry interiorFileEntry, Vector2 interiorOrigin, ExchangeFileEntry exteriorFileEntry, Vector2 exteriorOrigin)
