@@ -134,26 +134,26 @@ namespace Telmelia.BIM.ELLELIA.Exchange.ConstructionXml
             // Filter parameters are grouped by their definition. The comparer decides which
             // definitions and which values count as the same item, so a repeated value is written
             // only once under its definition.
-            var dictionary = new Dictionary<ParameterDefinition, HashSet<ParameterValue>>(new DatabaseItemEqualityComparer());
+            var parameterValuesByDefinition = new Dictionary<ParameterDefinition, HashSet<ParameterValue>>(new DatabaseItemEqualityComparer());
             foreach (var parameterValue in suite.Item.SuiteDefinition.FilterParameters)
             {
-                if (!dictionary.ContainsKey(parameterValue.ParameterDefinition))
+                if (!parameterValuesByDefinition.ContainsKey(parameterValue.ParameterDefinition))
                 {
-                    dictionary[parameterValue.ParameterDefinition] = new HashSet<ParameterValue>(new DatabaseItemEqualityComparer());
+                    parameterValuesByDefinition[parameterValue.ParameterDefinition] = new HashSet<ParameterValue>(new DatabaseItemEqualityComparer());
                 }
-                dictionary[parameterValue.ParameterDefinition].Add(parameterValue);
+                parameterValuesByDefinition[parameterValue.ParameterDefinition].Add(parameterValue);
             }
 
             // The output order of definitions and values follows Dictionary and HashSet
             // enumeration, so it is not guaranteed to match the order of FilterParameters.
-            foreach (var parameterDefinition in dictionary.Keys)
+            foreach (var parameterDefinition in parameterValuesByDefinition.Keys)
             {
                 var parameterDefinitionElement = new XElement("ParameterDefinition");
                 parameterDefinitionElement.Add(new XAttribute("Id", parameterDefinition.Id));
                 parameterDefinitionElement.Add(new XElement("Name", parameterDefinition.Name));
 
                 var parameterValues = new XElement("ParameterValues");
-                foreach (var parameterValue in dictionary[parameterDefinition])
+                foreach (var parameterValue in parameterValuesByDefinition[parameterDefinition])
                 {
                     var parameterValueElement = new XElement("ParameterValue");
                     parameterValueElement.Add(new XAttribute("Id", parameterValue.Id));
@@ -322,9 +322,9 @@ namespace Telmelia.BIM.ELLELIA.Exchange.ConstructionXml
                 // The first edge is used only to read the rail side. First throws on a surface
                 // with no edges.
                 var refEdge = surface.Edges.First();
-                var alignment = refEdge.GetSurfaceSideNumber(surface);
+                var sideNumber = refEdge.GetSurfaceSideNumber(surface);
                 var section = refEdge.GetSection();
-                var side = section.InstanceSide(alignment);
+                var side = section.InstanceSide(sideNumber);
 
                 // The indexer is used here instead of TryGetValue, so an unknown surface throws
                 // KeyNotFoundException instead of the custom messages above.

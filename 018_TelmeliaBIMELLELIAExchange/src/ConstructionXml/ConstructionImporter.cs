@@ -134,9 +134,9 @@ public sealed class ConstructionImporter
         var edgesById = new Dictionary<Guid, (Edge, EdgeTemplate)>();
         foreach (var edgeTemplate in edgeTemplates)
         {
-            var nodeTemplates1 = nodeTemplates[edgeTemplate.Value.StartNodeId];
-            var nodeTemplates2 = nodeTemplates[edgeTemplate.Value.EndNodeId];
-            var edge = _construction.NewEdge(nodeTemplates1.Location, nodeTemplates2.Location);
+            var startNodeTemplate = nodeTemplates[edgeTemplate.Value.StartNodeId];
+            var endNodeTemplate = nodeTemplates[edgeTemplate.Value.EndNodeId];
+            var edge = _construction.NewEdge(startNodeTemplate.Location, endNodeTemplate.Location);
 
             // With an identical database the saved section id and mirroring are looked up
             // directly. First throws if the suite has no such instance, so this branch relies on
@@ -597,13 +597,13 @@ public sealed class ConstructionImporter
     /// </summary>
     private static string SectionParameterToKey(IReadOnlyDictionary<DatabaseParameterType, string> databaseParameters)
     {
-        var list = new List<string>();
-        list.Add(databaseParameters.TryGetValue(DatabaseParameterType.Deflection, out var deflection) ? deflection : string.Empty);
-        list.Add(databaseParameters.TryGetValue(DatabaseParameterType.IntermediateLayerPosition, out var position) ? position : string.Empty);
-        list.Add(databaseParameters.ContainsKey(DatabaseParameterType.PanelThickness) ? databaseParameters[DatabaseParameterType.PanelThickness] : string.Empty);
-        list.Add(databaseParameters.TryGetValue(DatabaseParameterType.PanelType, out var panelType) ? panelType : string.Empty);
-        list.Add(databaseParameters.TryGetValue(DatabaseParameterType.SashPosition, out var sashPosition) ? sashPosition : string.Empty);
-        return string.Join('|', list);
+        var keyParts = new List<string>();
+        keyParts.Add(databaseParameters.TryGetValue(DatabaseParameterType.Deflection, out var deflection) ? deflection : string.Empty);
+        keyParts.Add(databaseParameters.TryGetValue(DatabaseParameterType.IntermediateLayerPosition, out var position) ? position : string.Empty);
+        keyParts.Add(databaseParameters.ContainsKey(DatabaseParameterType.PanelThickness) ? databaseParameters[DatabaseParameterType.PanelThickness] : string.Empty);
+        keyParts.Add(databaseParameters.TryGetValue(DatabaseParameterType.PanelType, out var panelType) ? panelType : string.Empty);
+        keyParts.Add(databaseParameters.TryGetValue(DatabaseParameterType.SashPosition, out var sashPosition) ? sashPosition : string.Empty);
+        return string.Join('|', keyParts);
     }
 
     private static FillingAssignment ImportFilling(XElement importElement, IReadOnlyList<FillingAssignment> fillingAssignments, bool identicalDatabase)
