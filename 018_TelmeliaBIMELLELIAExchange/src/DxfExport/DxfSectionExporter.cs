@@ -144,12 +144,12 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
             var p2 = polygonArc.EndPoint;
 
             var v0 = new System.Numerics.Vector2(p1.X - p0.X, p1.Y - p0.Y);
-            var angle = Math.Atan2((v0.X * Vector2.UnitX.Y) - (v0.Y * Vector2.UnitX.X), (v0.X * Vector2.UnitX.X) + (v0.Y * Vector2.UnitX.Y));
-            startAngle = 180d - (angle * (180 / Math.PI));
+            var startAngleRadians = Math.Atan2((v0.X * Vector2.UnitX.Y) - (v0.Y * Vector2.UnitX.X), (v0.X * Vector2.UnitX.X) + (v0.Y * Vector2.UnitX.Y));
+            startAngle = 180d - (startAngleRadians * (180 / Math.PI));
 
             var v1 = new System.Numerics.Vector2(p1.X - p2.X, p1.Y - p2.Y);
-            var angle2 = Math.Atan2((v1.X * Vector2.UnitX.Y) - (v1.Y * Vector2.UnitX.X), (v1.X * Vector2.UnitX.X) + (v1.Y * Vector2.UnitX.Y));
-            endAngle = 180d - (angle2 * (180 / Math.PI));
+            var endAngleRadians = Math.Atan2((v1.X * Vector2.UnitX.Y) - (v1.Y * Vector2.UnitX.X), (v1.X * Vector2.UnitX.X) + (v1.Y * Vector2.UnitX.Y));
+            endAngle = 180d - (endAngleRadians * (180 / Math.PI));
         }
     }
 }

@@ -233,11 +233,11 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
             {
                 CompleteGlazing = completeGlazing
             };
-            var block = crossSection.BuildByCut(start, end);
+            var blocks = crossSection.BuildByCut(start, end);
 
             var absoluteExtents = size;
 
-            var blockExtend = block.CalculateBoundings();
+            var blockExtend = blocks.CalculateBoundings();
 
             // The block is placed at X equal to the construction width, and at Y equal to the sum
             // of its lower and upper bounds. For bounds 10 to 90 in Y, topPos is 100.
@@ -249,7 +249,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.SimpleAsBimFile
             var crossSectionMatrix = CrossSectionBuilder.CreateTransformation(
                 crossSectionLine.Alignment, perspective, position);
 
-            List<Block> transformedBlocks = block
+            List<Block> transformedBlocks = blocks
                 .Select(block => block.CloneTransformed(crossSectionMatrix))
                 .ToList();
 

@@ -184,21 +184,21 @@ public sealed class SvgElevationExporter
     /// Even-odd filling leaves inner rings of a contour unfilled. When Colored is false every
     /// polygon is white and only the outlines show.
     /// </summary>
-    private Svg.SvgElement BuildSvgPolygon(IReadOnlyList<Vector2> polyPointsList, Color fillingElement)
+    private Svg.SvgElement BuildSvgPolygon(IReadOnlyList<Vector2> polyPointsList, Color fillColor)
     {
-        var polyPointsToPolyPoint = new SvgPolygon
+        var svgPolygon = new SvgPolygon
         {
             Points = new SvgPointCollection(),
-            Fill = new SvgColourServer(Colored ? fillingElement : Color.White),
+            Fill = new SvgColourServer(Colored ? fillColor : Color.White),
             FillRule = SvgFillRule.EvenOdd,
             Stroke = new SvgColourServer(Color.Black),
             StrokeWidth = 0.1f
         }; foreach (var polyPoint in polyPointsList)
         {
             // Each point adds two entries, X then Y, the flat form SVG polygons expect.
-            polyPointsToPolyPoint.Points.AddRange(new SvgUnit[] { polyPoint.X, polyPoint.Y });
+            svgPolygon.Points.AddRange(new SvgUnit[] { polyPoint.X, polyPoint.Y });
         }
 
-        return polyPointsToPolyPoint;
+        return svgPolygon;
     }
 }

@@ -62,16 +62,16 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Utils
                 // neighbour is known.
                 if (lastPoint is not null)
                 {
-                    var databaseScreenSashType = edge.SurfaceSide1.GetPayload<InsertionGridPayload>();
-                    var rBsGlassPosition = depthMap.GetDepthMapItemForEdge(edge).GlassPosition;
+                    var insertionPayload = edge.SurfaceSide1.GetPayload<InsertionGridPayload>();
+                    var glassPosition = depthMap.GetDepthMapItemForEdge(edge).GlassPosition;
                     // Heights are shifted by the offset between this section's glass plane and the
                     // depth map glass position, so all spans share one reference depth. For
                     // example GlassZ 40 against depth map 30 moves MinZ and MaxZ down by 10.
-                    var glassTranslation = sectionInstance.Side1.GlassZ - rBsGlassPosition;
+                    var glassTranslation = sectionInstance.Side1.GlassZ - glassPosition;
                     // The span ends where this section's profile begins, its node position less
                     // its visible width.
                     var localStart = fieldAbsolutes[edge.StartNode].X - startWidth;
-                    yield return new SwingSymbolOpeningPoints(lastPoint.Value, localStart, sectionInstance.Side1.MinZ - glassTranslation, sectionInstance.Side1.MaxZ - glassTranslation, databaseScreenSashType.SashType);
+                    yield return new SwingSymbolOpeningPoints(lastPoint.Value, localStart, sectionInstance.Side1.MinZ - glassTranslation, sectionInstance.Side1.MaxZ - glassTranslation, insertionPayload.SashType);
                 }
 
                 lastPoint = fieldAbsolutes[edge.StartNode].X + endWidth;
