@@ -436,12 +436,10 @@ namespace Telmelia.BIM.ELLELIA.Exchange.ConstructionXml
             // GetColor is called with false for both sides; the outside/inside distinction is
             // carried only by the ColorToXElement flag.
             var insideColor = _construction.ColorSelection.GetColor(inside, false);
-            var insideColorXml = ColorToXElement(insideColor, false);
-            yield return insideColorXml;
+            yield return ColorToXElement(insideColor, false);
 
             var outsideColor = _construction.ColorSelection.GetColor(outside, false);
-            var outsideColorXml = ColorToXElement(outsideColor, true);
-            yield return outsideColorXml;
+            yield return ColorToXElement(outsideColor, true);
         }
 
         private XElement CreateFillingXmlElement(string name, Filling filling)

@@ -636,7 +636,7 @@ public sealed class ConstructionImporter
         // With an identical database the fillings are matched by id. Otherwise they are matched by
         // construction string, ignoring case. If nothing matches, the first assignment is used,
         // and First throws when the list is empty.
-        var importFilling = fillingAssignments.FirstOrDefault(item =>
+        return fillingAssignments.FirstOrDefault(item =>
         {
             if (identicalDatabase)
             {
@@ -669,8 +669,6 @@ public sealed class ConstructionImporter
 
             return hasGlass && hasPanel;
         }) ?? fillingAssignments.First();
-
-        return importFilling;
     }
 
     private static Dictionary<ColorSelectionType, ModelColor> ParseDefaultColors(XElement elevationXml, IReadOnlyList<ModelColor> modelColors, bool identicalDatabase, out ColorSelectionLock colorSelectionLock)

@@ -136,8 +136,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
                 // Only Environment.NewLine is replaced, so a lone line break that differs from the
                 // platform sequence stays in the text.
                 comment = comment.Replace(System.Environment.NewLine, " ");
-                var commentText = new Text(comment, currentTextPosition, 50, textStyle);
-                yield return commentText;
+                yield return new Text(comment, currentTextPosition, 50, textStyle);
                 currentTextPosition = new netDxf.Vector2(currentTextPosition.X, currentTextPosition.Y + 100);
             }
             var description = payload.ElevationInformation.Description;
@@ -146,20 +145,17 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
                 if (description.Length > 151)
                     description = description.Remove(151) + "...";
                 description = description.Replace(System.Environment.NewLine, " ");
-                var descriptionText = new Text(description, currentTextPosition, 50, textStyle);
-                yield return descriptionText;
+                yield return new Text(description, currentTextPosition, 50, textStyle);
                 currentTextPosition = new netDxf.Vector2(currentTextPosition.X, currentTextPosition.Y + 100);
             }
 
             var suite = _construction.ElevationGridPayload.SystemContainer.Suite;
-            var seriesText = new Text(GlobalTranslation.Instance.Tx("Serie: #1", suite.Item.SuiteDefinition.SeriesAlias), currentTextPosition, 50, textStyle);
-            yield return seriesText;
+            yield return new Text(GlobalTranslation.Instance.Tx("Serie: #1", suite.Item.SuiteDefinition.SeriesAlias), currentTextPosition, 50, textStyle);
             currentTextPosition = new netDxf.Vector2(currentTextPosition.X, currentTextPosition.Y + 100);
 
-            var sectionPerspectiveText = new Text(
+            yield return new Text(
                 SectionPerspective == SectionPerspective.Internal ? GlobalTranslation.Instance.Tx("Innenansicht") : GlobalTranslation.Instance.Tx("Außenansicht"),
                 currentTextPosition, 50, textStyle);
-            yield return sectionPerspectiveText;
         }
 
         private IEnumerable<EntityObject> CreateCrossSectionLineEntities(IReadOnlyList<CrossSectionLineRenderElement> renderElements, Vector2 minPoint)
@@ -203,11 +199,10 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
                 // degrees, not the direction of the segment between them. The dimension rotation
                 // is 180 minus this angle, and the text is rotated by the angle.
                 var angle = 180 / System.Math.PI * netDxf.Vector2.Angle(referencePoint1, referencePoint2);
-                var linearDimension = new LinearDimension(referencePoint1, referencePoint2, dimensionstyle.ArrowSize, 180 - angle, dimensionstyle)
+                yield return new LinearDimension(referencePoint1, referencePoint2, dimensionstyle.ArrowSize, 180 - angle, dimensionstyle)
                 {
                     TextRotation = angle,
                 };
-                yield return linearDimension;
             }
         }
 
@@ -244,11 +239,10 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
                 var start = ConvertToDrawingCoordinate(minPoint, polyPoints[i]);
                 // Because i + 1 is always below Count here, the modulo never wraps.
                 var end = ConvertToDrawingCoordinate(minPoint, polyPoints[(i + 1) % polyPoints.Count]);
-                var line = new Line(end, start)
+                yield return new Line(end, start)
                 {
                     Linetype = _linePatternFactory.CreateDxfLineType(linePattern),
                 };
-                yield return line;
             }
         }
 

@@ -136,7 +136,7 @@ public sealed class SvgElevationExporter
 
     private static SvgElement CreateSvgLine(Vector2 startVector, Vector2 nextVector)
     {
-        var polyPointsToPolyPoint = new SvgLine
+        return new SvgLine
         {
             StartX = startVector.X,
             StartY = startVector.Y,
@@ -145,8 +145,6 @@ public sealed class SvgElevationExporter
             Stroke = new SvgColourServer(Color.Black),
             StrokeWidth = 0.1f
         };
-
-        return polyPointsToPolyPoint;
     }
 
     private static SvgUnitCollection ConvertToSvgSchemeByFloatArray(float[] logiKalLinePatternSegments, float scale)
