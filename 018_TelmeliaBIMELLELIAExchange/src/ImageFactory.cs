@@ -37,8 +37,8 @@ public static class ImageFactory
             // so they are multiplied by scale as well.
             var coordinateSystem = new RenderCoordinateSystem(
                 scale,
-                ((float) (boundingBox.Width - boundingBox.P1.X)) * scale,
-                ((float) (boundingBox.Height + boundingBox.P0.Y)) * scale);
+                (boundingBox.Width - boundingBox.P1.X) * scale,
+                (boundingBox.Height + boundingBox.P0.Y) * scale);
 
 
             var shaderStorage = new Dictionary<Guid, SkiaSharp.SKShader>();
@@ -81,12 +81,12 @@ public static class ImageFactory
         var scale = Math.Min(expectedWidth / boundingBox.Width, expectedHeight / boundingBox.Height);
 
         using (var surface = SkiaSharp.SKSurface.Create(
-                   new SkiaSharp.SKImageInfo((int) expectedWidth, (int) expectedHeight)))
+                   new SkiaSharp.SKImageInfo(expectedWidth, expectedHeight)))
         {
             var coordinateSystem = new RenderCoordinateSystem(
                 scale,
-                ((float) (boundingBox.Width - boundingBox.P1.X)) * scale,
-                ((float) (boundingBox.Height + boundingBox.P0.Y)) * scale);
+                (boundingBox.Width - boundingBox.P1.X) * scale,
+                (boundingBox.Height + boundingBox.P0.Y) * scale);
 
             var shaderStorage = new Dictionary<Guid, SkiaSharp.SKShader>();
             var renderCanvas = new SkiaRenderCanvas(surface, coordinateSystem, shaderStorage);

@@ -249,7 +249,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.DxfExport
         private static netDxf.Vector2 ConvertToDrawingCoordinate(Vector2 minPoint, Vector2 vector)
         {
             // Subtracts the minimum point so the drawing starts at the chosen anchor.
-            return new netDxf.Vector2((float)(vector.X - minPoint.X), (float)(vector.Y - minPoint.Y));
+            return new netDxf.Vector2(vector.X - minPoint.X, vector.Y - minPoint.Y);
         }
     }
 }
