@@ -73,7 +73,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Report.Controller
             List<ElementEntryGroup> groupsEntries = CreateElementEntryGroups(dataAccessor, heatTransferValue).ToList();
 
             // The caller owns the returned model and must dispose it to free the bitmaps.
-            OverviewModel OverviewModel = new OverviewModel
+            OverviewModel overviewModel = new OverviewModel
             {
                 BrandingManufacturer = this.BrandingManufacturer,
                 BrandingHomepageUrl = this.BrandingHomepageUrl,
@@ -103,10 +103,10 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Report.Controller
                 ShowSeparatedColor = colorSelectionLock == ColorSelectionLock.SeparatedColorsInvertPerspective
             };
 
-            OverviewModel.ElementEntryGroups.AddRange(groupsEntries);
-            OverviewModel.CrossSectionDatas.AddRange(crossdata);
+            overviewModel.ElementEntryGroups.AddRange(groupsEntries);
+            overviewModel.CrossSectionDatas.AddRange(crossdata);
 
-            return OverviewModel;
+            return overviewModel;
         }
 
         private RenderElementExporterResult CreateRenderElementExporterResult(bool createSymbols, bool createSectionsNumbers, bool createMeasureLines)
