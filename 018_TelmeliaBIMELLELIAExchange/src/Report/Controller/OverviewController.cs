@@ -160,9 +160,7 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Report.Controller
             System.Drawing.Color color = modelColor.DatabaseColor.Color;
 
             // For example, a colour named White with R=G=B=255 becomes "White (#FFFFFF)".
-            string colorString = string.Format("{0} (#{1:X2}{2:X2}{3:X2})", modelColor.DisplayableName, color.R, color.G, color.B);
-
-            return colorString;
+            return string.Format("{0} (#{1:X2}{2:X2}{3:X2})", modelColor.DisplayableName, color.R, color.G, color.B);
         }
 
         private IEnumerable<CrossSectionData> CreateCrossSectionDatas(IDataAccessor dataAccessor, IReadOnlyDictionary<Section, int> sectionNumbers)
