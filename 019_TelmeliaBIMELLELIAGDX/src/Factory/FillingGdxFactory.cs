@@ -82,7 +82,7 @@ public sealed class FillingGdxFactory : IFenestrationElementGdxFactory
 
         // The contour is moved into the target coordinate system once and shared by all panes.
         List<Vector2> contour = fillingElement.FillingContour
-            .Select(contour => Vector2.Transform(contour, coordinateSystem))
+            .Select(point => Vector2.Transform(point, coordinateSystem))
             .ToList();
 
         PayloadNode<Glass> glassNode = new(Guid.NewGuid(), glass);
