@@ -89,10 +89,10 @@ public sealed class SectionGeometryGdxConverter
     {
         // Non-polygon block elements and polygons without elements are dropped here, so polygon
         // indices below run from 0 without gaps.
-        var gdxPolygons = sectionBlocks.SelectMany(block => block.Elements)
+        var sectionPolygons = sectionBlocks.SelectMany(block => block.Elements)
             .OfType<Database.Model.BlockElements.Polygon>().Where(polygon => polygon.Elements.Count > 0).ToList();
 
-        return ConvertGeometryToSection(material, gdxPolygons);
+        return ConvertGeometryToSection(material, sectionPolygons);
     }
 
 
