@@ -384,7 +384,7 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
 
         // The points form a closed triangle (first point repeated) from the start face inward by
         // NotchDistance, transformed to world coordinates.
-        Machining machining = new Machining(MachiningTypes.Notch)
+        return new Machining(MachiningTypes.Notch)
         {
             Points =
             {
@@ -395,8 +395,6 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
                 world * new Point3D(startPoint.X, sectionBounds.P0.X, sectionBounds.P1.Y - notchStart)
             }
         };
-
-        return machining;
     }
 
     private static Machining CreateEndNotch(NotchMachining notchMachining, Rectangle2 sectionBounds,
@@ -407,7 +405,7 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
         Matrix3D world = profilePart.WorldMatrix;
         Point3D endPoint = profilePart.NormedAxis.Points[1];
 
-        Machining machining = new Machining(MachiningTypes.Notch)
+        return new Machining(MachiningTypes.Notch)
         {
             Points =
             {
@@ -418,8 +416,6 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
                 world * new Point3D(endPoint.X, sectionBounds.P0.X, sectionBounds.P1.Y - notchStart)
             }
         };
-
-        return machining;
     }
 
     /// <summary>
