@@ -111,9 +111,7 @@ public static class ValueGdxConverter
 
         var gdxInsertionCoordinateSystem = new CoordinateSystem(gdxPointStart, normal);
 
-        var contourPath = new Path(gdxInsertionCoordinateSystem).Line(gdxPointEnd);
-
-        return contourPath;
+        return new Path(gdxInsertionCoordinateSystem).Line(gdxPointEnd);
     }
 
 
