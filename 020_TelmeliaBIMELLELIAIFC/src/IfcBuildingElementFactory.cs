@@ -29,8 +29,7 @@ namespace Telmelia.BIM.ELLELIA.IFC
                 default:
                     throw new ArgumentOutOfRangeException(nameof(ifcElevation.ElevationType), ifcElevation.ElevationType, null);
             }
-            IfcBuildingElement buildingElement = elementModel.Create();
-            return buildingElement;
+            return elementModel.Create();
         }
     }
 }
