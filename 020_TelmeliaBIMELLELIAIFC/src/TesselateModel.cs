@@ -53,24 +53,24 @@ namespace Telmelia.BIM.ELLELIA.IFC
                         .Select(vertex => Vector3.Transform(Vector3.Subtract(vertex, box), WorldMatrix))
                         .ToList();
 
-                    var face = model.Instances.New<IfcTriangulatedFaceSet>();
-                    face.Closed = false;
+                    var faceSet = model.Instances.New<IfcTriangulatedFaceSet>();
+                    faceSet.Closed = false;
 
                     for (int i = 0; i < objGroup.Faces.Count; i++)
                     {
-                        Face tmp = objGroup.Faces[i];
+                        Face face = objGroup.Faces[i];
                         // Each face supplies exactly three indices, so only triangles are expected
                         // here. The index is offset by this group's vertex count plus one.
-                        face.CoordIndex.GetAt(i).AddRange(new[]
+                        faceSet.CoordIndex.GetAt(i).AddRange(new[]
                         {
-                            (IfcPositiveInteger)(tmp.Indices[0].Vertex + objGroup.Vertices.Count + 1),
-                            (IfcPositiveInteger)(tmp.Indices[1].Vertex + objGroup.Vertices.Count + 1),
-                            (IfcPositiveInteger)(tmp.Indices[2].Vertex + objGroup.Vertices.Count + 1)
+                            (IfcPositiveInteger)(face.Indices[0].Vertex + objGroup.Vertices.Count + 1),
+                            (IfcPositiveInteger)(face.Indices[1].Vertex + objGroup.Vertices.Count + 1),
+                            (IfcPositiveInteger)(face.Indices[2].Vertex + objGroup.Vertices.Count + 1)
                         });
                     }
                     // Point order matches the order of transformedVertices, which the coordinate
                     // indices refer to.
-                    face.Coordinates = model.Instances.New<IfcCartesianPointList3D>(cartesianPointList =>
+                    faceSet.Coordinates = model.Instances.New<IfcCartesianPointList3D>(cartesianPointList =>
                     {
                         for (int i = 0; i < transformedVertices.Count; i++)
                         {
@@ -89,10 +89,10 @@ namespace Telmelia.BIM.ELLELIA.IFC
                     {
                         var styleItem = model.Instances.New<Xbim.Ifc4.PresentationAppearanceResource.IfcStyledItem>();
                         styleItem.Styles.Add(style);
-                        styleItem.Item = face;
+                        styleItem.Item = faceSet;
                     }
 
-                    triangulatedFaceSets.Add(face);
+                    triangulatedFaceSets.Add(faceSet);
                 }
             }
 
