@@ -108,7 +108,7 @@ namespace Telmelia.BIM.ELLELIA.IFC
 
         protected void AddAreaQuantity(IfcElementQuantity elementQuantity)
         {
-            IfcQuantityArea ifcQuantityLength = Model.Instances.New<IfcQuantityArea>(
+            IfcQuantityArea ifcQuantityArea = Model.Instances.New<IfcQuantityArea>(
                 singleValue =>
                 {
                     singleValue.Name = "Area";
@@ -116,7 +116,7 @@ namespace Telmelia.BIM.ELLELIA.IFC
                     // two decimals.
                     singleValue.AreaValue = Math.Round(ExportModel.Elevation.HeatTransferValue.AreaTotal, 2);
                 });
-            elementQuantity.Quantities.Add(ifcQuantityLength);
+            elementQuantity.Quantities.Add(ifcQuantityArea);
         }
 
         protected abstract void GenerateQuantitySets(Vector3 boundingBox, IfcBuildingElementType buildingElementType);
