@@ -108,14 +108,14 @@ namespace Telmelia.BIM.ELLELIA.IFC
                 singleValue.LengthValue = Math.Round(boundingBox.X);
             });
 
-            var ifcQuantityLength2 = Model.Instances.New<Xbim.Ifc4.QuantityResource.IfcQuantityLength>(singleValue =>
+            var ifcQuantityLengthHeight = Model.Instances.New<Xbim.Ifc4.QuantityResource.IfcQuantityLength>(singleValue =>
             {
                 singleValue.Name = "Height";
                 singleValue.LengthValue = Math.Round(boundingBox.Y);
             });
 
             elementQuantity.Quantities.Add(ifcQuantityLength);
-            elementQuantity.Quantities.Add(ifcQuantityLength2);
+            elementQuantity.Quantities.Add(ifcQuantityLengthHeight);
         }
     }
 }
