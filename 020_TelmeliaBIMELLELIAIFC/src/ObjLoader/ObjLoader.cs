@@ -234,7 +234,7 @@ namespace Telmelia.BIM.ELLELIA.IFC.ObjLoader
                 return Color.DeepPink;
             }
 
-            int alpha = Convert.ToInt32(255);
+            int alpha = 255;
             int red = Convert.ToInt32(255.0f * float.Parse(values[0], CultureInfo.InvariantCulture));
             red = red < 0 ? 0 : red > 255 ? 255 : red;
             int green = Convert.ToInt32(255.0f * float.Parse(values[1], CultureInfo.InvariantCulture));
