@@ -199,10 +199,10 @@ namespace Telmelia.BIM.ELLELIA.IFC.ObjLoader
         private static Vector2 ReadTextureCoordinates(string lineInformation)
         {
             string[] splitTextureCoordinates = lineInformation.Split(SplitCharacters, StringSplitOptions.RemoveEmptyEntries);
-            var coordUV = float.Parse(splitTextureCoordinates[0], CultureInfo.InvariantCulture);
+            var coordU = float.Parse(splitTextureCoordinates[0], CultureInfo.InvariantCulture);
             // V is flipped, so 0.25 becomes 0.75.
             var coordV = 1.0f - float.Parse(splitTextureCoordinates[1], CultureInfo.InvariantCulture);
-            return new Vector2(coordUV, coordV);
+            return new Vector2(coordU, coordV);
         }
 
         private static bool TrySeparateLine(string lineToRead, out string header, out string information)
