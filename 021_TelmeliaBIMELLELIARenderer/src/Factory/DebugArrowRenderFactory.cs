@@ -124,19 +124,19 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Factory
         {
             // A zero direction, e.g. when start and end coincide, normalises to NaN and produces
             // NaN points.
-            Vector2 absolutStartToAbsoluteEnd = Vector2.Normalize(arrowDirection);
+            Vector2 normalizedDirection = Vector2.Normalize(arrowDirection);
 
             Vector2 mid = (start + end) / 2f;
             // Crossing with +Z turns the direction clockwise in the plane: (1,0) gives (0,-1),
             // used as the half-width direction of the head.
-            Vector3 perpendicularDirection = Vector3.Normalize(Vector3.Cross(new Vector3(absolutStartToAbsoluteEnd, 0), Vector3.UnitZ));
+            Vector3 perpendicularDirection = Vector3.Normalize(Vector3.Cross(new Vector3(normalizedDirection, 0), Vector3.UnitZ));
 
             // The shaft runs 50 units from the middle and the head spans 50 to 70, so shaft end
             // and head base meet at 50, e.g. direction (1,0) from mid (0,0) gives base (50,±10)
             // and tip (70,0).
-            Vector2 arrowLineEnd = mid + absolutStartToAbsoluteEnd * 50f;
-            Vector2 secondPointArrowPoint = mid + absolutStartToAbsoluteEnd * 50f;
-            Vector2 thirdPointArrowPoint = mid + absolutStartToAbsoluteEnd * 70f;
+            Vector2 arrowLineEnd = mid + normalizedDirection * 50f;
+            Vector2 secondPointArrowPoint = mid + normalizedDirection * 50f;
+            Vector2 thirdPointArrowPoint = mid + normalizedDirection * 70f;
             Vector2 fourthPointArrowPoint = secondPointArrowPoint + perpendicularDirection.ToVector2() * 10f;
             Vector2 fifthPointArrowPoint = secondPointArrowPoint - perpendicularDirection.ToVector2() * 10f;
 
