@@ -48,8 +48,8 @@ public sealed class FillingRenderFactory : RenderFactory<FillingElement, Fenestr
             _ => throw new ArgumentOutOfRangeException(nameof(renderData), renderData, null)
         };
 
-        var makeRenderElement = new FillingRenderElement(depthSpan, polygon, materialColor);
-        makeRenderElement.LinkedData.AddRange(renderData.Origin.AffectedData);
-        yield return makeRenderElement;
+        var renderElement = new FillingRenderElement(depthSpan, polygon, materialColor);
+        renderElement.LinkedData.AddRange(renderData.Origin.AffectedData);
+        yield return renderElement;
     }
 }

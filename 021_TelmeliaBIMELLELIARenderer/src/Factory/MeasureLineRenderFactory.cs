@@ -44,9 +44,9 @@ public sealed class MeasureLineRenderFactory : RenderFactory<MeasureLineElement,
         ArrowElement startMarker = CreateMarkerArrow(startPosition, Vector2.Normalize(endPosition - startPosition));
         ArrowElement endMarker = CreateMarkerArrow(endPosition, Vector2.Normalize(startPosition - endPosition));
 
-        MeasureRenderElement makeRenderElement = new MeasureRenderElement(DepthSpan.MeasurementDepthSpan, startPosition, startMarker, endPosition, endMarker, text, renderData.TextSize, renderData.TextOffset, StrokeWidth, Color);
-        makeRenderElement.LinkedData.AddRange(renderData.Origin.AffectedData);
-        yield return makeRenderElement;
+        MeasureRenderElement renderElement = new MeasureRenderElement(DepthSpan.MeasurementDepthSpan, startPosition, startMarker, endPosition, endMarker, text, renderData.TextSize, renderData.TextOffset, StrokeWidth, Color);
+        renderElement.LinkedData.AddRange(renderData.Origin.AffectedData);
+        yield return renderElement;
 
         #region Helper
         

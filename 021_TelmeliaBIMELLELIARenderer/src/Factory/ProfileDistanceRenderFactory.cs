@@ -33,8 +33,8 @@ public sealed class ProfileDistanceRenderFactory : RenderFactory<ProfileDistance
         if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Exterior, out float endDepth))
             endDepth = DepthSpan.ProfileDistanceDepthSpan.Exterior;
 
-        ProfileDistanceRenderElement makeRenderElement = new ProfileDistanceRenderElement(new DepthSpan(startDepth, endDepth), contours, color);
-        makeRenderElement.LinkedData.AddRange(renderData.Origin.AffectedData);
-        yield return makeRenderElement;
+        ProfileDistanceRenderElement renderElement = new ProfileDistanceRenderElement(new DepthSpan(startDepth, endDepth), contours, color);
+        renderElement.LinkedData.AddRange(renderData.Origin.AffectedData);
+        yield return renderElement;
     }
 }
