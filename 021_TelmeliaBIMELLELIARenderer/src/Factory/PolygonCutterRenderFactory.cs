@@ -27,10 +27,10 @@ public static class PolygonCutterRenderFactory
 
         // One cutter with the default offset, so the shown rectangles match what CutPolygon builds
         // with that default.
-        PolygonCutter polygonFactory = new();
+        PolygonCutter polygonCutter = new();
         foreach (Plane clipPlane in cutPlanes)
         {
-            IReadOnlyList<Vector2> clipPolygon = polygonFactory.CreateClipPolygon(polygon, clipPlane);
+            IReadOnlyList<Vector2> clipPolygon = polygonCutter.CreateClipPolygon(polygon, clipPlane);
 
             yield return CreateRenderElement(affectedData, clipPolygon, invertVerticalAxis);
         }
@@ -53,8 +53,8 @@ public static class PolygonCutterRenderFactory
         // Colour is random with alpha 100, so overlapping debug rectangles stay see-through and
         // tell apart; it differs on every call.
         Color color = Color.FromArgb(100, RandomColorProvider.CreateRgb());
-        PolygonCutterRenderElement makeRenderElement = new PolygonCutterRenderElement(RenderElements.DepthSpan.DebugDepthSpan, gridPolygon, color);
-        makeRenderElement.LinkedData.AddRange(affectedData);
-        return makeRenderElement;
+        PolygonCutterRenderElement renderElement = new PolygonCutterRenderElement(RenderElements.DepthSpan.DebugDepthSpan, gridPolygon, color);
+        renderElement.LinkedData.AddRange(affectedData);
+        return renderElement;
     }
 }
