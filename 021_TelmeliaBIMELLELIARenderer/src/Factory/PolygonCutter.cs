@@ -138,15 +138,15 @@ public sealed class PolygonCutter
         var max = aClipPlaneDistanceSortedElements[^1];
 
         aPointDistanceSortedElements.Sort((a, b) => a.PointDistance.CompareTo(b.PointDistance));
-        var min = aPointDistanceSortedElements[0];
-        var max2 = aPointDistanceSortedElements[^1];
+        var minShadow = aPointDistanceSortedElements[0];
+        var maxShadow = aPointDistanceSortedElements[^1];
 
         // The rectangle spans the extreme projections widened by the offset on both ends, then is
         // pushed along the normal past the farthest vertex plus the offset. With an offset of 10
         // and farthest distance 50, the far side lies 60 along the normal.
-        var directionVector = Vector3.Normalize(max2.Point - min.Point);
-        var midOne = min.Point - (directionVector * ClipPolygonOffset);
-        var midTwo = max2.Point + (directionVector * ClipPolygonOffset);
+        var directionVector = Vector3.Normalize(maxShadow.Point - minShadow.Point);
+        var midOne = minShadow.Point - (directionVector * ClipPolygonOffset);
+        var midTwo = maxShadow.Point + (directionVector * ClipPolygonOffset);
         var zOffset = (max.ClipPlaneDistance + ClipPolygonOffset) * cutPlane.Normal;
 
         return new []
