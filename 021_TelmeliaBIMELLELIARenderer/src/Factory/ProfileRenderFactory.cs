@@ -77,17 +77,17 @@ public sealed class ProfileRenderFactory : RenderFactory<ProfileElement, Fenestr
 
     	// An override wins; otherwise each depth is measured from the layer axis, e.g. an axis of
     	// 80 with MinZ 10 gives 70.
-    	if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Interior, out var depthAxisOverride))
+    	if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Interior, out var startDepth))
     	{
-    		depthAxisOverride = renderData.LayerData.DepthAxis - sectionContour.MinZ;
+    		startDepth = renderData.LayerData.DepthAxis - sectionContour.MinZ;
     	}
 
-    	if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Exterior, out var depthAxisOverride2))
+    	if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Exterior, out var endDepth))
     	{
-    		depthAxisOverride2 = renderData.LayerData.DepthAxis - sectionContour.MaxZ;
+    		endDepth = renderData.LayerData.DepthAxis - sectionContour.MaxZ;
     	}
 
-    	var depthSpan = new DepthSpan(depthAxisOverride, depthAxisOverride2);
+    	var depthSpan = new DepthSpan(startDepth, endDepth);
 
     	var color = ConvertToColor(renderData.MaterialData, sectionContour.SectionPerspective);
     	var texture = ConvertToTexture(renderData.MaterialData, sectionContour.SectionPerspective);
