@@ -30,32 +30,32 @@ public sealed class SymbolRenderFactory : RenderFactory<SymbolElement, Fenestrat
 		var invertVerticalAxis = perspective == SectionPerspective.Interior;
 
 		// Without an override, the symbol's default depths are used for that side.
-		if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Interior, out var depthAxisOverride))
+		if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Interior, out var startDepth))
 		{
-			depthAxisOverride = DepthSpan.SymbolDepthSpan.Interior;
+			startDepth = DepthSpan.SymbolDepthSpan.Interior;
 		}
 
-		if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Exterior, out var depthAxisOverride2))
+		if (!renderData.LayerData.DepthSpanOverride.TryGetValue(SectionPerspective.Exterior, out var endDepth))
 		{
-			depthAxisOverride2 = DepthSpan.SymbolDepthSpan.Exterior;
+			endDepth = DepthSpan.SymbolDepthSpan.Exterior;
 		}
 
-		var depthSpan = new DepthSpan(depthAxisOverride, depthAxisOverride2);
+		var depthSpan = new DepthSpan(startDepth, endDepth);
 
 		var symbolGeometry = renderData.SymbolDescription.SymbolGeometry[_symbolView];
 		foreach (var path in symbolGeometry.Path)
 		{
-			var cutClippedPolygons = path;
+			var points = path;
 			if (invertVerticalAxis)
 			{
-				cutClippedPolygons = GeometricalFunctions.MirrorAlongYAxis(cutClippedPolygons);
+				points = GeometricalFunctions.MirrorAlongYAxis(points);
 			}
 
 			// The interior view shows the back pattern and the exterior view shows the front
 			// pattern.
 			var pattern = perspective == SectionPerspective.Interior ? symbolGeometry.BackPattern : symbolGeometry.FrontPattern;
 
-			var element = new SymbolRenderElement(depthSpan, cutClippedPolygons, Color.Black, pattern);
+			var element = new SymbolRenderElement(depthSpan, points, Color.Black, pattern);
 			element.LinkedData.AddRange(renderData.Origin.AffectedData);
 			yield return element;
 		}
