@@ -30,21 +30,21 @@ public sealed class CrossSectionLineManipulator
         var fillingElementBoundingBox = fillingElement.BoundingBox();
 
         // VERTICAL
-        var pos = Math.Round(fillingElementBoundingBox.Width * 1f / 3f);
-        var posVert = (int)(fillingElementBoundingBox.P0.X + pos);
+        var verticalOffset = Math.Round(fillingElementBoundingBox.Width * 1f / 3f);
+        var verticalPosition = (int)(fillingElementBoundingBox.P0.X + verticalOffset);
 
         yield return new CrossSectionLine(Alignment.Vertical)
         {
-            Position = perspective == SectionPerspective.Right ? -posVert : posVert,
+            Position = perspective == SectionPerspective.Right ? -verticalPosition : verticalPosition,
         };
 
         // HORIZONTAL
-        var posHor = Math.Round(fillingElementBoundingBox.Height * 1f / 3f);
-        var posHoro = (int)(fillingElementBoundingBox.P0.Y + posHor);
+        var horizontalOffset = Math.Round(fillingElementBoundingBox.Height * 1f / 3f);
+        var horizontalPosition = (int)(fillingElementBoundingBox.P0.Y + horizontalOffset);
 
         yield return new CrossSectionLine(Alignment.Horizontal)
         {
-            Position = posHoro,
+            Position = horizontalPosition,
         };
     }
 
