@@ -38,14 +38,14 @@ public sealed class RenderElementDepthSpanComparer : IComparer<RenderElement>
         if (depthDifference == 0)
         {
             // false sorts before true, so selected elements are drawn later and appear in front.
-            int selected = x.Selected.CompareTo(y.Selected);
+            int selectionDifference = x.Selected.CompareTo(y.Selected);
 
-            if(selected == 0)
+            if(selectionDifference == 0)
             {
                 return x.Highlighted.CompareTo(y.Highlighted);
             }
             
-            return selected;
+            return selectionDifference;
         }
 
         return depthDifference;
