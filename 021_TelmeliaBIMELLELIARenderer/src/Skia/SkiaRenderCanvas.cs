@@ -76,8 +76,8 @@ public sealed class SkiaRenderCanvas : IRenderCanvas
     }
 
     var points = contour
-      .Select(process => _coordinateSystem.GlobalToLocal(process))
-      .Select(process => process.ToSkPoint())
+      .Select(point => _coordinateSystem.GlobalToLocal(point))
+      .Select(point => point.ToSkPoint())
       .ToList();
 
     // Closes the polyline only when the last point is not already on the first, so a pre-closed
