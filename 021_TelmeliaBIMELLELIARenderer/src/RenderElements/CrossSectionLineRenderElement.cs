@@ -62,9 +62,9 @@ public sealed class CrossSectionLineRenderElement : RenderElement
     {
         if (canvas == null) throw new ArgumentNullException(nameof(canvas));
 
-        canvas.DrawLines(Line, DefaultStrokeColor, 1, false, _linePatternValues);
-        canvas.DrawLines(StartMarker, DefaultStrokeColor, 1, false, _markerPatternValues);
-        canvas.DrawLines(EndMarker, DefaultStrokeColor, 1, false, _markerPatternValues);
+        canvas.DrawLines(Line, DefaultStrokeColor, DefaultStrokeWidth, false, _linePatternValues);
+        canvas.DrawLines(StartMarker, DefaultStrokeColor, DefaultStrokeWidth, false, _markerPatternValues);
+        canvas.DrawLines(EndMarker, DefaultStrokeColor, DefaultStrokeWidth, false, _markerPatternValues);
     }
 
     protected override Rectangle2 GenerateBoundingBox()

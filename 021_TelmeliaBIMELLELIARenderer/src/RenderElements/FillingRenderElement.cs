@@ -30,7 +30,7 @@ public sealed class FillingRenderElement : RenderElement
 
         var color = Color;
         var lineColor = DefaultStrokeColor;
-        var lineWidth = 1.0f;
+        var lineWidth = DefaultStrokeWidth;
 
         // Highlight is applied after selection, so a selected and highlighted element is shifted
         // twice and takes the highlight stroke colour.
@@ -38,14 +38,14 @@ public sealed class FillingRenderElement : RenderElement
         {
             color = ColorShifter.Shift(color, SelectedShiftColor);
             lineColor = SelectedStrokeColor;
-            lineWidth = 2.0f;
+            lineWidth = SelectedStrokeWidth;
         }
 
         if (Highlighted)
         {
             color = ColorShifter.Shift(color, HighlightedShiftColor);
             lineColor = HighlightedStrokeColor;
-            lineWidth = 2.0f;
+            lineWidth = HighlightedStrokeWidth;
         }
 
         // The fill is drawn before the closed outline, so the stroke stays visible on top.

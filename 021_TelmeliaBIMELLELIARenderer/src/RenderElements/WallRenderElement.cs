@@ -23,7 +23,7 @@ public sealed class WallRenderElement : RenderElement
         if (canvas == null)
             throw new ArgumentNullException(nameof(canvas));
 
-        canvas.DrawLines(Contour, DefaultStrokeColor, 1f, true);
+        canvas.DrawLines(Contour, DefaultStrokeColor, DefaultStrokeWidth, true);
     }
 
     protected override Rectangle2 GenerateBoundingBox()
