@@ -164,14 +164,13 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
         /// </summary>
         private static Vector2[] OffsetRectangle(Rectangle2 rectangle, Vector2 offset)
         {
-            var irgendwas = new Vector2[]
+            return new Vector2[]
             {
                 rectangle.P0 + offset,
                 new Vector2(rectangle.P0.X, rectangle.P1.Y) + offset,
                 rectangle.P1 + offset,
                 new Vector2(rectangle.P1.X, rectangle.P0.Y) + offset,
             };
-            return irgendwas;
         }
     }
 }
