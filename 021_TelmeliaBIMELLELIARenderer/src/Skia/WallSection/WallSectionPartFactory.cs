@@ -278,7 +278,7 @@ public abstract class WallSectionPartFactory
                 new Vector2(translation.X - 2 - SillInformation.OffsetDepth - SillInformation.ProfileDepth -
                             SillInformation.LedgeDepth, translation.Y - markY),
                 new Vector2(translation.X - 2 - SillInformation.OffsetDepth - SillInformation.ProfileDepth -
-                            SillInformation.LedgeDepth, translation.Y - markY - (float)ledgeHeightWithTilt), "P", true));
+                            SillInformation.LedgeDepth, translation.Y - markY - ledgeHeightWithTilt), "P", true));
         }
     }
 
