@@ -37,7 +37,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
         {
             var depthMap = new ElevationDepthMapFactory(_rootGrid).CreateDepthMap();
 
-            var orientations = GetHorizontalEdges();
+            var horizontalEdges = GetHorizontalEdges();
             var verticalEdges = GetVerticalEdges();
 
             // A side with no edge keeps a zero depth offset, so its profile is not shifted.
@@ -55,7 +55,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
             }
 
             float topDepthOffset = 0f;
-            var targetTopGlassPosition = orientations.Item1;
+            var targetTopGlassPosition = horizontalEdges.Item1;
             if (targetTopGlassPosition != null)
             {
                 var source = targetTopGlassPosition.GetPayload<SectionGridPayload>().SectionInstance.Side1.GlassZ;
@@ -64,7 +64,7 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
             }
 
             float bottomDepthOffset = 0f;
-            var targetBottomGlassPosition = orientations.Item2;
+            var targetBottomGlassPosition = horizontalEdges.Item2;
             if (targetBottomGlassPosition != null)
             {
                 var source = targetBottomGlassPosition.GetPayload<SectionGridPayload>().SectionInstance.Side2.GlassZ;
@@ -76,9 +76,9 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
             var leftSection = CreateWallSection(verticalEdges.Item1, 0f, Alignment.START, Alignment.END);
             // The top section draws from the last-row edge and the bottom from the first-row edge;
             // each takes the offset computed from the edge it draws.
-            var topSection = CreateWallSection(orientations.Item2, bottomDepthOffset, Alignment.END, Alignment.START);
+            var topSection = CreateWallSection(horizontalEdges.Item2, bottomDepthOffset, Alignment.END, Alignment.START);
             var rightSection = CreateWallSection(verticalEdges.Item2, rightDepthOffset, Alignment.START, Alignment.END);
-            var bottomSection = CreateWallSection(orientations.Item1, topDepthOffset, Alignment.END, Alignment.START);
+            var bottomSection = CreateWallSection(horizontalEdges.Item1, topDepthOffset, Alignment.END, Alignment.START);
 
             return new SectionElementSynchronizedContainer(leftSection, topSection, rightSection, bottomSection);
         }
