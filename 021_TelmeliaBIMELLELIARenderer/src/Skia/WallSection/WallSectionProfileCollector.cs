@@ -113,14 +113,12 @@ namespace Telmelia.BIM.ELLELIA.Renderer.Skia.WallSection
             transform *= CrossSectionBuilder.CreateTransformation(cutAlignment, SectionPerspective.LeftToRight);
 
             // Only base profile elements are kept; every other usage type is dropped.
-            var blocks = BlockTransformer
+            return BlockTransformer
                 .GetBlocksTransformed(_dataAccessor, section.Section.BlockRefs)
                 .Where(kvp => kvp.Key.ProfileUsageType == ProfileUsageType.BASE_PROFILE)
                 .SelectMany(kvp => kvp.Value.Elements)
                 .Select(block => block.CloneTransformed(transform))
                 .ToList();
-
-            return blocks;
         }
 
         private (Edge?, Edge?) GetVerticalEdges()
