@@ -102,10 +102,10 @@ public sealed class WallSectionRendererFactory
         // CalculateOrigins. The rectangle each result is stored in determines the offsets used
         // below.
         var tempLeftOrigin = Vector2.Zero;
-        var topRect = leftProfile.IsValid() ? _wallSectionPartFactory.CalculateLeftSize(leftProfile, out tempLeftOrigin) : Rectangle2.Empty;
+        var leftRect = leftProfile.IsValid() ? _wallSectionPartFactory.CalculateLeftSize(leftProfile, out tempLeftOrigin) : Rectangle2.Empty;
 
         var tempTopOrigin = Vector2.Zero;
-        var leftRect = topProfile.IsValid() ? _wallSectionPartFactory.CalculateTopSize(topProfile, out tempTopOrigin) : Rectangle2.Empty;
+        var topRect = topProfile.IsValid() ? _wallSectionPartFactory.CalculateTopSize(topProfile, out tempTopOrigin) : Rectangle2.Empty;
 
         var tempRightOrigin = Vector2.Zero;
         var rightRect = rightProfile.IsValid() ? _wallSectionPartFactory.CalculateRightSize(rightProfile, out tempRightOrigin) : Rectangle2.Empty;
@@ -113,13 +113,13 @@ public sealed class WallSectionRendererFactory
         var tempBottomOrigin = Vector2.Zero;
         var bottomRect = bottomProfile.IsValid() ? _wallSectionPartFactory.CalculateBottomSize(bottomProfile, out tempBottomOrigin) : Rectangle2.Empty;
 
-        var bottomTopWidth = Math.Max(leftRect.Width, bottomRect.Width);
-        var leftRightHeight = Math.Max(topRect.Height, rightRect.Height);
+        var bottomTopWidth = Math.Max(topRect.Width, bottomRect.Width);
+        var leftRightHeight = Math.Max(leftRect.Height, rightRect.Height);
 
-        var leftOrigin = new Vector2(0, -leftRect.Height) + tempLeftOrigin;
-        var topOrigin = new Vector2(topRect.Width, 0) + tempTopOrigin;
-        var rightOrigin = new Vector2(topRect.Width + bottomTopWidth, -leftRect.Height) + tempRightOrigin;
-        var bottomOrigin = new Vector2(topRect.Width, -leftRect.Height - leftRightHeight) + tempBottomOrigin;
+        var leftOrigin = new Vector2(0, -topRect.Height) + tempLeftOrigin;
+        var topOrigin = new Vector2(leftRect.Width, 0) + tempTopOrigin;
+        var rightOrigin = new Vector2(leftRect.Width + bottomTopWidth, -topRect.Height) + tempRightOrigin;
+        var bottomOrigin = new Vector2(leftRect.Width, -topRect.Height - leftRightHeight) + tempBottomOrigin;
 
         // Each box is the four corners of its rectangle, built from P0 and P1, then moved by the
         // same base offset as its part's origin.
@@ -127,37 +127,37 @@ public sealed class WallSectionRendererFactory
             Color.Green,
             new Vector2[]
             {
-                topRect.P0 + new Vector2(0, -leftRect.Height),
-                new Vector2(topRect.P0.X, topRect.P1.Y) + new Vector2(0, -leftRect.Height),
-                topRect.P1 + new Vector2(0, -leftRect.Height),
-                new Vector2(topRect.P1.X, topRect.P0.Y) + new Vector2(0, -leftRect.Height),
+                leftRect.P0 + new Vector2(0, -topRect.Height),
+                new Vector2(leftRect.P0.X, leftRect.P1.Y) + new Vector2(0, -topRect.Height),
+                leftRect.P1 + new Vector2(0, -topRect.Height),
+                new Vector2(leftRect.P1.X, leftRect.P0.Y) + new Vector2(0, -topRect.Height),
             });
         var topPolygon = SectionGeometryUtilities.CreatePolygon(
             Color.Green,
             new Vector2[]
             {
-                leftRect.P0 + new Vector2(topRect.Width, 0),
-                new Vector2(leftRect.P0.X, leftRect.P1.Y) + new Vector2(topRect.Width, 0),
-                leftRect.P1 + new Vector2(topRect.Width, 0),
-                new Vector2(leftRect.P1.X, leftRect.P0.Y) + new Vector2(topRect.Width, 0),
+                topRect.P0 + new Vector2(leftRect.Width, 0),
+                new Vector2(topRect.P0.X, topRect.P1.Y) + new Vector2(leftRect.Width, 0),
+                topRect.P1 + new Vector2(leftRect.Width, 0),
+                new Vector2(topRect.P1.X, topRect.P0.Y) + new Vector2(leftRect.Width, 0),
             });
         var rightPolygon = SectionGeometryUtilities.CreatePolygon(
             Color.Green,
             new Vector2[]
             {
-                rightRect.P0 + new Vector2(topRect.Width + bottomTopWidth, -leftRect.Height),
-                new Vector2(rightRect.P0.X, rightRect.P1.Y) + new Vector2(topRect.Width + bottomTopWidth, -leftRect.Height),
-                rightRect.P1 + new Vector2(topRect.Width + bottomTopWidth, -leftRect.Height),
-                new Vector2(rightRect.P1.X, rightRect.P0.Y) + new Vector2(topRect.Width + bottomTopWidth, -leftRect.Height),
+                rightRect.P0 + new Vector2(leftRect.Width + bottomTopWidth, -topRect.Height),
+                new Vector2(rightRect.P0.X, rightRect.P1.Y) + new Vector2(leftRect.Width + bottomTopWidth, -topRect.Height),
+                rightRect.P1 + new Vector2(leftRect.Width + bottomTopWidth, -topRect.Height),
+                new Vector2(rightRect.P1.X, rightRect.P0.Y) + new Vector2(leftRect.Width + bottomTopWidth, -topRect.Height),
             });
         var bottomPolygon = SectionGeometryUtilities.CreatePolygon(
             Color.Green,
             new Vector2[]
             {
-                bottomRect.P0 + new Vector2(topRect.Width, -leftRect.Height - leftRightHeight),
-                new Vector2(bottomRect.P0.X, bottomRect.P1.Y) + new Vector2(topRect.Width, -leftRect.Height - leftRightHeight),
-                bottomRect.P1 + new Vector2(topRect.Width, -leftRect.Height - leftRightHeight),
-                new Vector2(bottomRect.P1.X, bottomRect.P0.Y) + new Vector2(topRect.Width, -leftRect.Height - leftRightHeight),
+                bottomRect.P0 + new Vector2(leftRect.Width, -topRect.Height - leftRightHeight),
+                new Vector2(bottomRect.P0.X, bottomRect.P1.Y) + new Vector2(leftRect.Width, -topRect.Height - leftRightHeight),
+                bottomRect.P1 + new Vector2(leftRect.Width, -topRect.Height - leftRightHeight),
+                new Vector2(bottomRect.P1.X, bottomRect.P0.Y) + new Vector2(leftRect.Width, -topRect.Height - leftRightHeight),
             });
 
 
@@ -165,13 +165,13 @@ public sealed class WallSectionRendererFactory
         // ahead of the parts.
         var renderElements = new List<RenderElement>()
         {
-            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempLeftOrigin + new Vector2(0, -leftRect.Height), 4, Color.Blue),
+            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempLeftOrigin + new Vector2(0, -topRect.Height), 4, Color.Blue),
             new BlockRenderElement(leftPolygon, DepthSpan.DebugDepthSpan, 1.0F, false),
-            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempTopOrigin + new Vector2(topRect.Width, 0), 4, Color.Blue),
+            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempTopOrigin + new Vector2(leftRect.Width, 0), 4, Color.Blue),
             new BlockRenderElement(topPolygon, DepthSpan.DebugDepthSpan, 1.0F, false),
-            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempRightOrigin + new Vector2(topRect.Width + bottomTopWidth, -leftRect.Height), 4, Color.Blue),
+            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempRightOrigin + new Vector2(leftRect.Width + bottomTopWidth, -topRect.Height), 4, Color.Blue),
             new BlockRenderElement(rightPolygon, DepthSpan.DebugDepthSpan, 1.0F, false),
-            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempBottomOrigin + new Vector2(topRect.Width, -leftRect.Height - leftRightHeight), 4, Color.Blue),
+            new LocationMarkerRenderElement(DepthSpan.DebugDepthSpan, tempBottomOrigin + new Vector2(leftRect.Width, -topRect.Height - leftRightHeight), 4, Color.Blue),
             new BlockRenderElement(bottomPolygon, DepthSpan.DebugDepthSpan, 1.0F, false),
         };
 
