@@ -167,24 +167,24 @@ public sealed class ProfileGdxFactory : IFenestrationElementGdxFactory
 
         // Only the first miter is used here, whereas CreateMachiningNodes uses SingleOrDefault and
         // throws on a second miter on one connection.
-        MiterMachining? miter1 = renderData.StartConnection.Machinings.OfType<MiterMachining>().FirstOrDefault();
+        MiterMachining? startMiter = renderData.StartConnection.Machinings.OfType<MiterMachining>().FirstOrDefault();
 
-        if (miter1 is not null)
+        if (startMiter is not null)
         {
-            startLocation = CalculateLocation(coordinateSystem, miter1,
+            startLocation = CalculateLocation(coordinateSystem, startMiter,
                 startLocation, endLocation,
                 startProfileConnectionDirection,
                 location1Min, location2Min,
                 location1Max, location2Max, out startIncreasement);
         }
 
-        MiterMachining? miter2 = renderData.EndConnection.Machinings.OfType<MiterMachining>().FirstOrDefault();
+        MiterMachining? endMiter = renderData.EndConnection.Machinings.OfType<MiterMachining>().FirstOrDefault();
 
-        if (miter2 is not null)
+        if (endMiter is not null)
         {
             // The end miter reuses the same edge lines but passes the locations swapped, so "end"
             // measures its extension from the end point and compares against the start point.
-            endLocation = CalculateLocation(coordinateSystem, miter2,
+            endLocation = CalculateLocation(coordinateSystem, endMiter,
                 endLocation, startLocation,
                 endProfileConnectionDirection,
                 location1Min, location2Min,
