@@ -51,9 +51,9 @@ public sealed class UpdateViewModel : NotifyingObject
     Version availableVersion,
     string manufacturerUrl)
   {
-    if (currentVersion == (Version) null)
+    if (currentVersion == null)
       throw new ArgumentNullException(nameof (currentVersion));
-    if (availableVersion == (Version) null)
+    if (availableVersion == null)
       throw new ArgumentNullException(nameof (availableVersion));
     if (string.IsNullOrEmpty(manufacturerUrl))
       throw new ArgumentException("Value cannot be null or empty.", nameof (manufacturerUrl));
@@ -125,7 +125,7 @@ public sealed class UpdateViewModel : NotifyingObject
       {
         DownloadUpdateResponse result = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, new Action<double>(this.OnDownloadProgressNotify));
         this._downloadUpdateResponse = result;
-        this.IsInstallable.Value = this._downloadUpdateResponse.Stream != (Stream) null;
+        this.IsInstallable.Value = this._downloadUpdateResponse.Stream != null;
         if (this.IsInstallable.Value)
           this.SetResponseText(GlobalTranslation.Instance.Tx("Die Anwendung wird beim Installieren geschlossen."), GreenSuccessColor);
         if (this._downloadUpdateResponse.ResponseMessage != null)
@@ -173,15 +173,15 @@ public sealed class UpdateViewModel : NotifyingObject
         UseShellExecute = true
       }
     }.Start();
-    this.DialogResult.Value = new bool?(false);
+    this.DialogResult.Value = false;
   }
 
-  private void ExecuteCancel(object parameter, EventArgs arguments) => this.DialogResult.Value = new bool?(false);
+  private void ExecuteCancel(object parameter, EventArgs arguments) => this.DialogResult.Value = false;
 
   private void ExecuteSkip(object parameter, EventArgs arguments)
   {
     this.Skipped = true;
-    this.DialogResult.Value = new bool?(true);
+    this.DialogResult.Value = true;
   }
 
   private void OnDownloadProgressNotify(double progress) => this.DownloadProgress.Value = (int) Math.Round(progress, 0);
