@@ -62,10 +62,10 @@ public sealed class UpdateViewModel : NotifyingObject
     this.CurrentVersion.Value = currentVersion.ToString();
     this.AvailableVersion.Value = availableVersion.ToString();
     this.ManufacturerUrl = manufacturerUrl;
-    this.Download = new RelayCommand(new EventHandler(this.StartDownload));
-    this.Install = new RelayCommand(new EventHandler(this.ExecuteInstall));
-    this.Cancel = new RelayCommand(new EventHandler(this.ExecuteCancel));
-    this.Skip = new RelayCommand(new EventHandler(this.ExecuteSkip));
+    this.Download = new RelayCommand(this.StartDownload);
+    this.Install = new RelayCommand(this.ExecuteInstall);
+    this.Cancel = new RelayCommand(this.ExecuteCancel);
+    this.Skip = new RelayCommand(this.ExecuteSkip);
     this.IsProgressBarVisible.Value = false;
   }
 
@@ -123,7 +123,7 @@ public sealed class UpdateViewModel : NotifyingObject
     {
       using (ServiceClient serviceClient = this.UpdateServiceBridge.CreateServiceClient())
       {
-        DownloadUpdateResponse result = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, new Action<double>(this.OnDownloadProgressNotify));
+        DownloadUpdateResponse result = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, this.OnDownloadProgressNotify);
         this._downloadUpdateResponse = result;
         this.IsInstallable.Value = this._downloadUpdateResponse.Stream != null;
         if (this.IsInstallable.Value)
