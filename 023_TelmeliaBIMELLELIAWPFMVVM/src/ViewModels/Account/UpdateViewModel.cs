@@ -123,8 +123,7 @@ public sealed class UpdateViewModel : NotifyingObject
     {
       using (ServiceClient serviceClient = this.UpdateServiceBridge.CreateServiceClient())
       {
-        DownloadUpdateResponse result = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, this.OnDownloadProgressNotify);
-        this._downloadUpdateResponse = result;
+        this._downloadUpdateResponse = await this.UpdateServiceBridge.DownloadUpdateAsync(serviceClient, this._updaterDestinationFolder, this.OnDownloadProgressNotify);
         this.IsInstallable.Value = this._downloadUpdateResponse.Stream != null;
         if (this.IsInstallable.Value)
           this.SetResponseText(GlobalTranslation.Instance.Tx("Die Anwendung wird beim Installieren geschlossen."), GreenSuccessColor);
