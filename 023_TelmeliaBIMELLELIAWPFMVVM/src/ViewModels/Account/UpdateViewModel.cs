@@ -138,12 +138,12 @@ public sealed class UpdateViewModel : NotifyingObject
     {
       if (ex is CommunicationException)
         this._serviceConnectionErrorHandler.SetError(ServiceConnectionErrorType.UpdateError, true);
-      string result;
-      if (!ServiceErrorMessageFactory.TryResolve(ex, out result))
+      string errorMessage;
+      if (!ServiceErrorMessageFactory.TryResolve(ex, out errorMessage))
         throw;
       LoggerSingleton.Instance.AddException(ex);
       this.ProgressBarColor.Value = RedErrorColor;
-      return (false, result);
+      return (false, errorMessage);
     }
     this.IsDownloadInactive.Value = true;
     return (true, string.Empty);
