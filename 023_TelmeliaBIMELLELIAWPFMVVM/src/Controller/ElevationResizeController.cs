@@ -136,33 +136,33 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
 		/// </summary>
 		private static Dictionary<FieldDirection, HashSet<int>> GetUpdateFieldsByDirection(IReadOnlyCollection<ProfileElement> profileElements)
 		{
-			Dictionary<FieldDirection, HashSet<int>> dictionary = new Dictionary<FieldDirection, HashSet<int>>();
+			Dictionary<FieldDirection, HashSet<int>> fieldsByDirection = new Dictionary<FieldDirection, HashSet<int>>();
 			foreach (ProfileElement profileElement in profileElements)
 			{
-				Point origin = profileElement.StartConnection.Location.Origin;
-				Point origin2 = profileElement.EndConnection.Location.Origin;
-				Alignment alignment = AlignmentUtils.GetAlignment(origin, origin2);
+				Point startOrigin = profileElement.StartConnection.Location.Origin;
+				Point endOrigin = profileElement.EndConnection.Location.Origin;
+				Alignment alignment = AlignmentUtils.GetAlignment(startOrigin, endOrigin);
 				// AlignmentUtils reads an edge on an X grid line (a mullion) as Vertical: it moves the
 				// width fields at its X.
 				switch (alignment)
 				{
 				case Alignment.Vertical:
-					dictionary.AddNested(FieldDirection.Width, origin.X);
+					fieldsByDirection.AddNested(FieldDirection.Width, startOrigin.X);
 					break;
 				case Alignment.Horizontal:
-					dictionary.AddNested(FieldDirection.Height, origin.Y);
+					fieldsByDirection.AddNested(FieldDirection.Height, startOrigin.Y);
 					break;
 				case Alignment.Dual:
-					dictionary.AddNested(FieldDirection.Width, origin.X);
-					dictionary.AddNested(FieldDirection.Height, origin.Y);
-					dictionary.AddNested(FieldDirection.Width, origin2.X);
-					dictionary.AddNested(FieldDirection.Height, origin2.Y);
+					fieldsByDirection.AddNested(FieldDirection.Width, startOrigin.X);
+					fieldsByDirection.AddNested(FieldDirection.Height, startOrigin.Y);
+					fieldsByDirection.AddNested(FieldDirection.Width, endOrigin.X);
+					fieldsByDirection.AddNested(FieldDirection.Height, endOrigin.Y);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("alignment", alignment, null);
 				}
 			}
-			return dictionary;
+			return fieldsByDirection;
 		}
 		private static void AddDistance(Dictionary<int, int> updateDistances, int index, int distance)
 		{
