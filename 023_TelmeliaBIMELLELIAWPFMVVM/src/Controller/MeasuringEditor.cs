@@ -80,7 +80,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
                 return false;
             }
 
-            int maxIndex;
+            int previousDistance;
             
             if (isComplete)
             {
@@ -111,18 +111,18 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
             }
             
             // Holds the old distance of the last measured field, not an index.
-            maxIndex = axis[maxFlattenedLocation - 1].Distance;
+            previousDistance = axis[maxFlattenedLocation - 1].Distance;
             targetDictionary[maxFlattenedLocation - 1] = distanceValue;
                         
             // The neighbour after the boundary absorbs the change so the total length stays the
             // same; at the axis end the field before it is used instead.
             if (maxFlattenedLocation < axis.CurrentLength)
             {
-                targetDictionary[maxFlattenedLocation] = axis[maxFlattenedLocation].Distance + maxIndex - distanceValue ;
+                targetDictionary[maxFlattenedLocation] = axis[maxFlattenedLocation].Distance + previousDistance - distanceValue ;
             }
             else
             {
-                targetDictionary[maxFlattenedLocation - 2] = axis[maxFlattenedLocation - 2].Distance + maxIndex - distanceValue;
+                targetDictionary[maxFlattenedLocation - 2] = axis[maxFlattenedLocation - 2].Distance + previousDistance - distanceValue;
             }
             
             return true;
@@ -139,14 +139,14 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
         
         private static Range<int> GetSizeRestrictionPartialSingle(ConstructionSizeAxis axis, int targetField)
         {
-            Field dF1 = axis[targetField - 1];
-            Field dF2 = targetField < axis.CurrentLength ? axis[targetField] : axis[targetField - 2];
+            Field measuredField = axis[targetField - 1];
+            Field neighbourField = targetField < axis.CurrentLength ? axis[targetField] : axis[targetField - 2];
             
             // The boundary may move until the neighbour reaches its own constraint, so the upper
             // limit is the two distances added together minus the neighbour's constraint.
-            int upperLimit =  dF1.Distance + dF2.Distance - dF2.Constraint;
+            int upperLimit =  measuredField.Distance + neighbourField.Distance - neighbourField.Constraint;
 
-            return new Range<int>(dF1.Constraint, upperLimit);
+            return new Range<int>(measuredField.Constraint, upperLimit);
         }
         
         private static Range<int> GetSizeRestrictionPartialComplete(ConstructionSizeAxis axis, int targetField)
