@@ -120,158 +120,158 @@ public static class LiftAndSlideTypeHelper
                 // After Save returns, the stream's Position is left at the end of the written
                 // bytes. A consumer that reads from the current position has to set Position back
                 // to 0 first.
-                var ms = new MemoryStream();
+                var lift2Rails2RiFePng = new MemoryStream();
                 // The bitmap is re-encoded as PNG on every call, whatever format the resource was
                 // stored in. This means all arms hand out the same format.
-                Resources.LiftAndSlide2Rails2RiFe.Save(ms, ImageFormat.Png);
-                return ms;
+                Resources.LiftAndSlide2Rails2RiFe.Save(lift2Rails2RiFePng, ImageFormat.Png);
+                return lift2Rails2RiFePng;
             case LiftAndSlideType.Lift2Rails2FeLi:
-                var ms1 = new MemoryStream();
-                Resources.LiftAndSlide2Rails2FeLi.Save(ms1, ImageFormat.Png);
-                return ms1;
+                var lift2Rails2FeLiPng = new MemoryStream();
+                Resources.LiftAndSlide2Rails2FeLi.Save(lift2Rails2FeLiPng, ImageFormat.Png);
+                return lift2Rails2FeLiPng;
             case LiftAndSlideType.Lift2Rails2RiLe:
-                var ms2 = new MemoryStream();
-                Resources.LiftAndSlide2Rails2RiLe.Save(ms2, ImageFormat.Png);
-                return ms2;
+                var lift2Rails2RiLePng = new MemoryStream();
+                Resources.LiftAndSlide2Rails2RiLe.Save(lift2Rails2RiLePng, ImageFormat.Png);
+                return lift2Rails2RiLePng;
             case LiftAndSlideType.Lift2Rails2ReLi:
-                var ms3 = new MemoryStream();
-                Resources.LiftAndSlide2Rails2ReLi.Save(ms3, ImageFormat.Png);
-                return ms3;
+                var lift2Rails2ReLiPng = new MemoryStream();
+                Resources.LiftAndSlide2Rails2ReLi.Save(lift2Rails2ReLiPng, ImageFormat.Png);
+                return lift2Rails2ReLiPng;
             case LiftAndSlideType.Lift2Rails3FeRiFe:
-                var ms4 = new MemoryStream();
-                Resources.LiftAndSlide2Rails3FeRiFe.Save(ms4, ImageFormat.Png);
-                return ms4;
+                var lift2Rails3FeRiFePng = new MemoryStream();
+                Resources.LiftAndSlide2Rails3FeRiFe.Save(lift2Rails3FeRiFePng, ImageFormat.Png);
+                return lift2Rails3FeRiFePng;
             case LiftAndSlideType.Lift2Rails3FeLiFe:
-                var ms5 = new MemoryStream();
-                Resources.LiftAndSlide2Rails3FeLiFe.Save(ms5, ImageFormat.Png);
-                return ms5;
+                var lift2Rails3FeLiFePng = new MemoryStream();
+                Resources.LiftAndSlide2Rails3FeLiFe.Save(lift2Rails3FeLiFePng, ImageFormat.Png);
+                return lift2Rails3FeLiFePng;
             case LiftAndSlideType.Lift2Rails4FeLiRiFe:
-                var ms6 = new MemoryStream();
-                Resources.LiftAndSlide2Rails4FeLiRiFe.Save(ms6, ImageFormat.Png);
-                return ms6;
+                var lift2Rails4FeLiRiFePng = new MemoryStream();
+                Resources.LiftAndSlide2Rails4FeLiRiFe.Save(lift2Rails4FeLiRiFePng, ImageFormat.Png);
+                return lift2Rails4FeLiRiFePng;
             case LiftAndSlideType.Lift2Rails4ReLiRiLe:
-                var ms7 = new MemoryStream();
-                Resources.LiftAndSlide2Rails4ReLiRiLe.Save(ms7, ImageFormat.Png);
-                return ms7;
+                var lift2Rails4ReLiRiLePng = new MemoryStream();
+                Resources.LiftAndSlide2Rails4ReLiRiLe.Save(lift2Rails4ReLiRiLePng, ImageFormat.Png);
+                return lift2Rails4ReLiRiLePng;
             // The lift monorail layouts draw on resources whose names start with
             // LiftAndSlide2RailsMonorail, while their enum members start with LiftMonorail. The
             // names therefore do not line up one to one, and the mapping has to be followed arm by
             // arm.
             case LiftAndSlideType.LiftMonorail3FeLiFi:
-                var ms8 = new MemoryStream();
-                Resources.LiftAndSlide2RailsMonorail3FeLiFi.Save(ms8, ImageFormat.Png);
-                return ms8;
+                var liftMonorail3FeLiFiPng = new MemoryStream();
+                Resources.LiftAndSlide2RailsMonorail3FeLiFi.Save(liftMonorail3FeLiFiPng, ImageFormat.Png);
+                return liftMonorail3FeLiFiPng;
             case LiftAndSlideType.LiftMonorail3FiRiFe:
-                var ms9 = new MemoryStream();
-                Resources.LiftAndSlide2RailsMonorail3FiRiFe.Save(ms9, ImageFormat.Png);
-                return ms9;
+                var liftMonorail3FiRiFePng = new MemoryStream();
+                Resources.LiftAndSlide2RailsMonorail3FiRiFe.Save(liftMonorail3FiRiFePng, ImageFormat.Png);
+                return liftMonorail3FiRiFePng;
             case LiftAndSlideType.Lift3Rails3FaLmLi:
-                var ms10 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3FaLmLi.Save(ms10, ImageFormat.Png);
-                return ms10;
+                var lift3Rails3FaLmLiPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3FaLmLi.Save(lift3Rails3FaLmLiPng, ImageFormat.Png);
+                return lift3Rails3FaLmLiPng;
             case LiftAndSlideType.Lift3Rails3FiLmLa:
-                var ms11 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3FiLmLa.Save(ms11, ImageFormat.Png);
-                return ms11;
+                var lift3Rails3FiLmLaPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3FiLmLa.Save(lift3Rails3FiLmLaPng, ImageFormat.Png);
+                return lift3Rails3FiLmLaPng;
             case LiftAndSlideType.Lift3Rails3RaLmLi:
-                var ms12 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3RaLmLi.Save(ms12, ImageFormat.Png);
-                return ms12;
+                var lift3Rails3RaLmLiPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3RaLmLi.Save(lift3Rails3RaLmLiPng, ImageFormat.Png);
+                return lift3Rails3RaLmLiPng;
             case LiftAndSlideType.Lift3Rails3RaRmLi:
-                var ms13 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3RaRmLi.Save(ms13, ImageFormat.Png);
-                return ms13;
+                var lift3Rails3RaRmLiPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3RaRmLi.Save(lift3Rails3RaRmLiPng, ImageFormat.Png);
+                return lift3Rails3RaRmLiPng;
             case LiftAndSlideType.Lift3Rails3RiLmLa:
-                var ms14 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3RiLmLa.Save(ms14, ImageFormat.Png);
-                return ms14;
+                var lift3Rails3RiLmLaPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3RiLmLa.Save(lift3Rails3RiLmLaPng, ImageFormat.Png);
+                return lift3Rails3RiLmLaPng;
             case LiftAndSlideType.Lift3Rails3RiRmLa:
-                var ms15 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3RiRmLa.Save(ms15, ImageFormat.Png);
-                return ms15;
+                var lift3Rails3RiRmLaPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3RiRmLa.Save(lift3Rails3RiRmLaPng, ImageFormat.Png);
+                return lift3Rails3RiRmLaPng;
             case LiftAndSlideType.Lift3Rails3RaRmFi:
-                var ms16 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3RaRmFi.Save(ms16, ImageFormat.Png);
-                return ms16;
+                var lift3Rails3RaRmFiPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3RaRmFi.Save(lift3Rails3RaRmFiPng, ImageFormat.Png);
+                return lift3Rails3RaRmFiPng;
             case LiftAndSlideType.Lift3Rails3RiRmFa:
-                var ms17 = new MemoryStream();
-                Resources.LiftAndSlide3Rails3RiRmFa.Save(ms17, ImageFormat.Png);
-                return ms17;
+                var lift3Rails3RiRmFaPng = new MemoryStream();
+                Resources.LiftAndSlide3Rails3RiRmFa.Save(lift3Rails3RiRmFaPng, ImageFormat.Png);
+                return lift3Rails3RiRmFaPng;
             // From here on the slide layouts use their own Slide-prefixed resources. Lift and
             // slide variants of the same arrangement therefore show different pictures, even
             // though they share a tooltip.
             case LiftAndSlideType.Slide2Rails2RiFe:
-                var ms18 = new MemoryStream();
-                Resources.Slide2Rails2RiFe.Save(ms18, ImageFormat.Png);
-                return ms18;
+                var slide2Rails2RiFePng = new MemoryStream();
+                Resources.Slide2Rails2RiFe.Save(slide2Rails2RiFePng, ImageFormat.Png);
+                return slide2Rails2RiFePng;
             case LiftAndSlideType.Slide2Rails2FeLi:
-                var ms19 = new MemoryStream();
-                Resources.Slide2Rails2FeLi.Save(ms19, ImageFormat.Png);
-                return ms19;
+                var slide2Rails2FeLiPng = new MemoryStream();
+                Resources.Slide2Rails2FeLi.Save(slide2Rails2FeLiPng, ImageFormat.Png);
+                return slide2Rails2FeLiPng;
             case LiftAndSlideType.Slide2Rails2RiLe:
-                var ms20 = new MemoryStream();
-                Resources.Slide2Rails2RiLe.Save(ms20, ImageFormat.Png);
-                return ms20;
+                var slide2Rails2RiLePng = new MemoryStream();
+                Resources.Slide2Rails2RiLe.Save(slide2Rails2RiLePng, ImageFormat.Png);
+                return slide2Rails2RiLePng;
             case LiftAndSlideType.Slide2Rails2ReLi:
-                var ms21 = new MemoryStream();
-                Resources.Slide2Rails2ReLi.Save(ms21, ImageFormat.Png);
-                return ms21;
+                var slide2Rails2ReLiPng = new MemoryStream();
+                Resources.Slide2Rails2ReLi.Save(slide2Rails2ReLiPng, ImageFormat.Png);
+                return slide2Rails2ReLiPng;
             case LiftAndSlideType.Slide2Rails3FeRiFe:
-                var ms22 = new MemoryStream();
-                Resources.Slide2Rails3FeRiFe.Save(ms22, ImageFormat.Png);
-                return ms22;
+                var slide2Rails3FeRiFePng = new MemoryStream();
+                Resources.Slide2Rails3FeRiFe.Save(slide2Rails3FeRiFePng, ImageFormat.Png);
+                return slide2Rails3FeRiFePng;
             case LiftAndSlideType.Slide2Rails3FeLiFe:
-                var ms23 = new MemoryStream();
-                Resources.Slide2Rails3FeLiFe.Save(ms23, ImageFormat.Png);
-                return ms23;
+                var slide2Rails3FeLiFePng = new MemoryStream();
+                Resources.Slide2Rails3FeLiFe.Save(slide2Rails3FeLiFePng, ImageFormat.Png);
+                return slide2Rails3FeLiFePng;
             case LiftAndSlideType.Slide2Rails4FeLiRiFe:
-                var ms24 = new MemoryStream();
-                Resources.Slide2Rails4FeLiRiFe.Save(ms24, ImageFormat.Png);
-                return ms24;
+                var slide2Rails4FeLiRiFePng = new MemoryStream();
+                Resources.Slide2Rails4FeLiRiFe.Save(slide2Rails4FeLiRiFePng, ImageFormat.Png);
+                return slide2Rails4FeLiRiFePng;
             case LiftAndSlideType.Slide2Rails4ReLiRiLe:
-                var ms25 = new MemoryStream();
-                Resources.Slide2Rails4ReLiRiLe.Save(ms25, ImageFormat.Png);
-                return ms25;
+                var slide2Rails4ReLiRiLePng = new MemoryStream();
+                Resources.Slide2Rails4ReLiRiLe.Save(slide2Rails4ReLiRiLePng, ImageFormat.Png);
+                return slide2Rails4ReLiRiLePng;
             case LiftAndSlideType.Slide2RailsMonorail3FiRiFe:
-                var ms26 = new MemoryStream();
-                Resources.Slide2RailsMonorail3FiRiFe.Save(ms26, ImageFormat.Png);
-                return ms26;
+                var slide2RailsMonorail3FiRiFePng = new MemoryStream();
+                Resources.Slide2RailsMonorail3FiRiFe.Save(slide2RailsMonorail3FiRiFePng, ImageFormat.Png);
+                return slide2RailsMonorail3FiRiFePng;
             case LiftAndSlideType.Slide2RailsMonorail3FeLiFi:
-                var ms27 = new MemoryStream();
-                Resources.Slide2RailsMonorail3FeLiFi.Save(ms27, ImageFormat.Png);
-                return ms27;
+                var slide2RailsMonorail3FeLiFiPng = new MemoryStream();
+                Resources.Slide2RailsMonorail3FeLiFi.Save(slide2RailsMonorail3FeLiFiPng, ImageFormat.Png);
+                return slide2RailsMonorail3FeLiFiPng;
             case LiftAndSlideType.Slide3Rails3FaLmLi:
-                var ms28 = new MemoryStream();
-                Resources.Slide3Rails3FaLmLi.Save(ms28, ImageFormat.Png);
-                return ms28;
+                var slide3Rails3FaLmLiPng = new MemoryStream();
+                Resources.Slide3Rails3FaLmLi.Save(slide3Rails3FaLmLiPng, ImageFormat.Png);
+                return slide3Rails3FaLmLiPng;
             case LiftAndSlideType.Slide3Rails3FiLmLa:
-                var ms29 = new MemoryStream();
-                Resources.Slide3Rails3FiLmLa.Save(ms29, ImageFormat.Png);
-                return ms29;
+                var slide3Rails3FiLmLaPng = new MemoryStream();
+                Resources.Slide3Rails3FiLmLa.Save(slide3Rails3FiLmLaPng, ImageFormat.Png);
+                return slide3Rails3FiLmLaPng;
             case LiftAndSlideType.Slide3Rails3RaLmLi:
-                var ms30 = new MemoryStream();
-                Resources.Slide3Rails3RaLmLi.Save(ms30, ImageFormat.Png);
-                return ms30;
+                var slide3Rails3RaLmLiPng = new MemoryStream();
+                Resources.Slide3Rails3RaLmLi.Save(slide3Rails3RaLmLiPng, ImageFormat.Png);
+                return slide3Rails3RaLmLiPng;
             case LiftAndSlideType.Slide3Rails3RaRmLi:
-                var ms31 = new MemoryStream();
-                Resources.Slide3Rails3RaRmLi.Save(ms31, ImageFormat.Png);
-                return ms31;
+                var slide3Rails3RaRmLiPng = new MemoryStream();
+                Resources.Slide3Rails3RaRmLi.Save(slide3Rails3RaRmLiPng, ImageFormat.Png);
+                return slide3Rails3RaRmLiPng;
             case LiftAndSlideType.Slide3Rails3RiLmLa:
-                var ms32 = new MemoryStream();
-                Resources.Slide3Rails3RiLmLa.Save(ms32, ImageFormat.Png);
-                return ms32;
+                var slide3Rails3RiLmLaPng = new MemoryStream();
+                Resources.Slide3Rails3RiLmLa.Save(slide3Rails3RiLmLaPng, ImageFormat.Png);
+                return slide3Rails3RiLmLaPng;
             case LiftAndSlideType.Slide3Rails3RiRmLa:
-                var ms33 = new MemoryStream();
-                Resources.Slide3Rails3RiRmLa.Save(ms33, ImageFormat.Png);
-                return ms33;
+                var slide3Rails3RiRmLaPng = new MemoryStream();
+                Resources.Slide3Rails3RiRmLa.Save(slide3Rails3RiRmLaPng, ImageFormat.Png);
+                return slide3Rails3RiRmLaPng;
             case LiftAndSlideType.Slide3Rails3RaRmFi:
-                var ms34 = new MemoryStream();
-                Resources.Slide3Rails3RaRmFi.Save(ms34, ImageFormat.Png);
-                return ms34;
+                var slide3Rails3RaRmFiPng = new MemoryStream();
+                Resources.Slide3Rails3RaRmFi.Save(slide3Rails3RaRmFiPng, ImageFormat.Png);
+                return slide3Rails3RaRmFiPng;
             case LiftAndSlideType.Slide3Rails3RiRmFa:
-                var ms35 = new MemoryStream();
-                Resources.Slide3Rails3RiRmFa.Save(ms35, ImageFormat.Png);
-                return ms35;
+                var slide3Rails3RiRmFaPng = new MemoryStream();
+                Resources.Slide3Rails3RiRmFa.Save(slide3Rails3RiRmFaPng, ImageFormat.Png);
+                return slide3Rails3RiRmFaPng;
             // An undefined or newly added enum value fails loudly here instead of returning null.
             // This keeps null reserved to mean None.
             default:
