@@ -52,15 +52,15 @@ public sealed class SuiteSelectionViewModel : SelectionViewModel {
 		// Ordered by relative database file name so the list order does not depend on the order
 		// the model supplies.
 		foreach (SuiteDefinitionSelectionModel systemContainerItem in Model.SuiteDefinitionSelectionModels.OrderBy(systemContainerItem => systemContainerItem.SuiteDefinition.DataAccessorContainer.DatabaseFilenameRelative)) {
-			SuiteDefinition dfm = systemContainerItem.SuiteDefinition.Item;
+			SuiteDefinition suiteDefinition = systemContainerItem.SuiteDefinition.Item;
 
 			SelectionViewItem selectionViewItem = new SelectionViewItem {
 				Content = systemContainerItem,
 				IsVisible = true,
-				Name = dfm.Name,
+				Name = suiteDefinition.Name,
 				IsLocked = systemContainerItem.LockedByLicense,
-				ToolTip = dfm.Name,
-				ImageStream = dfm.CreatePictureStream()
+				ToolTip = suiteDefinition.Name,
+				ImageStream = suiteDefinition.CreatePictureStream()
 			};
 			// Locked items still get the handler, so Suite_Selected can explain which licence is
 			// missing instead of ignoring the click.
