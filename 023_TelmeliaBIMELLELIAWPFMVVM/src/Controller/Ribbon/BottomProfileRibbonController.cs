@@ -205,58 +205,58 @@ public sealed class BottomProfileRibbonController : RibbonController<RibbonCombo
     private IReadOnlyList<ProfileSelectionItem<ProfileCombination>> GenerateProfileSelectionItems(Dictionary<ProfileCombination, SectionInstance> possibilities)
     {
         var dataAccessor = Content.Construction.ElevationGridPayload.SystemContainer.Suite.DataAccessorContainer.DataAccessor;
-        var list = new List<ProfileSelectionItem<ProfileCombination>>();
+        var profileSelectionItems = new List<ProfileSelectionItem<ProfileCombination>>();
         foreach (var possibility in possibilities)
         {
-            var key = possibility.Key;
-            var value = possibility.Value;
+            var profileCombination = possibility.Key;
+            var sectionInstance = possibility.Value;
             ProfileSelectionItem<ProfileCombination> item;
-            switch (key.ProfileType)
+            switch (profileCombination.ProfileType)
             {
                 case TypeOfProfile.Rabbet:
                 {
                     var translatedText = new TranslatedText(() => GlobalTranslation.Instance.Tx("Rahmen umlaufend", 900, 917));
                     var descriptionItems = new List<ProfileSelectionDescription> { new ProfileSelectionDescription(translatedText, TranslatedText.Nulled, TranslatedText.Nulled) };
-                    item = new ProfileSelectionItem<ProfileCombination>(key, descriptionItems, translatedText.Text);
+                    item = new ProfileSelectionItem<ProfileCombination>(profileCombination, descriptionItems, translatedText.Text);
                     // A frame entry has no profile drawing, so its tooltip is turned off.
                     item.ToolTip.IsAvailable.Value = false;
                     break;
                 }
                 case TypeOfProfile.Sash:
                 {
-                    var source = new List<ProfileSelectionDescription>();
-                    if (TryCreateProfileItemText(dataAccessor, value, ProfileUsageType.Floor, out var floorDescription))
+                    var descriptions = new List<ProfileSelectionDescription>();
+                    if (TryCreateProfileItemText(dataAccessor, sectionInstance, ProfileUsageType.Floor, out var floorDescription))
                     {
-                        source.Add(floorDescription);
+                        descriptions.Add(floorDescription);
                     }
 
-                    if (TryCreateProfileItemText(dataAccessor, value, ProfileUsageType.CoumpoundThreshold, out var thresholdDescription))
+                    if (TryCreateProfileItemText(dataAccessor, sectionInstance, ProfileUsageType.CoumpoundThreshold, out var thresholdDescription))
                     {
-                        source.Add(thresholdDescription);
+                        descriptions.Add(thresholdDescription);
                     }
 
-                    if (TryCreateProfileItemText(dataAccessor, value, ProfileUsageType.Wing, out var wingDescription))
+                    if (TryCreateProfileItemText(dataAccessor, sectionInstance, ProfileUsageType.Wing, out var wingDescription))
                     {
-                        source.Add(wingDescription);
+                        descriptions.Add(wingDescription);
                     }
 
                     // Parts are joined in the order floor, threshold, wing, e.g. "Bodenabschluss:
                     // X / Flügel: Y". Missing usages are left out.
-                    var text = string.Join(" / ", source.Select(description => description.ProfileName.Text).ToList());
-                    item = new ProfileSelectionItem<ProfileCombination>(key, source, text);
-                    var transformedBlocks = GetTransformedBlock(dataAccessor, value).SelectMany(block => block.Elements).ToList();
+                    var itemText = string.Join(" / ", descriptions.Select(description => description.ProfileName.Text).ToList());
+                    item = new ProfileSelectionItem<ProfileCombination>(profileCombination, descriptions, itemText);
+                    var transformedBlocks = GetTransformedBlock(dataAccessor, sectionInstance).SelectMany(block => block.Elements).ToList();
                     item.ToolTip.SetSectionBlocks(transformedBlocks);
                     break;
                 }
                 default:
                     // Only frame and sash combinations are expected.
-                    throw new ArgumentOutOfRangeException("TypeOfProfile", key.ProfileType, null);
+                    throw new ArgumentOutOfRangeException("TypeOfProfile", profileCombination.ProfileType, null);
             }
 
-            list.Add(item);
+            profileSelectionItems.Add(item);
         }
 
-        return list;
+        return profileSelectionItems;
     }
 
     private IReadOnlyList<Block> GetTransformedBlock(IDataAccessor dataAccessor, SectionInstance sectionInstance)
@@ -287,14 +287,14 @@ public sealed class BottomProfileRibbonController : RibbonController<RibbonCombo
     {
         // An out parameter must be assigned. Callers read it only when true is returned.
         profileSelectionDescription = null!;
-        var source = sectionInstance.Section.BlockRefs.Where(blockRef => blockRef.ProfileUsageType == profileUsageType).ToList();
-        if (source.Count == 0)
+        var blockRefs = sectionInstance.Section.BlockRefs.Where(blockRef => blockRef.ProfileUsageType == profileUsageType).ToList();
+        if (blockRefs.Count == 0)
         {
             return false;
         }
 
         // Only the first block reference with this usage type is described.
-        var block = dataAccessor.GetBlockBy(source[0].BlockId);
+        var block = dataAccessor.GetBlockBy(blockRefs[0].BlockId);
         var nameText = new TranslatedText(block.Name.Trim);
         var descriptionText = new TranslatedText(block.Description.Trim);
         TranslatedText prefixText = profileUsageType switch
