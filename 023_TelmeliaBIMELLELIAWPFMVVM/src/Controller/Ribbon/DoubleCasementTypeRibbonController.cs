@@ -260,11 +260,9 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller.Ribbon
                 .SelectMany(item => item)
                 .ToHashSet();
 
-            var result = doubleCasementTypes
+            return doubleCasementTypes
                 .Where(doubleCasementType => ContainsDoubleCasementType(sashTypesPossible, doubleCasementType))
                 .ToList();
-
-            return result;
         }
 
         private static bool ContainsDoubleCasementType(IReadOnlyCollection<SashType> sashTypesPossible, DoubleCasementType doubleCasementType)
