@@ -81,7 +81,7 @@ public static class ColorSettingsApplicator
 
         // Preference order: same RGB, type and display name; then RGB and type; then RGB alone.
         // For example, two entries sharing one hex are told apart by name.
-        var looseMatch1 = colors.FirstOrDefault(currentColor =>
+        var fullMatch = colors.FirstOrDefault(currentColor =>
         {
             if (currentColor.DatabaseColor.Color.Equals(descriptionColor))
             {
@@ -92,7 +92,7 @@ public static class ColorSettingsApplicator
             return false;
         });
 
-        var looseMatch2 = colors.FirstOrDefault(currentColor =>
+        var rgbAndTypeMatch = colors.FirstOrDefault(currentColor =>
         {
             if (currentColor.DatabaseColor.Color.Equals(descriptionColor))
                 return (int)currentColor.ModelColorType == fromDescription.ColorType;
@@ -100,12 +100,12 @@ public static class ColorSettingsApplicator
             return false;
         });
 
-        var noMatch = colors.FirstOrDefault(currentColor =>
+        var rgbMatch = colors.FirstOrDefault(currentColor =>
         {
             return currentColor.DatabaseColor.Color.Equals(descriptionColor);
         });
 
-        var foundColorSetting = looseMatch1 ?? looseMatch2 ?? noMatch;
+        var foundColorSetting = fullMatch ?? rgbAndTypeMatch ?? rgbMatch;
         // When no entry has the same RGB, null is passed on; the result of TrySetColor is ignored.
         toConstruction.ColorSelection.TrySetColor(selectionType, foundColorSetting!);
     }
