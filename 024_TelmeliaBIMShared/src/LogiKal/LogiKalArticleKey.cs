@@ -32,8 +32,8 @@ namespace Telmelia.BIM.Shared.LogiKal
 
         public override bool Equals(object obj)
         {
-            if (!(obj is LogiKalArticleKey lkaObj)) return false;
-            return Equals(lkaObj);
+            if (!(obj is LogiKalArticleKey articleKey)) return false;
+            return Equals(articleKey);
         }
 
         public bool Equals(LogiKalArticleKey other)

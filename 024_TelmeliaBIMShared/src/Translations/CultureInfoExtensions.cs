@@ -30,10 +30,10 @@ namespace Telmelia.BIM.Shared.Translations
         {
             if (cultureInfo == null) throw new ArgumentNullException(nameof(cultureInfo));
 
-            var title = ToNeutralCulture(cultureInfo);
+            var neutralCulture = ToNeutralCulture(cultureInfo);
             // Example for "de-AT": "Deutsch (German)", so every regional variant shares its
             // language's label.
-            return $"{title.NativeName} ({title.EnglishName})";
+            return $"{neutralCulture.NativeName} ({neutralCulture.EnglishName})";
         }
     }
 }

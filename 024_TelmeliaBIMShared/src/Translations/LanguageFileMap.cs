@@ -118,11 +118,11 @@ namespace Telmelia.BIM.Shared.Translations
             if (namespaceName == null) throw new ArgumentNullException(nameof(namespaceName));
             if (cultureInfo == null) throw new ArgumentNullException(nameof(cultureInfo));
 
-            var result = GetRelativeLanguageFileName(cultureInfo, neutralCultureInvariant);
-            if (result != null)
+            var relativeFileName = GetRelativeLanguageFileName(cultureInfo, neutralCultureInvariant);
+            if (relativeFileName != null)
             {
                 // Example: namespace "App" and "en" give "App.en.lproj.Localizable.strings".
-                return namespaceName + "." + result;
+                return namespaceName + "." + relativeFileName;
             }
 
             return null;

@@ -38,7 +38,7 @@ namespace Telmelia.BIM.Shared.Translations
         {
             if (cultureInfos == null) throw new ArgumentNullException(nameof(cultureInfos));
 
-            var result = new List<Stream>();
+            var translationStreams = new List<Stream>();
             foreach (var cultureInfo in cultureInfos)
             {
                 if (cultureInfo == null)
@@ -54,17 +54,17 @@ namespace Telmelia.BIM.Shared.Translations
 
                 if (GetTranslationStream(cultureInfo, out var stream))
                 {
-                    result.Add(stream);
+                    translationStreams.Add(stream);
                 }
             }
 
-            if (result.Count == 0)
+            if (translationStreams.Count == 0)
             {
                 ApplyDefaultLanguage();
                 return;
             }
 
-            _translator.ApplyLanguages(result.ToArray());
+            _translator.ApplyLanguages(translationStreams.ToArray());
         }
 
         /// <summary>
