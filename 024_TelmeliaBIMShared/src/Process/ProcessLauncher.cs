@@ -108,8 +108,7 @@ namespace Telmelia.BIM.Shared.Process
             // Empty lines and the null that marks the end of a stream are not logged.
             if (string.IsNullOrEmpty(e.Data)) return;
 
-            var add = $"Received from process ({process.Id}) the following message:{Environment.NewLine}{e.Data}";
-            _logger.AddMessage(add);
+            _logger.AddMessage($"Received from process ({process.Id}) the following message:{Environment.NewLine}{e.Data}");
         }
 
         private void OnErrorDataReceived(object sender, DataReceivedEventArgs e)
@@ -118,8 +117,7 @@ namespace Telmelia.BIM.Shared.Process
 
             if (string.IsNullOrEmpty(e.Data)) return;
 
-            var add = $"Received from process ({process.Id}) the following error:{Environment.NewLine}{e.Data}";
-            _logger.AddMessage(add);
+            _logger.AddMessage($"Received from process ({process.Id}) the following error:{Environment.NewLine}{e.Data}");
         }
     }
 }
