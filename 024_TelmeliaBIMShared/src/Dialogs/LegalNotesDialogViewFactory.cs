@@ -18,14 +18,14 @@ namespace Telmelia.BIM.Shared.Dialogs
             // show without one.
             if (legalNotesDialogViewData == null) throw new ArgumentNullException(nameof(legalNotesDialogViewData));
 
-            LegalNotesDialogView result = new LegalNotesDialogView
+            LegalNotesDialogView view = new LegalNotesDialogView
             {
                 DataContext = legalNotesDialogViewData
             };
 
             // Blocks until the window closes and returns the window's own dialog result, which can
             // be null when it is closed without a result.
-            return result.ShowDialog();
+            return view.ShowDialog();
         }
     }
 }
