@@ -157,14 +157,10 @@ namespace Telmelia.BIM.Revit.PluginHandler.ElementSelection
 				}
 				finally
 				{
-					DeleteObject(hBitmap);
+					Telmelia.BIM.Shared.NativeMethods.GdiNativeMethods.DeleteObject(hBitmap);
 				}
 			}
 		}
-
-		[DllImport("gdi32.dll")]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		private static extern bool DeleteObject(IntPtr hObject);
 
 		public string ImageDescription
 		{

@@ -2,13 +2,13 @@
 
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Telmelia.BIM.Revit.Core;
 using Telmelia.BIM.Revit.Dialogs.Properties;
+using Telmelia.BIM.Shared.Windows;
 
 namespace Telmelia.BIM.Revit.Dialogs.Shared;
 
@@ -54,22 +54,9 @@ public static class ImageHelper
 	/// </summary>
 	private static ImageSource AsImageSource(this Bitmap bitmap)
 	{
-		var hBitmap = bitmap.GetHbitmap();
-		try
+		using (bitmap)
 		{
-			return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
-				IntPtr.Zero,
-				Int32Rect.Empty,
-				BitmapSizeOptions.FromEmptyOptions());
-		}
-		finally
-		{
-			DeleteObject(hBitmap);
-			bitmap.Dispose();
+			return BitmapSourceFactory.Create(bitmap);
 		}
 	}
-
-	[DllImport("gdi32.dll")]
-	[return: MarshalAs(UnmanagedType.Bool)]
-	private static extern bool DeleteObject(IntPtr hObject);
 }

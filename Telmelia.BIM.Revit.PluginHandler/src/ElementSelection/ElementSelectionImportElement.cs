@@ -183,21 +183,11 @@ public sealed class ElementSelectionImportElement : ElementSelectionData
 
         // GetHbitmap creates a GDI bitmap that is deleted once the pixels are copied, and the
         // System.Drawing bitmap is disposed afterwards.
-        var hBitmap = systemDrawingBitmap.GetHbitmap();
-        try
+        using (systemDrawingBitmap)
         {
-            return global::System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, global::System.IntPtr.Zero, global::System.Windows.Int32Rect.Empty, global::System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-        }
-        finally
-        {
-            DeleteObject(hBitmap);
-            systemDrawingBitmap.Dispose();
+            return Shared.Windows.BitmapSourceFactory.Create(systemDrawingBitmap);
         }
     }
-
-    [global::System.Runtime.InteropServices.DllImport("gdi32.dll")]
-    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Bool)]
-    private static extern bool DeleteObject(global::System.IntPtr hObject);
 
     public string ImageDescription
     {
