@@ -633,7 +633,7 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
                                     return false;
                                 }
 
-                                if (!ShowElevationUiModal(elevationUi, _targetFormHandle))
+                                if (!ShowElevationUiModal(elevationUi, _targetFormHandle, true))
                                 {
                                     return false;
                                 }
@@ -1090,11 +1090,6 @@ namespace Telmelia.BIM.Revit.LogiDll.Server.Api.V3
                     }
                 }
             }
-        }
-
-        private static bool ShowElevationUiModal(IElevationUi elevationUi, IntPtr targetFormHandle)
-        {
-            return ShowElevationUiModal(elevationUi, targetFormHandle, true);
         }
 
         private static bool ShowElevationUiModal(IElevationUi elevationUi, IntPtr targetFormHandle, bool deleteOnFail)
