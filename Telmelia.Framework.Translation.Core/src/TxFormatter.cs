@@ -18,8 +18,7 @@ namespace Telmelia.Framework.Translation.Core
             var sb = new StringBuilder(template.Length);
             for (int i = 0; i < template.Length; i++)
             {
-                // A '#' with no digits after it is dropped from the output, because only the else
-                // branch appends template characters.
+                // A '#' with no digits after it is written as it stands.
                 if (template[i] == '#')
                 {
                     var argIndexText = GetNumberText(template, i + 1);
@@ -47,6 +46,10 @@ namespace Telmelia.Framework.Translation.Core
                         // with formatProvider rather than the current culture.
                         FormattableString replacement = $"{arg}";
                         sb.Append(replacement.ToString(formatProvider));
+                    }
+                    else
+                    {
+                        sb.Append('#');
                     }
                 }
                 else

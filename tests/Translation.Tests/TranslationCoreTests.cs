@@ -124,7 +124,7 @@ public sealed class TranslationCoreTests : IDisposable
     [InlineData("#1 und #2", "a und b")]
     [InlineData("#2#1", "ba")]
     [InlineData("#3 und #0", "#3 und #0")]
-    [InlineData("100# Prozent", "100 Prozent")]
+    [InlineData("100# Prozent", "100# Prozent")]
     public void PlaceholdersAreFilledByNumber(string template, string expected)
     {
         Assert.Equal(expected, TxFormatter.Format(template, null, "a", "b"));
