@@ -43,6 +43,12 @@ namespace Telmelia.BIM.Gdx.Tests
                 new Point3D(10, -20, 0), new Point3D(10, 20, 0), Point3D.ZeroPoint3D, arc, true, 1e-7);
 
             Assert.Equal(new Point3D(10, -10, 0), Assert.Single(hits));
+
+            // The same arc starting at (100,50): its vectors are relative to that start.
+            var movedHits = IntersectionCalculator.GetIntersectionsLineArc(
+                new Point3D(110, 30, 0), new Point3D(110, 70, 0), new Point3D(100, 50, 0), arc, true, 1e-7);
+
+            Assert.Equal(new Point3D(110, 40, 0), Assert.Single(movedHits));
         }
 
         [Fact]

@@ -83,12 +83,12 @@ namespace Telmelia.BIM.Gdx.Provider
             if (arcSegment == null)
                 throw new ArgumentNullException(nameof(arcSegment));
 
-            // This is the distance of the arc start point from the origin, and it is subtracted
-            // from the arc radius to get the circle radius passed on.
-            double startPointRadius = (Point3D.ZeroPoint3D - arcStartPoint).Length;
+            // The arc's vectors are relative to its start point: the circle is centred at the start
+            // point plus the vector to the circumcenter, and the hits are checked from there.
+            Vector3D toStartPoint = Point3D.ZeroPoint3D - arcStartPoint;
 
-            var intersections = GetIntersectionsLineCircle(lineStart, lineEnd, arcSegment.Radius - startPointRadius,
-                arcSegment.ToCircumcenter.ToPoint3D(), shouldLieOnLineSegment, epsilon);
+            var intersections = GetIntersectionsLineCircle(lineStart, lineEnd, arcSegment.Radius,
+                arcStartPoint + arcSegment.ToCircumcenter, shouldLieOnLineSegment, epsilon);
 
             if (intersections.Count == 0)
                 return new List<Point3D>();
@@ -97,7 +97,7 @@ namespace Telmelia.BIM.Gdx.Provider
 
             // Each circle hit is kept only if it lies on the arc as seen from arcStartPoint; the
             // order of the circle result is kept.
-            bool isStartAt = arcSegment.IsPointOnSegment(arcStartPoint, intersections[0], out _);
+            bool isStartAt = arcSegment.IsPointOnSegment(Point3D.ZeroPoint3D, intersections[0] + toStartPoint, out _);
             if (intersections.Count < 2)
             {
                 if (isStartAt)
@@ -105,7 +105,7 @@ namespace Telmelia.BIM.Gdx.Provider
             }
             else
             {
-                bool isEndAt = arcSegment.IsPointOnSegment(arcStartPoint, intersections[1], out _);
+                bool isEndAt = arcSegment.IsPointOnSegment(Point3D.ZeroPoint3D, intersections[1] + toStartPoint, out _);
                 if (isStartAt && isEndAt)
                     result = intersections;
                 else if (isStartAt)

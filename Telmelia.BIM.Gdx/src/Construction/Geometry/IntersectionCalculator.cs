@@ -97,17 +97,13 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
                 throw new ArgumentNullException(nameof(arcSegment));
             }
 
-            // make a copy of the line, replace the arc start point by the origin, and set the radius to be smaller by the
-            // delta between old and new start point
+            // the arc's vectors are relative to its start point: the circle is centred at the start point plus the
+            // vector to the circumcenter and keeps the arc's radius, and the hits are checked against the span from there
             Vector3D toStartPoint  = Point3D.ZeroPoint3D - arcStartPoint;
-            var startPointDelta = toStartPoint.Length;
             var lineStartLocal = lineStart;
             var lineEndLocal = lineEnd;
-            // The radius is reduced by the start point's distance from the origin; with the start
-            // at the origin it stays unchanged.
-            var localRadius = arcSegment.Radius - startPointDelta;
-            toStartPoint = arcSegment.ToCircumcenter;
-            var circleCenter = toStartPoint.ToPoint3D();
+            var localRadius = arcSegment.Radius;
+            var circleCenter = arcStartPoint + arcSegment.ToCircumcenter;
 
             // do intersection with the full circle
             List<Point3D> intersections = GetIntersectionsLineCircle(lineStartLocal, lineEndLocal, localRadius, circleCenter,
@@ -121,7 +117,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
             var resultList = new List<Point3D>();
             // Each circle hit is checked against the span separately, so one, both or neither may
             // be kept.
-            var intersectionIsOnSpan = arcSegment.IsPointOnSegment(arcStartPoint, intersections[0], out var _);
+            var intersectionIsOnSpan = arcSegment.IsPointOnSegment(Point3D.ZeroPoint3D, intersections[0] + toStartPoint, out var _);
             if (intersections.Count < 2)
             {
                 if (intersectionIsOnSpan)
@@ -131,7 +127,7 @@ namespace Telmelia.BIM.Gdx.Construction.Geometry
             }
             else
             {
-                var secondIntersectionIsOnSpan = arcSegment.IsPointOnSegment(arcStartPoint, intersections[1], out var _);
+                var secondIntersectionIsOnSpan = arcSegment.IsPointOnSegment(Point3D.ZeroPoint3D, intersections[1] + toStartPoint, out var _);
 
                 if (intersectionIsOnSpan && secondIntersectionIsOnSpan)
                 {
