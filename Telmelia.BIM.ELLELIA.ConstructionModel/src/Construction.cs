@@ -118,11 +118,12 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel
             TransactionHandler.RequirePending();
             using (TransactionHandler.CreateScoped("Clear GridElement"))
             {
-                // This also disposes the root grid's subscription, so it is subscribed again after
-                // clearing. Otherwise later changes would stop raising notifications.
+                // The grid is cleared while its subscription still reports the removals. Disposing
+                // also ends the root grid's subscription, so it is subscribed again after clearing.
+                // Otherwise later changes would stop raising notifications.
+                _rootGrid.Clear();
                 _elements.Values.DisposeAll();
                 _elements.Clear();
-                _rootGrid.Clear();
                 _elements.Add(_rootGrid, _rootGrid.Subscribe(_elementNotificator));
                 TransactionHandler.Commit();
             }

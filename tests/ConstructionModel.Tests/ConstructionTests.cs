@@ -131,6 +131,21 @@ namespace Telmelia.BIM.ELLELIA.ConstructionModel.Tests
         }
 
         [Fact]
+        public void ANewElevationReportsTheFormerElementsRemoved()
+        {
+            var construction = CreateConstruction(1, 2, 1200, 700);
+            var formerCount = construction.RootGrid.Elements.Count();
+            var notifications = new Recorder();
+            using (construction.TransactionHandler.Subscribe(notifications))
+            {
+                Assert.Equal(ChangeInformationType.Changed,
+                    new CreateElevationConstructionCommand(construction, SystemContainer, 1, 1, 1480, 1230, false).Execute());
+            }
+
+            Assert.Equal(formerCount, notifications.Values.Count(value => value == ConstructionNotification.RemovedElement));
+        }
+
+        [Fact]
         public void ClipboardPastesTheCopiedInsertionOntoAnother()
         {
             var construction = CreateConstruction(1, 2, 1200, 700);
