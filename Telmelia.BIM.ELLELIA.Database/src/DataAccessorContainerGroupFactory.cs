@@ -107,10 +107,11 @@ namespace Telmelia.BIM.ELLELIA.Database
             if (to == null) { throw new ArgumentNullException(nameof(to)); }
             // Capacity of 1024 gives the native call room to write the result path.
             var stringBuilder = new StringBuilder(1024);
-            // The zero flags tell the native call that both paths are files, not directories.
+            // FILE_ATTRIBUTE_DIRECTORY (0x10) tells the native call that "from" is the root folder;
+            // the zero flag tells it that "to" is a file.
             try
             {
-                if (!ShlwApiNativeMethods.PathRelativePathTo(stringBuilder, from, 0, to, 0))
+                if (!ShlwApiNativeMethods.PathRelativePathTo(stringBuilder, from, 0x10, to, 0))
                 {
                     return null;
                 }
@@ -123,15 +124,15 @@ namespace Telmelia.BIM.ELLELIA.Database
             return stringBuilder.ToString();
         }
         /// <summary>
-        /// What PathRelativePathTo gives for two file paths: the folder of "from" (up to its last
-        /// separator) and "to" compared part by part ignoring case, ".\" or "..\" per folder left,
+        /// What PathRelativePathTo gives from a folder to a file: the folder "from" and "to"
+        /// compared part by part ignoring case, ".\" or "..\" per folder left,
         /// backslash separators, and null when the paths have no common root.
         /// </summary>
         [return: MaybeNull]
         private static String GetRelativePathManaged(String from, String to)
         {
             var separators = new[] { '\\', '/' };
-            var fromParts = from.Substring(0, Math.Max(0, from.LastIndexOfAny(separators))).Split(separators).Where((part, index) => index == 0 || part.Length > 0).ToArray();
+            var fromParts = from.Split(separators).Where((part, index) => index == 0 || part.Length > 0).ToArray();
             var toParts = to.Split(separators).Where((part, index) => index == 0 || part.Length > 0).ToArray();
             var common = 0;
             while (common < fromParts.Length && common < toParts.Length - 1 && String.Equals(fromParts[common], toParts[common], StringComparison.OrdinalIgnoreCase))

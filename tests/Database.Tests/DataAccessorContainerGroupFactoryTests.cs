@@ -32,8 +32,9 @@ namespace Telmelia.BIM.ELLELIA.Database.Tests
             Assert.All(containers, c => Assert.Equal(new[] { "AL70 Window", "AL75 Door" },
                 c.DataAccessor.GetSuiteDefinitions().Select(s => s.Name).ToArray()));
 
-            // The same file under the same root gets the same identifier on the next load.
-            using var again = new DataAccessorContainerGroupFactory(false).CreateFromDirectory(_root + Path.DirectorySeparatorChar);
+            // The same file under the same root gets the same identifier on the next load, also when
+            // the root comes without the closing separator (the section viewer's folder dialog).
+            using var again = new DataAccessorContainerGroupFactory(false).CreateFromDirectory(_root);
             Assert.Equal(containers.Select(c => c.UniqueIdentifier), again.DataAccessorContainers.Keys);
         }
 
