@@ -33,12 +33,12 @@ public static class ImageFactory
         using (var surface = SkiaSharp.SKSurface.Create(
                    new SkiaSharp.SKImageInfo(scale * (((int) boundingBox.Width) + borderOffset * 2), scale * (((int) boundingBox.Height) + borderOffset * 2))))
         {
-            // The origin offsets shift the bounding box into the surface and are given in pixels,
-            // so they are multiplied by scale as well.
+            // The origin offsets shift the bounding box into the surface, inside the border, and are
+            // given in pixels, so they are multiplied by scale as well.
             var coordinateSystem = new RenderCoordinateSystem(
                 scale,
-                (boundingBox.Width - boundingBox.P1.X) * scale,
-                (boundingBox.Height + boundingBox.P0.Y) * scale);
+                (boundingBox.Width - boundingBox.P1.X + borderOffset) * scale,
+                (boundingBox.Height + boundingBox.P0.Y + borderOffset) * scale);
 
 
             var shaderStorage = new Dictionary<Guid, SkiaSharp.SKShader>();

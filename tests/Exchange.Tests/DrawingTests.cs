@@ -74,6 +74,12 @@ namespace Telmelia.BIM.ELLELIA.Exchange.Tests
             Assert.Equal(255, pixel.A);
             Assert.Equal(leftBar.Color.ToArgb() & 0xFFFFFF, pixel.ToArgb() & 0xFFFFFF);
             Assert.Equal(0, bitmap.GetPixel(200, 399).A);
+
+            // At a fixed scale (the report's cross sections) the drawing stands inside the border.
+            using var scaled = ImageFactory.ExportAsBitmapByScale(elements, 20, 1);
+            var scaledY = (int)(bounds.P1.Y - middle.Y) + 20;
+            Assert.Equal(leftBar.Color.ToArgb() & 0xFFFFFF, scaled.GetPixel((int)(middle.X - bounds.P0.X) + 20, scaledY).ToArgb() & 0xFFFFFF);
+            Assert.Equal(0, scaled.GetPixel(10, scaledY).A);
         }
 
         [Fact]
