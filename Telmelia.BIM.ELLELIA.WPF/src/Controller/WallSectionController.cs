@@ -68,11 +68,18 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
                 WallSectionTemplateSettings newWallSectionTemplateSettings = viewModel.WallSectionViewData.WallSectionConfiguration.Clone();
 
                 // The payload is replaced by a copy through with, not changed in place, so the
-                // construction sees the new value.
+                // construction sees the new value. The sill values the dialog does not edit stay.
                 _construction.ElevationGridPayload = elevationGridPayload with
                 {
                     WallInformation = WallSectionConverter.CreateWallInformation(newWallSectionTemplateSettings),
-                    SillInformation = WallSectionConverter.CreateSillInformation(newWallSectionTemplateSettings)
+                    SillInformation = WallSectionConverter.CreateSillInformation(newWallSectionTemplateSettings) with
+                    {
+                        OffsetDepth = elevationGridPayload.SillInformation.OffsetDepth,
+                        OffsetHeight = elevationGridPayload.SillInformation.OffsetHeight,
+                        LedgeThickness = elevationGridPayload.SillInformation.LedgeThickness,
+                        LedgeMounting = elevationGridPayload.SillInformation.LedgeMounting,
+                        LedgeDrip = elevationGridPayload.SillInformation.LedgeDrip
+                    }
                 };
                 _construction.TransactionHandler.Commit();
             }
