@@ -72,14 +72,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.Controller
                 _construction.ElevationGridPayload = elevationGridPayload with
                 {
                     WallInformation = WallSectionConverter.CreateWallInformation(newWallSectionTemplateSettings),
-                    SillInformation = WallSectionConverter.CreateSillInformation(newWallSectionTemplateSettings) with
-                    {
-                        OffsetDepth = elevationGridPayload.SillInformation.OffsetDepth,
-                        OffsetHeight = elevationGridPayload.SillInformation.OffsetHeight,
-                        LedgeThickness = elevationGridPayload.SillInformation.LedgeThickness,
-                        LedgeMounting = elevationGridPayload.SillInformation.LedgeMounting,
-                        LedgeDrip = elevationGridPayload.SillInformation.LedgeDrip
-                    }
+                    SillInformation = WallSectionConverter.CreateSillInformation(newWallSectionTemplateSettings, elevationGridPayload.SillInformation)
                 };
                 _construction.TransactionHandler.Commit();
             }

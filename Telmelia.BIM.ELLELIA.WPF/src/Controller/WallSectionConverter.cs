@@ -74,23 +74,24 @@ public static class WallSectionConverter
     }
 
     /// <summary>
-    /// The template holds only ledge availability, tilt and depth and the profile fields, so a
-    /// round trip through it drops every other sill value.
+    /// The template holds only ledge availability, tilt and depth and the profile fields; every
+    /// other sill value is taken from <paramref name="otherValues"/>.
     /// </summary>
-    public static ConstructionModel.ExternalData.SillInformation CreateSillInformation(WallSectionTemplateSettings wallSectionConfiguration)
+    public static ConstructionModel.ExternalData.SillInformation CreateSillInformation(WallSectionTemplateSettings wallSectionConfiguration,
+        ConstructionModel.ExternalData.SillInformation otherValues)
     {
         if (wallSectionConfiguration == null) throw new ArgumentNullException(nameof(wallSectionConfiguration));
 
         // Offset depth and height, ledge thickness, mounting and drip are not stored in the
-        // template, so they are taken from SillInformation.Empty instead.
-        return new ConstructionModel.ExternalData.SillInformation(ConstructionModel.ExternalData.SillInformation.Empty.OffsetDepth,
-                                          ConstructionModel.ExternalData.SillInformation.Empty.OffsetHeight,
+        // template, so they are taken from otherValues instead.
+        return new ConstructionModel.ExternalData.SillInformation(otherValues.OffsetDepth,
+                                          otherValues.OffsetHeight,
                                           wallSectionConfiguration.SillLedgeAvailable,
-                                          ConstructionModel.ExternalData.SillInformation.Empty.LedgeThickness,
+                                          otherValues.LedgeThickness,
                                           wallSectionConfiguration.SillLedgeTilt,
                                           wallSectionConfiguration.SillLedgeDepth,
-                                          ConstructionModel.ExternalData.SillInformation.Empty.LedgeMounting,
-                                          ConstructionModel.ExternalData.SillInformation.Empty.LedgeDrip,
+                                          otherValues.LedgeMounting,
+                                          otherValues.LedgeDrip,
                                           wallSectionConfiguration.SillProfileAvailable,
                                           wallSectionConfiguration.SillProfileDepth,
                                           wallSectionConfiguration.SillProfileHeight);

@@ -317,7 +317,7 @@ namespace Telmelia.BIM.ELLELIA.WPF.MVVM.ViewModels
             // Builds the preview from scratch on each call; when UseSill is false an empty sill is
             // passed, so sill values stay in the settings but are not drawn.
             WallInformation wallInformation = WallSectionConverter.CreateWallInformation(_wallSectionConfiguration);
-            SillInformation sillInformation = UseSill ? WallSectionConverter.CreateSillInformation(_wallSectionConfiguration) : SillInformation.Empty;
+            SillInformation sillInformation = UseSill ? WallSectionConverter.CreateSillInformation(_wallSectionConfiguration, SillInformation.Empty) : SillInformation.Empty;
 
             WallSectionPartFactory partFactory = WallSectionPartFactory.CreateControllerByConfiguration(wallInformation, sillInformation, _wallSectionProfileContainer);
 
